@@ -1,0 +1,9 @@
+namespace Achievements
+{
+    public class Role
+    {
+        public string name;
+        public string color;
+    }
+
+}

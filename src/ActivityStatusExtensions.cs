@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+using MiniJSON;
+
+
+public static class ActivityStatusExtensions
+{
+    public static int GetSortingValue(this ActivityStatus status)
+    {
+        if (status == ActivityStatus.Offline)
+        {
+            return 1;
+        }
+
+        return 0;
+    }
+}

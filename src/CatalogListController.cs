@@ -1,0 +1,8 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CatalogListController : SimpleListController<Catalog.Entry>
+{
+	
+}

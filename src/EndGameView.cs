@@ -1,0 +1,10 @@
+/// <summary>
+/// Stages of the end-game screens: splash, rank up, results, then the lobby.
+/// </summary>
+public enum EndGameView
+{
+	Splash,
+	RankUp,
+	GameResults,
+	EndGameLobby,
+}

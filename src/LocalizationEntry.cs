@@ -1,0 +1,6 @@
+public class LocalizationEntry
+{
+    public string Id;
+    public string Text;
+    public string Font;
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Groups of localized text: GUI, game and mod.
+/// </summary>
+public enum LocalizationType
+{
+	GUI,
+	Game,
+	Mod,
+}

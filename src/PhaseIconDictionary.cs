@@ -1,0 +1,5 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public class PhaseIconDictionary : SerializableDictionary<GameState.Phase, Sprite> { }

@@ -1,0 +1,7 @@
+public class PlaguebearerTargetBehavior : TargetBehavior
+{
+	public override bool IsValidAbilityTarget(GameState gameState, Player player, Player target)
+	{
+		return base.IsValidAbilityTarget(gameState, player, target) && target.IsAlive && target != player && !target.Tags.IsSet(PlayerTag.Infected);
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using TMPro;
+
+public class ScrollingTextController : UIController
+{
+    public TextMeshProUGUI scrollingText;
+}

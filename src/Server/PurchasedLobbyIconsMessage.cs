@@ -1,0 +1,32 @@
+/*
+ * Turns the comma-separated numbers after the type byte into owned lobby icon ids in sent order. A
+ * non-numeric or empty part makes int.Parse throw, which hands the message to
+ * ThrowNetworkMessageFormatException.
+ */
+using System;
+using System.Collections.Generic;
+
+namespace Server
+{
+	public class PurchasedLobbyIconsMessage : BaseMessage
+	{
+		public readonly List<int> lobbyIcons = new List<int>();
+
+        public PurchasedLobbyIconsMessage(byte[] data) : base(data)
+		{
+			try
+			{
+				var s = BytesToString(data, 1);
+                var parts = s.Split(',');
+                for (int i = 0; i < parts.Length; ++i)
+                {
+                    lobbyIcons.Add(int.Parse(parts[i]));
+                }
+            }
+			catch (Exception e)
+			{
+				ThrowNetworkMessageFormatException(e);
+			}
+		}
+	}
+}

@@ -1,0 +1,7 @@
+using Shop;
+using System;
+
+[Serializable]
+public class ShopCategoryPrefabDictionary : SerializableDictionary<CategoryType, ShopCategoryController>
+{
+}

@@ -1,0 +1,183 @@
+using Shop;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ShopCommonCategoryController : ShopCategoryController
+{
+	public RectTransform ItemContainer;
+
+	public ShopItemController ItemPrefab;
+
+	private List<CommonItemData> data_;
+
+	private List<CommonItemData> filteredData_;
+
+	private List<ShopItemController> itemControllers_ = new List<ShopItemController>();
+
+	private IEnumerator Start()
+	{
+		yield return new WaitForServiceInitialization();
+	}
+
+	public override void Load(Category category, int page = 1)
+	{
+		this.Category = category;
+		Dictionary<int, CommonItemData> commonData = GlobalServiceLocator.ShopService.GetCommonData(category.Type);
+		this.data_ = new List<CommonItemData>(commonData.Values);
+		if (GlobalServiceLocator.ApplicationService.IsMobilePlatform)
+		{
+			this.data_ = this.data_.FindAll((CommonItemData data) => data.PromotionalItemType != 2 && data.PromotionalItemType != 3);
+		}
+		else
+		{
+			this.data_ = this.data_.FindAll((CommonItemData data) => data.PromotionalItemType != 5);
+		}
+		this.filteredData_ = new List<CommonItemData>(this.data_);
+		this.ApplyFilter();
+		this.LayoutGrid();
+		if (page > this.TotalPages && this.TotalPages > 0)
+		{
+			page = this.TotalPages;
+		}
+		else if (page < 1)
+		{
+			page = 1;
+		}
+		this.SetPage(page);
+	}
+
+	public override void LayoutGrid()
+	{
+		int num = this.Columns * this.Rows;
+		this.itemControllers_.Clear();
+		IEnumerator enumerator = this.ItemContainer.transform.GetEnumerator();
+		{
+			while (enumerator.MoveNext())
+			{
+				object obj = enumerator.Current;
+				RectTransform rectTransform = (RectTransform)obj;
+				UnityEngine.Object.Destroy(rectTransform.gameObject);
+			}
+		}
+		for (int i = 0; i < num; i++)
+		{
+			ShopItemController shopItemController = UnityEngine.Object.Instantiate<ShopItemController>(this.ItemPrefab);
+			shopItemController.GetComponent<RectTransform>().SetParent(this.ItemContainer, false);
+			this.itemControllers_.Add(shopItemController);
+		}
+	}
+
+	protected override void ApplyFilter()
+	{
+		int num = this.Columns * this.Rows;
+		if (!string.IsNullOrEmpty(this.Filter))
+		{
+			this.filteredData_ = this.data_.FindAll((CommonItemData data) => string.IsNullOrEmpty(data.Name) || data.Name.IndexOf(this.Filter, StringComparison.CurrentCultureIgnoreCase) >= 0);
+		}
+		else
+		{
+			this.filteredData_ = new List<CommonItemData>(this.data_);
+		}
+		if (this.HideOwned)
+		{
+			this.filteredData_ = this.filteredData_.FindAll((CommonItemData data) => !this.IsOwned(data));
+		}
+		if (this.Category.ManualSort)
+		{
+			this.filteredData_.Sort((CommonItemData a, CommonItemData b) => a.ManualSortId.CompareTo(b.ManualSortId));
+		}
+		else if (this.Sorting == ShopCategoryController.SortOrder.Chronological)
+		{
+			this.filteredData_.Sort(delegate(CommonItemData a, CommonItemData b)
+			{
+				int num2;
+				if (a.PromotionalItemType < b.PromotionalItemType)
+				{
+					num2 = 1;
+				}
+				else if (a.PromotionalItemType > b.PromotionalItemType)
+				{
+					num2 = -1;
+				}
+				else
+				{
+					num2 = 0;
+				}
+				int result;
+				if ((result = num2) == 0)
+				{
+					result = b.id.CompareTo(a.id);
+				}
+				return result;
+			});
+		}
+		else if (this.Sorting == ShopCategoryController.SortOrder.Alphabetical)
+		{
+			this.filteredData_.Sort((CommonItemData a, CommonItemData b) => string.Compare(a.Name, b.Name, true));
+		}
+		this.TotalPages = Mathf.CeilToInt((float)this.filteredData_.Count / (float)num);
+	}
+
+	private bool IsOwned(CommonItemData data)
+	{
+		Category category = GlobalServiceLocator.ShopService.GetCategory(data.ItemCategoryType);
+		return GlobalServiceLocator.UserService.IsMaxOwned(category, data.ItemCategoryType, data.id);
+	}
+
+	protected override void LoadPage(int page)
+	{
+		int num = this.Columns * this.Rows;
+		if (page <= this.TotalPages)
+		{
+			int num2 = (page - 1) * num;
+			int num3 = num2 + num;
+			int i = num2;
+			int num4 = 0;
+			while (i < num3)
+			{
+				this.itemControllers_[num4].GetComponent<Button>().onClick.RemoveAllListeners();
+				if (num4 < this.itemControllers_.Count)
+				{
+					if (i <= this.filteredData_.Count - 1)
+					{
+						this.itemControllers_[num4].Show();
+						CommonItemData itemData = this.filteredData_[i];
+						Button component = this.itemControllers_[num4].GetComponent<Button>();
+						component.onClick.AddListener(delegate()
+						{
+							Debug.LogFormat("Clicked on {0}", new object[]
+							{
+								itemData.Name
+							});
+							if (itemData.IsPack)
+							{
+								this.OnItemSelected.Invoke(CategoryType.Pack, itemData.PackId);
+							}
+							else
+							{
+								this.OnItemSelected.Invoke(this.Category.Type, itemData.id);
+							}
+						});
+						this.itemControllers_[num4].Load(this.filteredData_[i]);
+					}
+					else
+					{
+						this.itemControllers_[num4].Hide();
+					}
+				}
+				i++;
+				num4++;
+			}
+		}
+		else if (this.TotalPages == 0)
+		{
+			foreach (ShopItemController shopItemController in this.itemControllers_)
+			{
+				shopItemController.Hide();
+			}
+		}
+	}
+}

@@ -1,0 +1,5 @@
+using Shop;
+
+public class ShopCustomPurchasePanelDictionary : SerializableDictionary<CategoryType, PurchaseProductController>
+{
+}

@@ -1,0 +1,7 @@
+public class TrapperTargetBehavior : TargetBehavior
+{
+	public override bool IsValidAbilityTarget(GameState gameState, Player player, Player target)
+	{
+		return base.IsValidAbilityTarget(gameState, player, target) && target.IsAlive && ((player.Tags.IsSet(PlayerTag.TrapReady) && player != target) || (player.Tags.IsSet(PlayerTag.TrapSet) && player == target));
+	}
+}

@@ -1,0 +1,10 @@
+using DC.Pooling;
+using DC.Pooling.Attributes;
+using TMPro;
+using UnityEngine;
+
+public class WaterWheelRoleController : MonoBehaviour
+{
+    public TextMeshProUGUI RoleLabel;
+    public TextMeshProUGUI OddsLabel;
+}

@@ -1,0 +1,9 @@
+namespace XmlAsset
+{
+    /// <summary>
+    /// Xml element for animating Scrolling text
+    /// </summary>
+    public class ScrollingTextAsset : TextAsset
+    {
+    }
+}

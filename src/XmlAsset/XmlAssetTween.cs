@@ -1,0 +1,111 @@
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+namespace XmlAsset
+{
+    public class CurveInfo
+    {
+        [XmlElement("Keyframe")]
+        public List<Keyframe> keyframes { get; set; }
+    }
+
+    public class Blit
+    {
+        private float time_ = 0f;
+        private float interval_ = 0f;
+        private float duration_ = 10f;
+
+        [XmlAttribute("delay")]
+        public float delay
+        {
+            get { return time_; }
+            set { time_ = value; }
+        }
+
+        [XmlAttribute("duration")]
+        public float duration
+        {
+            get { return duration_; }
+            set { duration_ = value; }
+        }
+
+        [XmlAttribute("interval")]
+        public float interval
+        {
+            get { return interval_; }
+            set { interval_ = value; }
+        }
+    }
+
+    public class Keyframe
+    {
+        private float time_;
+        private float value_;
+        private float inTangent_;
+        private float outTangent_;
+
+        [XmlAttribute("time")]
+        public float time
+        {
+            get { return time_; }
+            set { time_ = value; }
+        }
+
+        [XmlAttribute("value")]
+        public float value
+        {
+            get { return value_; }
+            set { value_ = value; }
+        }
+
+        [XmlAttribute("inTangent")]
+        public float inTangent
+        {
+            get { return inTangent_; }
+            set { inTangent_ = value; }
+        }
+
+        [XmlAttribute("outTangent")]
+        public float outTangent
+        {
+            get { return outTangent_; }
+            set { outTangent_ = value; }
+        }
+    }
+
+    public class Spacing
+    {
+        private float line_;
+        private float character_;
+        private float paragraph_;
+        private float word_;
+
+        [XmlAttribute("line")]
+        public float line
+        {
+            get { return line_; }
+            set { line_ = value; }
+        }
+
+        [XmlAttribute("character")]
+        public float character
+        {
+            get { return character_; }
+            set { character_ = value; }
+        }
+
+        [XmlAttribute("paragraph")]
+        public float paragraph
+        {
+            get { return paragraph_; }
+            set { paragraph_ = value; }
+        }
+
+        [XmlAttribute("word")]
+        public float word
+        {
+            get { return word_; }
+            set { word_ = value; }
+        }
+    }
+}
