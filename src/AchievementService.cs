@@ -34,7 +34,7 @@ public class AchievementService : IAchievementService, ILoaded<XmlDocument>
             var genre = new Genre();
             genre.name = genreData.id;
             genre.color = genreData.color;
-            genre.roles = new List<Role>(genreData.roles != null ? genreData.roles.Length : 0);
+            genre.roles = new List<Achievements.Role>(genreData.roles != null ? genreData.roles.Length : 0);
             _genres.Add(genre);
 
             if (genreData.roles == null)
@@ -44,7 +44,7 @@ public class AchievementService : IAchievementService, ILoaded<XmlDocument>
 
             foreach (var roleData in genreData.roles)
             {
-                var role = new Role();
+                var role = new Achievements.Role();
                 role.name = roleData.name;
                 role.color = genre.color;
                 genre.roles.Add(role);
@@ -71,7 +71,7 @@ public class AchievementService : IAchievementService, ILoaded<XmlDocument>
         return _achievements.FindAll(a => a.genre == genre.name);
     }
 
-    public List<Achievement> GetAchievements(Role role)
+    public List<Achievement> GetAchievements(Achievements.Role role)
     {
         return _achievements.FindAll(a => a.role == role.name);
     }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
-using I2.Loc;
 using UnityEngine.U2D;
 
 public class AchievementsContentItem : ListItem<Achievements.Achievement>

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
-using DC.Pooling.Attributes;
 using Object = UnityEngine.Object;
-using I2.Loc;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;

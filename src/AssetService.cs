@@ -423,7 +423,7 @@ public class AssetService : IAssetService
         if (platformConfig_.LocalAssetsOnly)
         {
             string absoluteLocalAssetsURL = "file://" + platformConfig_.LocalAssetDirectory.TrimEnd('/', '\\') + '/' + filename;
-            if (File.Exists(absolutePath))
+            if (File.Exists(Path.Combine(platformConfig_.LocalAssetDirectory, filename)))
             {
                 yield return LoadFile(absoluteLocalAssetsURL, handler, processor, obj => promise.Resolve(obj));
             }

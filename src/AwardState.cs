@@ -216,7 +216,7 @@ public class AwardState : BaseCauldronState {
     private void PlayAwardSmokeAnimation() {
         Debug.Log("Playing award smoke animation");
         m_xmlAssetLoaderAwardSmoke.targetTransform.gameObject.SetActive(true);
-        PlayClip(m_awardSmokeLwf, 0, -1, 0, isIdle: false);
+        PlayClip(m_awardSmokeLwf, 0, -1, 0, looping: false);
         AttachAwardSmokeFrameHandler();
     }
     /// <summary>
@@ -224,7 +224,7 @@ public class AwardState : BaseCauldronState {
     /// </summary>
     private void PlayAwardPrizeAnimation() {
         Debug.Log("Playing award prize animation");
-        PlayClip(m_awardPrizeLwf, 0, -1, 0, isIdle: true);
+        PlayClip(m_awardPrizeLwf, 0, -1, 0, looping: true);
         AttachAwardPrizeFrameHandler();
     }
 
@@ -366,7 +366,7 @@ public class AwardState : BaseCauldronState {
                 m_prizeData.LWFPath = GlobalServiceLocator.CustomizationService.GetPetData(m_prizeData.id).PreviewFile;
                 break;
             case Blueprint.DeathAnimation:
-                m_prizeData.LWFPath = GlobalServiceLocator.CustomizationService.GetDeathAnimationData(m_prizeData.id).PreviewFile;
+                m_prizeData.LWFPath = GlobalServiceLocator.CustomizationService.GetDeathAnimationData(m_prizeData.id, GlobalServiceLocator.UserService.Selections.character).PreviewFile;
                 break;
             case Blueprint.Scroll:
                 m_prizeData.Image = GlobalServiceLocator.CustomizationService.GetScrollData(m_prizeData.id).TileFile;

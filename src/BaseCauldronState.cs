@@ -8,11 +8,11 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.Advertisements;
 
-using SalemLWF;
+using static SalemLWF;
 using LWF;
 
 using Shop;
-using CauldronXml;
+using static CauldronXml;
 
 using System.Linq;
 
@@ -201,9 +201,9 @@ public class BaseCauldronState : IState
 		}
 	}
 
-	protected SalemLWF.SalemLWF GetMovieClipFromLoader (XmlAssetLoader loader)
+	protected SalemLWF GetMovieClipFromLoader (XmlAssetLoader loader)
 	{
-		return loader.targetTransform.gameObject.GetComponentInChildren<SalemLWF.SalemLWF>(true);
+		return loader.targetTransform.gameObject.GetComponentInChildren<SalemLWF>(true);
 	}
 
 	protected virtual void PlayOneShotAnimation(XmlAssetLoader loader)
@@ -215,7 +215,7 @@ public class BaseCauldronState : IState
 
 		loader.ShowAllAssets();
 
-		SalemLWF.SalemLWF lwf = GetMovieClipFromLoader(loader);
+		SalemLWF lwf = GetMovieClipFromLoader(loader);
 		PlayClip(lwf);
 	}
 
@@ -228,7 +228,7 @@ public class BaseCauldronState : IState
 
 		loader.ShowAllAssets();
 
-		SalemLWF.SalemLWF lwf = GetMovieClipFromLoader(loader);
+		SalemLWF lwf = GetMovieClipFromLoader(loader);
 		PlayClip(lwf, startFrame, endFrame, loopFrame, true);
 	}
 
@@ -296,7 +296,7 @@ public class BaseCauldronState : IState
 		m_controller.StopMusic("Sound/Cauldron/PotionAppear");
 	}
 
-	protected void PlayClip(SalemLWF.SalemLWF lwf, int startFrame = 0, int endFrame = -1, int loopFrame = 0, bool looping = false)
+	protected void PlayClip(SalemLWF lwf, int startFrame = 0, int endFrame = -1, int loopFrame = 0, bool looping = false)
 	{
 		if (lwf != null)
 		{

@@ -1,5 +1,3 @@
-using DC.FSM;
-using I2.Loc;
 using UnityEngine;
 
 public struct CauldronStateContext

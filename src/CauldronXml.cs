@@ -3,6 +3,12 @@ using System.Xml.Serialization;
 
 public class CauldronXml
 {
+    // Cauldron type numbers; Classic is the plain, non-specialized cauldron.
+    public static class CauldronType
+    {
+        public const int Classic = 1;
+    }
+
     [XmlRoot(ElementName = "CauldronTile")]
     public class CauldronTile : XmlAsset.AssetList
     {

@@ -5,11 +5,11 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 
-using SalemLWF;
+using static SalemLWF;
 using LWF;
 
 using Shop;
-using CauldronXml;
+using static CauldronXml;
 
 /// <summary>
 /// ========================

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Customization;
 using UnityEngine.UI;
 using System.Collections;
 using TMPro;

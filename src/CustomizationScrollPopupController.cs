@@ -2,9 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using BMGTweening;
-using Spine;
-using Animation = Spine.Animation;
 using TMPro;
 
 public class CustomizationScrollPopupController : UIController

@@ -422,7 +422,7 @@ public class DailyFreePotionState : BaseCauldronState
                 m_controller.PlayMusic(
                     "Sound/Cauldron/Fire",
                     loop: true, 
-                    target: AudioController.AudioChannel.Effect);
+                    channel: AudioController.AudioChannel.Effect);
             }
 
             if (movieClip.currentFrame == 190)
@@ -569,7 +569,7 @@ public class DailyFreePotionState : BaseCauldronState
             startFrame: 81,
             endFrame: 308,
             loopFrame: 209,
-            persistContents: true);
+            looping: true);
     }
 
     private void PlayPotionPouringAnimation()

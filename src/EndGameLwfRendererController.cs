@@ -1,4 +1,3 @@
-using GameResources;
 using UnityEngine;
 
 public class EndGameLwfRendererController : UIController

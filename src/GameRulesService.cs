@@ -608,4 +608,27 @@ public class FactionTargetInfo {
 	public int TargetBehavior;
 	public int Info;
 	public int AdditionalInfo = -1;
+
+	public enum Medium
+	{
+		Heal,
+		Attack,
+		Investigate
+	}
+
+	public enum Behavior
+	{
+		New,
+		New_DifferentMessage,
+		New_SecondaryMessage,
+		NewNoTarget,
+		CancelledNoSecondary,
+		New_DifferentMessage_SecondaryMessage,
+		New_WorldText,
+		New_DifferentMessage_WorldText,
+		New_SecondaryMessage_WorldText,
+		New_DifferentMessage_SecondaryMessage_WorldText,
+		KillerZombie_Ghoul,
+		KillerZombie_InsteadGhoul
+	}
 }

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using JalraRia;
 using UnityEngine;
 using System.Linq;
 

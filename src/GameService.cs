@@ -2,6 +2,7 @@ using BMG;
 using Client.Game;
 using Client.Global;
 using Server;
+using PrivateMessage = Server.PrivateMessage;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using D2;
 using Facebook.Unity;
 using Shop;
 using System;
@@ -252,7 +251,7 @@ public class HomeSceneController : UIController
             if (!IsMusicPlaying("Sound/Home/HomepageMusic"))
             {
                 StopMusic();
-                PlayMusic("Sound/Home/HomepageMusic", loop: true, audioChannel: AudioController.AudioChannel.Music);
+                PlayMusic("Sound/Home/HomepageMusic", loop: true, channel: AudioController.AudioChannel.Music);
             }
 
             BackButton.SetActive(true);
@@ -355,7 +354,7 @@ public class HomeSceneController : UIController
 
         if (GameModeController.SelectedMode != null)
         {
-            string brand = GlobalServiceLocator.UserService.CurrentBrand;
+            string brand = GlobalServiceLocator.UserService.CurrentBrand.ToString();
             GameModeData.GameModeType selectedType = GameModeController.SelectedType;
             GameModeData.GameMode selectedMode = GameModeController.SelectedMode;
 
@@ -538,7 +537,7 @@ public class HomeSceneController : UIController
         Debug.Log("Requesting cauldron on cooldown");
         cauldronActivationTimerController.OnCauldronTimerZero -= RequestCauldronOnCooldown;
         GlobalServiceLocator.CauldronService.OnCauldronStatus += HandleCauldronAfterCooldown;
-        GlobalServiceLocator.CauldronService.RequestCauldronStatus(refreshExpTimestamp: true);
+        GlobalServiceLocator.CauldronService.RequestCauldronStatus(isCooldownRequest: true);
     }
 
     private void HandleCauldronAfterCooldown(Cauldron cauldron)

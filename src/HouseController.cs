@@ -1,4 +1,3 @@
-using JalraRia;
 using System.Collections;
 using TMPro;
 using UnityEngine;

@@ -12,5 +12,5 @@ public interface IAchievementService : ILoaded<XmlDocument>
 	List<Genre> GetGenres();
 	List<Achievement> GetAchievements();
 	List<Achievement> GetAchievements(Genre genre);
-	List<Achievement> GetAchievements(Role role);
+	List<Achievement> GetAchievements(Achievements.Role role);
 }

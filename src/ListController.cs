@@ -23,7 +23,6 @@ where TDataType : class
 
     protected List<ListItem<TDataType>> listItems = new List<ListItem<TDataType>>();
 
-    [HideInInspector]
     public int Count
     {
         get { return listItems.Count; }

@@ -1,4 +1,5 @@
 using System.Collections;
+using Client;
 using System.Collections.Generic;
 using UnityEngine;
 using TMPro;

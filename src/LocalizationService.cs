@@ -193,7 +193,7 @@ public class LocalizationService : ILocalizationService
 
     public override int GetUILanguageId()
     {
-        if (PlayerPrefs.HasKey(UserSettings.Type.UILanguage.ToString()))
+        if (PlayerPrefs.HasKey(KEY_PREFIX + UserSettings.Type.UILanguage.ToString()))
         {
             if (selectedUILanguageId != PlayerPrefs.GetInt(KEY_PREFIX + UserSettings.Type.UILanguage.ToString()))
             {
@@ -229,7 +229,7 @@ public class LocalizationService : ILocalizationService
 
     public override int GetQueueLanguageId()
     {
-        if (PlayerPrefs.HasKey(UserSettings.Type.QueueLanguage.ToString()))
+        if (PlayerPrefs.HasKey(KEY_PREFIX + UserSettings.Type.QueueLanguage.ToString()))
         {
             if (selectedQueueLanguageId != PlayerPrefs.GetInt(KEY_PREFIX + UserSettings.Type.QueueLanguage.ToString()))
             {

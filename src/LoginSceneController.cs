@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Text;
 using System.Xml;
@@ -408,7 +409,7 @@ public class LoginSceneController : UIController
     /// <param name="status">Status contains the registration status returned by the server.</param>
     private void HandleServerOnRegistrationStatus(RegistrationStatus status)
     {
-        if (status == RegistrationStatus.OK)
+        if (status == RegistrationStatus.Success)
         {
             CloseStatusDialog ();
             RegistrationPanel.SetActive(false);
@@ -473,7 +474,7 @@ public class LoginSceneController : UIController
             return;
         }
 
-        Client.LoginType loginType = GlobalServiceLocator.ApplicationService.IsMobilePlatform ? Client.LoginType.BMG : Client.LoginType.WEB;
+        Client.LoginType loginType = GlobalServiceLocator.ApplicationService.IsMobilePlatform ? Client.LoginType.Mobile : Client.LoginType.Web;
 
         VersionInfo version = GlobalServiceLocator.ApplicationService.VersionInfo;
         int buildNumber = version.build;
@@ -774,7 +775,7 @@ public class LoginSceneController : UIController
         {
             StatusDialog = ShowDialog(l10n("GUI_VERIFYING_FACEBOOK_ACCOUNT"), DialogDetails.IconType.INFORMATION, DialogDetails.Preset.NO_BUTTONS).AutoClose();
 
-            Client.LoginType loginType = GlobalServiceLocator.ApplicationService.IsMobilePlatform ? Client.LoginType.BUSINESS_FACEBOOK : Client.LoginType.FACEBOOK;
+            Client.LoginType loginType = GlobalServiceLocator.ApplicationService.IsMobilePlatform ? Client.LoginType.FBMobile : Client.LoginType.FBWeb;
 
             VersionInfo version = GlobalServiceLocator.ApplicationService.VersionInfo;
             int buildNumber = version.build;

@@ -203,17 +203,17 @@ public class GameSceneChatListener : UIController
         string stringId = string.Empty;
         string verdict = string.Empty;
 
-        switch ((Judgement.Verdict)vote)
+        switch ((Judgement)vote)
         {
-            case Judgement.Verdict.Guilty:
+            case Judgement.Guilty:
                 stringId = "GUI_XJUDGEMENT_VOTED_Y";
                 verdict = l10n("GUI_GUILTY");
                 break;
-            case Judgement.Verdict.Innocent:
+            case Judgement.Innocent:
                 stringId = "GUI_XJUDGEMENT_VOTED_Y";
                 verdict = l10n("GUI_INNOCENT");
                 break;
-            case Judgement.Verdict.Abstain:
+            case Judgement.Abstain:
                 stringId = "GUI_XABSTAINED";
                 verdict = l10n("GUI_ABSTAINED");
                 break;
@@ -249,7 +249,7 @@ public class GameSceneChatListener : UIController
         if (!info.WasLynched)
         {
             var characterData = GlobalServiceLocator.CharacterService.GetCharacterData(info.Player.CharacterId, info.Player.Position, info.Player.DeathAnimation);
-            string genderPronoun = (characterData.Gender == BMG.DataModel.CharacterData.Types.Gender.He) ? l10n("GUI_HE") : l10n("GUI_SHE");
+            string genderPronoun = (characterData.Gender == CharacterGender.Male) ? l10n("GUI_HE") : l10n("GUI_SHE");
             chatLog.AddMessage(l10n("GUI_XDIED_LAST_NIGHT").Replace("%name%", GetPlayerNameMarkup(info.Player.Name)), l10nStyle("GUI_XDIED_LAST_NIGHT"));
 
             for (int j = 0; j < info.How.Count; j++)

@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using System.Xml.Serialization;
-using Mountain;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Promises;
 
 public class PurchaseResultPopupController : UIController {
     #region Fields

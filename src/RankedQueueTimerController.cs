@@ -1,7 +1,6 @@
 using System.Collections;
 using System;
 using UnityEngine;
-using Promises;
 
 public class RankedQueueTimerController : TimedBehavior {
     public event Action OnRankedQueueTimerZero = delegate { };

@@ -4,7 +4,7 @@ using Object = UnityEngine.Object;
 
 public static class RectTransformExt
 {
-    public static Rect GetWorldRect(RectTransform rect, Vector2 scale)
+    public static Rect GetWorldRect(this RectTransform rect, Vector2 scale)
     {
         // Convert the rectangle to world corners and grab the first corner
         var corners = new Vector3[4];

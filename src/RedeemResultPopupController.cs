@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using Promises;
-using Glossary;
 
 public class RedeemResultPopupController : UIController {
 

@@ -203,7 +203,7 @@ public class RegistrationController : UIController
     /// <param name="status">Status contains the registration status returned from the server.</param>
     private void HandleServerOnRegistrationStatus(RegistrationStatus status)
     {
-        if(status != RegistrationStatus.OK)
+        if(status != RegistrationStatus.Success)
         {
             ResetButton.interactable = true;
             SubmitButton.interactable = true;

@@ -79,7 +79,8 @@ public class Role
     public enum SingleTargetMenuMode
     {
         Instant,
-        Toggle
+        Toggle,
+        Constant
     }
 
     public enum SingleTargetMenuTarget

@@ -10,5 +10,6 @@ public enum Scene
 	Home = 3,
 	Lobby = 4,
 	Game = 5,
-	EndGame = 6
+	EndGame = 6,
+	ErrorScene = 7
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using Promises;
 
 public abstract class ShopCategoryController : UIController
 {

@@ -1,6 +1,6 @@
 using Shop;
 using UnityEngine;
-using SalemLWF;
+using static SalemLWF;
 using TMPro;
 using System.Collections;
 using System.Collections.Generic;

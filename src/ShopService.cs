@@ -1,5 +1,7 @@
 using UnityEngine;
 using Server;
+using MessageType = Server.MessageType;
+using BaseMessage = Server.BaseMessage;
 using Client;
 using Client.Home;
 using System.IO;

@@ -6,6 +6,7 @@ using UnityEngine;
 
 using Client;
 using Server;
+using MessageType = Server.MessageType;
 
 using BMG;
 
@@ -317,9 +318,9 @@ public class TOSNetworkService : INetworkService {
 
                 OnAnyMessage(msg);
             }
-            catch (NetworkMessageParseException e)
+            catch (Exception e) when (e is NetworkMessageParseException || e.InnerException is NetworkMessageParseException)
             {
-                logger_.LogException(e);
+                logger_.LogException(e as NetworkMessageParseException ?? e.InnerException);
             }
         }
         else

@@ -1,5 +1,4 @@
 using System.Collections;
-using Mountain;
 using TMPro;
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System;
-using Mountain;
 
 /// <summary>
 /// UI controllers have interactions with the UI at a page or sometimes high level.

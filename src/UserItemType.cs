@@ -16,4 +16,7 @@ public enum UserItemType
 	Currency = 24,
 	Taunt = 25,
 	Potion = 26,
+	Premium360 = 27,
+	PremiumOneTime = 28,
+	Steam = 29,
 }

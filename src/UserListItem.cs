@@ -1,4 +1,3 @@
-using Stride;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
-using SELVOVAN;
+using BMG;
 using Client;
 using Client.Global;
 using Client.Home;
 using Client.Login;
 using Server;
+using MessageType = Server.MessageType;
+using BaseMessage = Server.BaseMessage;
 using Shop;
 using UnityEngine;
 
@@ -459,7 +461,7 @@ public class UserService : IUserService
     {
         UserInformationMessage userInformationMessage = (UserInformationMessage) msg;
         this.userInfo_.Username = userInformationMessage.Username;
-        this.userInfo_.a = userInformationMessage.a;
+        this.userInfo_.Grist = userInformationMessage.ExtraValue;
         this.userInfo_.CurrencyTotal[CurrencyType.TownPoints] = userInformationMessage.TownPoints;
         this.userInfo_.CurrencyTotal[CurrencyType.MeritPoints] = userInformationMessage.MeritPoints;
         this.RaiseOnUserInformationChanged(this.userInfo_);

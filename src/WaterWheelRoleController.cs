@@ -1,5 +1,3 @@
-using DC.Pooling;
-using DC.Pooling.Attributes;
 using TMPro;
 using UnityEngine;
 

@@ -192,7 +192,7 @@ public class XmlAssetLoader : UIController
 	}
 
     // scales and positions all child elements to fit and fill a particular percentage of the space of the reference transform
-    public void ScaleAndPositionElements(float percentFill)
+    public void ScaleAndPositionElements(float percentFill = 1f)
     {
         this.percentFill = percentFill;
 

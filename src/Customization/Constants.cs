@@ -8,6 +8,8 @@ namespace Customization
     Background = 3,
     LobbyIcon = 4,
     DeathAnimation = 5,
+    Scroll,
+    Name,
   }
 
   public static class Extensions

@@ -4,7 +4,6 @@
  */
 using System;
 using System.Collections.Generic;
-using static Server.Redeem;
 
 namespace Server
 {

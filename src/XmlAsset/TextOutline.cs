@@ -7,5 +7,8 @@ namespace XmlAsset
 
         [System.Xml.Serialization.XmlAttribute("color")]
         public string color { get; set; }
+
+        [System.Xml.Serialization.XmlAttribute("visible")]
+        public bool visible { get; set; }
     }
 }

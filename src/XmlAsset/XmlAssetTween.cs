@@ -7,6 +7,78 @@ namespace XmlAsset
     {
         [XmlElement("Keyframe")]
         public List<Keyframe> keyframes { get; set; }
+
+        // curvedtext
+        [XmlAttribute("font")]
+        public string font { get; set; }
+
+        [XmlAttribute("mutiline")]
+        public bool mutiline { get; set; }
+
+        [XmlAttribute("locX")]
+        public string locX { get; set; }
+
+        [XmlAttribute("locY")]
+        public string locY { get; set; }
+
+        [XmlAttribute("rise")]
+        public float rise { get; set; }
+
+        [XmlAttribute("fontSize")]
+        public int fontSize { get; set; }
+
+        [XmlAttribute("lineHeight")]
+        public int lineHeight { get; set; }
+
+        [XmlAttribute("color")]
+        public string color { get; set; }
+
+        [XmlAttribute("align")]
+        public string align { get; set; }
+
+        [XmlAttribute("pixelGap")]
+        public int pixelGap { get; set; }
+
+        // end curved text
+
+        [XmlAttribute("animate")]
+        public bool animate { get; set; }
+
+        [XmlAttribute("rotate")]
+        public bool rotate { get; set; }
+
+        [XmlAttribute("effect")]
+        public string effect { get; set; }
+
+        [XmlAttribute("controlOffsetScale")]
+        public double controlOffsetScale { get; set; }
+
+        // Animation
+
+        [XmlAttribute("animateCharStagger")]
+        public double animateCharStagger { get; set; }
+        [XmlAttribute("animationDuration")]
+        public double animationDuration { get; set; }
+        [XmlAttribute("animationDelay")]
+        public double animationDelay { get; set; }
+
+        [XmlElement("Control")]
+        public Control control;
+    }
+
+    public class Control
+    {
+        // CONTROL POINT
+        [XmlAttribute("x1")]
+        public double x1 { get; set; }
+        [XmlAttribute("y1")]
+        public double y1 { get; set; }
+
+        [XmlAttribute("x2")]
+        public double x2 { get; set; }
+        [XmlAttribute("y2")]
+        public double y2 { get; set; }
+
     }
 
     public class Blit
@@ -35,6 +107,9 @@ namespace XmlAsset
             get { return interval_; }
             set { interval_ = value; }
         }
+
+        [XmlElement("text")]
+        public string text { get; set; }
     }
 
     public class Keyframe
@@ -107,5 +182,8 @@ namespace XmlAsset
             get { return word_; }
             set { word_ = value; }
         }
+
+        [XmlElement("indentation")]
+        public float indentation { get; set; }
     }
 }

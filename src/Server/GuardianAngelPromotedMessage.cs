@@ -1,0 +1,14 @@
+/*
+ * Carries no payload; the message type alone tells that the guardian angel was promoted. Its id (the
+ * MessageType field) is also the key of the role conversion in the game rules, which names the new
+ * role.
+ */
+namespace Server
+{
+	public class GuardianAngelPromotedMessage : BaseMessage
+	{
+		public GuardianAngelPromotedMessage(byte[] data) : base(data)
+		{
+		}
+	}
+}

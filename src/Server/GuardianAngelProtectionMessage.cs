@@ -1,0 +1,25 @@
+/*
+ * Reads the position of the player the guardian angel protected from the byte after the type byte,
+ * sent as position plus one. A missing byte is reported as a format error.
+ */
+using System;
+
+namespace Server
+{
+	public class GuardianAngelProtectionMessage : BaseMessage
+	{
+		public readonly int Position;
+
+		public GuardianAngelProtectionMessage(byte[] data) : base(data)
+		{
+			try
+			{
+				Position = data[1] - 1;
+			}
+			catch (Exception e)
+			{
+				ThrowNetworkMessageFormatException(e);
+			}
+		}
+	}
+}

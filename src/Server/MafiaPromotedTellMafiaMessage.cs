@@ -1,0 +1,25 @@
+/*
+ * Reads the position of the mafia member who was promoted, as the rest of the mafia is told from the
+ * byte after the type byte, sent as position plus one. A missing byte is reported as a format error.
+ */
+using System;
+
+namespace Server
+{
+	public class MafiaPromotedTellMafiaMessage : BaseMessage
+	{
+		public readonly int Position;
+
+		public MafiaPromotedTellMafiaMessage(byte[] data) : base(data)
+		{
+			try
+			{
+				Position = data[1] - 1;
+			}
+			catch (Exception e)
+			{
+				ThrowNetworkMessageFormatException(e);
+			}
+		}
+	}
+}

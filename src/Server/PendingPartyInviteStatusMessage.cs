@@ -1,0 +1,27 @@
+/*
+ * Reads the state of an invite this user sent: the PartyMemberInviteStatus plus one in the byte after the
+ * type byte, then the invited user's name as UTF-8 text.
+ */
+using System;
+
+namespace Server
+{
+	public class PendingPartyInviteStatusMessage : BaseMessage
+	{
+		public readonly PartyMemberInviteStatus Status;
+		public readonly string Username;
+
+		public PendingPartyInviteStatusMessage(byte[] data) : base(data)
+		{
+			try
+			{
+				Status = (PartyMemberInviteStatus)(data[1] - 1);
+				Username = BytesToString(data, 2);
+			}
+			catch (Exception e)
+			{
+				ThrowNetworkMessageFormatException(e);
+			}
+		}
+	}
+}

@@ -1,0 +1,83 @@
+// Stand-in for the engine's player executable: `dotnet run --project stubs/Player [--seconds N] [--data DIR]`.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Globalization;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.Internal;
+
+namespace Player
+{
+	public static class Program
+	{
+		// Loads Loading, then runs frames of 1/30 s of game time paced by the wall clock; typed commands are
+		// read on a reader thread and run between frames. At the end of input, frames go on until quit or --seconds.
+		public static int Main(string[] args)
+		{
+			float seconds = -1f;
+			string data = null;
+			for (int i = 0; i < args.Length; i++)
+			{
+				if (args[i] == "--seconds" && i + 1 < args.Length)
+				{
+					seconds = float.Parse(args[++i], CultureInfo.InvariantCulture);
+				}
+				else if (args[i] == "--data" && i + 1 < args.Length)
+				{
+					data = args[++i];
+				}
+				else
+				{
+					Console.Error.WriteLine("usage: Player [--seconds N] [--data DIR]");
+					return 2;
+				}
+			}
+
+			BlockingCollection<string> commands = new BlockingCollection<string>();
+			Thread reader = new Thread(() =>
+			{
+				string line;
+				while ((line = Console.In.ReadLine()) != null)
+				{
+					commands.Add(line);
+				}
+				commands.CompleteAdding();
+			});
+			reader.IsBackground = true;
+
+			PlayerHost host = new PlayerHost();
+			Stopwatch clock = Stopwatch.StartNew();
+			long frames = 0;
+			host.BeforeFrame = () =>
+			{
+				frames++;
+				long due = (long)(frames * Engine.FrameTime * 1000.0);
+				long now = clock.ElapsedMilliseconds;
+				if (due > now)
+				{
+					Thread.Sleep((int)(due - now));
+				}
+			};
+			host.Start("Loading", data);
+			reader.Start();
+
+			while (!host.Quit && (seconds < 0f || Time.unscaledTime < seconds))
+			{
+				if (commands.TryTake(out string line))
+				{
+					host.Execute(line);
+					Console.Out.Flush();
+					continue;
+				}
+				host.Step();
+			}
+			if (!host.Quit)
+			{
+				Application.Quit();
+			}
+			Console.Out.Flush();
+			return 0;
+		}
+	}
+}

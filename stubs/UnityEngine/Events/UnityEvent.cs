@@ -1,0 +1,98 @@
+// Stand-in for the Unity engine: UnityEngine.Events, events that keep and call their listeners.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+	public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
+
+	[Serializable]
+	public abstract class UnityEventBase
+	{
+		private protected readonly List<Delegate> listeners_ = new List<Delegate>();
+
+		public void RemoveAllListeners() => listeners_.Clear();
+
+		public int GetPersistentEventCount() => 0;
+
+		private protected void Add(Delegate call)
+		{
+			if (call != null)
+			{
+				listeners_.Add(call);
+			}
+		}
+
+		private protected void Remove(Delegate call)
+		{
+			int index = listeners_.FindLastIndex(d => Equals(d, call));
+			if (index >= 0)
+			{
+				listeners_.RemoveAt(index);
+			}
+		}
+
+		// Listeners are called in the order they were added; a copy is taken so a listener may remove itself.
+		private protected Delegate[] Snapshot() => listeners_.ToArray();
+	}
+
+	[Serializable]
+	public class UnityEvent : UnityEventBase
+	{
+		public void AddListener(UnityAction call) => Add(call);
+		public void RemoveListener(UnityAction call) => Remove(call);
+		public void Invoke()
+		{
+			foreach (Delegate d in Snapshot())
+			{
+				((UnityAction)d)();
+			}
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent<T0> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0> call) => Add(call);
+		public void RemoveListener(UnityAction<T0> call) => Remove(call);
+		public void Invoke(T0 arg0)
+		{
+			foreach (Delegate d in Snapshot())
+			{
+				((UnityAction<T0>)d)(arg0);
+			}
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent<T0, T1> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0, T1> call) => Add(call);
+		public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
+		public void Invoke(T0 arg0, T1 arg1)
+		{
+			foreach (Delegate d in Snapshot())
+			{
+				((UnityAction<T0, T1>)d)(arg0, arg1);
+			}
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent<T0, T1, T2> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0, T1, T2> call) => Add(call);
+		public void RemoveListener(UnityAction<T0, T1, T2> call) => Remove(call);
+		public void Invoke(T0 arg0, T1 arg1, T2 arg2)
+		{
+			foreach (Delegate d in Snapshot())
+			{
+				((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2);
+			}
+		}
+	}
+}

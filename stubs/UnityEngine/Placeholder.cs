@@ -1,0 +1,2 @@
+// Stand-in of the Unity engine: placeholder until the engine types land.
+namespace UnityEngine { }
