@@ -84,12 +84,15 @@ public class AudioController : MonoBehaviour
 
     public void PlayMusic(string sound, bool loop, AudioChannel channel)
     {
-        if (tracks_.ContainsKey(sound))
+        if (IsMusicPlaying(sound))
         {
-            // Already started: only the loop flag may change.
+            // Already playing: only the loop flag may change.
             tracks_[sound].Source.loop = loop;
             return;
         }
+
+        // A track that has ended starts again.
+        StopTrack(sound);
 
         if (channel == AudioChannel.Music)
         {

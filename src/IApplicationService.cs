@@ -100,7 +100,7 @@ public abstract class IApplicationService
     /// </summary>
     /// <param name="file">The file.</param>
     /// <param name="progress">The progress.</param>
-    protected void RaiseOnPreloadProgress(string file, float progress)
+    public void RaiseOnPreloadProgress(string file, float progress)
     {
         OnPreloadProgress(file, progress);
     }

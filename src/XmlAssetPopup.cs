@@ -8,10 +8,19 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
+using System.Xml.Serialization;
 using UnityEngine;
 
 public class XmlAssetPopup : UIController
 {
+    /// <summary>
+    /// A popup file: its asset list under a UI root element.
+    /// </summary>
+    [XmlRoot("UI")]
+    public class PopupXml : XmlAsset.AssetList
+    {
+    }
+
     public event Action<string, string> OnXmlAssetAction = (action, data) => { };
 
     private XmlAssetLoader loader_;
@@ -42,7 +51,7 @@ public class XmlAssetPopup : UIController
         XmlDocument doc = new XmlDocument();
         doc.LoadXml(xml);
         GlobalServiceLocator.LocalizationService.LocalizeXML(doc);
-        XmlAsset.AssetList assetList = doc.Deserialize<XmlAsset.AssetList>();
+        XmlAsset.AssetList assetList = doc.Deserialize<PopupXml>();
 
         loader_ = GetComponent<XmlAssetLoader>();
         if (loader_ == null)
@@ -78,7 +87,7 @@ public class XmlAssetPopup : UIController
         {
             foreach (Tuple<string, string> token in textTokens_)
             {
-                loader_.UpdateTextToken("{" + token.Item1 + "}", token.Item2, true);
+                loader_.UpdateTextToken("{" + token.Item1 + "}", token.Item2, false);
             }
         }
 

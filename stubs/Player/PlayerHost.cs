@@ -181,7 +181,8 @@ namespace Player
 		}
 
 		// Calls a public method, or sets (with one argument) or reads (with none) a public property or field,
-		// on the first active component of the type; a method that returns IEnumerator runs as a coroutine.
+		// on the first active component of the type, or on the object of that path (as `show` prints it);
+		// a method that returns IEnumerator runs as a coroutine. `null` passes null.
 		public string Call(string target, params string[] args)
 		{
 			int dot = target.LastIndexOf('.');
@@ -191,10 +192,10 @@ namespace Player
 			}
 			string typeName = target.Substring(0, dot);
 			string memberName = target.Substring(dot + 1);
-			Component component = FindComponent(typeName);
+			Component component = FindComponent(typeName) ?? FindByPath(typeName, memberName);
 			if (component == null)
 			{
-				return "no active component " + typeName;
+				return "no active component or object " + typeName;
 			}
 			Type type = component.GetType();
 			MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
@@ -237,6 +238,26 @@ namespace Player
 			else
 			{
 				field.SetValue(component, value);
+			}
+			return null;
+		}
+
+		// An object path as `show` prints it: the first of its components that has a public member of that name.
+		private static Component FindByPath(string path, string memberName)
+		{
+			foreach (GameObject go in Engine.AllSceneObjects(false))
+			{
+				if (Engine.PathOf(go) != path)
+				{
+					continue;
+				}
+				foreach (Component c in go.GetComponents<Component>())
+				{
+					if (c.GetType().GetMember(memberName, BindingFlags.Instance | BindingFlags.Public).Length > 0)
+					{
+						return c;
+					}
+				}
 			}
 			return null;
 		}
@@ -323,6 +344,10 @@ namespace Player
 		{
 			value = null;
 			CultureInfo inv = CultureInfo.InvariantCulture;
+			if (text == "null" && !type.IsValueType)
+			{
+				return true;
+			}
 			if (type == typeof(string) || type == typeof(object))
 			{
 				value = text;

@@ -5,12 +5,15 @@ namespace Player
 {
 	// The root controllers of each scene: those that no serialized field of another controller of the scene
 	// reaches (the engine stand-in creates the reached ones as it fills the fields). List items, prefab
-	// instances and components that the scripts add at run time are left out. A type that is not in the
-	// build is skipped with a log line when the scene loads.
+	// instances and components that the scripts add at run time are left out. A plain entry is an object
+	// named after the type, holding a Canvas and the component; "Name: TypeA, TypeB" is an object of that
+	// name with those components. Every scene has its main camera, which carries the AudioController.
+	// A type that is not in the build is skipped with a log line when the scene loads.
 	public static class SceneTable
 	{
 		public static readonly string[] Loading =
 		{
+			"Main Camera: Camera, AudioController",
 			"Bootstrap",
 			"LoadingSceneController",
 			"PreloadBar",
@@ -22,6 +25,7 @@ namespace Player
 
 		public static readonly string[] Login =
 		{
+			"Main Camera: Camera, AudioController",
 			"LoginSceneController",
 			"RegistrationNoticesController",
 			"LanguageSelectionController",
@@ -33,6 +37,7 @@ namespace Player
 
 		public static readonly string[] Home =
 		{
+			"Main Camera: Camera, AudioController",
 			"HomeSceneController",
 			"PartyViewController",
 			"ShopController",
@@ -54,6 +59,7 @@ namespace Player
 
 		public static readonly string[] Lobby =
 		{
+			"Main Camera: Camera, AudioController",
 			"LobbySceneController",
 			"LobbySceneChatListener",
 			"HostControlPanelController",
@@ -62,6 +68,7 @@ namespace Player
 
 		public static readonly string[] Game =
 		{
+			"Main Camera: Camera, AudioController, CameraController",
 			"GameSceneUIController",
 			"GameSceneWorldController",
 			"GameSceneChatListener",
@@ -74,6 +81,7 @@ namespace Player
 
 		public static readonly string[] EndGame =
 		{
+			"Main Camera: Camera, AudioController",
 			"EndGameSceneController",
 			"EndGameDetailsPanelController",
 			"EndGameStatsPanelController",
@@ -86,7 +94,7 @@ namespace Player
 			"ShareWinPopupController",
 		};
 
-		// Registers the scenes in build order: Loading is index 0.
+		// Registers the scenes in build order (Loading is index 0) and the components that go with others.
 		public static void Register()
 		{
 			Engine.RegisterScene("Loading", Loading);
@@ -95,6 +103,9 @@ namespace Player
 			Engine.RegisterScene("Lobby", Lobby);
 			Engine.RegisterScene("Game", Game);
 			Engine.RegisterScene("EndGame", EndGame);
+
+			// Every UI controller's object carries the dialog provider that its ShowDialog looks for.
+			Engine.RegisterCompanion("UIController", "DialogProvider");
 		}
 	}
 }

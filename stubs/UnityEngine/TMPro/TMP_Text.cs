@@ -42,13 +42,12 @@ namespace TMPro
 		public Vector3[] vertices;
 	}
 
+	// No link is ever found in a text that is not drawn, so a link has no id.
 	public struct TMP_LinkInfo
 	{
-		internal string linkId;
-
 		public string GetLinkID()
 		{
-			return linkId;
+			return string.Empty;
 		}
 	}
 
@@ -70,7 +69,8 @@ namespace TMPro
 		}
 	}
 
-	public abstract class TMP_Text : MaskableGraphic
+	// Not abstract here, so that a scene field typed TMP_Text can get a blank text of its own.
+	public class TMP_Text : MaskableGraphic
 	{
 		private static readonly Regex formatArgument_ = new Regex(@"\{([0-2])(?::(\d))?\}");
 

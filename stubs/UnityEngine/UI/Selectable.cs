@@ -64,6 +64,11 @@ namespace UnityEngine.UI
 			set { spriteState_ = value; }
 		}
 
+		public virtual void Select()
+		{
+			EventSystem.current.SetSelectedGameObject(gameObject);
+		}
+
 		// Interactable unless a canvas group above it says otherwise.
 		public virtual bool IsInteractable()
 		{

@@ -342,7 +342,21 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public static Camera main => UnityEngine.Object.FindObjectOfType<Camera>();
+		// The first enabled camera on an active object tagged MainCamera.
+		public static Camera main
+		{
+			get
+			{
+				foreach (Camera camera in FindObjectsOfType<Camera>())
+				{
+					if (camera.enabled && camera.CompareTag("MainCamera"))
+					{
+						return camera;
+					}
+				}
+				return null;
+			}
+		}
 
 		public float orthographicSize { get; set; } = 5f;
 		public bool orthographic { get; set; } = true;

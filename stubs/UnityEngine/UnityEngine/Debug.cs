@@ -55,8 +55,19 @@ namespace UnityEngine
 			{
 				return "";
 			}
-			int end = trace.IndexOf('\n');
-			return "(" + (end >= 0 ? trace.Substring(0, end) : trace).Trim() + ")";
+			// The first frame outside the runtime's own code says where it went wrong.
+			string[] frames = trace.Split('\n');
+			string frame = frames[0];
+			foreach (string f in frames)
+			{
+				string t = f.Trim();
+				if (!t.StartsWith("at System.") && !t.StartsWith("at Microsoft."))
+				{
+					frame = f;
+					break;
+				}
+			}
+			return "(" + frame.Trim() + ")";
 		}
 
 		private static void Write(LogType type, object message)

@@ -23,6 +23,7 @@ namespace UnityEngine.Internal
 		private static readonly List<KeyValuePair<Object, float>> destroys_ = new List<KeyValuePair<Object, float>>();
 		private static readonly Dictionary<string, List<string>> sceneTable_ = new Dictionary<string, List<string>>();
 		private static readonly List<string> sceneOrder_ = new List<string>();
+		private static readonly List<KeyValuePair<string, string>> companions_ = new List<KeyValuePair<string, string>>();
 		private static readonly Dictionary<string, Type> typeCache_ = new Dictionary<string, Type>();
 		private static readonly Dictionary<(Type, string, int), MethodInfo> methodCache_ = new Dictionary<(Type, string, int), MethodInfo>();
 		private static readonly List<KeyValuePair<GameObject, Component>> templates_ = new List<KeyValuePair<GameObject, Component>>();
@@ -46,6 +47,38 @@ namespace UnityEngine.Internal
 				sceneOrder_.Add(sceneName);
 			}
 			sceneTable_[sceneName] = new List<string>(componentTypeNames);
+		}
+
+		// Registers a component that the scene's objects carry beside every component of the given type (or of a
+		// type derived from it), as the scene files put one there: e.g. ("UIController", "DialogProvider").
+		public static void RegisterCompanion(string forTypeName, string companionTypeName)
+		{
+			KeyValuePair<string, string> rule = new KeyValuePair<string, string>(forTypeName, companionTypeName);
+			if (!companions_.Contains(rule))
+			{
+				companions_.Add(rule);
+			}
+		}
+
+		private static void AddCompanions(GameObject go, Type added, List<Component> created)
+		{
+			foreach (KeyValuePair<string, string> rule in companions_)
+			{
+				bool applies = false;
+				for (Type t = added; t != null && !applies; t = t.BaseType)
+				{
+					applies = t.Name == rule.Key || t.FullName == rule.Key;
+				}
+				Type companion = applies ? ResolveType(rule.Value) : null;
+				if (companion != null && go.GetComponent(companion) == null)
+				{
+					Component c = AddComponent(go, companion);
+					if (c != null)
+					{
+						created?.Add(c);
+					}
+				}
+			}
 		}
 
 		public static IReadOnlyList<string> SceneNames => sceneOrder_;
@@ -107,25 +140,48 @@ namespace UnityEngine.Internal
 			Time.levelLoadTime_ = Time.time;
 
 			List<Component> created = new List<Component>();
-			foreach (string typeName in typeNames)
+			List<GameObject> objects = new List<GameObject>();
+			foreach (string entry in typeNames)
 			{
-				Type type = ResolveType(typeName);
-				if (type == null || !typeof(Component).IsAssignableFrom(type))
+				// "Type" is an object named after the type, with a Canvas; "Name: TypeA, TypeB" an object of that
+				// name with those components ("Main Camera" is tagged MainCamera).
+				int colon = entry.IndexOf(':');
+				string objectName = colon >= 0 ? entry.Substring(0, colon).Trim() : null;
+				string[] names = (colon >= 0 ? entry.Substring(colon + 1) : entry).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+				GameObject go = null;
+				foreach (string rawName in names)
 				{
-					Debug.Log("Scene " + sceneName + ": no component type " + typeName + " in the build, skipped");
-					continue;
+					string typeName = rawName.Trim();
+					Type type = ResolveType(typeName) ?? typeof(Object).Assembly.GetType("UnityEngine." + typeName);
+					if (type == null || !typeof(Component).IsAssignableFrom(type))
+					{
+						Debug.Log("Scene " + sceneName + ": no component type " + typeName + " in the build, skipped");
+						continue;
+					}
+					if (go == null)
+					{
+						go = new GameObject(objectName ?? type.Name, false);
+						objects.Add(go);
+						if (objectName == null)
+						{
+							AddComponent(go, typeof(Canvas));
+						}
+						else if (objectName == "Main Camera")
+						{
+							go.tag = "MainCamera";
+						}
+					}
+					created.Add(AddComponent(go, type));
+					AddCompanions(go, type, created);
 				}
-				GameObject go = new GameObject(type.Name, false);
-				AddComponent(go, typeof(Canvas));
-				created.Add(AddComponent(go, type));
 			}
 			foreach (Component c in created)
 			{
 				FillFields(c, 0);
 			}
-			foreach (Component c in created)
+			foreach (GameObject go in objects)
 			{
-				c.gameObject.SetActive(true);
+				go.SetActive(true);
 			}
 			Debug.Log("Loaded scene " + sceneName);
 			SceneLoaded?.Invoke(sceneName);
@@ -1182,6 +1238,7 @@ namespace UnityEngine.Internal
 			if (made != typeof(GameObject))
 			{
 				Component added = AddComponent(blank, made);
+				AddCompanions(blank, made, null);
 				result = type == typeof(GameObject) ? (Object)blank : added;
 			}
 			foreach (Component c in blank.components_.ToArray())

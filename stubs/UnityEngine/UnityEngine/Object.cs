@@ -83,6 +83,7 @@ namespace UnityEngine
 		}
 		public static Object[] FindObjectsOfType(Type type)
 		{
+			// The array is of the asked type, so `FindObjectsOfType(typeof(T)) as T[]` works.
 			List<Object> found = new List<Object>();
 			foreach (GameObject go in Engine.AllSceneObjects(false))
 			{
@@ -99,7 +100,12 @@ namespace UnityEngine
 					}
 				}
 			}
-			return found.ToArray();
+			Array result = Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), found.Count);
+			for (int i = 0; i < found.Count; i++)
+			{
+				result.SetValue(found[i], i);
+			}
+			return (Object[])result;
 		}
 	}
 
