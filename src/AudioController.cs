@@ -1,9 +1,10 @@
 /*
  * Plays the game's sounds; it sits on the main camera, where UIController finds it. Clips are
- * loaded through the asset service and cached by name. Music and looping sounds started with
- * PlayMusic each get their own AudioSource, keyed by sound name: a new track on the Music
- * channel replaces the one playing there, while tracks on the Effect channel play alongside.
- * Sound effects play once on a pooled source. Volumes and mutes follow the user's settings.
+ * loaded through the asset service and cached by name (a sound that fails to load is not asked
+ * for again). Music and looping sounds started with PlayMusic each get their own AudioSource,
+ * keyed by sound name: a new track on the Music channel replaces the one playing there, while
+ * tracks on the Effect channel play alongside. Sound effects play once on a pooled source.
+ * Volumes and mutes follow the user's settings.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -112,8 +113,15 @@ public class AudioController : MonoBehaviour
         {
             // The track may have been stopped or replaced while its clip was loading.
             Track current;
-            if (this == null || clip == null || !tracks_.TryGetValue(sound, out current) || current != track)
+            if (this == null || !tracks_.TryGetValue(sound, out current) || current != track)
             {
+                return;
+            }
+
+            // A track without a clip is over at once.
+            if (clip == null)
+            {
+                StopTrack(sound);
                 return;
             }
 
@@ -188,9 +196,10 @@ public class AudioController : MonoBehaviour
             request.Resolve(clip);
         }).Catch(e =>
         {
-            // A sound that can't be loaded is skipped; a later request tries again.
+            // A sound that can't be loaded is skipped, now and on later requests.
             Debug.LogWarningFormat("Unable to load sound {0}: {1}", sound, e.Message);
             clipRequests_.Remove(sound);
+            clipCache_[sound] = null;
             request.Resolve(null);
         });
 

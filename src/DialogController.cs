@@ -126,14 +126,15 @@ public class DialogController : UIController
 
         button.onClick.RemoveAllListeners();
         button.gameObject.SetActive(buttonDetails != null);
+        if (label != null)
+        {
+            label.SetText(buttonDetails == null ? string.Empty : buttonDetails.label ?? string.Empty);
+            label.gameObject.SetActive(buttonDetails != null);
+        }
+
         if (buttonDetails == null)
         {
             return;
-        }
-
-        if (label != null)
-        {
-            label.SetText(buttonDetails.label ?? string.Empty);
         }
 
         button.onClick.AddListener(handler);

@@ -1,5 +1,4 @@
-// Stand-in for the engine's player loop: loads the first scene, steps frames and runs the typed commands
-// that stand in for the mouse and keyboard (show, call, wait, quit). Tests drive it in-process.
+// Stand-in for the engine's player loop: first scene, frames and the typed commands (show, call, wait, quit); tests drive it in-process.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,10 +7,11 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.Internal;
 
-namespace Player
+namespace StandInPlayer
 {
 	public class PlayerHost
 	{
@@ -27,8 +27,12 @@ namespace Player
 		// True once `quit` or Application.Quit has ended the run.
 		public bool Quit { get; private set; }
 
-		// Called before each frame while a `wait` runs; the console program paces frames with it.
-		public Action BeforeFrame { get; set; }
+		// Frames are paced by the wall clock (1/30 s each, as the Player runs them), so that the network and
+		// the game's timers keep their pace; unpaced, frames run back to back.
+		public bool Paced { get; set; } = true;
+
+		private readonly System.Diagnostics.Stopwatch clock_ = new System.Diagnostics.Stopwatch();
+		private long frames_;
 
 		// A fresh engine with the scene table registered, then the first scene loaded.
 		public void Start(string scene = "Loading", string dataFolder = null)
@@ -40,6 +44,8 @@ namespace Player
 			}
 			LoadGameAssembly();
 			SceneTable.Register();
+			clock_.Restart();
+			frames_ = 0;
 			Engine.LoadSceneNow(scene);
 		}
 
@@ -58,7 +64,13 @@ namespace Player
 
 		public void Step()
 		{
-			BeforeFrame?.Invoke();
+			frames_++;
+			long due = (long)(frames_ * Engine.FrameTime * 1000.0);
+			long now = clock_.ElapsedMilliseconds;
+			if (Paced && due > now)
+			{
+				Thread.Sleep((int)(due - now));
+			}
 			Engine.Step();
 			Quit |= Engine.QuitRequested;
 		}

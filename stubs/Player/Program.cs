@@ -1,13 +1,11 @@
 // Stand-in for the engine's player executable: `dotnet run --project stubs/Player [--seconds N] [--data DIR]`.
 using System;
 using System.Collections.Concurrent;
-using System.Diagnostics;
 using System.Globalization;
 using System.Threading;
 using UnityEngine;
-using UnityEngine.Internal;
 
-namespace Player
+namespace StandInPlayer
 {
 	public static class Program
 	{
@@ -47,18 +45,6 @@ namespace Player
 			reader.IsBackground = true;
 
 			PlayerHost host = new PlayerHost();
-			Stopwatch clock = Stopwatch.StartNew();
-			long frames = 0;
-			host.BeforeFrame = () =>
-			{
-				frames++;
-				long due = (long)(frames * Engine.FrameTime * 1000.0);
-				long now = clock.ElapsedMilliseconds;
-				if (due > now)
-				{
-					Thread.Sleep((int)(due - now));
-				}
-			};
 			host.Start("Loading", data);
 			reader.Start();
 

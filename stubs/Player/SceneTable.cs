@@ -1,7 +1,7 @@
 // Stand-in for the Unity scene files: each scene's root components, by type name, for the engine stand-in to build.
 using UnityEngine.Internal;
 
-namespace Player
+namespace StandInPlayer
 {
 	// The root controllers of each scene: those that no serialized field of another controller of the scene
 	// reaches (the engine stand-in creates the reached ones as it fills the fields). List items, prefab
@@ -94,6 +94,29 @@ namespace Player
 			"ShareWinPopupController",
 		};
 
+		// What the scene's objects carry beside a component of the first type (or of a type derived from it):
+		// the components that the scripts look up on their own object with GetComponent. "Name/Type" is a
+		// child object of that name.
+		public static readonly string[][] Companions =
+		{
+			new[] { "UIController", "DialogProvider" },
+			new[] { "Button", "Text/TextMeshProUGUI" },
+			new[] { "Graphic", "CanvasRenderer" },
+			new[] { "ShopItemController", "Button" },
+			new[] { "UserListItem", "Button" },
+			new[] { "PartyMemberInviteableListItem", "Button" },
+			new[] { "CustomizationMenuButtonController", "Button" },
+			new[] { "SingleTargetMenuController", "Button" },
+			new[] { "SingleTargetMenuController", "Animator" },
+			new[] { "SelfTargetController", "Button" },
+			new[] { "SelfTargetController", "Animator" },
+			new[] { "WhoDiedAndHowController", "Animator" },
+			new[] { "LastWillController", "Animator" },
+			new[] { "DeathNoteController", "Animator" },
+			new[] { "JudgementPanelController", "Animator" },
+			new[] { "HypnotistChoiceListItem", "Image" },
+		};
+
 		// Registers the scenes in build order (Loading is index 0) and the components that go with others.
 		public static void Register()
 		{
@@ -104,8 +127,10 @@ namespace Player
 			Engine.RegisterScene("Game", Game);
 			Engine.RegisterScene("EndGame", EndGame);
 
-			// Every UI controller's object carries the dialog provider that its ShowDialog looks for.
-			Engine.RegisterCompanion("UIController", "DialogProvider");
+			foreach (string[] pair in Companions)
+			{
+				Engine.RegisterCompanion(pair[0], pair[1]);
+			}
 		}
 	}
 }

@@ -1,8 +1,6 @@
 // Tests of the game's start: the Loading scene, played by the Player, reaches the Login scene with the
 // services initialized and the data of Assets/ loaded.
-// The Player project is referenced with Aliases="PlayerApp": its namespace Player has the name of the game's Player class.
-extern alias PlayerApp;
-using PlayerApp::Player;
+using StandInPlayer;
 using UnityEngine.Internal;
 using Xunit;
 

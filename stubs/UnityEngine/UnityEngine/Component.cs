@@ -9,6 +9,7 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		internal GameObject gameObject_;
+		internal int fillDepth_ = int.MaxValue;
 
 		public GameObject gameObject => gameObject_;
 		public Transform transform => gameObject_?.transform;

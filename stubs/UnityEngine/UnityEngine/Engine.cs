@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine: the run time that the engine itself would be (object registry, life cycle,
-// frame loop, coroutines, Invoke, scenes built from the host's scene table, Instantiate).
+// Stand-in for the Unity engine: its run time (objects, life cycle, frame loop, coroutines, Invoke, scenes, Instantiate).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -50,7 +49,8 @@ namespace UnityEngine.Internal
 		}
 
 		// Registers a component that the scene's objects carry beside every component of the given type (or of a
-		// type derived from it), as the scene files put one there: e.g. ("UIController", "DialogProvider").
+		// type derived from it), as the scene files put one there: e.g. ("UIController", "DialogProvider"); a
+		// companion written "Name/Type" sits on a child object of that name: ("Button", "Text/TextMeshProUGUI").
 		public static void RegisterCompanion(string forTypeName, string companionTypeName)
 		{
 			KeyValuePair<string, string> rule = new KeyValuePair<string, string>(forTypeName, companionTypeName);
@@ -69,10 +69,27 @@ namespace UnityEngine.Internal
 				{
 					applies = t.Name == rule.Key || t.FullName == rule.Key;
 				}
-				Type companion = applies ? ResolveType(rule.Value) : null;
-				if (companion != null && go.GetComponent(companion) == null)
+				int slash = rule.Value.IndexOf('/');
+				string childName = slash >= 0 ? rule.Value.Substring(0, slash) : null;
+				string typeName = rule.Value.Substring(slash + 1);
+				Type companion = applies ? ResolveType(typeName) ?? typeof(Object).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName) : null;
+				if (companion == null)
 				{
-					Component c = AddComponent(go, companion);
+					continue;
+				}
+				GameObject holder = go;
+				if (childName != null)
+				{
+					if (go.GetComponentInChildren(companion, true) != null)
+					{
+						continue;
+					}
+					holder = new GameObject(childName, true);
+					SetParent(holder.transform, go.transform, false);
+				}
+				if (holder.GetComponent(companion) == null)
+				{
+					Component c = AddComponent(holder, companion);
 					if (c != null)
 					{
 						created?.Add(c);
@@ -82,9 +99,6 @@ namespace UnityEngine.Internal
 		}
 
 		public static IReadOnlyList<string> SceneNames => sceneOrder_;
-
-		public static IReadOnlyList<string> SceneComponents(string sceneName) =>
-			sceneTable_.TryGetValue(sceneName, out List<string> names) ? names : (IReadOnlyList<string>)new string[0];
 
 		internal static void LoadScene(string sceneName)
 		{
@@ -108,11 +122,9 @@ namespace UnityEngine.Internal
 			LoadScene(sceneOrder_[buildIndex]);
 		}
 
-		internal static bool HasScene(string sceneName) => sceneTable_.ContainsKey(sceneName);
-
 		// Destroys every object not kept by DontDestroyOnLoad, then creates the scene's root components (each on
-		// its own object with a Canvas, as the scene's UI would sit under one), fills their serialized fields and
-		// wakes them.
+		// its own object with a Canvas and CanvasScaler, as the scene's UI would sit under one), fills their
+		// serialized fields and wakes them.
 		public static void LoadSceneNow(string sceneName)
 		{
 			if (!sceneTable_.TryGetValue(sceneName, out List<string> typeNames))
@@ -143,8 +155,8 @@ namespace UnityEngine.Internal
 			List<GameObject> objects = new List<GameObject>();
 			foreach (string entry in typeNames)
 			{
-				// "Type" is an object named after the type, with a Canvas; "Name: TypeA, TypeB" an object of that
-				// name with those components ("Main Camera" is tagged MainCamera).
+				// "Type" is an object named after the type, with a Canvas and its scaler; "Name: TypeA, TypeB" an
+				// object of that name with those components ("Main Camera" is tagged MainCamera).
 				int colon = entry.IndexOf(':');
 				string objectName = colon >= 0 ? entry.Substring(0, colon).Trim() : null;
 				string[] names = (colon >= 0 ? entry.Substring(colon + 1) : entry).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
@@ -165,6 +177,11 @@ namespace UnityEngine.Internal
 						if (objectName == null)
 						{
 							AddComponent(go, typeof(Canvas));
+							Type scaler = typeof(Object).Assembly.GetType("UnityEngine.UI.CanvasScaler");
+							if (scaler != null)
+							{
+								AddComponent(go, scaler);
+							}
 						}
 						else if (objectName == "Main Camera")
 						{
@@ -277,16 +294,6 @@ namespace UnityEngine.Internal
 				string scene = pendingScene_;
 				pendingScene_ = null;
 				LoadSceneNow(scene);
-			}
-		}
-
-		// Runs frames of the fixed step until the given game time has passed.
-		public static void Run(float seconds)
-		{
-			int frames = Math.Max(1, (int)Math.Round(seconds / FrameTime));
-			for (int i = 0; i < frames && !QuitRequested; i++)
-			{
-				Step();
 			}
 		}
 
@@ -1068,8 +1075,9 @@ namespace UnityEngine.Internal
 			candidates.OrderByDescending(t => CommonPrefix(t.Name, owner.Name)).ThenBy(t => t.Name, StringComparer.Ordinal).FirstOrDefault();
 
 		// What a scene file would have put in a field whose declared type can't be made as it is: for an
-		// abstract component type, the concrete game type that derives from it (the one whose name is closest
-		// to the owner's); for a GameObject template of a component built on a generic base (a list over T), the
+		// abstract engine type, its usual concrete UI type (TextMeshProUGUI for TMP_Text, Button for Selectable,
+		// Image for a graphic); for an abstract game type, the concrete game type that derives from it (the one
+		// whose name is closest to the owner's); for a GameObject template of a component built on a generic base (a list over T), the
 		// game component built on another generic type over the same T (its list item).
 		private static Type InferFieldType(Type owner, string fieldName, Type declared, bool template)
 		{
@@ -1079,7 +1087,13 @@ namespace UnityEngine.Internal
 				return known;
 			}
 			Type result = declared;
-			if (declared != typeof(GameObject) && declared.IsAbstract)
+			if (declared != typeof(GameObject) && declared.IsAbstract && IsEngineType(declared))
+			{
+				string concrete = declared.Name == "TMP_Text" ? "TMPro.TextMeshProUGUI" : declared.Name == "Selectable" ? "UnityEngine.UI.Button" : "UnityEngine.UI.Image";
+				result = typeof(Object).Assembly.GetType(concrete);
+				result = result != null && declared.IsAssignableFrom(result) ? result : null;
+			}
+			else if (declared != typeof(GameObject) && declared.IsAbstract)
 			{
 				result = Closest(owner, GameComponentTypes().Where(declared.IsAssignableFrom));
 			}
@@ -1124,11 +1138,16 @@ namespace UnityEngine.Internal
 		// named after the field (see MakeBlank); engine components keep theirs as they are.
 		internal static void FillFields(Component component, int depth)
 		{
-			if (IsEngineType(component.GetType()))
+			// A component reached again from nearer the scene's roots is filled again from there.
+			if (IsEngineType(component.GetType()) || depth >= component.fillDepth_)
 			{
 				return;
 			}
-			FillPlainFields(component, typeof(MonoBehaviour), 0);
+			if (component.fillDepth_ == int.MaxValue)
+			{
+				FillPlainFields(component, typeof(MonoBehaviour), 0);
+			}
+			component.fillDepth_ = depth;
 			if (depth >= FillDepth)
 			{
 				return;
@@ -1151,13 +1170,23 @@ namespace UnityEngine.Internal
 			}
 		}
 
+		// A [Serializable] class of the game or of the engine (the runtime's own collections other than List<T>
+		// are not serialized by the engine).
 		private static bool IsSerializableClass(Type type) =>
 			type.IsClass && !type.IsAbstract && type != typeof(string) && !typeof(Object).IsAssignableFrom(type) &&
 			!typeof(Delegate).IsAssignableFrom(type) && !type.ContainsGenericParameters &&
-			(type.IsDefined(typeof(SerializableAttribute), false) && !typeof(IDictionary).IsAssignableFrom(type));
+			type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(object).Assembly &&
+			!(type.Namespace ?? "").StartsWith("System");
+
+		// An engine asset type that a scene would have referenced and that can be made blank (Sprite, Font,
+		// AudioClip, TextAsset, SpriteAtlas, font assets...); textures and materials need arguments and stay null.
+		private static bool IsBlankAsset(Type type) =>
+			typeof(Object).IsAssignableFrom(type) && IsEngineType(type) && !type.IsAbstract && type != typeof(GameObject) &&
+			!typeof(Component).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null;
 
 		// As the engine's deserializer leaves them: a null serialized string is "", a null array or list is empty,
-		// a null field of a [Serializable] class (a UnityEvent too) holds a new instance, filled the same way.
+		// a null field of a [Serializable] class (a UnityEvent too) holds a new instance, filled the same way, a
+		// null engine asset is a blank asset named after the field; then OnAfterDeserialize is called.
 		internal static void FillPlainFields(object target, Type stopAt, int depth)
 		{
 			if (depth > 7)
@@ -1193,10 +1222,27 @@ namespace UnityEngine.Internal
 						f.SetValue(target, value);
 						FillPlainFields(value, typeof(object), depth + 1);
 					}
+					else if (IsBlankAsset(ft))
+					{
+						Object asset = (Object)Activator.CreateInstance(ft);
+						asset.name = f.Name;
+						f.SetValue(target, asset);
+					}
 				}
 				else if (IsSerializableClass(ft) && !IsEngineType(ft))
 				{
 					FillPlainFields(value, typeof(object), depth + 1);
+				}
+			}
+			if (target is ISerializationCallbackReceiver receiver && !IsEngineType(target.GetType()))
+			{
+				try
+				{
+					receiver.OnAfterDeserialize();
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
 				}
 			}
 		}
@@ -1214,6 +1260,7 @@ namespace UnityEngine.Internal
 					Component existing = go.GetComponent(type);
 					if (existing != null)
 					{
+						FillFields(existing, depth + 1);
 						return existing;
 					}
 				}
