@@ -64,6 +64,11 @@ namespace StandInPlayer
 
 		public void Step()
 		{
+			if (!clock_.IsRunning)
+			{
+				clock_.Restart();
+				frames_ = 0;
+			}
 			frames_++;
 			long due = (long)(frames_ * Engine.FrameTime * 1000.0);
 			long now = clock_.ElapsedMilliseconds;

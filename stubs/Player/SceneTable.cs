@@ -117,7 +117,7 @@ namespace StandInPlayer
 			new[] { "HypnotistChoiceListItem", "Image" },
 		};
 
-		// Registers the scenes in build order (Loading is index 0) and the components that go with others.
+		// Registers the scenes and the components that go with others.
 		public static void Register()
 		{
 			Engine.RegisterScene("Loading", Loading);

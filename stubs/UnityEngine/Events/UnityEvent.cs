@@ -17,8 +17,6 @@ namespace UnityEngine.Events
 
 		public void RemoveAllListeners() => listeners_.Clear();
 
-		public int GetPersistentEventCount() => 0;
-
 		private protected void Add(Delegate call)
 		{
 			if (call != null)

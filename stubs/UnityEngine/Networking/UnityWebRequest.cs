@@ -24,8 +24,6 @@ namespace UnityEngine.Networking
 		public const string kHttpVerbPOST = "POST";
 
 		private static readonly HttpClient client_ = new HttpClient();
-		private readonly Dictionary<string, string> requestHeaders_ = new Dictionary<string, string>();
-		private Dictionary<string, string> responseHeaders_ = new Dictionary<string, string>();
 		private volatile bool finished_;
 		private int startFrame_;
 
@@ -60,9 +58,6 @@ namespace UnityEngine.Networking
 		public bool isNetworkError => result == Result.ConnectionError;
 		public bool isHttpError => result == Result.ProtocolError;
 		public bool isDone => finished_ && Time.frameCount > startFrame_;
-		public float downloadProgress => isDone ? 1f : 0f;
-		public float uploadProgress => isDone ? 1f : 0f;
-		public ulong downloadedBytes => (ulong)(downloadHandler?.data?.Length ?? 0);
 
 		public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
 
@@ -77,12 +72,6 @@ namespace UnityEngine.Networking
 			UploadHandlerRaw upload = new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")) { contentType = "application/x-www-form-urlencoded" };
 			return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), upload);
 		}
-
-		public void SetRequestHeader(string name, string value) => requestHeaders_[name] = value;
-
-		public string GetResponseHeader(string name) => responseHeaders_.TryGetValue(name, out string v) ? v : null;
-
-		public Dictionary<string, string> GetResponseHeaders() => responseHeaders_;
 
 		// Reads a file at once and runs a web request on a worker; a coroutine that yields the operation
 		// resumes once it is done, at the earliest in the next frame.
@@ -159,23 +148,10 @@ namespace UnityEngine.Networking
 						message.Content.Headers.TryAddWithoutValidation("Content-Type", uploadHandler.contentType);
 					}
 				}
-				foreach (KeyValuePair<string, string> header in requestHeaders_)
-				{
-					if (!message.Headers.TryAddWithoutValidation(header.Key, header.Value))
-					{
-						message.Content?.Headers.TryAddWithoutValidation(header.Key, header.Value);
-					}
-				}
 				using (CancellationTokenSource cts = timeout > 0 ? new CancellationTokenSource(TimeSpan.FromSeconds(timeout)) : new CancellationTokenSource())
 				using (HttpResponseMessage response = client_.Send(message, cts.Token))
 				{
 					responseCode = (long)response.StatusCode;
-					Dictionary<string, string> headers = new Dictionary<string, string>();
-					foreach (KeyValuePair<string, IEnumerable<string>> h in response.Headers)
-					{
-						headers[h.Key] = string.Join(", ", h.Value);
-					}
-					responseHeaders_ = headers;
 					using (MemoryStream body = new MemoryStream())
 					{
 						response.Content.ReadAsStream(cts.Token).CopyTo(body);
@@ -241,8 +217,6 @@ namespace UnityEngine.Networking
 
 		public Texture2D texture => texture_;
 
-		public static Texture2D GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerTexture)?.texture;
-
 		protected override void ReceiveContent(byte[] bytes)
 		{
 			int width = 1, height = 1;
@@ -266,8 +240,6 @@ namespace UnityEngine.Networking
 		public DownloadHandlerAudioClip(Uri uri, AudioType audioType) { }
 
 		public AudioClip audioClip => clip_;
-
-		public static AudioClip GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerAudioClip)?.audioClip;
 
 		protected override void ReceiveContent(byte[] bytes)
 		{

@@ -18,45 +18,24 @@ namespace UnityEngine
 		WebGLPlayer = 17
 	}
 
-	public enum NetworkReachability
-	{
-		NotReachable = 0,
-		ReachableViaCarrierDataNetwork = 1,
-		ReachableViaLocalAreaNetwork = 2
-	}
-
-	public enum SystemLanguage
-	{
-		English = 10,
-		Unknown = 43
-	}
-
 	public static class Application
 	{
 		public delegate void LowMemoryCallback();
-		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
 		private static string dataPath_;
 		private static string persistentDataPath_;
 
 		public static event LowMemoryCallback lowMemory;
-		public static event LogCallback logMessageReceived;
 
 		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
 		public static bool isPlaying => true;
-		public static bool isEditor => false;
 		public static bool isMobilePlatform => false;
-		public static bool isConsolePlatform => false;
-		public static bool isFocused => true;
 		public static string version { get; set; } = "1.0";
-		public static string unityVersion => "stand-in";
 		public static string productName { get; set; } = "Client";
 		public static string companyName { get; set; } = "";
 		public static string identifier { get; set; } = "client";
 		public static int targetFrameRate { get; set; } = 30;
 		public static bool runInBackground { get; set; } = true;
-		public static SystemLanguage systemLanguage => SystemLanguage.English;
-		public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 
 		// <repo>/Assets, found by walking up from the current directory, then from the program's folder.
 		public static string dataPath
@@ -93,22 +72,16 @@ namespace UnityEngine
 			}
 		}
 
-		public static string temporaryCachePath => Path.Combine(persistentDataPath, "Cache");
-
 		public static void Quit()
 		{
 			Debug.Log("Application.Quit");
 			Engine.RequestQuit();
 		}
 
-		public static void Quit(int exitCode) => Quit();
-
 		public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
 
 		// Lets the host or a test send the low-memory warning.
 		public static void RaiseLowMemory() => lowMemory?.Invoke();
-
-		internal static void RaiseLogMessage(string text, LogType type) => logMessageReceived?.Invoke(text, "", type);
 
 		private static string FindAssets(string start)
 		{
@@ -133,13 +106,6 @@ namespace UnityEngine
 		AutoRotation = 5
 	}
 
-	public struct Resolution
-	{
-		public int width;
-		public int height;
-		public int refreshRate;
-	}
-
 	public static class Screen
 	{
 		public static int width { get; set; } = 1920;
@@ -148,8 +114,6 @@ namespace UnityEngine
 		public static bool fullScreen { get; set; }
 		public static Rect safeArea => new Rect(0f, 0f, width, height);
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static int sleepTimeout { get; set; }
-		public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
 
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{
@@ -179,12 +143,8 @@ namespace UnityEngine
 	{
 		public static string deviceModel => "PC";
 		public static DeviceType deviceType => DeviceType.Desktop;
-		public static string deviceName => Environment.MachineName;
-		public static string deviceUniqueIdentifier => "stand-in-device";
 		public static string operatingSystem => Environment.OSVersion.ToString();
 		public static OperatingSystemFamily operatingSystemFamily => OperatingSystemFamily.Linux;
-		public static int systemMemorySize => 24576;
-		public static int processorCount => Environment.ProcessorCount;
 	}
 
 	public enum KeyCode
@@ -209,20 +169,11 @@ namespace UnityEngine
 	public static class Input
 	{
 		public static bool GetKeyDown(KeyCode key) => false;
-		public static bool GetKeyUp(KeyCode key) => false;
-		public static bool GetKey(KeyCode key) => false;
-		public static bool GetMouseButtonDown(int button) => false;
-		public static bool GetMouseButtonUp(int button) => false;
-		public static bool GetMouseButton(int button) => false;
-		public static Vector3 mousePosition => Vector3.zero;
-		public static int touchCount => 0;
-		public static bool anyKeyDown => false;
 	}
 
 	public class TouchScreenKeyboard
 	{
 		public static bool isSupported => false;
-		public static bool hideInput { get; set; }
 	}
 
 	public class GUIUtility
@@ -237,16 +188,6 @@ namespace UnityEngine
 		public static void InitState(int seed) => random_ = new System.Random(seed);
 		public static int Range(int minInclusive, int maxExclusive) => maxExclusive <= minInclusive ? minInclusive : random_.Next(minInclusive, maxExclusive);
 		public static float Range(float minInclusive, float maxInclusive) => minInclusive + (float)random_.NextDouble() * (maxInclusive - minInclusive);
-		public static float value => (float)random_.NextDouble();
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				float angle = Range(0f, 2f * Mathf.PI);
-				float radius = Mathf.Sqrt(value);
-				return new Vector2(Mathf.Cos(angle) * radius, Mathf.Sin(angle) * radius);
-			}
-		}
 	}
 
 	// Java classes exist only on Android; here they hold nothing and answer defaults.
@@ -256,10 +197,7 @@ namespace UnityEngine
 		public void Call(string methodName, params object[] args) { }
 		public T Call<T>(string methodName, params object[] args) => default;
 		public T Get<T>(string fieldName) => default;
-		public void Set<T>(string fieldName, T value) { }
 		public T GetStatic<T>(string fieldName) => default;
-		public void CallStatic(string methodName, params object[] args) { }
-		public T CallStatic<T>(string methodName, params object[] args) => default;
 		public void Dispose() { }
 	}
 

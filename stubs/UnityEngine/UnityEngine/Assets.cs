@@ -32,7 +32,6 @@ namespace UnityEngine
 		internal TextAsset(byte[] bytes) { bytes_ = bytes; }
 
 		public string text => Encoding.UTF8.GetString(bytes_);
-		public byte[] bytes => bytes_;
 		public override string ToString() => text;
 	}
 
@@ -41,14 +40,6 @@ namespace UnityEngine
 		Point = 0,
 		Bilinear = 1,
 		Trilinear = 2
-	}
-
-	public enum TextureWrapMode
-	{
-		Repeat = 0,
-		Clamp = 1,
-		Mirror = 2,
-		MirrorOnce = 3
 	}
 
 	public enum TextureFormat
@@ -77,7 +68,6 @@ namespace UnityEngine
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; }
 	}
 
 	public class Texture2D : Texture
@@ -96,13 +86,9 @@ namespace UnityEngine
 		public TextureFormat format { get; private set; }
 
 		public void LoadRawTextureData(byte[] data) { data_ = data ?? new byte[0]; }
-		public byte[] GetRawTextureData() => data_;
 		public bool LoadImage(byte[] data) { data_ = data ?? new byte[0]; return true; }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
-		public void SetPixel(int x, int y, Color color) { }
-		public Color GetPixel(int x, int y) => Color.clear;
-		public byte[] EncodeToPNG() => data_;
 	}
 
 	public enum SpriteMeshType
@@ -115,7 +101,6 @@ namespace UnityEngine
 	{
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
-		public Rect textureRect => rect;
 		public Vector2 pivot { get; private set; }
 		public float pixelsPerUnit { get; private set; } = 100f;
 		public Vector4 border { get; private set; }
@@ -133,8 +118,6 @@ namespace UnityEngine
 
 	public class Shader : Object
 	{
-		public static Shader Find(string name) => new Shader { name = name };
-		public static int PropertyToID(string name) => name.GetHashCode();
 	}
 
 	public class Material : Object
@@ -156,8 +139,6 @@ namespace UnityEngine
 		}
 
 		public Shader shader { get; set; }
-		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 
 		public void SetColor(string name, Color value) => values_[name] = value;
 		public Color GetColor(string name) => values_.TryGetValue(name, out object v) && v is Color c ? c : Color.white;
@@ -168,11 +149,6 @@ namespace UnityEngine
 		public void SetFloatArray(string name, float[] values) => values_[name] = values;
 		public void SetFloatArray(string name, List<float> values) => values_[name] = values.ToArray();
 		public float[] GetFloatArray(string name) => values_.TryGetValue(name, out object v) ? v as float[] : null;
-		public void SetTexture(string name, Texture value) => values_[name] = value;
-		public Texture GetTexture(string name) => values_.TryGetValue(name, out object v) ? v as Texture : null;
-		public void SetVector(string name, Vector4 value) => values_[name] = value;
-		public Vector4 GetVector(string name) => values_.TryGetValue(name, out object v) && v is Vector4 f ? f : Vector4.zero;
-		public bool HasProperty(string name) => values_.ContainsKey(name);
 		public void EnableKeyword(string keyword) => keywords_.Add(keyword);
 		public void DisableKeyword(string keyword) => keywords_.Remove(keyword);
 		public bool IsKeywordEnabled(string keyword) => keywords_.Contains(keyword);
@@ -182,8 +158,6 @@ namespace UnityEngine
 	{
 		public Font() { }
 		public Font(string name) { this.name = name; }
-		public Material material { get; set; }
-		public int fontSize { get; set; }
 	}
 
 	public class Mesh : Object
@@ -191,13 +165,11 @@ namespace UnityEngine
 		public Vector3[] vertices { get; set; } = new Vector3[0];
 		public Color32[] colors32 { get; set; } = new Color32[0];
 		public Bounds bounds { get; set; }
-		public void RecalculateBounds() { }
 	}
 
 	public class AudioClip : Object
 	{
 		public float length { get; set; }
-		public int samples { get; set; }
 		public int channels { get; set; } = 1;
 		public int frequency { get; set; } = 44100;
 	}
@@ -241,24 +213,14 @@ namespace UnityEngine
 			playStart_ = Time.time;
 		}
 
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 		public void Stop() => playing_ = false;
-		public void Pause() => playing_ = false;
-		public void UnPause() => playing_ = clip != null;
 	}
-
-	public class RuntimeAnimatorController : Object { }
 
 	public struct AnimatorStateInfo
 	{
 		internal int hash_;
 
 		public float length => 0f;
-		public float normalizedTime => 1f;
-		public int shortNameHash => hash_;
-		public int fullPathHash => hash_;
-		public bool IsName(string name) => Animator.StringToHash(name) == hash_;
 	}
 
 	// Keeps the parameters set and the state last played; states have no length.
@@ -268,7 +230,6 @@ namespace UnityEngine
 		private readonly HashSet<string> triggers_ = new HashSet<string>();
 		private int stateHash_;
 
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public float speed { get; set; } = 1f;
 
 		public static int StringToHash(string name)
@@ -291,14 +252,9 @@ namespace UnityEngine
 		public void Play(int stateNameHash, int layer) => Play(stateNameHash);
 		public void Play(int stateNameHash, int layer, float normalizedTime) => Play(stateNameHash);
 		public void SetTrigger(string name) => triggers_.Add(name);
-		public void ResetTrigger(string name) => triggers_.Remove(name);
 		public void SetBool(string name, bool value) => parameters_[name] = value;
-		public bool GetBool(string name) => parameters_.TryGetValue(name, out object v) && v is bool b && b;
-		public void SetInteger(string name, int value) => parameters_[name] = value;
-		public int GetInteger(string name) => parameters_.TryGetValue(name, out object v) && v is int i ? i : 0;
 		public void SetFloat(string name, float value) => parameters_[name] = value;
 		public float GetFloat(string name) => parameters_.TryGetValue(name, out object v) && v is float f ? f : 0f;
-		public bool IsTriggerSet(string name) => triggers_.Contains(name);
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { hash_ = stateHash_ };
 	}
 
@@ -307,37 +263,14 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 		public string sortingLayerName { get; set; } = "Default";
 		public int sortingOrder { get; set; }
-		public int sortingLayerID { get; set; }
-		public Material material { get; set; }
-		public Material sharedMaterial { get => material; set => material = value; }
 		public Bounds bounds { get; set; }
-		public bool isVisible => enabled && gameObject.activeInHierarchy;
 	}
 
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 		public Vector2 size { get; set; }
-	}
-
-	public class MeshRenderer : Renderer { }
-
-	public class MeshFilter : Component
-	{
-		public Mesh mesh { get; set; }
-		public Mesh sharedMesh { get => mesh; set => mesh = value; }
-	}
-
-	public enum CameraClearFlags
-	{
-		Skybox = 1,
-		Color = 2,
-		SolidColor = 2,
-		Depth = 3,
-		Nothing = 4
 	}
 
 	public class Camera : Behaviour
@@ -361,56 +294,16 @@ namespace UnityEngine
 		public float orthographicSize { get; set; } = 5f;
 		public bool orthographic { get; set; } = true;
 		public float fieldOfView { get; set; } = 60f;
-		public float aspect => pixelHeight != 0 ? (float)pixelWidth / pixelHeight : 1f;
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-		public int pixelWidth => (int)(Screen.width * rect.width);
-		public int pixelHeight => (int)(Screen.height * rect.height);
-		public Color backgroundColor { get; set; }
-		public CameraClearFlags clearFlags { get; set; }
-		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
-
-		public Vector3 WorldToScreenPoint(Vector3 position) => position;
-		public Vector3 ScreenToWorldPoint(Vector3 position) => position;
-		public Vector3 WorldToViewportPoint(Vector3 position) => new Vector3(position.x / Math.Max(1, pixelWidth), position.y / Math.Max(1, pixelHeight), position.z);
-	}
-
-	public enum RenderMode
-	{
-		ScreenSpaceOverlay = 0,
-		ScreenSpaceCamera = 1,
-		WorldSpace = 2
 	}
 
 	public class Canvas : Behaviour
 	{
-		public RenderMode renderMode { get; set; }
-		public Camera worldCamera { get; set; }
 		public float scaleFactor { get; set; } = 1f;
-		public bool overrideSorting { get; set; }
 		public int sortingOrder { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
 		public float planeDistance { get; set; } = 100f;
-		public bool pixelPerfect { get; set; }
-		public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
-		public Canvas rootCanvas
-		{
-			get
-			{
-				Canvas top = this;
-				for (Transform t = transform.parent; t != null; t = t.parent)
-				{
-					Canvas c = t.GetComponent<Canvas>();
-					if (c != null)
-					{
-						top = c;
-					}
-				}
-				return top;
-			}
-		}
-
-		public static void ForceUpdateCanvases() { }
 	}
 
 	public class CanvasGroup : Behaviour
@@ -426,9 +319,7 @@ namespace UnityEngine
 		private float alpha_ = 1f;
 		private Color color_ = Color.white;
 
-		public bool cull { get; set; }
 		public void SetAlpha(float alpha) => alpha_ = alpha;
-		public float GetAlpha() => alpha_;
 		public void SetColor(Color color) => color_ = color;
 		public Color GetColor() => color_;
 		public void Clear() { }
@@ -492,8 +383,6 @@ namespace UnityEngine
 			return index;
 		}
 
-		public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
 		public float Evaluate(float time)
 		{
 			if (keys_.Count == 0)
@@ -543,8 +432,6 @@ namespace UnityEngine
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) => new Matrix4x4 { translation_ = pos, rotation_ = q, scale_ = s };
 
 		public Vector3 MultiplyPoint3x4(Vector3 point) => translation_ + rotation_ * Vector3.Scale(scale_, point);
-		public Vector3 MultiplyPoint(Vector3 point) => MultiplyPoint3x4(point);
-		public Vector3 MultiplyVector(Vector3 vector) => rotation_ * Vector3.Scale(scale_, vector);
 	}
 
 	public enum DrivenTransformProperties

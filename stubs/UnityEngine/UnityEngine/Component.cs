@@ -30,7 +30,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => gameObject_.GetComponent<T>();
 		public Component GetComponent(Type type) => gameObject_.GetComponent(type);
-		public bool TryGetComponent<T>(out T component) => gameObject_.TryGetComponent(out component);
 		public T[] GetComponents<T>() => gameObject_.GetComponents<T>();
 		public void GetComponents<T>(List<T> results) => gameObject_.GetComponents(results);
 		public Component[] GetComponents(Type type) => gameObject_.GetComponents(type);
@@ -46,8 +45,6 @@ namespace UnityEngine
 		public T GetComponentInParent<T>() => gameObject_.GetComponentInParent<T>();
 		public T GetComponentInParent<T>(bool includeInactive) => gameObject_.GetComponentInParent<T>(includeInactive);
 		public Component GetComponentInParent(Type type) => gameObject_.GetComponentInParent(type);
-		public T[] GetComponentsInParent<T>() => gameObject_.GetComponentsInParent<T>();
-		public T[] GetComponentsInParent<T>(bool includeInactive) => gameObject_.GetComponentsInParent<T>(includeInactive);
 	}
 
 	public class Behaviour : Component
@@ -105,7 +102,5 @@ namespace UnityEngine
 		public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
 		public bool IsInvoking() => Engine.IsInvoking(this, null);
 		public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
-
-		public static void print(object message) => Debug.Log(message);
 	}
 }

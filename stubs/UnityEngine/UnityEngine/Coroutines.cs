@@ -9,17 +9,12 @@ namespace UnityEngine
 	// tests that step frames see the same waits as the Player paced by the wall clock.
 	public static class Time
 	{
-		internal static float levelLoadTime_;
-
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup => unscaledTime;
-		public static float timeSinceLevelLoad => time - levelLoadTime_;
-		public static float smoothDeltaTime => deltaTime;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float fixedTime => time;
 		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 		public static int frameCount { get; private set; }
 		public static float timeScale { get; set; } = 1f;
@@ -41,7 +36,6 @@ namespace UnityEngine
 			unscaledDeltaTime = 0f;
 			frameCount = 0;
 			timeScale = 1f;
-			levelLoadTime_ = 0f;
 		}
 	}
 
@@ -83,8 +77,6 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -141,9 +133,7 @@ namespace UnityEngine
 		private Action<AsyncOperation> completed_;
 
 		public virtual bool isDone => isDone_;
-		public float progress => isDone ? 1f : 0f;
 		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 
 		public event Action<AsyncOperation> completed
 		{

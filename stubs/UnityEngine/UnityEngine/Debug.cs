@@ -14,8 +14,6 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild => true;
-
 		public static void Log(object message) => Write(LogType.Log, message);
 		public static void Log(object message, Object context) => Write(LogType.Log, message);
 		public static void LogFormat(string format, params object[] args) => Write(LogType.Log, Format(format, args));
@@ -30,11 +28,6 @@ namespace UnityEngine
 		public static void LogErrorFormat(Object context, string format, params object[] args) => Write(LogType.Error, Format(format, args));
 		public static void LogException(Exception exception) => Write(LogType.Exception, exception == null ? "null" : exception.GetType().FullName + ": " + exception.Message + " " + FirstFrame(exception));
 		public static void LogException(Exception exception, Object context) => LogException(exception);
-		public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
-		public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 
 		private static string Format(string format, object[] args)
 		{
@@ -75,7 +68,6 @@ namespace UnityEngine
 			string text = (message == null ? "Null" : message.ToString()).Replace("\r", "").Replace("\n", " | ");
 			string prefix = type == LogType.Log ? "" : type == LogType.Warning ? "Warning: " : type == LogType.Exception ? "Exception: " : "Error: ";
 			Console.Out.WriteLine(prefix + text);
-			Application.RaiseLogMessage(text, type);
 		}
 	}
 }

@@ -21,7 +21,6 @@ namespace UnityEngine.Internal
 		private static readonly List<InvokeEntry> invokes_ = new List<InvokeEntry>();
 		private static readonly List<KeyValuePair<Object, float>> destroys_ = new List<KeyValuePair<Object, float>>();
 		private static readonly Dictionary<string, List<string>> sceneTable_ = new Dictionary<string, List<string>>();
-		private static readonly List<string> sceneOrder_ = new List<string>();
 		private static readonly List<KeyValuePair<string, string>> companions_ = new List<KeyValuePair<string, string>>();
 		private static readonly Dictionary<string, Type> typeCache_ = new Dictionary<string, Type>();
 		private static readonly Dictionary<(Type, string, int), MethodInfo> methodCache_ = new Dictionary<(Type, string, int), MethodInfo>();
@@ -31,21 +30,13 @@ namespace UnityEngine.Internal
 
 		public static bool QuitRequested { get; private set; }
 		public static string ActiveScene { get; private set; } = "";
-		public static int ActiveSceneIndex { get; private set; } = -1;
-
-		// Called after a scene has been built and its objects woken.
-		public static event Action<string> SceneLoaded;
 
 		// ---- Scene table ----
 
-		// Registers a scene: the type names (full or plain) of its root components, in order.
-		public static void RegisterScene(string sceneName, params string[] componentTypeNames)
+		// Registers a scene: its root entries, in order (see LoadSceneNow).
+		public static void RegisterScene(string sceneName, params string[] entries)
 		{
-			if (!sceneTable_.ContainsKey(sceneName))
-			{
-				sceneOrder_.Add(sceneName);
-			}
-			sceneTable_[sceneName] = new List<string>(componentTypeNames);
+			sceneTable_[sceneName] = new List<string>(entries);
 		}
 
 		// Registers a component that the scene's objects carry beside every component of the given type (or of a
@@ -98,8 +89,6 @@ namespace UnityEngine.Internal
 			}
 		}
 
-		public static IReadOnlyList<string> SceneNames => sceneOrder_;
-
 		internal static void LoadScene(string sceneName)
 		{
 			if (inFrame_)
@@ -110,16 +99,6 @@ namespace UnityEngine.Internal
 			{
 				LoadSceneNow(sceneName);
 			}
-		}
-
-		internal static void LoadScene(int buildIndex)
-		{
-			if (buildIndex < 0 || buildIndex >= sceneOrder_.Count)
-			{
-				Debug.LogError("Scene with build index " + buildIndex + " couldn't be loaded: it is not in the scene table");
-				return;
-			}
-			LoadScene(sceneOrder_[buildIndex]);
 		}
 
 		// Destroys every object not kept by DontDestroyOnLoad, then creates the scene's root components (each on
@@ -148,8 +127,6 @@ namespace UnityEngine.Internal
 				}
 			}
 			ActiveScene = sceneName;
-			ActiveSceneIndex = sceneOrder_.IndexOf(sceneName);
-			Time.levelLoadTime_ = Time.time;
 
 			List<Component> created = new List<Component>();
 			List<GameObject> objects = new List<GameObject>();
@@ -201,7 +178,6 @@ namespace UnityEngine.Internal
 				go.SetActive(true);
 			}
 			Debug.Log("Loaded scene " + sceneName);
-			SceneLoaded?.Invoke(sceneName);
 		}
 
 		// Finds a type by full or plain name in the loaded assemblies.
@@ -327,7 +303,6 @@ namespace UnityEngine.Internal
 			inFrame_ = false;
 			QuitRequested = false;
 			ActiveScene = "";
-			ActiveSceneIndex = -1;
 			Time.Reset();
 		}
 

@@ -39,8 +39,6 @@ namespace UnityEngine
 		public GameObject gameObject => this;
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
-		public bool isStatic { get; set; }
-		public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
 
 		public bool activeSelf => activeSelf_;
 
@@ -133,7 +131,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
 		public T[] GetComponentsInParent<T>(bool includeInactive)
 		{
 			List<T> found = new List<T>();
@@ -162,8 +159,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
 
 		public static GameObject FindGameObjectWithTag(string tag)
 		{

@@ -18,10 +18,6 @@ namespace UnityEngine
 			set => name_ = value ?? "";
 		}
 
-		public HideFlags hideFlags { get; set; }
-
-		public int GetInstanceID() => instanceId_;
-
 		public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
 		public override int GetHashCode() => instanceId_;
 		public override string ToString() => name + " (" + GetType().FullName + ")";
@@ -45,8 +41,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) => Engine.Destroy(obj, 0f);
 		public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
-		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Engine.DestroyNow(obj);
 		public static void DontDestroyOnLoad(Object target) => Engine.KeepOnLoad(target);
 
 		public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null, false);
@@ -64,9 +58,6 @@ namespace UnityEngine
 			}
 			return clone;
 		}
-		public static Object Instantiate(Object original) => Engine.Instantiate(original, null, false);
-		public static Object Instantiate(Object original, Transform parent) => Engine.Instantiate(original, parent, false);
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Engine.Instantiate(original, parent, instantiateInWorldSpace);
 
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 		public static T[] FindObjectsOfType<T>() where T : Object
@@ -107,19 +98,5 @@ namespace UnityEngine
 			}
 			return (Object[])result;
 		}
-	}
-
-	[Flags]
-	public enum HideFlags
-	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSaveInEditor = 4,
-		NotEditable = 8,
-		DontSaveInBuild = 16,
-		DontUnloadUnusedAsset = 32,
-		DontSave = 52,
-		HideAndDontSave = 61
 	}
 }

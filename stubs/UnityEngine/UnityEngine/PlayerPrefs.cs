@@ -40,7 +40,6 @@ namespace UnityEngine
 		}
 
 		public static void DeleteKey(string key) => Change(s => Remove(s, key));
-		public static void DeleteAll() => Change(s => { s.Ints.Clear(); s.Floats.Clear(); s.Strings.Clear(); });
 
 		public static void Save()
 		{

@@ -23,19 +23,14 @@ namespace UnityEngine
 		public float height { get => height_; set => height_ = value; }
 		public Vector2 position { get => new Vector2(x_, y_); set { x_ = value.x; y_ = value.y; } }
 		public Vector2 size { get => new Vector2(width_, height_); set { width_ = value.x; height_ = value.y; } }
-		public Vector2 center { get => new Vector2(x_ + width_ / 2f, y_ + height_ / 2f); set { x_ = value.x - width_ / 2f; y_ = value.y - height_ / 2f; } }
 		public Vector2 min { get => new Vector2(xMin, yMin); set { xMin = value.x; yMin = value.y; } }
-		public Vector2 max { get => new Vector2(xMax, yMax); set { xMax = value.x; yMax = value.y; } }
 		public float xMin { get => x_; set { float oldMax = xMax; x_ = value; width_ = oldMax - x_; } }
 		public float yMin { get => y_; set { float oldMax = yMax; y_ = value; height_ = oldMax - y_; } }
 		public float xMax { get => x_ + width_; set => width_ = value - x_; }
 		public float yMax { get => y_ + height_; set => height_ = value - y_; }
 
-		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) => new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
-
 		public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
 		public bool Contains(Vector3 point) => Contains((Vector2)point);
-		public bool Overlaps(Rect other) => other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
 
 		public static bool operator ==(Rect a, Rect b) => a.Equals(b);
 		public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
@@ -69,7 +64,6 @@ namespace UnityEngine
 
 		public Vector3 size { get => extents * 2f; set => extents = value * 0.5f; }
 		public Vector3 min => center - extents;
-		public Vector3 max => center + extents;
 	}
 
 	[Serializable]

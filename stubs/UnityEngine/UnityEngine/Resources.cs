@@ -11,8 +11,6 @@ namespace UnityEngine
 
 		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
-		public static Object Load(string path) => Load(path, typeof(Object));
-
 		// A ScriptableObject type reads <path>.json; a TextAsset reads <path>.<any extension>; null where there is no file.
 		public static Object Load(string path, Type systemTypeInstance)
 		{
@@ -73,8 +71,6 @@ namespace UnityEngine
 				.Where(o => o != null)
 				.ToArray();
 		}
-
-		public static void UnloadAsset(Object assetToUnload) { }
 
 		public static AsyncOperation UnloadUnusedAssets()
 		{

@@ -34,12 +34,6 @@ namespace UnityEngine
 			set { localScale_ = value; hasChanged = true; }
 		}
 
-		public Vector3 localEulerAngles
-		{
-			get => localRotation_.eulerAngles;
-			set => localRotation = Quaternion.Euler(value);
-		}
-
 		public Vector3 position
 		{
 			get => parent_ == null ? localPosition : parent_.TransformPoint(localPosition);
@@ -52,17 +46,9 @@ namespace UnityEngine
 			set => localRotation = parent_ == null ? value : Quaternion.Inverse(parent_.rotation) * value;
 		}
 
-		public Vector3 eulerAngles
-		{
-			get => rotation.eulerAngles;
-			set => rotation = Quaternion.Euler(value);
-		}
-
 		public Vector3 lossyScale => parent_ == null ? localScale_ : Vector3.Scale(parent_.lossyScale, localScale_);
 
-		public Vector3 right => rotation * Vector3.right;
 		public Vector3 up => rotation * Vector3.up;
-		public Vector3 forward => rotation * Vector3.forward;
 
 		public Vector3 TransformPoint(Vector3 point) => position + rotation * Vector3.Scale(lossyScale, point);
 		public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
@@ -73,9 +59,6 @@ namespace UnityEngine
 			Vector3 s = lossyScale;
 			return new Vector3(s.x != 0f ? local.x / s.x : 0f, s.y != 0f ? local.y / s.y : 0f, s.z != 0f ? local.z / s.z : 0f);
 		}
-
-		public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-		public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
 
 		public void Translate(Vector3 translation) => position += translation;
 		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
@@ -305,8 +288,6 @@ namespace UnityEngine
 			fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
 			fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
 		}
-
-		public void ForceUpdateRectTransforms() { }
 
 		private Vector2 ParentSize()
 		{

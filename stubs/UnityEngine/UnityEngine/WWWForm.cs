@@ -12,8 +12,6 @@ namespace UnityEngine
 		public void AddField(string fieldName, string value) => fields_.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
 		public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
 
-		public Dictionary<string, string> headers => new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
-
 		public byte[] data
 		{
 			get

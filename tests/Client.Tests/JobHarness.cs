@@ -1,0 +1,76 @@
+// Runs the game from its start in the Player, against the stand-in server in this process, for the job tests.
+using System;
+using System.IO;
+using System.Reflection;
+using StandInPlayer;
+using StandInServer;
+using UnityEngine.Internal;
+using Xunit;
+
+public sealed class JobHarness : IDisposable
+{
+	public readonly GameServer Server;
+	public readonly PlayerHost Player;
+	public readonly StringWriter Output = new StringWriter();
+
+	// Starts the server on a free port with these accounts ("name:password"), then the game up to its Login scene,
+	// pointed at that port as a profile naming it would.
+	public JobHarness(params string[] accounts)
+	{
+		Server = new GameServer { TimeScale = 20, Logger = null };
+		foreach (string account in accounts)
+		{
+			string[] parts = account.Split(':');
+			Server.AddAccount(parts[0], parts[1]);
+		}
+		Server.Start(0);
+		Player = new PlayerHost(Output) { Paced = false };
+		Player.Start("Loading", Path.Combine(Path.GetTempPath(), "client-tests", Guid.NewGuid().ToString("N")));
+		Assert.True(Player.WaitUntil(() => Engine.ActiveScene == "Login", 30f), "the game did not reach Login");
+		typeof(INetworkService).GetField("port_", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(GlobalServiceLocator.NetworkService, Server.Port);
+	}
+
+	// Runs frames (a few ms of wall clock each, so the server's replies arrive) until the scene is loaded.
+	public bool WaitForScene(string scene, float seconds = 30f)
+	{
+		return WaitUntil(() => Engine.ActiveScene == scene, seconds);
+	}
+
+	public bool WaitUntil(Func<bool> condition, float seconds = 30f)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+		while (!condition())
+		{
+			if (DateTime.UtcNow > end)
+				return false;
+			Player.Step();
+			System.Threading.Thread.Sleep(2);
+		}
+		return true;
+	}
+
+	// Types a command as the Player reads it from standard input (`call Type.Member args`, `show`...).
+	public string Run(string command)
+	{
+		Output.GetStringBuilder().Clear();
+		Player.Execute(command);
+		return Output.ToString();
+	}
+
+	// Logs in through the Login scene's fields and button, as a person would, and waits for Home.
+	public void LogIn(string name, string password)
+	{
+		// The fields show what was typed; the scene binds their values to the controller's properties.
+		Run("call LoginSceneController/UsernameField.text " + name);
+		Run("call LoginSceneController/PasswordField.text " + password);
+		Run("call LoginSceneController.Username " + name);
+		Run("call LoginSceneController.Password " + password);
+		Run("call LoginSceneController.HandleClickLogin");
+		Assert.True(WaitForScene("Home"), "login did not reach Home: " + Output);
+	}
+
+	public void Dispose()
+	{
+		Server.Stop();
+	}
+}
