@@ -1,5 +1,6 @@
 /*
- * An invitation to join a party: the party's id and its host's name.
+ * An invitation to join a party: the party's id and its host's name. Two invites to the same party
+ * from the same host are equal, so the service's copy of an accepted invite removes it from the list.
  */
 public class PartyInvite
 {
@@ -19,5 +20,16 @@ public class PartyInvite
 	{
 		PartyId = partyId;
 		HostUsername = hostUsername;
+	}
+
+	public override bool Equals(object obj)
+	{
+		PartyInvite other = obj as PartyInvite;
+		return other != null && other.PartyId == PartyId && other.HostUsername == HostUsername;
+	}
+
+	public override int GetHashCode()
+	{
+		return PartyId;
 	}
 }

@@ -113,7 +113,15 @@ namespace StandInServer
 		public void Tick(DateTime now)
 		{
 			if (now >= deadline_ && phase_ != Phase.EndScreen) Advance();
+			else if (now >= deadline_ && !shareSent_)
+			{
+				// On the end screen the winners are offered to share the win (the client's end scene listens by then).
+				shareSent_ = true;
+				foreach (Player w in players_.Where(p => winner_ != 0 && p.Team == winner_)) Send(w, new Out(SM.FacebookShareWin).B(winner_));
+			}
 		}
+
+		bool shareSent_;
 
 		// ---- Phases ----
 
@@ -209,6 +217,7 @@ namespace StandInServer
 				break;
 			case Phase.EndScreen:
 				SendAfterGame(winners: players_.Where(p => winner_ != 0 && p.Team == winner_).ToList());
+				Wait(2);
 				break;
 			}
 		}

@@ -356,6 +356,8 @@ namespace StandInServer
 		void HandleAccountSetting(Session session, byte[] p)
 		{
 			int type = In.B1(p, 0), value = In.B1(p, 1);
+			// The client sends "hide customizations" and "hide pets" inverted, as SettingsMessage sends them back.
+			if (type == 3 || type == 5) value = value == 0 ? 1 : 0;
 			if (type >= 0 && type < session.Account.Settings.Length && value >= 0) session.Account.Settings[type] = value;
 		}
 

@@ -77,23 +77,29 @@ namespace StandInServer
 			Server.SendPlayerCounts();
 			if (!Mode.IsCustom) FillAndCountDown();
 			else if (Seats.Count >= Mode.MaximumPlayers) FillAndCountDown();
+			else Fill(Mode.MinimumPlayers);
 		}
 
 		/// <summary>Adds computer players up to the mode's minimum (or the custom list's size) and starts the countdown.</summary>
 		public void FillAndCountDown()
 		{
-			int wanted = Math.Min(Mode.MaximumPlayers, Math.Max(Mode.MinimumPlayers, CustomRoles.Count));
+			Fill(Math.Min(Mode.MaximumPlayers, Math.Max(Mode.MinimumPlayers, CustomRoles.Count)));
+			if (StartAt == null)
+			{
+				StartAt = DateTime.UtcNow + Server.Seconds(Server.Rules.Timing(Mode, "lobby_start", 10));
+				Broadcast(new Out(SM.HostClickedStart));
+			}
+		}
+
+		/// <summary>Computer players take seats up to that many (a custom lobby gets its minimum at once, for the host's start).</summary>
+		void Fill(int wanted)
+		{
 			while (Seats.Count < wanted)
 			{
 				Seat bot = new Seat { Position = FreePosition() };
 				bot.Name = "Computer" + (bot.Position + 1);
 				Seats.Add(bot);
 				Broadcast(Joined(bot, false, false));
-			}
-			if (StartAt == null)
-			{
-				StartAt = DateTime.UtcNow + Server.Seconds(Server.Rules.Timing(Mode, "lobby_start", 10));
-				Broadcast(new Out(SM.HostClickedStart));
 			}
 		}
 

@@ -1,41 +1,366 @@
-// Jobs of the lobby and game scenes, played from the game's start against the stand-in server.
+// Jobs of the mode list, the lobby, the game and the end screen, played from the game's start against the stand-in server.
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Internal;
 using Xunit;
-using Xunit.Abstractions;
 
 public class GameJobTests
 {
-	private readonly ITestOutputHelper log_;
-
-	public GameJobTests(ITestOutputHelper log)
+	// Logs in as alice and opens the mode list with the Play button. The Home scene's view table, which the
+	// scene fills in the inspector, is filled here as the scene would: the mode view shows the mode controller.
+	private static void OpenModeList(JobHarness game)
 	{
-		log_ = log;
+		game.Run("call LoginSceneController/UsernameField.text alice");
+		game.Run("call LoginSceneController/PasswordField.text secret");
+		game.LogIn("alice", "secret");
+		// Home is ready once its start has labelled the Play button.
+		Assert.True(game.WaitUntil(() => game.Run("show").Contains("HomeSceneController/PlayButtonLabel: \"Play\""), 10f), game.Output.ToString());
+		HomeSceneController home = UnityEngine.Object.FindObjectOfType<HomeSceneController>();
+		home.ViewStates[HomeSceneController.View.GameModeSelect] = new HomeSceneController.ViewControllerState { Views = new List<GameObject> { home.GameModeController.gameObject } };
+		game.Run("call HomeSceneController.PlayHandler");
+	}
+
+	// Clicks the game type of that name in the mode list (its button), then the first mode it shows.
+	private static void PickMode(JobHarness game, string typeName)
+	{
+		game.WaitUntil(() => false, 0.1f);
+		GameTypeListItem type = UnityEngine.Object.FindObjectsOfType<GameTypeListItem>().First(t => t.Data.Name == typeName);
+		type.button.onClick.Invoke();
+		game.WaitUntil(() => false, 0.1f);
+		game.Run("call GameModeListItem.HandleClick");
+	}
+
+	// Picks the first mode of the type and presses Play, then waits for the scene.
+	private static void Play(JobHarness game, string typeName, string scene)
+	{
+		OpenModeList(game);
+		PickMode(game, typeName);
+		game.Run("call GameModeSelectViewController.HandleClickPlay");
+		Assert.True(game.WaitForScene(scene), "Play did not reach " + scene + ": " + game.Output);
+		if (scene == "Lobby")
+		{
+			// The lobby is ready once its controller's start has shown the mode's name.
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("LobbySceneController/LobbyName: \"" + GlobalServiceLocator.LobbyService.CurrentLobby.GameMode.Label + "\""), 10f), game.Output.ToString());
+		}
+	}
+
+	// A chat box of a scene gets its line template, as the scene's inspector gives it one.
+	private static void GiveChatLines(ChatController chat)
+	{
+		GameObject line = new GameObject("ChatLineTemplate");
+		line.SetActive(false);
+		chat.ListItemRenderers = new BasicChatListItem[] { line.AddComponent<BasicChatListItem>() };
+	}
+
+	// The text of every chat line shown.
+	private static List<string> ChatLines()
+	{
+		return UnityEngine.Object.FindObjectsOfType<BasicChatListItem>().Where(i => i.gameObject.activeInHierarchy).Select(i => i.TextField.text).ToList();
+	}
+
+
+	// The host adds a role from the catalog: opens its category (the category's button), then presses the role.
+	private static void AddRole(JobHarness game, string category, string roleName)
+	{
+		CatalogEntryListItem entry = UnityEngine.Object.FindObjectsOfType<CatalogEntryListItem>().First(e => e.Data.Label == category);
+		if (!entry.Selected)
+		{
+			entry.Button.onClick.Invoke();
+			game.WaitUntil(() => false, 0.1f);
+		}
+		RoleListItem role = UnityEngine.Object.FindObjectsOfType<RoleListItem>().First(r => r.Data.Name == roleName && r.GetComponentInParent<CatalogEntryListItem>() == entry);
+		role.button.onClick.Invoke();
+	}
+
+	// The roles the host's list shows.
+	private static List<string> HostRoles()
+	{
+		return UnityEngine.Object.FindObjectOfType<LobbySceneController>().HostRoleList.GetListData().Select(r => r.Name).ToList();
+	}
+
+	// Hosts a Custom lobby of these seven roles ("Category/Role") and starts it. By default six Sheriffs and one
+	// Consigliere: no one kills by night, so the days come with everyone alive.
+	private static void HostCustomGame(JobHarness game, params string[] roles)
+	{
+		if (roles.Length == 0)
+		{
+			roles = Enumerable.Repeat("Town/Sheriff", 6).Concat(new[] { "Mafia/Consigliere" }).ToArray();
+		}
+		Play(game, "Custom", "Lobby");
+		game.WaitUntil(() => false, 0.1f);
+		foreach (string role in roles)
+		{
+			AddRole(game, role.Split('/')[0], role.Split('/')[1]);
+		}
+		Assert.True(game.WaitUntil(() => GlobalServiceLocator.LobbyService.CurrentLobby.Users.Count == 7, 10f), "users " + GlobalServiceLocator.LobbyService.CurrentLobby.Users.Count);
+		// The start button fades through its canvas group, as the scene gives it one.
+		UnityEngine.Object.FindObjectOfType<LobbySceneController>().StartGameButton.gameObject.AddComponent<CanvasGroup>();
+		game.Run("call LobbySceneController.HandleClickStartGame");
+	}
+
+	// Gives the Game scene what its inspector would: the action panel configuration asset (one default panel
+	// for every role), the role list's row template and the chat lines.
+	private static void FillGameScene()
+	{
+		GameSceneUIController ui = UnityEngine.Object.FindObjectOfType<GameSceneUIController>();
+		GameObject panel = new GameObject("ActionPanelPrefab");
+		panel.SetActive(false);
+		RoleActionPanelConfig config = ScriptableObject.CreateInstance<RoleActionPanelConfig>();
+		config.ActionPanelDefaultPrefab = panel.AddComponent<BasicActionPanelController>();
+		config.ActionPanelPrefabs = new List<RoleActionPanelConfig.ActionPanelItem>();
+		ui.RoleActionPanelConfig = config;
+		GameObject row = new GameObject("RoleListItemPrefab");
+		row.SetActive(false);
+		row.AddComponent<TextMeshProUGUI>();
+		ui.RoleListItemPrefab = row;
+		GiveChatLines(ui.ChatboxController);
+	}
+
+	private static void PlayClassicGame(JobHarness game)
+	{
+		Play(game, "Casual", "Game");
+		FillGameScene();
+	}
+
+	// Hosts the custom game above and waits for its first voting, everyone alive.
+	private static void PlayCustomGameToVoting(JobHarness game)
+	{
+		HostCustomGame(game);
+		Assert.True(game.WaitForScene("Game"), "the custom game did not start");
+		FillGameScene();
+		Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Voting, 60f), "phase " + State.CurrentPhase);
+	}
+
+	// A press on a button of a target row: as the engine's event system does, an exception of the handler is
+	// logged, not thrown at the presser. (The row's refresh after the press fails on the stand-in: its hidden
+	// ability button's label is not found on a hidden object.)
+	private static void Press(Action handler)
+	{
+		try
+		{
+			handler();
+		}
+		catch (Exception e)
+		{
+			Debug.LogException(e);
+		}
+	}
+
+	// The first living player other than me.
+	private static Player Other()
+	{
+		return State.Players.First(p => p != State.Me && p.IsAlive);
+	}
+
+	private static GameState State { get { return GlobalServiceLocator.GameService.ActiveGameState; } }
+
+	// The action panel of the target row of that position in the target menu.
+	private static ActionPanelController PanelOf(int position)
+	{
+		return UnityEngine.Object.FindObjectsOfType<TargetMenuItemController>().First(i => i.Data.Player.Position == position).ActionPanel;
 	}
 
 	[Fact]
-	public void Explore()
+	public void PickingAModeShowsItsDescription()
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
-			game.Server.Logger = Console.WriteLine;
-			log_.WriteLine(game.Run("call LoginSceneController/UsernameField.text alice"));
-			log_.WriteLine(game.Run("call LoginSceneController/PasswordField.text secret"));
-			log_.WriteLine(game.Run("call LoginSceneController.Username alice"));
-			log_.WriteLine(game.Run("call LoginSceneController.Password secret"));
-			log_.WriteLine(game.Run("call LoginSceneController.HandleClickLogin"));
-			game.WaitUntil(() => false, 3f);
-			log_.WriteLine(game.Run("show"));
-			log_.WriteLine(game.Run("call HomeSceneController.PlayHandler"));
-			game.WaitUntil(() => false, 1f);
-			log_.WriteLine(game.Run("show"));
-			log_.WriteLine(game.Run("call GameModeListItem.HandleClick"));
-			log_.WriteLine(game.Run("call GameModeSelectViewController.HandleClickPlay"));
-			bool lobby = game.WaitForScene("Lobby", 10f);
-			log_.WriteLine("lobby " + lobby);
-			log_.WriteLine(game.Run("show"));
-			bool g = game.WaitForScene("Game", 60f);
-			log_.WriteLine("game " + g);
-			log_.WriteLine(game.Run("show"));
+			OpenModeList(game);
+			PickMode(game, "Casual");
+			Assert.Equal("Classic", GlobalServiceLocator.GameRulesService.GetGameRules().GameTypes.First(t => t.Name == "Casual").GameModes.First().Label);
+			Assert.Contains("GameModeController/LabelGameModeDescTitle: \"Classic\"", game.Run("show"));
+		}
+	}
+
+	[Fact]
+	public void PlayingAModeJoinsItsLobby()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			game.Server.TimeScale = 1;
+			Play(game, "Casual", "Lobby");
+			Assert.True(game.WaitUntil(() => GlobalServiceLocator.LobbyService.CurrentLobby.Users.Count > 1));
+			Assert.Contains(GlobalServiceLocator.LobbyService.CurrentLobby.Users, u => u.Username == "alice");
+		}
+	}
+
+	[Fact]
+	public void LobbyChatShowsTheLineSent()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			game.Server.TimeScale = 1;
+			Play(game, "Casual", "Lobby");
+			GiveChatLines(UnityEngine.Object.FindObjectOfType<LobbySceneController>().ChatBox);
+			game.Run("call ChatController.HandleOnSubmit \"hello town\"");
+			Assert.True(game.WaitUntil(() => ChatLines().Any(l => l.Contains("alice") && l.Contains("hello town")), 10f), string.Join("\n", ChatLines()));
+		}
+	}
+
+	[Fact]
+	public void LeavingTheLobbyReturnsHome()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			game.Server.TimeScale = 1;
+			Play(game, "Casual", "Lobby");
+			game.Run("call LobbySceneController.handleClickLeaveLobby");
+			Assert.True(game.WaitForScene("Home", 10f));
+			Assert.Null(game.Server.FindAccount("alice").Lobby);
+		}
+	}
+
+	[Fact]
+	public void PickedNameIsTheGameName()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			game.Server.TimeScale = 5;
+			PlayClassicGame(game);
+			game.Run("call GameSceneUIController/PickNamesInput.text Rowan");
+			game.Run("call GameSceneUIController.HandleUserSubmittedName");
+			Assert.True(game.WaitUntil(() => State.Me != null && State.Me.Name == "Rowan", 20f), "name: " + State.Me?.Name);
+		}
+	}
+
+	[Fact]
+	public void ClassicGameRunsToTheEndScreenAndHome()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			PlayClassicGame(game);
+			// Role reveal: the role card names the role the server dealt.
+			Assert.True(game.WaitUntil(() => State.Me != null && State.Me.CurrentRole != null, 20f));
+			string role = State.Me.CurrentRole.Name;
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("GameSceneUIController/PlayerRole: \"" + role + "\"")), game.Output.ToString());
+			// Day and night: the phases follow one another.
+			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Night, 30f), "phase " + State.CurrentPhase);
+			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Discussion, 30f), "phase " + State.CurrentPhase);
+			// Game over: the end screen, and its leave button takes the user home.
+			Assert.True(game.WaitForScene("EndGame", 120f), "no end screen");
+			game.Run("call EndGameSceneController.HandleClickLeave");
+			Assert.True(game.WaitForScene("Home", 10f), "leave: " + game.Output);
+		}
+	}
+
+	[Fact]
+	public void HostsCustomRoleListAndStartsIt()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			HostCustomGame(game);
+			Assert.True(new[] { "Sheriff", "Sheriff", "Sheriff", "Sheriff", "Sheriff", "Sheriff", "Consigliere" }.SequenceEqual(HostRoles()), string.Join(",", HostRoles()));
+			Assert.True(game.WaitForScene("Game"), "the host's start did not start the game");
+			Assert.True(game.WaitUntil(() => State.RoleList.Count == 7, 20f));
+			Assert.Equal(6, State.RoleList.Count(r => r.Name == "Sheriff"));
+		}
+	}
+
+	[Fact]
+	public void AbilityTargetsThePlayerChosen()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			PlayCustomGameToVoting(game);
+			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Night, 30f), "phase " + State.CurrentPhase);
+			Player target = Other();
+			Press(PanelOf(target.Position).HandleToggleAbilityAction);
+			Assert.Same(target, State.Me.AbilityTargets.Single());
+		}
+	}
+
+	[Fact]
+	public void VotesPutThePlayerOnTrialAndGuiltyLynchesThem()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			PlayCustomGameToVoting(game);
+			Player accused = Other();
+			Press(PanelOf(accused.Position).HandleToggleVoteAction);
+			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Defense, 20f), "phase " + State.CurrentPhase);
+			Assert.Same(accused, State.PlayerOnTrial);
+			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Judgement, 20f), "phase " + State.CurrentPhase);
+			game.Run("call GameSceneUIController.HandleGuiltySelected");
+			Assert.True(game.WaitUntil(() => !accused.IsAlive, 20f), "the accused lives");
+		}
+	}
+
+	[Fact]
+	public void GameChatAndWhisperShowTheLines()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			PlayCustomGameToVoting(game);
+			Player other = Other();
+			game.Run("call ChatController.HandleOnSubmit \"good day\"");
+			game.Run("call ChatController.HandleOnSubmit \"/w " + (other.Position + 1) + " psst\"");
+			Assert.True(game.WaitUntil(() => ChatLines().Any(l => l.Contains("good day")) && ChatLines().Any(l => l.Contains("psst")), 10f), string.Join("\n", ChatLines()));
+		}
+	}
+
+	[Fact]
+	public void LastWillWrittenIsKept()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			PlayCustomGameToVoting(game);
+			game.Run("call GameSceneUIController.HandleClickLastWill");
+			game.Run("call GameSceneUIController/MyLastWill/LastWillInput.text \"Sheriff, checked 3\"");
+			game.Run("call GameSceneUIController/MyLastWill.Close");
+			Assert.Equal("Sheriff, checked 3", State.Me.LastWill);
+		}
+	}
+
+	[Fact]
+	public void LeavingTheGameReturnsHome()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			PlayCustomGameToVoting(game);
+			game.Run("call GameSceneUIController.HandleLeaveGame");
+			game.Run("call DialogController.HandleClickButton1");
+			Assert.True(game.WaitForScene("Home", 10f), "leave: " + game.Output);
+			Assert.Null(game.Server.FindAccount("alice").Game);
+		}
+	}
+
+	[Fact]
+	public void RankedQueueFindsAGameOnceAccepted()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			OpenModeList(game);
+			PickMode(game, "Ranked");
+			game.Run("call GameModeSelectViewController.HandleClickPlay");
+			Assert.True(game.WaitUntil(() => GlobalServiceLocator.LobbyService.IsInRankedQueue, 10f), "not queued: " + game.Output);
+			Assert.True(game.WaitUntil(() => UnityEngine.Object.FindObjectOfType<AcceptRankedPopupController>() != null, 20f), "no accept popup");
+			game.Run("call AcceptRankedPopupController.HandleClickAccept");
+			Assert.True(game.WaitForScene("Lobby", 10f), "accepting did not join: " + game.Output);
+			Assert.Equal(LobbyType.Ranked, GlobalServiceLocator.LobbyService.CurrentLobby.GameMode.LobbyType);
+		}
+	}
+
+	[Fact]
+	public void DeathNoteWrittenIsKept()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			// Seven Serial Killers: every role has a death note, and no one has a foe to kill.
+			game.Server.TimeScale = 5;
+			HostCustomGame(game, Enumerable.Repeat("Neutral/Serial Killer", 7).ToArray());
+			Assert.True(game.WaitForScene("Game"), "the custom game did not start");
+			FillGameScene();
+			GameObject note = new GameObject("DeathNotePrefab");
+			note.SetActive(false);
+			UnityEngine.Object.FindObjectOfType<GameSceneUIController>().DeathNotePrefabs[DeathNoteType.Default] = note.AddComponent<DeathNoteController>();
+			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.FirstDay, 30f), "phase " + State.CurrentPhase);
+			game.Run("call GameSceneUIController.HandleClickDeathNote");
+			game.Run("call GameSceneUIController/DeathNotePrefab(Clone)/DeathNoteInput.text \"Rest in peace\"");
+			game.Run("call DeathNoteController.Close");
+			Assert.Equal("Rest in peace", State.Me.MurderNote);
 		}
 	}
 }

@@ -26,7 +26,7 @@ public sealed class JobHarness : IDisposable
 		Server.Start(0);
 		Player = new PlayerHost(Output) { Paced = false };
 		Player.Start("Loading", Path.Combine(Path.GetTempPath(), "client-tests", Guid.NewGuid().ToString("N")));
-		Assert.True(Player.WaitUntil(() => Engine.ActiveScene == "Login", 30f), "the game did not reach Login");
+		Assert.True(WaitForScene("Login"), "the game did not reach Login");
 		typeof(INetworkService).GetField("port_", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(GlobalServiceLocator.NetworkService, Server.Port);
 	}
 

@@ -9,26 +9,10 @@ using StandInServer;
 using UnityEngine;
 using UnityEngine.Internal;
 using Xunit;
-using Xunit.Abstractions;
 using SM = Server.MessageType;
 
 public class SocialJobTests
 {
-	private readonly ITestOutputHelper log_;
-
-	public SocialJobTests(ITestOutputHelper log)
-	{
-		log_ = log;
-	}
-
-	// Types the name and password into the Login scene's fields and presses Login.
-	private static void LogIn(JobHarness game, string name, string password)
-	{
-		game.Run("call LoginSceneController/UsernameField.text " + name);
-		game.Run("call LoginSceneController/PasswordField.text " + password);
-		game.LogIn(name, password);
-	}
-
 	private static void MakeFriends(JobHarness game, string a, string b)
 	{
 		Account first = game.Server.FindAccount(a), second = game.Server.FindAccount(b);
@@ -48,7 +32,7 @@ public class SocialJobTests
 		using (RemoteClient bob = new RemoteClient(game, "bob", "pw"))
 		{
 			MakeFriends(game, "alice", "bob");
-			LogIn(game, "alice", "secret");
+			game.LogIn("alice", "secret");
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("nameText: \"bob\""), 10f), game.Run("show"));
 
 			bob.Send(new Client.Global.FriendMessage("alice", "hi"));
@@ -62,7 +46,7 @@ public class SocialJobTests
 	{
 		using (JobHarness game = new JobHarness("alice:secret", "bob:pw"))
 		{
-			LogIn(game, "alice", "secret");
+			game.LogIn("alice", "secret");
 			game.Run("call HomeScenePopupController.ShowAddFriendDialog");
 			AddFriendPopupController popup = Find<AddFriendPopupController>();
 			Assert.NotNull(popup);
@@ -80,7 +64,7 @@ public class SocialJobTests
 		{
 			Account alice = game.Server.FindAccount("alice"), bob = game.Server.FindAccount("bob");
 			alice.FriendRequestsFrom.Add(bob.Id);
-			LogIn(game, "alice", "secret");
+			game.LogIn("alice", "secret");
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("RequestNameText: \"bob\""), 10f), game.Run("show"));
 
 			game.Run("call FriendsNotificationController.HandleClickAccept");
@@ -96,7 +80,7 @@ public class SocialJobTests
 		using (RemoteClient bob = new RemoteClient(game, "bob", "pw"))
 		{
 			MakeFriends(game, "alice", "bob");
-			LogIn(game, "alice", "secret");
+			game.LogIn("alice", "secret");
 			// The friends panel hands the chosen friend to the chat panel, as its list would.
 			Find<FriendChatPanelController>().Friend = GlobalServiceLocator.FriendService.Friends.Single();
 
@@ -127,7 +111,7 @@ public class SocialJobTests
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
-			LogIn(game, "alice", "secret");
+			game.LogIn("alice", "secret");
 			CreateParty(game);
 			Assert.Contains("PartyViewController/viewLabel: \"Players: 1\"", game.Run("show"));
 			Assert.NotNull(game.Server.FindAccount("alice").Party);
@@ -141,7 +125,7 @@ public class SocialJobTests
 		using (RemoteClient bob = new RemoteClient(game, "bob", "pw"))
 		{
 			MakeFriends(game, "alice", "bob");
-			LogIn(game, "alice", "secret");
+			game.LogIn("alice", "secret");
 			CreateParty(game);
 
 			game.Run("call PartyViewController.OnClickInviteFriends");
@@ -158,7 +142,8 @@ public class SocialJobTests
 
 			game.Run("call PartyChatListener.HandleOnChatInput hello");
 			Assert.True(game.WaitUntil(() => bob.Has(SM.PartyChatMessage), 10f));
-			Assert.True(game.WaitUntil(() => game.Run("show").Contains("hello"), 10f), game.Run("show"));
+			// The chat box's line renderers and styles are scene data; the service keeps the lines it shows.
+			Assert.True(game.WaitUntil(() => GlobalServiceLocator.FriendService.PartyChatMessages.Any(m => m.Message == "hello"), 10f));
 
 			game.Run("call PartyViewController.OnClickStartGame");
 			Assert.True(game.WaitForScene("Lobby", 10f), game.Run("show"));
@@ -172,7 +157,7 @@ public class SocialJobTests
 		using (JobHarness game = new JobHarness("alice:secret", "bob:pw"))
 		using (RemoteClient bob = new RemoteClient(game, "bob", "pw"))
 		{
-			LogIn(game, "alice", "secret");
+			game.LogIn("alice", "secret");
 			bob.Send(new Client.Home.PartyCreateMessage());
 			bob.Send(new Client.Friend.PartyInviteMessage("alice"));
 			Assert.True(game.WaitUntil(() => GlobalServiceLocator.FriendService.PartyInvites.Count == 1, 10f));
@@ -180,11 +165,280 @@ public class SocialJobTests
 			// No view of received invites is in the code: the answer goes through the friend service.
 			GlobalServiceLocator.FriendService.SendPartyInviteResponse(GlobalServiceLocator.FriendService.PartyInvites[0], PartyResponse.Loading);
 			Party party = game.Server.FindAccount("bob").Party;
-			Assert.True(game.WaitUntil(() => party.Members.Count == 2, 10f), game.Run("show"));
+			Assert.True(game.WaitUntil(() => party.Members.Count == 2 && GlobalServiceLocator.FriendService.InParty, 10f), game.Run("show"));
 
 			GlobalServiceLocator.FriendService.LeaveParty();
+			Assert.True(game.WaitUntil(() => party.Members.Count == 1, 10f));
 			Assert.True(game.WaitUntil(() => !GlobalServiceLocator.FriendService.InParty, 10f));
-			Assert.Single(party.Members);
+		}
+	}
+
+	[Fact]
+	public void SystemCommandTypedInChatGetsTheModeratorAnswer()
+	{
+		using (JobHarness game = new JobHarness("alice:secret", "bob:pw"))
+		{
+			game.LogIn("alice", "secret");
+			ModeratorMessageInfo answer = null;
+			GlobalServiceLocator.ChatService.OnModeratorMessageReceived += info => answer = info;
+
+			game.Run("call PartyChatListener.HandleOnChatInput \"/system accountinfo bob\"");
+			Assert.True(game.WaitUntil(() => answer != null, 10f));
+			Assert.Equal("bob", answer.Username);
+			Assert.Equal(game.Server.FindAccount("bob").Id, answer.AccountId);
+		}
+	}
+
+	[Fact]
+	public void DebugPanelLogsInAndJoinsALobby()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			game.Run("call DebugPanelController.Username alice");
+			game.Run("call DebugPanelController.Password secret");
+			game.Run("call DebugPanelController.HandleClickLoginToLobby");
+			Assert.True(game.WaitForScene("Lobby"), game.Run("show"));
+			Assert.NotNull(game.Server.FindAccount("alice").Lobby);
+		}
+	}
+
+	[Fact]
+	public void MessageInspectorListsReceivedMessagesAndShowsTheirFields()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			GlobalServiceLocator.NetworkService.Profile.NetworkDebugMessages = true;
+			game.LogIn("alice", "secret");
+			// The inspector sits in a debug scene of its own.
+			Engine.RegisterScene("MessageInspector", "MessageInspectorController");
+			UnityEngine.SceneManagement.SceneManager.LoadScene("MessageInspector");
+			string firstItem = null;
+			Assert.True(game.WaitUntil(() => (firstItem = Engine.AllSceneObjects(false).Where(go => go.GetComponent<MessageInspectorListItem>() != null)
+				.Select(Engine.PathOf).FirstOrDefault(path => path.EndsWith("(Clone)"))) != null, 10f), game.Run("show"));
+
+			game.Run("call " + firstItem + ".HandleClicked");
+			Assert.Contains("UserInformation", Find<MessageInspectorController>().MessageDetails.text);
+			Assert.Contains("alice", Find<MessageInspectorController>().MessageDetails.text);
+		}
+	}
+
+	[Fact]
+	public void WinnerSharesTheWinToFacebook()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		try
+		{
+			// The Facebook stand-in signs in its local user, as the Facebook login button would.
+			Facebook.Unity.FB.LogInWithReadPermissions(new[] { "public_profile" }, null);
+			game.LogIn("alice", "secret");
+			game.Run("call HomeSceneController.PlayHandler");
+			game.Run("call GameModeSelectViewController.SetActive true");
+			game.Run("call GameModeListItem.HandleClick");
+			game.Run("call GameModeSelectViewController.HandleClickPlay");
+			Assert.True(game.WaitForScene("Game", 60f), game.Run("show"));
+
+			// Everyone on alice's side: the server's game ends at its first check with her side winning.
+			Game played = game.Server.FindAccount("alice").Game;
+			lock (game.Server.Sync)
+			{
+				List<StandInServer.Player> players = (List<StandInServer.Player>)typeof(Game).GetField("players_", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(played);
+				players.ForEach(p => p.Team = 1);
+			}
+			Assert.True(game.WaitForScene("EndGame", 120f), game.Run("show"));
+			// The share popups are prefabs in the editor: inactive templates, with the winner icons set on them.
+			FacebookShareController share = Find<FacebookShareController>();
+			ShareWinPopupController winTemplate = UnityEngine.Object.Instantiate(share.shareWinPopup);
+			ShareAchievementPopupController achievementTemplate = UnityEngine.Object.Instantiate(share.shareAchievementPopup);
+			winTemplate.gameObject.SetActive(false);
+			achievementTemplate.gameObject.SetActive(false);
+			winTemplate.WinnerIcons = Enumerable.Range(0, 10).Select(i => new Sprite()).ToArray();
+			UnityEngine.Object.Destroy(share.shareWinPopup.gameObject);
+			UnityEngine.Object.Destroy(share.shareAchievementPopup.gameObject);
+			share.shareWinPopup = winTemplate;
+			share.shareAchievementPopup = achievementTemplate;
+
+			string popup = null;
+			Assert.True(game.WaitUntil(() => (popup = Engine.AllSceneObjects(false).Where(go => go.GetComponent<ShareWinPopupController>() != null)
+				.Select(Engine.PathOf).FirstOrDefault(path => path.EndsWith("(Clone)"))) != null, 30f), game.Run("show"));
+			game.WaitUntil(() => false, 0.5f);
+			bool notified = false;
+			game.Server.Logger = line => notified |= line.Contains("FBWinShare");
+			game.Run("call " + popup + ".OnClickShareButton");
+			Assert.True(game.WaitUntil(() => notified, 10f));
+			Assert.True(game.WaitUntil(() => !Engine.AllSceneObjects(false).Any(go => go.GetComponent<ShareWinPopupController>() != null && Engine.PathOf(go) == popup), 10f));
+		}
+		finally
+		{
+			// The stand-in's sign-in is process-wide: the next test's game must start signed out.
+			Facebook.Unity.FB.LogOut();
+		}
+	}
+
+	// ---- Rules and error paths the jobs rest on ----
+
+	[Fact]
+	public void AddFriendRefusesYourselfAndAFriendYouHave()
+	{
+		using (JobHarness game = new JobHarness("alice:secret", "bob:pw"))
+		{
+			MakeFriends(game, "alice", "bob");
+			game.LogIn("alice", "secret");
+			bool sent = false;
+			game.Server.Logger = line => sent |= line.Contains("FriendAdd");
+			game.Run("call HomeScenePopupController.ShowAddFriendDialog");
+			AddFriendPopupController popup = Find<AddFriendPopupController>();
+			foreach (string name in new[] { "Alice", "bob" })
+			{
+				popup.InputField.text = name;
+				game.Run("call AddFriendPopupController.OnClickAdd");
+				Assert.NotNull(Find<DialogController>());
+				UnityEngine.Object.Destroy(Find<DialogController>().gameObject);
+				game.WaitUntil(() => false, 0.2f);
+			}
+			Assert.False(sent);
+		}
+	}
+
+	[Fact]
+	public void DecliningAFriendRequestDropsItOnBothSides()
+	{
+		using (JobHarness game = new JobHarness("alice:secret", "bob:pw"))
+		{
+			Account alice = game.Server.FindAccount("alice"), bob = game.Server.FindAccount("bob");
+			alice.FriendRequestsFrom.Add(bob.Id);
+			game.LogIn("alice", "secret");
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("RequestNameText: \"bob\""), 10f), game.Run("show"));
+
+			game.Run("call FriendsNotificationController.HandleClickDecline");
+			Assert.True(game.WaitUntil(() => alice.FriendRequestsFrom.Count == 0, 10f));
+			Assert.DoesNotContain("RequestNameText", game.Run("show"));
+			Assert.Empty(GlobalServiceLocator.FriendService.Friends);
+		}
+	}
+
+	[Fact]
+	public void AFriendComingOnlineShowsOnlineInTheList()
+	{
+		using (JobHarness game = new JobHarness("alice:secret", "bob:pw"))
+		{
+			MakeFriends(game, "alice", "bob");
+			game.LogIn("alice", "secret");
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("statusText: \"Offline\""), 10f), game.Run("show"));
+			using (new RemoteClient(game, "bob", "pw"))
+			{
+				Assert.True(game.WaitUntil(() => game.Run("show").Contains("statusText: \"Online\""), 10f), game.Run("show"));
+			}
+		}
+	}
+
+	[Fact]
+	public void AMessageToAnOfflineFriendIsNotSent()
+	{
+		using (JobHarness game = new JobHarness("alice:secret", "bob:pw"))
+		{
+			MakeFriends(game, "alice", "bob");
+			game.LogIn("alice", "secret");
+			Friend bob = GlobalServiceLocator.FriendService.Friends.Single();
+			Find<FriendChatPanelController>().Friend = bob;
+			bool sent = false;
+			game.Server.Logger = line => sent |= line.Contains("FriendMessage");
+
+			game.Run("call FriendChatPanelController.HandleOnSubmit hello");
+			game.WaitUntil(() => false, 0.5f);
+			Assert.False(sent);
+			Assert.Null(GlobalServiceLocator.FriendService.GetFriendConversation(bob));
+		}
+	}
+
+	[Fact]
+	public void BeingKickedFromAPartyLeavesItAndRaisesTheBadge()
+	{
+		using (JobHarness game = new JobHarness("alice:secret", "bob:pw"))
+		using (RemoteClient bob = new RemoteClient(game, "bob", "pw"))
+		{
+			game.LogIn("alice", "secret");
+			bob.Send(new Client.Home.PartyCreateMessage());
+			bob.Send(new Client.Friend.PartyInviteMessage("alice"));
+			Assert.True(game.WaitUntil(() => GlobalServiceLocator.FriendService.PartyInvites.Count == 1, 10f));
+			GlobalServiceLocator.FriendService.SendPartyInviteResponse(GlobalServiceLocator.FriendService.PartyInvites[0], PartyResponse.Loading);
+			Assert.True(game.WaitUntil(() => GlobalServiceLocator.FriendService.InParty, 10f));
+
+			bob.Send(new Client.Friend.PartyKickMessage("alice"));
+			Assert.True(game.WaitUntil(() => !GlobalServiceLocator.FriendService.InParty, 10f));
+			FriendsButtonController button = Find<FriendsButtonController>();
+			Assert.True(game.WaitUntil(() => button.notificationBubble.Amount == 1, 10f));
+		}
+	}
+
+	[Fact]
+	public void InvitingAnOfflineUserMarksTheInviteFailed()
+	{
+		using (JobHarness game = new JobHarness("alice:secret", "bob:pw"))
+		{
+			game.LogIn("alice", "secret");
+			CreateParty(game);
+			GlobalServiceLocator.FriendService.InvitePlayerToParty("bob");
+			Assert.True(game.WaitUntil(() => GlobalServiceLocator.FriendService.PartyMemberInvites.Any(i => i.Username == "bob" && i.Status == PartyMemberInviteStatus.Failed), 10f));
+		}
+	}
+
+	[Fact]
+	public void AnUnknownSystemCommandIsNotSent()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			game.LogIn("alice", "secret");
+			string invalid = null;
+			GlobalServiceLocator.ChatService.OnInvalidChatCommand += command => invalid = command;
+			bool sent = false;
+			game.Server.Logger = line => sent |= line.Contains("SystemCommand") || line.Contains("PartyMessage");
+
+			game.Run("call PartyChatListener.HandleOnChatInput \"/frobnicate now\"");
+			game.WaitUntil(() => false, 0.5f);
+			Assert.Equal("frobnicate", invalid);
+			Assert.False(sent);
+		}
+	}
+
+	[Fact]
+	public void PartyHostChangesTheModeForTheParty()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			game.LogIn("alice", "secret");
+			CreateParty(game);
+			int before = GlobalServiceLocator.FriendService.GameMode.Id;
+			Assert.Equal("", game.Run("call PartyViewController.OnClickGameMode"));
+			PartyGameModeSelectPopupController popup = Find<PartyGameModeSelectPopupController>();
+			Assert.NotNull(popup);
+			game.WaitUntil(() => false, 0.2f);
+			popup.GetComponentsInChildren<GameTypeListItem>().First(item => item.Data.Name == "Custom").button.onClick.Invoke();
+			game.WaitUntil(() => false, 0.2f);
+			GameModeListItem other = popup.GetComponentsInChildren<GameModeListItem>().First(item => item.Data.Id != before);
+			other.button.onClick.Invoke();
+			game.Run("call PartyGameModeSelectPopupController.HandleButtonOkayClicked");
+			Assert.True(game.WaitUntil(() => GlobalServiceLocator.FriendService.GameMode.Id == other.Data.Id, 10f), game.Run("show"));
+			Assert.Contains("GameModeSelectButton/Text: \"" + other.Data.Label + "\"", game.Run("show"));
+		}
+	}
+
+	[Fact]
+	public void WhenTheHostLeavesTheNextMemberHostsTheParty()
+	{
+		using (JobHarness game = new JobHarness("alice:secret", "bob:pw"))
+		using (RemoteClient bob = new RemoteClient(game, "bob", "pw"))
+		{
+			game.LogIn("alice", "secret");
+			bob.Send(new Client.Home.PartyCreateMessage());
+			bob.Send(new Client.Friend.PartyInviteMessage("alice"));
+			Assert.True(game.WaitUntil(() => GlobalServiceLocator.FriendService.PartyInvites.Count == 1, 10f));
+			GlobalServiceLocator.FriendService.SendPartyInviteResponse(GlobalServiceLocator.FriendService.PartyInvites[0], PartyResponse.Loading);
+			Assert.True(game.WaitUntil(() => GlobalServiceLocator.FriendService.InParty, 10f));
+			Assert.False(GlobalServiceLocator.FriendService.IAmPartyHost);
+
+			bob.Send(new Client.Lobby.PartyLeave());
+			Assert.True(game.WaitUntil(() => GlobalServiceLocator.FriendService.IAmPartyHost, 10f));
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("PartyViewController/InviteButton [button]\n"), 10f), game.Run("show"));
 		}
 	}
 }

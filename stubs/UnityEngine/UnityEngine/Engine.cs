@@ -1129,7 +1129,8 @@ namespace UnityEngine.Internal
 			}
 			foreach (FieldInfo f in InstanceFields(component.GetType(), typeof(MonoBehaviour)))
 			{
-				if (!IsSerialized(f) || !IsBlankable(f.FieldType))
+				// A field hidden from the inspector is one no scene can set: it stays null, as the scripts expect.
+				if (!IsSerialized(f) || !IsBlankable(f.FieldType) || f.IsDefined(typeof(HideInInspector), true))
 				{
 					continue;
 				}
@@ -1222,18 +1223,23 @@ namespace UnityEngine.Internal
 			}
 		}
 
+		// Above zero while a prefab (a template or a copy of one) is filled: a prefab holds its own parts, never
+		// the scene's objects.
+		private static int prefabFill_;
+
 		// A field named ...Prefab or ...Template gets an inactive template that lives outside the scene;
-		// a field of a game component type first takes the scene's existing object of that type; else a new
-		// object named after the field, under the owner.
+		// a field of a game component type first takes the scene's existing object of that type (not in a
+		// prefab); else a new object named after the field, under the owner.
 		private static Object MakeBlank(Component owner, string fieldName, Type type, int depth)
 		{
 			bool template = fieldName.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase) || fieldName.EndsWith("Template", StringComparison.OrdinalIgnoreCase);
-			if (!template && type != typeof(GameObject) && !IsEngineType(type))
+			if (!template && prefabFill_ == 0 && type != typeof(GameObject) && !IsEngineType(type))
 			{
 				foreach (GameObject go in AllSceneObjects(true))
 				{
 					Component existing = go.GetComponent(type);
-					if (existing != null)
+					// Two fields of one component name two panels: what the owner holds already is not shared again.
+					if (existing != null && !InstanceFields(owner.GetType(), typeof(MonoBehaviour)).Any(f => ReferenceEquals(f.GetValue(owner), existing)))
 					{
 						FillFields(existing, depth + 1);
 						return existing;
@@ -1263,10 +1269,12 @@ namespace UnityEngine.Internal
 				AddCompanions(blank, made, null);
 				result = type == typeof(GameObject) ? (Object)blank : added;
 			}
+			prefabFill_ += template ? 1 : 0;
 			foreach (Component c in blank.components_.ToArray())
 			{
 				FillFields(c, depth + 1);
 			}
+			prefabFill_ -= template ? 1 : 0;
 			if (typeof(Transform).IsAssignableFrom(type) && !(result is Transform))
 			{
 				return null;
@@ -1334,10 +1342,12 @@ namespace UnityEngine.Internal
 			{
 				SetParent(clone.transform, parent, worldPositionStays);
 			}
+			prefabFill_++;
 			foreach (KeyValuePair<Component, Component> pair in pairs)
 			{
 				FillFields(pair.Value, 0);
 			}
+			prefabFill_--;
 			clone.SetActive(true);
 			return clone;
 		}
@@ -1378,9 +1388,16 @@ namespace UnityEngine.Internal
 				object value = f.GetValue(from);
 				bool plain = ft.IsValueType || ft == typeof(string);
 				bool asset = typeof(Object).IsAssignableFrom(ft) && ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft) && !(value is Component) && !(value is GameObject);
+				// An array of values or of assets (sprites, clips...) is copied with the same elements.
+				Type et = ft.IsArray ? ft.GetElementType() : null;
+				bool assets = et != null && value != null && (et.IsValueType || et == typeof(string) || (typeof(Object).IsAssignableFrom(et) && et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)));
 				if (plain || asset)
 				{
 					f.SetValue(to, value);
+				}
+				else if (assets)
+				{
+					f.SetValue(to, ((Array)value).Clone());
 				}
 			}
 		}
