@@ -2,6 +2,7 @@
  * The friends side panel of the home scene, with two views: the notifications (view 0) and the
  * friends list (view 1). ShowView opens the panel on the given view and hides the other one.
  * The views are plain objects, so the controllers that feed them keep running while hidden.
+ * A friend chosen in the friends list opens in the chat panel.
  */
 using UnityEngine;
 
@@ -12,6 +13,13 @@ public class FriendsPanelController : UIController
 
     public GameObject NotificationsView;
     public GameObject FriendsView;
+    public FriendsListController FriendsList;
+    public FriendChatPanelController ChatPanel;
+
+    void Start()
+    {
+        FriendsList.OnItemChosen += (index, friend) => ChatPanel.Friend = friend;
+    }
 
     public void ShowView(int view)
     {

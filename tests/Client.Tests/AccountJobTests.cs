@@ -195,8 +195,9 @@ public class AccountJobTests
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
 			EnterHome(game);
+			// A real-money product goes to the store (none here), not to the game server, which would answer with an error.
 			game.Run("call ShopController.HandlePurchaseClicked town_points_500 1");
-			Assert.True(game.WaitUntil(() => game.Run("show").Contains("TitleText: \"Error\""), 5f), game.Run("show"));
+			Assert.False(game.WaitUntil(() => game.Run("show").Contains("TitleText: \"Error\""), 2f), game.Run("show"));
 			Assert.Contains(Currency + "TownPointLabel: \"500\"", game.Run("show"));
 			Assert.Equal(500, game.Server.FindAccount("alice").TownPoints);
 		}

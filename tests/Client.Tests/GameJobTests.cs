@@ -4,17 +4,14 @@ using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Internal;
 using Xunit;
 
 public class GameJobTests
 {
 	// Logs in as alice and opens the mode list with the Play button. The Home scene's view table, which the
 	// scene fills in the inspector, is filled here as the scene would: the mode view shows the mode controller.
-	private static void OpenModeList(JobHarness game)
+	internal static void OpenModeList(JobHarness game)
 	{
-		game.Run("call LoginSceneController/UsernameField.text alice");
-		game.Run("call LoginSceneController/PasswordField.text secret");
 		game.LogIn("alice", "secret");
 		// Home is ready once its start has labelled the Play button.
 		Assert.True(game.WaitUntil(() => game.Run("show").Contains("HomeSceneController/PlayButtonLabel: \"Play\""), 10f), game.Output.ToString());
@@ -24,7 +21,7 @@ public class GameJobTests
 	}
 
 	// Clicks the game type of that name in the mode list (its button), then the first mode it shows.
-	private static void PickMode(JobHarness game, string typeName)
+	internal static void PickMode(JobHarness game, string typeName)
 	{
 		game.WaitUntil(() => false, 0.1f);
 		GameTypeListItem type = UnityEngine.Object.FindObjectsOfType<GameTypeListItem>().First(t => t.Data.Name == typeName);
@@ -34,7 +31,7 @@ public class GameJobTests
 	}
 
 	// Picks the first mode of the type and presses Play, then waits for the scene.
-	private static void Play(JobHarness game, string typeName, string scene)
+	internal static void Play(JobHarness game, string typeName, string scene)
 	{
 		OpenModeList(game);
 		PickMode(game, typeName);
@@ -48,7 +45,7 @@ public class GameJobTests
 	}
 
 	// A chat box of a scene gets its line template, as the scene's inspector gives it one.
-	private static void GiveChatLines(ChatController chat)
+	internal static void GiveChatLines(ChatController chat)
 	{
 		GameObject line = new GameObject("ChatLineTemplate");
 		line.SetActive(false);
@@ -56,14 +53,14 @@ public class GameJobTests
 	}
 
 	// The text of every chat line shown.
-	private static List<string> ChatLines()
+	internal static List<string> ChatLines()
 	{
 		return UnityEngine.Object.FindObjectsOfType<BasicChatListItem>().Where(i => i.gameObject.activeInHierarchy).Select(i => i.TextField.text).ToList();
 	}
 
 
 	// The host adds a role from the catalog: opens its category (the category's button), then presses the role.
-	private static void AddRole(JobHarness game, string category, string roleName)
+	internal static void AddRole(JobHarness game, string category, string roleName)
 	{
 		CatalogEntryListItem entry = UnityEngine.Object.FindObjectsOfType<CatalogEntryListItem>().First(e => e.Data.Label == category);
 		if (!entry.Selected)
@@ -76,14 +73,14 @@ public class GameJobTests
 	}
 
 	// The roles the host's list shows.
-	private static List<string> HostRoles()
+	internal static List<string> HostRoles()
 	{
 		return UnityEngine.Object.FindObjectOfType<LobbySceneController>().HostRoleList.GetListData().Select(r => r.Name).ToList();
 	}
 
 	// Hosts a Custom lobby of these seven roles ("Category/Role") and starts it. By default six Sheriffs and one
 	// Consigliere: no one kills by night, so the days come with everyone alive.
-	private static void HostCustomGame(JobHarness game, params string[] roles)
+	internal static void HostCustomGame(JobHarness game, params string[] roles)
 	{
 		if (roles.Length == 0)
 		{
@@ -103,7 +100,7 @@ public class GameJobTests
 
 	// Gives the Game scene what its inspector would: the action panel configuration asset (one default panel
 	// for every role), the role list's row template and the chat lines.
-	private static void FillGameScene()
+	internal static void FillGameScene()
 	{
 		GameSceneUIController ui = UnityEngine.Object.FindObjectOfType<GameSceneUIController>();
 		GameObject panel = new GameObject("ActionPanelPrefab");
@@ -119,14 +116,14 @@ public class GameJobTests
 		GiveChatLines(ui.ChatboxController);
 	}
 
-	private static void PlayClassicGame(JobHarness game)
+	internal static void PlayClassicGame(JobHarness game)
 	{
 		Play(game, "Casual", "Game");
 		FillGameScene();
 	}
 
 	// Hosts the custom game above and waits for its first voting, everyone alive.
-	private static void PlayCustomGameToVoting(JobHarness game)
+	internal static void PlayCustomGameToVoting(JobHarness game)
 	{
 		HostCustomGame(game);
 		Assert.True(game.WaitForScene("Game"), "the custom game did not start");
@@ -137,7 +134,7 @@ public class GameJobTests
 	// A press on a button of a target row: as the engine's event system does, an exception of the handler is
 	// logged, not thrown at the presser. (The row's refresh after the press fails on the stand-in: its hidden
 	// ability button's label is not found on a hidden object.)
-	private static void Press(Action handler)
+	internal static void Press(Action handler)
 	{
 		try
 		{
@@ -150,15 +147,15 @@ public class GameJobTests
 	}
 
 	// The first living player other than me.
-	private static Player Other()
+	internal static Player Other()
 	{
 		return State.Players.First(p => p != State.Me && p.IsAlive);
 	}
 
-	private static GameState State { get { return GlobalServiceLocator.GameService.ActiveGameState; } }
+	internal static GameState State { get { return GlobalServiceLocator.GameService.ActiveGameState; } }
 
 	// The action panel of the target row of that position in the target menu.
-	private static ActionPanelController PanelOf(int position)
+	internal static ActionPanelController PanelOf(int position)
 	{
 		return UnityEngine.Object.FindObjectsOfType<TargetMenuItemController>().First(i => i.Data.Player.Position == position).ActionPanel;
 	}
@@ -361,6 +358,63 @@ public class GameJobTests
 			game.Run("call GameSceneUIController/DeathNotePrefab(Clone)/DeathNoteInput.text \"Rest in peace\"");
 			game.Run("call DeathNoteController.Close");
 			Assert.Equal("Rest in peace", State.Me.MurderNote);
+		}
+	}
+
+	// The host's start is checked before it is sent: one role per player, and the rule set's limits.
+	[Fact]
+	public void HostStartRefusesAShortOrBrokenRoleList()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			Play(game, "Custom", "Lobby");
+			game.WaitUntil(() => false, 0.1f);
+			UnityEngine.Object.FindObjectOfType<LobbySceneController>().StartGameButton.gameObject.AddComponent<CanvasGroup>();
+			AddRole(game, "Town", "Jailor");
+			game.Run("call LobbySceneController.HandleClickStartGame");
+			Assert.Contains("The role list must have one role per player.", game.Run("show"));
+			game.Run("call DialogController.HandleClickButton1");
+			for (int i = 0; i < 6; i++)
+			{
+				AddRole(game, "Town", "Jailor");
+			}
+			game.Run("call LobbySceneController.HandleClickStartGame");
+			Assert.Contains("Only 1 Jailor may be in the role list.", game.Run("show"));
+			game.WaitUntil(() => false, 0.5f);
+			Assert.Equal("Lobby", UnityEngine.Internal.Engine.ActiveScene);
+			Assert.Null(game.Server.FindAccount("alice").Lobby.StartAt);
+		}
+	}
+
+	// A name another player holds is refused, and the chat says why.
+	[Fact]
+	public void TakenNameIsRefused()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			game.Server.TimeScale = 5;
+			PlayClassicGame(game);
+			Assert.True(game.WaitUntil(() => State.Players.Any(p => p != State.Me && !string.IsNullOrEmpty(p.Name)), 10f), "no other names");
+			string taken = State.Players.First(p => p != State.Me && !string.IsNullOrEmpty(p.Name)).Name;
+			game.Run("call GameSceneUIController/PickNamesInput.text " + taken.ToLowerInvariant());
+			game.Run("call GameSceneUIController.HandleUserSubmittedName");
+			Assert.True(game.WaitUntil(() => ChatLines().Contains("That name is taken."), 10f), string.Join("\n", ChatLines()));
+		}
+	}
+
+	// An innocent verdict spares the accused: the trial ends with everyone alive.
+	[Fact]
+	public void InnocentVerdictSparesTheAccused()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			PlayCustomGameToVoting(game);
+			Player accused = Other();
+			Press(PanelOf(accused.Position).HandleToggleVoteAction);
+			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Judgement, 20f), "phase " + State.CurrentPhase);
+			game.Run("call GameSceneUIController.HandleInnocentSelected");
+			Assert.True(game.WaitUntil(() => ChatLines().Any(l => l.StartsWith("The town decided to spare " + accused.Name + " by a vote of 6 to 0")), 20f), string.Join("\n", ChatLines()));
+			Assert.True(accused.IsAlive);
 		}
 	}
 }

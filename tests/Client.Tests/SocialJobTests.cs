@@ -81,8 +81,10 @@ public class SocialJobTests
 		{
 			MakeFriends(game, "alice", "bob");
 			game.LogIn("alice", "secret");
-			// The friends panel hands the chosen friend to the chat panel, as its list would.
-			Find<FriendChatPanelController>().Friend = GlobalServiceLocator.FriendService.Friends.Single();
+			game.Run("call HomeSceneController.OnFriendsButtonClick");
+			game.WaitUntil(() => false, 0.2f);
+			Assert.Equal("", game.Run("call FriendsListController/ItemContainer/FriendListItemTemplate(Clone)/friendButton.OnPointerClick null"));
+			Assert.Contains("FriendChatPanelController/PlayerName: \"bob\"", game.Run("show"));
 
 			game.Run("call FriendChatPanelController.HandleOnSubmit hello");
 			Assert.True(game.WaitUntil(() => bob.Has(SM.FriendMessage), 10f));
@@ -339,7 +341,10 @@ public class SocialJobTests
 			MakeFriends(game, "alice", "bob");
 			game.LogIn("alice", "secret");
 			Friend bob = GlobalServiceLocator.FriendService.Friends.Single();
-			Find<FriendChatPanelController>().Friend = bob;
+			game.Run("call HomeSceneController.OnFriendsButtonClick");
+			game.WaitUntil(() => false, 0.2f);
+			game.Run("call FriendsListController/ItemContainer/FriendListItemTemplate(Clone)/friendButton.OnPointerClick null");
+			Assert.Same(bob, Find<FriendChatPanelController>().Friend);
 			bool sent = false;
 			game.Server.Logger = line => sent |= line.Contains("FriendMessage");
 
