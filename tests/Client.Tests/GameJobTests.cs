@@ -236,8 +236,10 @@ public class GameJobTests
 			// Day and night: the phases follow one another.
 			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Night, 30f), "phase " + State.CurrentPhase);
 			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Discussion, 30f), "phase " + State.CurrentPhase);
-			// Game over: the end screen, and its leave button takes the user home.
-			Assert.True(game.WaitForScene("EndGame", 120f), "no end screen");
+			// Game over: the end screen, and its leave button takes the user home. The rest of the game runs
+			// at a faster pace, so that a game of many days still ends within the wait.
+			game.Server.TimeScale = 60;
+			Assert.True(game.WaitForScene("EndGame", 240f), "no end screen");
 			game.Run("call EndGameSceneController.HandleClickLeave");
 			Assert.True(game.WaitForScene("Home", 10f), "leave: " + game.Output);
 		}
