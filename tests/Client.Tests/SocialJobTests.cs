@@ -98,6 +98,16 @@ public class SocialJobTests
 	}
 
 	// Chooses the first game mode on the mode selection view and presses Create Party.
+	// The remote player creates a party and invites alice, who joins it through the friend service.
+	private static void JoinPartyOf(JobHarness game, RemoteClient host)
+	{
+		host.Send(new Client.Home.PartyCreateMessage());
+		host.Send(new Client.Friend.PartyInviteMessage("alice"));
+		Assert.True(game.WaitUntil(() => GlobalServiceLocator.FriendService.PartyInvites.Count == 1, 10f));
+		GlobalServiceLocator.FriendService.SendPartyInviteResponse(GlobalServiceLocator.FriendService.PartyInvites[0], PartyResponse.Loading);
+		Assert.True(game.WaitUntil(() => GlobalServiceLocator.FriendService.InParty, 10f));
+	}
+
 	private static void CreateParty(JobHarness game)
 	{
 		game.Run("call HomeSceneController.PlayHandler");
@@ -362,11 +372,7 @@ public class SocialJobTests
 		using (RemoteClient bob = new RemoteClient(game, "bob", "pw"))
 		{
 			game.LogIn("alice", "secret");
-			bob.Send(new Client.Home.PartyCreateMessage());
-			bob.Send(new Client.Friend.PartyInviteMessage("alice"));
-			Assert.True(game.WaitUntil(() => GlobalServiceLocator.FriendService.PartyInvites.Count == 1, 10f));
-			GlobalServiceLocator.FriendService.SendPartyInviteResponse(GlobalServiceLocator.FriendService.PartyInvites[0], PartyResponse.Loading);
-			Assert.True(game.WaitUntil(() => GlobalServiceLocator.FriendService.InParty, 10f));
+			JoinPartyOf(game, bob);
 
 			bob.Send(new Client.Friend.PartyKickMessage("alice"));
 			Assert.True(game.WaitUntil(() => !GlobalServiceLocator.FriendService.InParty, 10f));
@@ -434,11 +440,7 @@ public class SocialJobTests
 		using (RemoteClient bob = new RemoteClient(game, "bob", "pw"))
 		{
 			game.LogIn("alice", "secret");
-			bob.Send(new Client.Home.PartyCreateMessage());
-			bob.Send(new Client.Friend.PartyInviteMessage("alice"));
-			Assert.True(game.WaitUntil(() => GlobalServiceLocator.FriendService.PartyInvites.Count == 1, 10f));
-			GlobalServiceLocator.FriendService.SendPartyInviteResponse(GlobalServiceLocator.FriendService.PartyInvites[0], PartyResponse.Loading);
-			Assert.True(game.WaitUntil(() => GlobalServiceLocator.FriendService.InParty, 10f));
+			JoinPartyOf(game, bob);
 			Assert.False(GlobalServiceLocator.FriendService.IAmPartyHost);
 
 			bob.Send(new Client.Lobby.PartyLeave());
