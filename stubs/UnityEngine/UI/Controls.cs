@@ -92,27 +92,19 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Dropdown : Selectable
+	// The part that Dropdown and TMPro's TMP_Dropdown share: the options, a value kept within them, and
+	// onValueChanged on a change.
+	public abstract class DropdownBase<TOption> : Selectable
 	{
-		public class OptionData
-		{
-			public OptionData(string text)
-			{
-				this.text = text;
-			}
-
-			public string text { get; set; }
-		}
-
 		public class DropdownEvent : UnityEvent<int>
 		{
 		}
 
-		private int value_;
-		private readonly List<OptionData> options_ = new List<OptionData>();
+		protected int value_;
+		protected readonly List<TOption> options_ = new List<TOption>();
 		private readonly DropdownEvent onValueChanged_ = new DropdownEvent();
 
-		public List<OptionData> options
+		public List<TOption> options
 		{
 			get { return options_; }
 		}
@@ -142,12 +134,32 @@ namespace UnityEngine.UI
 			}
 		}
 
+		protected abstract TOption CreateOption(string text);
+
 		public void AddOptions(List<string> options)
 		{
 			foreach (string option in options)
 			{
-				options_.Add(new OptionData(option));
+				options_.Add(CreateOption(option));
 			}
+		}
+	}
+
+	public class Dropdown : DropdownBase<Dropdown.OptionData>
+	{
+		public class OptionData
+		{
+			public OptionData(string text)
+			{
+				this.text = text;
+			}
+
+			public string text { get; set; }
+		}
+
+		protected override OptionData CreateOption(string text)
+		{
+			return new OptionData(text);
 		}
 	}
 
