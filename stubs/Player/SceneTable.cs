@@ -9,7 +9,7 @@ namespace StandInPlayer
 	// named after the type, holding a Canvas and the component; "Name: TypeA, TypeB" is an object of that
 	// name with those components. Every scene has its main camera, which carries the AudioController.
 	// A type that is not in the build is skipped with a log line when the scene loads.
-	public static class SceneTable
+	public static partial class SceneTable
 	{
 		public static readonly string[] Loading =
 		{
@@ -126,6 +126,7 @@ namespace StandInPlayer
 			Engine.RegisterScene("Lobby", Lobby);
 			Engine.RegisterScene("Game", Game);
 			Engine.RegisterScene("EndGame", EndGame);
+			Engine.RegisterSceneValues("Login", LoginValues);
 
 			foreach (string[] pair in Companions)
 			{

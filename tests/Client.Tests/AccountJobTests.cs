@@ -57,8 +57,6 @@ public class AccountJobTests
 		{
 			game.Run("call LoginSceneController/UsernameField.text alice");
 			game.Run("call LoginSceneController/PasswordField.text wrong");
-			game.Run("call LoginSceneController.Username alice");
-			game.Run("call LoginSceneController.Password wrong");
 			game.Run("call LoginSceneController.HandleClickLogin");
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("MessageText: \"Wrong account name or password.\""), 10f), game.Output.ToString());
 			Assert.Equal("Login", UnityEngine.Internal.Engine.ActiveScene);
@@ -290,7 +288,6 @@ public class AccountJobTests
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
 			game.Run("call LoginSceneController/UsernameField.text alice");
-			game.Run("call LoginSceneController.Username alice");
 			game.Run("call LoginSceneController.HandleClickLogin");
 			Assert.Contains("MessageText: \"Enter your account name and password.\"", game.Run("show"));
 			game.Run("wait 0.5");

@@ -60,11 +60,8 @@ public sealed class JobHarness : IDisposable
 	// Logs in through the Login scene's fields and button, as a person would, and waits for Home.
 	public void LogIn(string name, string password)
 	{
-		// The fields show what was typed; the scene binds their values to the controller's properties.
 		Run("call LoginSceneController/UsernameField.text " + name);
 		Run("call LoginSceneController/PasswordField.text " + password);
-		Run("call LoginSceneController.Username " + name);
-		Run("call LoginSceneController.Password " + password);
 		Run("call LoginSceneController.HandleClickLogin");
 		Assert.True(WaitForScene("Home"), "login did not reach Home: " + Output);
 	}

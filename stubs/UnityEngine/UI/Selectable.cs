@@ -162,6 +162,12 @@ namespace UnityEngine.UI
 			}
 		}
 
+		// A copy joins its group as the original did.
+		internal override void AfterCopy()
+		{
+			group_?.RegisterToggle(this);
+		}
+
 		internal void Set(bool value, bool sendCallback)
 		{
 			if (isOn_ == value)

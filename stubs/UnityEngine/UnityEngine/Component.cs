@@ -45,6 +45,9 @@ namespace UnityEngine
 		public T GetComponentInParent<T>() => gameObject_.GetComponentInParent<T>();
 		public T GetComponentInParent<T>(bool includeInactive) => gameObject_.GetComponentInParent<T>(includeInactive);
 		public Component GetComponentInParent(Type type) => gameObject_.GetComponentInParent(type);
+
+		// Called on a copy made by Instantiate once its fields are copied, before it wakes.
+		internal virtual void AfterCopy() { }
 	}
 
 	public class Behaviour : Component

@@ -21,6 +21,9 @@ namespace UnityEngine.Internal
 		private static readonly List<InvokeEntry> invokes_ = new List<InvokeEntry>();
 		private static readonly List<KeyValuePair<Object, float>> destroys_ = new List<KeyValuePair<Object, float>>();
 		private static readonly Dictionary<string, List<string>> sceneTable_ = new Dictionary<string, List<string>>();
+		private static readonly Dictionary<string, List<string>> sceneValues_ = new Dictionary<string, List<string>>();
+		// The scene's root objects that its values leave inactive (the others wake once the values are set).
+		internal static readonly HashSet<GameObject> sceneInactive_ = new HashSet<GameObject>();
 		private static readonly List<KeyValuePair<string, string>> companions_ = new List<KeyValuePair<string, string>>();
 		private static readonly Dictionary<string, Type> typeCache_ = new Dictionary<string, Type>();
 		private static readonly Dictionary<(Type, string, int), MethodInfo> methodCache_ = new Dictionary<(Type, string, int), MethodInfo>();
@@ -37,6 +40,13 @@ namespace UnityEngine.Internal
 		public static void RegisterScene(string sceneName, params string[] entries)
 		{
 			sceneTable_[sceneName] = new List<string>(entries);
+		}
+
+		// Registers what the scene file holds beyond blanks, as lines of SceneValues, applied in order once the
+		// scene's objects are made and filled, before they wake.
+		public static void RegisterSceneValues(string sceneName, params string[] lines)
+		{
+			sceneValues_[sceneName] = new List<string>(lines);
 		}
 
 		// Registers a component that the scene's objects carry beside every component of the given type (or of a
@@ -173,9 +183,14 @@ namespace UnityEngine.Internal
 			{
 				FillFields(c, 0);
 			}
+			sceneInactive_.Clear();
+			if (sceneValues_.TryGetValue(sceneName, out List<string> values))
+			{
+				SceneValues.Apply(sceneName, values);
+			}
 			foreach (GameObject go in objects)
 			{
-				go.SetActive(true);
+				go.SetActive(!sceneInactive_.Contains(go));
 			}
 			Debug.Log("Loaded scene " + sceneName);
 		}
@@ -1154,6 +1169,13 @@ namespace UnityEngine.Internal
 			type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(object).Assembly &&
 			!(type.Namespace ?? "").StartsWith("System");
 
+		// A new instance as the deserializer makes one: by its parameterless constructor where it has one.
+		internal static object NewSerializable(Type type)
+		{
+			ConstructorInfo ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+			return ctor != null ? ctor.Invoke(null) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+		}
+
 		// An engine asset type that a scene would have referenced and that can be made blank (Sprite, Font,
 		// AudioClip, TextAsset, SpriteAtlas, font assets...); textures and materials need arguments and stay null.
 		private static bool IsBlankAsset(Type type) =>
@@ -1193,8 +1215,7 @@ namespace UnityEngine.Internal
 					}
 					else if (IsSerializableClass(ft))
 					{
-						ConstructorInfo ctor = ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-						value = ctor != null ? ctor.Invoke(null) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(ft);
+						value = NewSerializable(ft);
 						f.SetValue(target, value);
 						FillPlainFields(value, typeof(object), depth + 1);
 					}
@@ -1227,7 +1248,7 @@ namespace UnityEngine.Internal
 		// the scene's objects.
 		private static int prefabFill_;
 
-		// A field named ...Prefab or ...Template gets an inactive template that lives outside the scene;
+		// A field named ...Prefab or ...Template gets a template (a prefab: it lives outside the scene and never runs);
 		// a field of a game component type first takes the scene's existing object of that type (not in a
 		// prefab); else a new object named after the field, under the owner.
 		private static Object MakeBlank(Component owner, string fieldName, Type type, int depth)
@@ -1251,17 +1272,7 @@ namespace UnityEngine.Internal
 			{
 				return null;
 			}
-			GameObject blank = new GameObject(fieldName, !template);
-			if (template)
-			{
-				roots_.Remove(blank);
-				blank.isTemplate_ = true;
-				templates_.Add(new KeyValuePair<GameObject, Component>(blank, owner));
-			}
-			else
-			{
-				SetParent(blank.transform, owner.transform, false);
-			}
+			GameObject blank = NewBlank(owner, fieldName, template);
 			Object result = blank;
 			if (made != typeof(GameObject))
 			{
@@ -1282,24 +1293,81 @@ namespace UnityEngine.Internal
 			return result;
 		}
 
+		// A new object named after the field: under its owner, or a template (a prefab) kept as long as the owner.
+		private static GameObject NewBlank(Component owner, string name, bool template)
+		{
+			GameObject blank = new GameObject(name, true);
+			if (template)
+			{
+				roots_.Remove(blank);
+				blank.isTemplate_ = true;
+				templates_.Add(new KeyValuePair<GameObject, Component>(blank, owner));
+			}
+			else if (owner != null)
+			{
+				SetParent(blank.transform, owner.transform, false);
+			}
+			return blank;
+		}
+
+		// An object that a scene's values make for a field (see SceneValues): its main component (given, or the
+		// field's type as the filling infers it) with its companions, the other components ("Child/Type" on a
+		// child object), then its fields filled as a scene's are.
+		internal static GameObject MakeObject(Component owner, string name, Type declared, Type main, bool template, string[] others)
+		{
+			Type made = main ?? (owner != null ? InferFieldType(owner.GetType(), name, declared, template) : declared);
+			GameObject go = NewBlank(owner, name, template);
+			List<KeyValuePair<GameObject, string>> parts = new List<KeyValuePair<GameObject, string>>();
+			if (made != null && made != typeof(GameObject))
+			{
+				parts.Add(new KeyValuePair<GameObject, string>(go, made.FullName));
+			}
+			foreach (string other in others)
+			{
+				GameObject holder = go;
+				string[] names = other.Split('/');
+				for (int i = 0; i < names.Length - 1; i++)
+				{
+					Transform child = holder.transform.Find(names[i]);
+					if (child == null)
+					{
+						child = new GameObject(names[i], true).transform;
+						SetParent(child, holder.transform, false);
+					}
+					holder = child.gameObject;
+				}
+				parts.Add(new KeyValuePair<GameObject, string>(holder, names[names.Length - 1]));
+			}
+			foreach (KeyValuePair<GameObject, string> part in parts)
+			{
+				Type type = SceneValues.ResolveType(part.Value);
+				if (part.Key.GetComponent(type) == null)
+				{
+					AddComponent(part.Key, type);
+				}
+				AddCompanions(part.Key, type, null);
+			}
+			prefabFill_ += template ? 1 : 0;
+			foreach (Component c in Collect(go, typeof(Component), true, true, false))
+			{
+				FillFields(c, 1);
+			}
+			prefabFill_ -= template ? 1 : 0;
+			return go;
+		}
+
 		internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
 		{
 			if (Object.IsNull(original))
 			{
 				throw new ArgumentException("The Object you want to instantiate is null.");
 			}
-			if (original is GameObject go)
+			if (original is GameObject || original is Component)
 			{
-				return CloneObject(go, parent, worldPositionStays);
-			}
-			if (original is Component c)
-			{
-				GameObject clone = CloneObject(c.gameObject, parent, worldPositionStays);
-				int index = c.gameObject.components_.IndexOf(c);
-				Component same = index >= 0 && index < clone.components_.Count && clone.components_[index].GetType() == c.GetType()
-					? clone.components_[index]
-					: clone.GetComponent(c.GetType());
-				return same;
+				GameObject go = original as GameObject ?? ((Component)original).gameObject;
+				Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+				CloneObject(go, parent, worldPositionStays, map);
+				return (Object)map[original];
 			}
 			Object copy = original is ScriptableObject ? ScriptableObject.CreateInstance(original.GetType()) : (Object)Activator.CreateInstance(original.GetType(), true);
 			foreach (FieldInfo f in InstanceFields(original.GetType(), typeof(Object)))
@@ -1310,33 +1378,17 @@ namespace UnityEngine.Internal
 			return copy;
 		}
 
-		// A new object with new components of the same types: value and string fields copied (all of them for
-		// engine components), asset references copied, GameObject/Component fields filled with new blanks.
-		private static GameObject CloneObject(GameObject original, Transform parent, bool worldPositionStays)
+		// As the engine copies a hierarchy: every child object with its components and their serialized
+		// field values; a reference to an object or component inside the copied hierarchy points at its copy,
+		// one outside it stays; each copy keeps its original's activeSelf (the copy's root wakes last).
+		private static GameObject CloneObject(GameObject original, Transform parent, bool worldPositionStays, Dictionary<object, object> map)
 		{
-			GameObject clone = new GameObject(original.name + "(Clone)", false);
-			clone.tag = original.tag;
-			clone.layer = original.layer;
-			CopyTransform(original.transform, clone.transform);
-			List<Component> mapped = new List<Component> { clone.transform };
 			List<KeyValuePair<Component, Component>> pairs = new List<KeyValuePair<Component, Component>>();
-			foreach (Component c in original.components_)
-			{
-				if (c is Transform || c.destroyed_)
-				{
-					continue;
-				}
-				Component target = clone.components_.FirstOrDefault(x => x.GetType() == c.GetType() && !mapped.Contains(x)) ?? AddComponent(clone, c.GetType());
-				if (target == null)
-				{
-					continue;
-				}
-				mapped.Add(target);
-				pairs.Add(new KeyValuePair<Component, Component>(c, target));
-			}
+			GameObject clone = CloneTree(original, null, map, pairs);
+			clone.name = original.name + "(Clone)";
 			foreach (KeyValuePair<Component, Component> pair in pairs)
 			{
-				CopyFields(pair.Key, pair.Value);
+				CopyFields(pair.Key, pair.Value, map);
 			}
 			if (parent != null)
 			{
@@ -1348,7 +1400,43 @@ namespace UnityEngine.Internal
 				FillFields(pair.Value, 0);
 			}
 			prefabFill_--;
-			clone.SetActive(true);
+			clone.SetActive(original.activeSelf_);
+			return clone;
+		}
+
+		// The copies of the object and its children, inactive at the root, with new components of the same types.
+		private static GameObject CloneTree(GameObject original, Transform parent, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs)
+		{
+			GameObject clone = new GameObject(original.name, parent != null && original.activeSelf_);
+			clone.tag = original.tag;
+			clone.layer = original.layer;
+			if (parent != null)
+			{
+				SetParent(clone.transform, parent, false);
+			}
+			CopyTransform(original.transform, clone.transform);
+			map[original] = clone;
+			map[original.transform] = clone.transform;
+			foreach (Component c in original.components_)
+			{
+				if (c is Transform || c.destroyed_)
+				{
+					continue;
+				}
+				Component target = clone.components_.FirstOrDefault(x => x.GetType() == c.GetType() && !map.ContainsValue(x)) ?? AddComponent(clone, c.GetType());
+				if (target != null)
+				{
+					map[c] = target;
+					pairs.Add(new KeyValuePair<Component, Component>(c, target));
+				}
+			}
+			foreach (Transform child in original.transform.children_)
+			{
+				if (!child.gameObject_.destroyed_)
+				{
+					CloneTree(child.gameObject_, clone.transform, map, pairs);
+				}
+			}
 			return clone;
 		}
 
@@ -1370,7 +1458,9 @@ namespace UnityEngine.Internal
 			to.localScale = from.localScale;
 		}
 
-		private static void CopyFields(Component from, Component to)
+		// A game component's serialized fields; all fields of an engine component that hold values, strings,
+		// objects, events or arrays and lists of them (its other run-time state stays its own).
+		private static void CopyFields(Component from, Component to, Dictionary<object, object> map)
 		{
 			bool engine = IsEngineType(from.GetType());
 			if (from is Behaviour fb && to is Behaviour tb)
@@ -1380,26 +1470,90 @@ namespace UnityEngine.Internal
 			Type stopAt = from is MonoBehaviour ? typeof(MonoBehaviour) : from is Behaviour ? typeof(Behaviour) : typeof(Component);
 			foreach (FieldInfo f in InstanceFields(from.GetType(), stopAt))
 			{
-				if (f.IsStatic || f.IsInitOnly || f.IsLiteral || (!engine && !IsSerialized(f)))
+				object value = f.GetValue(from);
+				if (f.IsLiteral || (!engine && !IsSerialized(f)))
 				{
 					continue;
 				}
-				Type ft = f.FieldType;
-				object value = f.GetValue(from);
-				bool plain = ft.IsValueType || ft == typeof(string);
-				bool asset = typeof(Object).IsAssignableFrom(ft) && ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft) && !(value is Component) && !(value is GameObject);
-				// An array of values or of assets (sprites, clips...) is copied with the same elements.
-				Type et = ft.IsArray ? ft.GetElementType() : null;
-				bool assets = et != null && value != null && (et.IsValueType || et == typeof(string) || (typeof(Object).IsAssignableFrom(et) && et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)));
-				if (plain || asset)
+				if (value is UnityEngine.Events.UnityEventBase events && f.IsInitOnly)
 				{
-					f.SetValue(to, value);
+					events.CopyPersistentTo((UnityEngine.Events.UnityEventBase)f.GetValue(to), map);
+					continue;
 				}
-				else if (assets)
+				Type ft = f.FieldType;
+				bool copied = !engine || ft.IsValueType || ft == typeof(string) || typeof(Object).IsAssignableFrom(ft) || value is UnityEngine.Events.UnityEventBase ||
+					value is Array || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>));
+				if (copied && !f.IsInitOnly)
 				{
-					f.SetValue(to, ((Array)value).Clone());
+					f.SetValue(to, CopyValue(value, map, 0));
 				}
 			}
+			to.AfterCopy();
+		}
+
+		// A serialized value as the copy holds it: objects mapped, arrays, lists, dictionaries and [Serializable]
+		// classes copied with their elements, events with their scene-wired calls.
+		internal static object CopyValue(object value, Dictionary<object, object> map, int depth)
+		{
+			if (value == null || value is string || value.GetType().IsValueType)
+			{
+				return value;
+			}
+			if (value is Object o)
+			{
+				return map.TryGetValue(o, out object mapped) ? mapped : o;
+			}
+			Type t = value.GetType();
+			if (value is UnityEngine.Events.UnityEventBase events)
+			{
+				UnityEngine.Events.UnityEventBase copy = (UnityEngine.Events.UnityEventBase)Activator.CreateInstance(t, true);
+				events.CopyPersistentTo(copy, map);
+				return copy;
+			}
+			if (value is Array array)
+			{
+				Array copy = Array.CreateInstance(t.GetElementType(), array.Length);
+				for (int i = 0; i < array.Length; i++)
+				{
+					copy.SetValue(CopyValue(array.GetValue(i), map, depth), i);
+				}
+				return copy;
+			}
+			if (depth > 7 || t.GetConstructor(Type.EmptyTypes) == null && !IsSerializableClass(t))
+			{
+				return value;
+			}
+			if (value is IDictionary dictionary)
+			{
+				IDictionary copy = (IDictionary)Activator.CreateInstance(t);
+				foreach (DictionaryEntry entry in dictionary)
+				{
+					copy[CopyValue(entry.Key, map, depth + 1)] = CopyValue(entry.Value, map, depth + 1);
+				}
+				return copy;
+			}
+			if (value is IList list && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				IList copy = (IList)Activator.CreateInstance(t);
+				foreach (object item in list)
+				{
+					copy.Add(CopyValue(item, map, depth + 1));
+				}
+				return copy;
+			}
+			if (!IsSerializableClass(t))
+			{
+				return value;
+			}
+			object result = NewSerializable(t);
+			foreach (FieldInfo f in InstanceFields(t, typeof(object)))
+			{
+				if (IsSerialized(f))
+				{
+					f.SetValue(result, CopyValue(f.GetValue(value), map, depth + 1));
+				}
+			}
+			return result;
 		}
 	}
 }
