@@ -17,6 +17,7 @@ namespace Shop
 		Account = 9,
 		Potion = 10,
 		Taunt = 11,
-		TownPoints = 12
+		TownPoints = 12,
+		RedeemCode = 13
 	}
 }

@@ -53,8 +53,8 @@ namespace StandInPlayer
 			"SettingsController",
 			"CustomizationAccountListController",
 			"CustomizationProfileShopItemListController",
-			"AchievementsRoleListController",
-			"BurgerMenuController",
+			"DebugPanelController",
+			"BurgerMenu: Drawer, RankedProfileButton/Button, SettingsButton/Button",
 		};
 
 		public static readonly string[] Lobby =
@@ -127,6 +127,7 @@ namespace StandInPlayer
 			Engine.RegisterScene("Game", Game);
 			Engine.RegisterScene("EndGame", EndGame);
 			Engine.RegisterSceneValues("Login", LoginValues);
+			Engine.RegisterSceneValues("Home", HomeValues);
 
 			foreach (string[] pair in Companions)
 			{

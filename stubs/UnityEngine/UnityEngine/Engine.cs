@@ -61,7 +61,7 @@ namespace UnityEngine.Internal
 			}
 		}
 
-		private static void AddCompanions(GameObject go, Type added, List<Component> created)
+		internal static void AddCompanions(GameObject go, Type added, List<Component> created)
 		{
 			foreach (KeyValuePair<string, string> rule in companions_)
 			{
@@ -150,7 +150,9 @@ namespace UnityEngine.Internal
 				GameObject go = null;
 				foreach (string rawName in names)
 				{
-					string typeName = rawName.Trim();
+					// "Child/Type" is a component on a child object of that name (made once).
+					string[] parts = rawName.Trim().Split('/');
+					string typeName = parts[parts.Length - 1];
 					Type type = ResolveType(typeName) ?? typeof(Object).Assembly.GetType("UnityEngine." + typeName);
 					if (type == null || !typeof(Component).IsAssignableFrom(type))
 					{
@@ -175,8 +177,9 @@ namespace UnityEngine.Internal
 							go.tag = "MainCamera";
 						}
 					}
-					created.Add(AddComponent(go, type));
-					AddCompanions(go, type, created);
+					GameObject holder = Child(go, parts);
+					created.Add(AddComponent(holder, type));
+					AddCompanions(holder, type, created);
 				}
 			}
 			foreach (Component c in created)
@@ -1251,7 +1254,7 @@ namespace UnityEngine.Internal
 		// A field named ...Prefab or ...Template gets a template (a prefab: it lives outside the scene and never runs);
 		// a field of a game component type first takes the scene's existing object of that type (not in a
 		// prefab); else a new object named after the field, under the owner.
-		private static Object MakeBlank(Component owner, string fieldName, Type type, int depth)
+		internal static Object MakeBlank(Component owner, string fieldName, Type type, int depth)
 		{
 			bool template = fieldName.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase) || fieldName.EndsWith("Template", StringComparison.OrdinalIgnoreCase);
 			if (!template && prefabFill_ == 0 && type != typeof(GameObject) && !IsEngineType(type))
@@ -1273,6 +1276,7 @@ namespace UnityEngine.Internal
 				return null;
 			}
 			GameObject blank = NewBlank(owner, fieldName, template);
+			blank.filledBlank_ = true;
 			Object result = blank;
 			if (made != typeof(GameObject))
 			{
@@ -1310,6 +1314,46 @@ namespace UnityEngine.Internal
 			return blank;
 		}
 
+		// The child object at the path of names (all but the last, a type name), made where missing.
+		private static GameObject Child(GameObject go, string[] path)
+		{
+			for (int i = 0; i < path.Length - 1; i++)
+			{
+				Transform child = go.transform.Find(path[i]);
+				if (child == null)
+				{
+					child = new GameObject(path[i], true).transform;
+					SetParent(child, go.transform, false);
+				}
+				go = child.gameObject;
+			}
+			return go;
+		}
+
+		// A blank that the filling made for a field and that a scene's value replaces: every field that holds it
+		// (or one of its components) holds the replacement instead, and the blank is destroyed.
+		internal static void ReplaceBlank(GameObject blank, Object replacement)
+		{
+			GameObject go = replacement as GameObject ?? (replacement as Component)?.gameObject;
+			List<GameObject> all = AllSceneObjects(true);
+			foreach (KeyValuePair<GameObject, Component> template in templates_)
+			{
+				all.AddRange(Collect(template.Key, typeof(Transform), true, true, false).Select(t => t.gameObject));
+			}
+			foreach (Component c in all.SelectMany(holder => holder.components_).Where(c => !IsEngineType(c.GetType())).ToArray())
+			{
+				foreach (FieldInfo f in InstanceFields(c.GetType(), typeof(MonoBehaviour)))
+				{
+					object value = f.GetValue(c);
+					if (ReferenceEquals(value, blank) || (value is Component held && ReferenceEquals(held.gameObject_, blank)))
+					{
+						f.SetValue(c, f.FieldType == typeof(GameObject) ? go : go?.GetComponent(f.FieldType));
+					}
+				}
+			}
+			DestroyNow(blank);
+		}
+
 		// An object that a scene's values make for a field (see SceneValues): its main component (given, or the
 		// field's type as the filling infers it) with its companions, the other components ("Child/Type" on a
 		// child object), then its fields filled as a scene's are.
@@ -1324,19 +1368,8 @@ namespace UnityEngine.Internal
 			}
 			foreach (string other in others)
 			{
-				GameObject holder = go;
 				string[] names = other.Split('/');
-				for (int i = 0; i < names.Length - 1; i++)
-				{
-					Transform child = holder.transform.Find(names[i]);
-					if (child == null)
-					{
-						child = new GameObject(names[i], true).transform;
-						SetParent(child, holder.transform, false);
-					}
-					holder = child.gameObject;
-				}
-				parts.Add(new KeyValuePair<GameObject, string>(holder, names[names.Length - 1]));
+				parts.Add(new KeyValuePair<GameObject, string>(Child(go, names), names[names.Length - 1]));
 			}
 			foreach (KeyValuePair<GameObject, string> part in parts)
 			{

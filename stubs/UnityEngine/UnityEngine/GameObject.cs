@@ -11,6 +11,7 @@ namespace UnityEngine
 		internal bool activeSelf_ = true;
 		internal bool keptOnLoad_;
 		internal bool isTemplate_;
+		internal bool filledBlank_;
 		private Transform transform_;
 
 		public GameObject() : this("New Game Object") { }

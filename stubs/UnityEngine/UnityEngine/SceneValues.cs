@@ -23,7 +23,7 @@ namespace UnityEngine.Internal
 	//                          a new object under the field's owner (its components: the field's type unless
 	//                          given; a "Child/Type" sits on a child), or a ScriptableObject asset
 	//   prefab [Name] [<...>] [{...}]   the same as a template that lives outside the scene (a prefab)
-	// Inside braces, `@.` is the object being made.
+	// Inside braces, `@.` is the object being made and `@..` the object whose field holds it.
 	internal sealed class SceneValues
 	{
 		private abstract class Node { }
@@ -37,6 +37,7 @@ namespace UnityEngine.Internal
 		private readonly string text_;
 		private int pos_;
 		private readonly Stack<Object> self_ = new Stack<Object>();
+		private readonly Stack<Object> owners_ = new Stack<Object>();
 
 		private SceneValues(string text)
 		{
@@ -96,6 +97,24 @@ namespace UnityEngine.Internal
 					}
 					return;
 				}
+				if (last && value is Make added && !(unity is Component has && Member(has.GetType(), name) != null) &&
+					!go.GetComponents<Component>().Any(x => TypeNamed(x.GetType(), name) || Member(x.GetType(), name) != null))
+				{
+					// The object's missing component of that type: "Object.Canvas = new".
+					Type componentType = ResolveType(name);
+					Component component = go.AddComponent(componentType);
+					Engine.AddCompanions(go, componentType, null);
+					self_.Push(component);
+					try
+					{
+						Init(component, added.Inits, component);
+					}
+					finally
+					{
+						self_.Pop();
+					}
+					return;
+				}
 				if (!(unity is Component c && Member(c.GetType(), name) != null))
 				{
 					Component byType = go.GetComponents<Component>().FirstOrDefault(x => TypeNamed(x.GetType(), name));
@@ -125,13 +144,19 @@ namespace UnityEngine.Internal
 			}
 			if (last)
 			{
+				object old = held;
 				held = Convert(value, type, owner, name);
+				GameObject blank = old as GameObject ?? (old as Component)?.gameObject;
+				if (blank != null && blank.filledBlank_ && blank.name == name && !ReferenceEquals(blank, held as GameObject ?? (held as Component)?.gameObject))
+				{
+					Engine.ReplaceBlank(blank, held as Object);
+				}
 			}
 			else
 			{
-				if (held == null)
+				if (held == null || (held is Object missing && missing == null))
 				{
-					held = Engine.NewSerializable(type);
+					held = typeof(Object).IsAssignableFrom(type) ? Engine.MakeBlank(owner, name, type, 1) : Engine.NewSerializable(type);
 				}
 				Set(held, path, index + 1, wire, value, owner);
 				if (held is Object)
@@ -185,14 +210,14 @@ namespace UnityEngine.Internal
 		private void Wire(Events.UnityEventBase events, Node value, Component owner)
 		{
 			Ref call = value as Ref ?? throw new FormatException("an event is wired to @Object.Method");
-			int dot = call.Path.LastIndexOf('.');
-			string objectPath = dot > 0 ? call.Path.Substring(0, dot) : ".";
+			int dot = call.Path.StartsWith("..") ? 1 : call.Path.LastIndexOf('.');
+			string objectPath = dot == 1 && call.Path.StartsWith("..") ? ".." : dot == 0 ? "." : call.Path.Substring(0, dot);
 			string memberName = call.Path.Substring(dot + 1);
-			Object found = objectPath == "." ? self_.Peek() : FindObject(objectPath);
+			Object found = Find(objectPath);
 			GameObject go = found as GameObject ?? (found as Component)?.gameObject ?? throw new ArgumentException("no object " + objectPath);
 			Object target = found is Component && (FindMethods(found.GetType(), memberName).Any()) ? found
-				: go.GetComponents<Component>().FirstOrDefault(c => FindMethods(c.GetType(), memberName).Any())
-				?? throw new ArgumentException("no method or property " + memberName + " on " + go.name);
+				: (Object)go.GetComponents<Component>().FirstOrDefault(c => FindMethods(c.GetType(), memberName).Any())
+				?? (FindMethods(typeof(GameObject), memberName).Any() ? go : throw new ArgumentException("no method or property " + memberName + " on " + go.name));
 			MethodInfo[] methods = FindMethods(target.GetType(), memberName).ToArray();
 			MethodInfo method = methods.FirstOrDefault(m => call.Args == null || m.GetParameters().Length == call.Args.Count) ?? methods[0];
 			object[] args = call.Args?.Select((a, i) => Convert(a, method.GetParameters()[i].ParameterType, owner, memberName)).ToArray();
@@ -211,6 +236,13 @@ namespace UnityEngine.Internal
 		}
 
 		// ---- Objects ----
+
+		// `.` is the object being made, `..` the one whose field holds it; else an object of the scene.
+		private Object Find(string path)
+		{
+			Object found = path == "." ? self_.Peek() : path == ".." ? owners_.Peek() : FindObject(path);
+			return found ?? throw new ArgumentException("no object " + path + " in the scene");
+		}
 
 		// A component type of the scene (its first object that has one), or an object's path or name.
 		private static Object FindObject(string path)
@@ -255,6 +287,12 @@ namespace UnityEngine.Internal
 				Init(asset, make.Inits, owner);
 				return asset;
 			}
+			if (typeof(Object).IsAssignableFrom(made) && !typeof(Component).IsAssignableFrom(made) && made != typeof(GameObject))
+			{
+				Object blank = (Object)Activator.CreateInstance(made, true);
+				blank.name = make.Name ?? name;
+				return blank;
+			}
 			if (!typeof(Object).IsAssignableFrom(made))
 			{
 				object plain = Engine.NewSerializable(made);
@@ -264,6 +302,7 @@ namespace UnityEngine.Internal
 			GameObject go = Engine.MakeObject(owner, make.Name ?? name, type, main, make.Prefab, make.Types.Skip(main != null ? 1 : 0).ToArray());
 			Object result = main != null ? go.GetComponent(main) : type == typeof(GameObject) ? go : go.GetComponent(type);
 			self_.Push(result);
+			owners_.Push(owner);
 			try
 			{
 				Init(result is Component || result is GameObject ? result : go, make.Inits, owner);
@@ -271,6 +310,7 @@ namespace UnityEngine.Internal
 			finally
 			{
 				self_.Pop();
+				owners_.Pop();
 			}
 			return AsType(result ?? go, type);
 		}
@@ -307,8 +347,7 @@ namespace UnityEngine.Internal
 						?? throw new ArgumentException("no " + type.Name + " of " + tuple.Numbers.Count + " numbers");
 					return ctor.Invoke(ctor.GetParameters().Select((p, i) => System.Convert.ChangeType(double.Parse(tuple.Numbers[i], CultureInfo.InvariantCulture), p.ParameterType, CultureInfo.InvariantCulture)).ToArray());
 				case Ref reference:
-					Object found = reference.Path == "." ? self_.Peek() : FindObject(reference.Path) ?? throw new ArgumentException("no object " + reference.Path + " in the scene");
-					return AsType(found, type);
+					return AsType(Find(reference.Path), type);
 				case ListNode list:
 					Type element = type.IsArray ? type.GetElementType() : type.IsGenericType ? type.GetGenericArguments()[0] : throw new ArgumentException(name + " is not an array or list");
 					IList items = type.IsArray ? Array.CreateInstance(element, list.Items.Count) : (IList)Activator.CreateInstance(type);

@@ -1,0 +1,78 @@
+// Stand-in for the Home scene file's inspector values (see SceneValues in the engine stand-in).
+namespace StandInPlayer
+{
+	public static partial class SceneTable
+	{
+		public static readonly string[] HomeValues =
+		{
+			// The views that HomeSceneController.ShowView shows and hides; all but the starting one start hidden.
+			"HomeSceneController.StartingView = Home",
+			"HomeSceneController.ViewStates = {Home: {Views: [@LiveTilesController]}, GameModeSelect: {Views: [@GameModeSelectViewController]}, " +
+				"Party: {Views: [@PartyViewController]}, Shop: {Views: [@ShopController]}, Customization: {Views: [@CustomizationViewController]}, " +
+				"Achievements: {Views: [@AchievementsViewController]}, Statistics: {Views: [@StatisticsViewController]}, Cauldron: {Views: [@CauldronViewController]}}",
+			"GameModeSelectViewController.active = false",
+			"PartyViewController.active = false",
+			"ShopController.active = false",
+			"CustomizationViewController.active = false",
+			"AchievementsViewController.active = false",
+			"StatisticsViewController.active = false",
+			"CauldronViewController.active = false",
+
+			// Customization: three scroll slots, one menu button per type, the selection popup's grid.
+			"CustomizationViewController.scrollButtons = [new, new, new]",
+			"CustomizationMenuListController.menuButtons = [" +
+				"new Character {type: Character, Button.onClick += @CustomizationMenuListController.HandleButtonClick(@.)}, " +
+				"new House {type: House, Button.onClick += @CustomizationMenuListController.HandleButtonClick(@.)}, " +
+				"new Background {type: Background, Button.onClick += @CustomizationMenuListController.HandleButtonClick(@.)}, " +
+				"new Pet {type: Pet, Button.onClick += @CustomizationMenuListController.HandleButtonClick(@.)}, " +
+				"new LobbyIcon {type: LobbyIcon, Button.onClick += @CustomizationMenuListController.HandleButtonClick(@.)}, " +
+				"new DeathAnimation {type: DeathAnimation, Button.onClick += @CustomizationMenuListController.HandleButtonClick(@.)}]",
+			"CustomizationMenuListController.onSelect += @CustomizationViewController.OnSelectCustomizationType",
+			"CustomizationViewController.customizationSelectionPopupPrefab.gridContainer.sizeDelta = (1600, 800)",
+			"CustomizationViewController.customizationSelectionPopupPrefab.gridRendererPrefab.scrollButtonSprites = [new, new, new, new]",
+			"CustomizationViewController.customizationSelectionPopupPrefab.gridRendererPrefab.otherButtonSprites = [new, new, new, new]",
+
+			// Chat boxes: the party chat's line and styles; the friend chat's lines.
+			"PartyViewController.partyChatListener.ChatController.ListItemRenderers = [prefab ChatLine]",
+			"PartyViewController.partyChatListener.ChatController.ChatStyles = {user: new, info: new, server: new, system: new, feedback: new, error: new}",
+
+			// Popups: those that are made from prefabs, and those of the scene that stay hidden until opened.
+			"HomeSceneController.nameChangePopup = prefab",
+			"HomeSceneController.referAFriendPopup = prefab",
+			"HomeSceneController.purchaseResultPopup.Canvas = new",
+			"CustomizationViewController.profilePopupInstance.active = false",
+			"CustomizationMenuListController.selectionPopupInstance.active = false",
+
+			// Shop: the purchase popup's buttons, one category per kind of page, the pips' group.
+			"ShopController.PurchasePrefab.PurchaseButtons = {" +
+				"TownPoints: new TownPoints <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(1)}, " +
+				"USD: new USD <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(2)}, " +
+				"MeritPoints: new MeritPoints <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(3)}}",
+			"ShopController.CategoryControllers = {RedeemCode: prefab RedeemCodeCategoryController <ShopRedeemCodeCategoryController>}",
+			"ShopController.PipContainer.ToggleGroup = new",
+			"LiveTilesController.PipContainer.ToggleGroup = new",
+
+			// Achievements: a genre lists its roles.
+			"AchievementsViewController.categoryPanel.genreListItemTemplate = prefab <AchievementsGenreListItem, AchievementsRoleListController>",
+
+			// The menu that opens the ranked profile and the settings; both start hidden.
+			"RankedProfileController.ToggleGroup = new",
+			"RankedProfileController.tabToggles = [new Classic <Toggle> {group: @RankedProfileController}, new Coven <Toggle> {group: @RankedProfileController}]",
+			"RankedProfileController.active = false",
+			"BurgerMenu/RankedProfileButton.Button.onClick += @RankedProfileController.SetActive(true)",
+			"BurgerMenu/RankedProfileButton.Button.onClick += @RankedProfileController.Initialize",
+			"SettingsController.MusicEnabledToggle.onValueChanged += @SettingsController.MusicEnabled",
+			"SettingsController.SoundEffectsEnabledToggle.onValueChanged += @SettingsController.SoundEffectsEnabled",
+			"SettingsController.MusicVolumeSlider.onValueChanged += @SettingsController.MusicVolume",
+			"SettingsController.SoundEffectsVolumeSlider.onValueChanged += @SettingsController.SoundEffectsVolume",
+			"SettingsController.ChatFilterEnabledToggle.onValueChanged += @SettingsController.ChatFilterEnabled",
+			"SettingsController.HideCustomizationsEnabledToggle.onValueChanged += @SettingsController.HideCustomizationsEnabled",
+			"SettingsController.ClassicSkinsOnlyEnabledToggle.onValueChanged += @SettingsController.ClassicSkinsOnlyEnabled",
+			"SettingsController.HidePetsEnabledToggle.onValueChanged += @SettingsController.HidePetsEnabled",
+			"SettingsController.FullscreenEnabledToggle.onValueChanged += @SettingsController.FullscreenEnabled",
+			"SettingsController.active = false",
+			"BurgerMenu/SettingsButton.Button.onClick += @SettingsController.SetActive(true)",
+			"BurgerMenu/SettingsButton.Button.onClick += @SettingsController.InitializeDropdowns",
+		};
+	}
+}
