@@ -48,6 +48,8 @@ namespace StandInPlayer
 				"TownPoints: new TownPoints <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(1)}, " +
 				"USD: new USD <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(2)}, " +
 				"MeritPoints: new MeritPoints <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(3)}}",
+			"ShopController.FilterTextInput.onValueChanged += @ShopController.FilterText",
+			"ShopController.HideOwnedToggle.onValueChanged += @ShopController.HandleToggleFilterTypeHideOwned",
 			"ShopController.CategoryControllers = {RedeemCode: prefab RedeemCodeCategoryController <ShopRedeemCodeCategoryController>}",
 			"ShopController.PipContainer.ToggleGroup = new",
 			"LiveTilesController.PipContainer.ToggleGroup = new",

@@ -1563,6 +1563,8 @@ namespace UnityEngine.Internal
 				{
 					copy[CopyValue(entry.Key, map, depth + 1)] = CopyValue(entry.Value, map, depth + 1);
 				}
+				// As serialized: a dictionary that keeps its pairs in serialized arrays has them there.
+				(copy as ISerializationCallbackReceiver)?.OnBeforeSerialize();
 				return copy;
 			}
 			if (value is IList list && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
