@@ -15,7 +15,7 @@ namespace StandInServer
 
 		// Setting values in the order of UserSettings.Type (bools as 0/1, volumes in percent).
 		public int[] Settings = { 1, 0, 0, 0, 0, 0, 80, 50, 1, 1, 0 };
-		public string Selections = "0,0,0,0,0,0,-1,-1,-1,";
+		public string Selections = "0,0,0,0,0,0,-2,-2,-2,";
 
 		// Item type number -> item id -> quantity.
 		public readonly Dictionary<int, Dictionary<int, int>> Items = new Dictionary<int, Dictionary<int, int>>();
