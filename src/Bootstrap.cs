@@ -54,7 +54,7 @@ public class Bootstrap : MonoBehaviour
 
         ILocalizationService localization = GlobalServiceLocator.LocalizationService;
         yield return new WaitForPromise<byte[]>(LoadBytes(GAME_LANGUAGES_FILE, localization.LoadGameLanguages));
-        yield return new WaitForPromise<byte[]>(LoadBytes(localization.GetStringTableFilename(), localization.Load));
+        yield return new WaitForPromise<byte[]>(LoadBytes(localization.GetStringTableFilename(localization.GetUILanguageId()), localization.Load));
 
         Dictionary<string, ILoaded<XmlDocument>> dataFiles = new Dictionary<string, ILoaded<XmlDocument>>
         {

@@ -37,7 +37,7 @@ public class LanguageSelectionController : UIController
 
         currentSelection_ = GlobalServiceLocator.LocalizationService.GetUILanguageId();
 
-        dropdown.value = currentSelection_;
+        dropdown.value = data.IndexOf(GlobalServiceLocator.LocalizationService.GetGameLanguageData(currentSelection_));
     }
 
 
@@ -57,9 +57,10 @@ public class LanguageSelectionController : UIController
     /// </summary>
     public void OnLanguageChanged()
     {
-        if(dropdown.value != currentSelection_)
+        int languageId = GlobalServiceLocator.LocalizationService.GetAllGameLanguageData()[dropdown.value].id;
+        if(languageId != currentSelection_)
         {
-            GlobalServiceLocator.UserService.SetLanguage(dropdown.value);
+            GlobalServiceLocator.UserService.SetLanguage(languageId);
         }
     }
 }
