@@ -50,7 +50,7 @@ namespace StandInPlayer
 			"FriendChatPanelController",
 			"RankedQueueTimerController",
 			"RankedProfileController",
-			"SettingsController",
+			"SettingsController, CloseButton/Button",
 			"CustomizationAccountListController",
 			"CustomizationProfileShopItemListController",
 			"DebugPanelController",

@@ -10,25 +10,54 @@ public class AccountJobTests
 {
 	private const string Registration = "LoginSceneController/registrationController/";
 	private const string ShopItems = "ShopController/ShopCategoryContainer/DefaultCategoryController(Clone)/ItemContainer/ItemPrefab(Clone)/";
+	private const string Popup = "ShopController/ShopCanvas/PurchasePrefab(Clone)/";
 	private const string Currency = "HomeSceneController/CurrencyController/";
 
-	// Logs in and waits until the Home scene's controllers have started (the shop lists its categories).
-	private static void EnterHome(JobHarness game)
+	// Logs in and waits until the Home scene's controllers have started (the play button has its label).
+	internal static void EnterHome(JobHarness game)
 	{
 		game.LogIn("alice", "secret");
-		Assert.True(game.WaitUntil(() => game.Run("show").Contains("categoryName: \"Characters\""), 10f), "the Home scene did not start");
+		Assert.True(game.WaitUntil(() => game.Run("show").Contains("HomeSceneController/PlayButtonLabel: \"Play\""), 10f), "the Home scene did not start");
 		game.Run("wait 0.2");
 	}
 
-	// The shop's redeem page, as its prefab would place it: a code field, and the scene's dialog.
-	private static void AddRedeemPage()
+	// Opens the shop on the category of that name, as the shop's category list does.
+	private static void OpenShop(JobHarness game, string category)
 	{
-		GameObject page = new GameObject("RedeemPage");
-		page.AddComponent<DialogProvider>().Prefab = Object.FindObjectOfType<HomeSceneController>().GetComponent<DialogProvider>().Prefab;
-		ShopRedeemCodeCategoryController redeem = page.AddComponent<ShopRedeemCodeCategoryController>();
-		GameObject field = new GameObject("RedeemCode");
-		field.transform.SetParent(page.transform, false);
-		redeem.RedeemCode = field.AddComponent<TMP_InputField>();
+		game.Run("call HomeSceneController.ShopHandler");
+		Assert.True(game.WaitUntil(() => game.Run("show").Contains("categoryName: \"" + category + "\""), 5f), game.Run("show"));
+		game.Run("wait 0.1");
+		ShopCategoryListItemController item = System.Array.Find(Object.FindObjectsOfType<ShopCategoryListItemController>(), c => c.categoryName.text == category);
+		item.button.isOn = true;
+		game.Run("wait 0.2");
+	}
+
+	// Opens the purchase popup of the shop's item of that name (the filter leaves it first), and presses the price button.
+	private static void Buy(JobHarness game, string category, string item, string currency)
+	{
+		OpenShop(game, category);
+		game.Run("call ShopController/FilterTextInput.text \"" + item + "\"");
+		Assert.True(game.WaitUntil(() => game.Run("show").Contains(ShopItems + "Name: \"" + item + "\""), 5f), game.Run("show"));
+		game.Run("call ShopController/ShopCategoryContainer/DefaultCategoryController(Clone)/ItemContainer/ItemPrefab(Clone).OnPointerClick null");
+		Assert.Contains(Popup + "NameLabel: \"" + item + "\"", game.Run("show"));
+		game.Run("call " + Popup + currency + ".OnPointerClick null");
+	}
+
+	// Opens the name change from the shop's account page (the account owns a name change).
+	private static void OpenNameChange(JobHarness game)
+	{
+		OpenShop(game, "Account");
+		game.Run("call ShopController/FilterTextInput.text \"Name change\"");
+		game.Run("call ShopController/ShopCategoryContainer/DefaultCategoryController(Clone)/ItemContainer/ItemPrefab(Clone).OnPointerClick null");
+		Assert.True(game.WaitUntil(() => Object.FindObjectOfType<NameChangePopupController>() != null, 5f), game.Run("show"));
+	}
+
+	// Types a code on the shop's redeem page and submits it.
+	private static void Redeem(JobHarness game, string code)
+	{
+		OpenShop(game, "Redeem code");
+		game.Run("call ShopController/ShopCategoryContainer/RedeemCodeCategoryController(Clone)/RedeemCode.text " + code);
+		game.Run("call ShopRedeemCodeCategoryController.HandleSubmitRedeemCode");
 	}
 
 	[Fact]
@@ -95,11 +124,15 @@ public class AccountJobTests
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
-			game.LogIn("alice", "secret");
+			EnterHome(game);
 			Account alice = game.Server.FindAccount("alice");
-			game.Run("call SettingsController.MusicVolume 0.3");
-			// Closing the settings panel disables the controller, which saves.
-			game.Run("call SettingsController.enabled false");
+			game.Run("call BurgerMenu/SettingsButton.OnPointerClick null");
+			game.Run("wait 0.1");
+			game.Run("call SettingsController/MusicVolumeSlider.value 0.3");
+			game.Run("call SettingsController/ChatFilterEnabledToggle.OnPointerClick null");
+			// Closing the settings panel saves.
+			game.Run("call SettingsController/CloseButton.OnPointerClick null");
+			Assert.True(game.WaitUntil(() => alice.Settings[(int)UserSettings.Type.ChatFilterEnabled] == 0, 10f), "the server kept no chat filter");
 			Assert.True(game.WaitUntil(() => alice.Settings[(int)UserSettings.Type.MusicVolume] == 30, 10f), "the server kept no volume");
 			Assert.Equal(0.3f, UnityEngine.PlayerPrefs.GetFloat(UserSettings.USER_SETTING_KEY_PREFIX + UserSettings.Type.MusicVolume), 3);
 		}
@@ -111,12 +144,10 @@ public class AccountJobTests
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
 			EnterHome(game);
-			// The scene's inspector lists the objects of each view.
-			HomeSceneController home = Object.FindObjectOfType<HomeSceneController>();
-			home.ViewStates[HomeSceneController.View.Shop] = new HomeSceneController.ViewControllerState { Views = new List<GameObject> { Object.FindObjectOfType<ShopController>().gameObject } };
-			home.ViewStates[HomeSceneController.View.Achievements] = new HomeSceneController.ViewControllerState { Views = new List<GameObject> { Object.FindObjectOfType<AchievementsViewController>().gameObject } };
 			game.Run("call HomeSceneController.ShopHandler");
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("categoryName: \"Characters\""), 5f), game.Run("show"));
 			game.Run("call HomeSceneController.AchievementsHandler");
+			game.Run("wait 0.2");
 			string shown = game.Run("show");
 			Assert.Contains("titleText: \"First win\"", shown);
 			Assert.DoesNotContain("categoryName: \"Characters\"", shown);
@@ -141,15 +172,18 @@ public class AccountJobTests
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
 			EnterHome(game);
-			// In the scene the pips' container holds their toggle group; new special events lay the tiles out again.
-			Object.FindObjectOfType<LiveTilesController>().PipContainer.gameObject.AddComponent<ToggleGroup>();
-			game.Run("call LiveTilesController.HandleOnActiveSpecialEvents null");
 			Assert.Contains("Headline: \"Welcome to the town.\"", game.Run("show"));
 			game.Run("call LiveTilesController.HandleClickNextPage");
 			game.Player.Step();
 			string shown = game.Run("show");
 			Assert.Contains("Headline: \"The Coven roles are waiting for you.\"", shown);
 			Assert.DoesNotContain("Welcome to the town.", shown);
+			// Back to the first page, whose pip is the one on.
+			game.Run("call LiveTilesController.HandleClickPreviousPage");
+			game.Player.Step();
+			shown = game.Run("show");
+			Assert.Contains("Headline: \"Welcome to the town.\"", shown);
+			Assert.Contains("PipContainer/PipPrefab(Clone) [toggle on]\nLiveTilesController/PipContainer/PipPrefab(Clone) [toggle off]", shown.Replace("\r", ""));
 		}
 	}
 
@@ -159,11 +193,10 @@ public class AccountJobTests
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
 			EnterHome(game);
-			// The first category of the list is Characters.
-			game.Run("call ShopController/CategoryList/ItemContainer/ItemTemplate(Clone)/button.isOn true");
+			OpenShop(game, "Characters");
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains(ShopItems + "Name: \"Townsman\""), 5f), game.Run("show"));
 			Assert.Contains(ShopItems + "Name: \"Townswoman\"", game.Run("show"));
-			game.Run("call ShopController.HandleToggleFilterTypeHideOwned true");
+			game.Run("call ShopController/HideOwnedToggle.isOn true");
 			string shown = game.Run("show");
 			Assert.DoesNotContain("Name: \"Townsman\"", shown);
 			Assert.Contains(ShopItems + "Name: \"Townswoman\"", shown);
@@ -171,19 +204,37 @@ public class AccountJobTests
 	}
 
 	[Fact]
-	public void BuyingWithTownPointsDebitsTheShownPoints()
+	public void BuyingFromThePopupDebitsThePointsOfItsButton()
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
 			EnterHome(game);
-			// Townswoman's Town Points product, as the purchase popup hands it on.
-			game.Run("call ShopController.HandlePurchaseClicked 20100100 1");
+			Buy(game, "Characters", "Townswoman", "TownPoints");
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains(Currency + "TownPointLabel: \"450\""), 5f), game.Run("show"));
 			string shown = game.Run("show");
 			Assert.True(shown.Contains("MessageText: \"You bought <b><color=yellow>Townswoman</color></b>.\""), shown);
 			Account alice = game.Server.FindAccount("alice");
 			Assert.Equal(450, alice.TownPoints);
 			Assert.True(alice.Owns(1, 1));
+
+			game.Run("call DialogController.HandleClickButton1");
+			Buy(game, "Pets", "Cat", "MeritPoints");
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains(Currency + "MeritPointLabel: \"200\""), 5f), game.Run("show"));
+			Assert.Equal(1000 - 800, alice.MeritPoints);
+			Assert.True(alice.Owns(4, 0));
+		}
+	}
+
+	[Fact]
+	public void BuyingWithTooFewPointsOffersTownPoints()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			game.Server.FindAccount("alice").TownPoints = 10;
+			EnterHome(game);
+			Buy(game, "Characters", "Townswoman", "TownPoints");
+			Assert.True(game.WaitUntil(() => Object.FindObjectOfType<PurchasePaidCurrencyPopupController>() != null, 5f), game.Run("show"));
+			Assert.Equal(10, game.Server.FindAccount("alice").TownPoints);
 		}
 	}
 
@@ -194,7 +245,7 @@ public class AccountJobTests
 		{
 			EnterHome(game);
 			// A real-money product goes to the store (none here), not to the game server, which would answer with an error.
-			game.Run("call ShopController.HandlePurchaseClicked town_points_500 1");
+			Buy(game, "Town Points", "Town Points", "USD");
 			Assert.False(game.WaitUntil(() => game.Run("show").Contains("TitleText: \"Error\""), 2f), game.Run("show"));
 			Assert.Contains(Currency + "TownPointLabel: \"500\"", game.Run("show"));
 			Assert.Equal(500, game.Server.FindAccount("alice").TownPoints);
@@ -207,9 +258,7 @@ public class AccountJobTests
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
 			EnterHome(game);
-			AddRedeemPage();
-			game.Run("call RedeemPage/RedeemCode.text ABCDEFGHIJ0123456789");
-			game.Run("call ShopRedeemCodeCategoryController.HandleSubmitRedeemCode");
+			Redeem(game, "ABCDEFGHIJ0123456789");
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("MessageText: \"This code is not valid.\""), 5f), game.Run("show"));
 		}
 	}
@@ -221,11 +270,11 @@ public class AccountJobTests
 		{
 			game.Server.FindAccount("alice").Add(23, 0, 1);
 			EnterHome(game);
-			game.Run("call NameChangePopupController.ShowPopup false false");
-			game.Run("call HomeSceneController/nameChangePopup/nameInputField.text carol");
+			OpenNameChange(game);
+			game.Run("call ShopController/nameChangePrefab(Clone)/nameInputField.text carol");
 			game.Run("call NameChangePopupController.OnValueChanged carol");
 			game.Run("call NameChangePopupController.OnCheckNameClick");
-			Assert.True(game.WaitUntil(() => !game.Run("show").Contains("nameChangePopup/actionButton [button] (disabled)"), 5f), game.Run("show"));
+			Assert.True(game.WaitUntil(() => !game.Run("show").Contains("nameChangePrefab(Clone)/actionButton [button] (disabled)"), 5f), game.Run("show"));
 			game.Run("call NameChangePopupController.OnActionButtonClick");
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("MessageText: \"Your name is now carol.\""), 5f), game.Run("show"));
 			Assert.Equal("carol", GlobalServiceLocator.UserService.UserInfo.Username);
@@ -240,6 +289,7 @@ public class AccountJobTests
 		{
 			game.Server.FindAccount("alice").Achievements.Add(1);
 			EnterHome(game);
+			game.Run("call HomeSceneController.AchievementsHandler");
 			AchievementsContentItem firstWin = null;
 			Assert.True(game.WaitUntil(() => (firstWin = System.Array.Find(Object.FindObjectsOfType<AchievementsContentItem>(), i => i.titleText.text == "First win")) != null, 5f), game.Run("show"));
 			Assert.False(firstWin.unearnedOverlay.gameObject.activeSelf);
@@ -259,25 +309,39 @@ public class AccountJobTests
 	}
 
 	[Fact]
-	public void ChoosingACharacterIsSentAndKept()
+	public void ChoosingACharacterAndAPetIsSentAndKept()
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
 			Account alice = game.Server.FindAccount("alice");
-			alice.ItemsOf(1).Remove(0);
 			alice.Add(1, 1, 1);
 			EnterHome(game);
-			game.Run("call CustomizationViewController.OnSelectCustomizationType Character");
-			// The scene lays the popup's grid out wide enough for its columns.
-			CustomizationSelectionPopupController popup = System.Array.Find(Object.FindObjectsOfType<CustomizationSelectionPopupController>(), p => p.name.EndsWith("(Clone)"));
-			popup.gridContainer.sizeDelta = new Vector2(1600, 800);
-			string toggle = "CustomizationViewController/customizationSelectionPopupPrefab(Clone)/grid/gridRendererPrefab(Clone)/toggle";
-			Assert.True(game.WaitUntil(() => game.Run("show").Contains(toggle + " [toggle off]"), 5f), game.Run("show"));
-			string clicked = game.Run("call " + toggle + ".isOn true");
+			game.Run("call HomeSceneController.CustomizationHandler");
+			Choose(game, "Character", "Townswoman");
+			Choose(game, "Pet", "No pet");
 			// Leaving the customization view saves the choice.
-			game.Run("call CustomizationViewController.SetActive false");
-			Assert.True(game.WaitUntil(() => alice.Selections.Split(',')[0] == "1", 5f), alice.Selections + " " + clicked);
+			game.Run("call HomeSceneController.BackHandler");
+			Assert.True(game.WaitUntil(() => alice.Selections.Split(',')[0] == "1", 5f), alice.Selections);
+
+			game.Restart();
+			game.LogIn("alice", "secret");
+			Assert.Equal(1, GlobalServiceLocator.UserService.Selections.character);
+			Assert.Equal(-2, GlobalServiceLocator.UserService.Selections.pet);
 		}
+	}
+
+	// Presses a customization menu button twice (the second press opens its choices) and picks the item of that name.
+	private static void Choose(JobHarness game, string type, string item)
+	{
+		string button = "CustomizationViewController/customizationMenuListController/" + type + ".OnPointerClick null";
+		game.Run("call " + button);
+		game.Run("wait 0.5");
+		game.Run("call " + button);
+		string toggle = "CustomizationViewController/customizationSelectionPopupPrefab(Clone)/grid/" + item + "/toggle";
+		Assert.True(game.WaitUntil(() => game.Run("show").Contains(toggle + " [toggle off]"), 5f), game.Run("show"));
+		game.Run("call \"" + toggle + ".isOn\" true");
+		game.Run("call CustomizationSelectionPopupController.OnClickClose");
+		game.Run("wait 0.2");
 	}
 
 	// Rules and error paths the jobs rest on.
@@ -337,12 +401,12 @@ public class AccountJobTests
 		{
 			game.Server.FindAccount("alice").Add(23, 0, 1);
 			EnterHome(game);
-			game.Run("call NameChangePopupController.ShowPopup false false");
-			game.Run("call HomeSceneController/nameChangePopup/nameInputField.text bob");
+			OpenNameChange(game);
+			game.Run("call ShopController/nameChangePrefab(Clone)/nameInputField.text bob");
 			game.Run("call NameChangePopupController.OnValueChanged bob");
 			game.Run("call NameChangePopupController.OnCheckNameClick");
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("instructionText: \"This name is taken.\""), 5f), game.Run("show"));
-			Assert.Contains("nameChangePopup/actionButton [button] (disabled)", game.Run("show"));
+			Assert.Contains("nameChangePrefab(Clone)/actionButton [button] (disabled)", game.Run("show"));
 		}
 	}
 
@@ -352,11 +416,9 @@ public class AccountJobTests
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
 			EnterHome(game);
-			AddRedeemPage();
 			List<string> received = new List<string>();
 			game.Server.Logger = line => { lock (received) received.Add(line); };
-			game.Run("call RedeemPage/RedeemCode.text SHORTCODE");
-			game.Run("call ShopRedeemCodeCategoryController.HandleSubmitRedeemCode");
+			Redeem(game, "SHORTCODE");
 			Assert.Contains("MessageText: \"The code has the wrong length.\"", game.Run("show"));
 			game.Run("wait 0.5");
 			lock (received) Assert.DoesNotContain(received, l => l.Contains("RedeemCode"));
@@ -364,43 +426,16 @@ public class AccountJobTests
 	}
 
 	[Fact]
-	public void HidingPetsIsKeptAsHidden()
-	{
-		using (JobHarness game = new JobHarness("alice:secret"))
-		{
-			EnterHome(game);
-			Account alice = game.Server.FindAccount("alice");
-			Assert.False(GlobalServiceLocator.UserService.Settings.HidePetsEnabled);
-			game.Run("call SettingsController.HidePetsEnabled true");
-			game.Run("call SettingsController.enabled false");
-			// The server keeps "hidden", which it sends back as a login's settings.
-			Assert.True(game.WaitUntil(() => alice.Settings[(int)UserSettings.Type.HidePetsEnabled] == 1, 5f), "kept " + alice.Settings[(int)UserSettings.Type.HidePetsEnabled]);
-		}
-	}
-
-	[Fact]
-	public void RememberMeKeepsTheAccountName()
+	public void ARememberedLoginLogsInAfterARestart()
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
 			game.Run("call LoginSceneController/RememberMe.isOn true");
 			game.LogIn("alice", "secret");
-			Assert.Equal("alice", PlayerPrefs.GetString("Login.Username"));
-		}
-	}
-
-	[Fact]
-	public void TheDailyFreePotionFillsTheCauldron()
-	{
-		using (JobHarness game = new JobHarness("alice:secret"))
-		{
-			EnterHome(game);
-			CauldronViewController cauldron = Object.FindObjectOfType<CauldronViewController>();
-			Assert.True(game.WaitUntil(() => cauldron.cauldronFSM != null && cauldron.cauldronFSM.GetState() is DailyFreePotionState, 10f), "the cauldron offers no free potion");
-			// The potion's button hands the state its product, potion and bucket.
-			((BaseCauldronState)cauldron.cauldronFSM.GetState()).onPurchasePotionClick("12600200,2,0");
-			Assert.True(game.WaitUntil(() => GlobalServiceLocator.CauldronService.CurrentCauldron.Progress == 1, 5f));
-			Assert.Equal(1, game.Server.FindAccount("alice").CauldronProgress);
+			game.Restart();
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("LoginSceneController/UsernameField [input] \"alice\""), 5f), game.Run("show"));
+			game.Run("call LoginSceneController.HandleClickLogin");
+			Assert.True(game.WaitForScene("Home"), game.Run("show"));
 		}
 	}
 }

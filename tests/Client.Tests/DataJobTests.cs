@@ -31,11 +31,6 @@ public class DataJobTests
 		return at < 0 ? shown : shown.Substring(at + 14, shown.IndexOf('"', at + 14) - at - 14);
 	}
 
-	private static void EnterHome(JobHarness game)
-	{
-		game.LogIn("alice", "secret");
-		Assert.True(game.WaitUntil(() => game.Run("show").Contains("HomeSceneController/PlayButtonLabel: \""), 10f), game.Output.ToString());
-	}
 
 	[Fact]
 	public void TheSecondLanguageChangesTheLoginTextsAndIsKeptAfterARestart()
@@ -76,7 +71,8 @@ public class DataJobTests
 			{
 				alice.Add(16, id, 1);
 			}
-			EnterHome(game);
+			AccountJobTests.EnterHome(game);
+			game.Run("call HomeSceneController.CustomizationHandler");
 			game.Run("call CustomizationViewController.OnClickScrollsEditButton");
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("inventoryItemLayoutGroup/Jailor scroll/nameText"), 5f), game.Run("show"));
 			foreach (string scroll in new[] { "Sheriff", "Doctor", "Investigator" })
@@ -96,7 +92,8 @@ public class DataJobTests
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
-			EnterHome(game);
+			AccountJobTests.EnterHome(game);
+			game.Run("call HomeSceneController.CauldronHandler");
 			XmlImageController balloon = null;
 			Assert.True(game.WaitUntil(() => (balloon = Object.FindObjectsOfType<XmlImageController>().FirstOrDefault(c => c.ImageAsset.name == "Balloon")) != null, 10f), "no balloon to click");
 			balloon.OnPointerClick(null);
@@ -125,7 +122,7 @@ public class DataJobTests
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
-			EnterHome(game);
+			AccountJobTests.EnterHome(game);
 			string shown = game.Run("show");
 			Assert.Contains("CustomizationAccountListItemTemplate(Clone)/nameText: \"Desktop edition\"", shown);
 			// The first item is web premium.
@@ -141,7 +138,7 @@ public class DataJobTests
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
-			EnterHome(game);
+			AccountJobTests.EnterHome(game);
 			game.Server.FindAccount("alice").Send(new Out(SM.PresentPromotion).Txt("1,7,promotion_starter,0.25,3600"));
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("Price: \"$3.74 instead of $4.99 (25% off)\""), 10f), game.Run("show"));
 			PromotionPopup popup = Object.FindObjectOfType<PromotionPopup>();
@@ -156,7 +153,7 @@ public class DataJobTests
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
-			EnterHome(game);
+			AccountJobTests.EnterHome(game);
 			game.Run("call LiveTilesController.HandleClickNextPage");
 			game.Run("call LiveTilesController.HandleClickNextPage");
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("Headline: \"New in the shop: the Townswoman.\""), 5f), game.Run("show"));

@@ -25,7 +25,18 @@ public sealed class JobHarness : IDisposable
 		}
 		Server.Start(0);
 		Player = new PlayerHost(Output) { Paced = false };
-		Player.Start("Loading", Path.Combine(Path.GetTempPath(), "client-tests", Guid.NewGuid().ToString("N")));
+		Start(Path.Combine(Path.GetTempPath(), "client-tests", Guid.NewGuid().ToString("N")));
+	}
+
+	// Quits the game and starts it again on the same data folder, up to its Login scene.
+	public void Restart()
+	{
+		Start(UnityEngine.Application.persistentDataPath);
+	}
+
+	private void Start(string dataFolder)
+	{
+		Player.Start("Loading", dataFolder);
 		Assert.True(WaitForScene("Login"), "the game did not reach Login");
 		typeof(INetworkService).GetField("port_", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(GlobalServiceLocator.NetworkService, Server.Port);
 	}

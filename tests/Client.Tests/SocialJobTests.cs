@@ -110,12 +110,13 @@ public class SocialJobTests
 
 	private static void CreateParty(JobHarness game)
 	{
+		Assert.True(game.WaitUntil(() => game.Run("show").Contains("PlayButtonLabel: \"Play\""), 10f), "the Home scene did not start");
 		game.Run("call HomeSceneController.PlayHandler");
-		// The scene's ViewStates list (filled in the inspector) would show the mode view here.
-		game.Run("call GameModeSelectViewController.SetActive true");
+		game.Run("wait 0.1");
 		game.Run("call GameModeListItem.HandleClick");
 		game.Run("call HomeSceneController.HandleClickCreateParty");
 		Assert.True(game.WaitUntil(() => GlobalServiceLocator.FriendService.InParty, 10f), game.Run("show"));
+		game.Run("wait 0.1");
 	}
 
 	[Fact]
@@ -191,10 +192,11 @@ public class SocialJobTests
 		using (JobHarness game = new JobHarness("alice:secret", "bob:pw"))
 		{
 			game.LogIn("alice", "secret");
+			CreateParty(game);
 			ModeratorMessageInfo answer = null;
 			GlobalServiceLocator.ChatService.OnModeratorMessageReceived += info => answer = info;
 
-			game.Run("call PartyChatListener.HandleOnChatInput \"/system accountinfo bob\"");
+			game.Run("call PartyViewController/partyChatListener.HandleOnSubmit \"/system accountinfo bob\"");
 			Assert.True(game.WaitUntil(() => answer != null, 10f));
 			Assert.Equal("bob", answer.Username);
 			Assert.Equal(game.Server.FindAccount("bob").Id, answer.AccountId);
@@ -399,12 +401,13 @@ public class SocialJobTests
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
 			game.LogIn("alice", "secret");
+			CreateParty(game);
 			string invalid = null;
 			GlobalServiceLocator.ChatService.OnInvalidChatCommand += command => invalid = command;
 			bool sent = false;
 			game.Server.Logger = line => sent |= line.Contains("SystemCommand") || line.Contains("PartyMessage");
 
-			game.Run("call PartyChatListener.HandleOnChatInput \"/frobnicate now\"");
+			game.Run("call PartyViewController/partyChatListener.HandleOnSubmit \"/frobnicate now\"");
 			game.WaitUntil(() => false, 0.5f);
 			Assert.Equal("frobnicate", invalid);
 			Assert.False(sent);

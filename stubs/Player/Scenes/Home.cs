@@ -75,6 +75,7 @@ namespace StandInPlayer
 			"SettingsController.active = false",
 			"BurgerMenu/SettingsButton.Button.onClick += @SettingsController.SetActive(true)",
 			"BurgerMenu/SettingsButton.Button.onClick += @SettingsController.InitializeDropdowns",
+			"SettingsController/CloseButton.Button.onClick += @SettingsController.SetActive(false)",
 		};
 	}
 }
