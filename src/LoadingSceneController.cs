@@ -6,6 +6,7 @@ using TMPro;
 public class LoadingSceneController : UIController
 {
     public TextMeshProUGUI Percent;
+    public PreloadBar PreloadBar;
     public void Start()
     {
         Debug.LogFormat("Operating System Family: {0}", SystemInfo.operatingSystemFamily);
@@ -22,11 +23,17 @@ public class LoadingSceneController : UIController
         {
             Percent.SetText(Convert.ToInt32(percent * 100) + "%");
         }
+
+        if (PreloadBar != null)
+        {
+            PreloadBar.SetProgress(percent, 1f);
+        }
     }
 
     IEnumerator Preload()
     {
-        yield return new WaitForServiceInitialization();
+        // The progress is raised while the services load their data, before they are marked initialized.
+        yield return new WaitUntil(() => GlobalServiceLocator.Instance != null);
         GlobalServiceLocator.ApplicationService.OnPreloadProgress += HandlePreloadProgress;
     }
 
