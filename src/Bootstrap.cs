@@ -27,13 +27,26 @@ public class Bootstrap : MonoBehaviour
 
         SharedInfoProfile profile = Resources.Load<SharedInfoProfile>("SharedInfoProfile");
         PlatformConfig config = new PlatformConfig();
-        config.Store = new NullStore();
+        switch (Application.platform)
+        {
+            case RuntimePlatform.IPhonePlayer:
+                config.Store = new AppleStore(this, profile.AppleStoreRedeemURL, profile.Environment);
+                config.Platform = Client.Platform.IOS;
+                break;
+            case RuntimePlatform.Android:
+                config.Store = new GooglePlayStore(this, profile.GooglePlayStoreRedeemURL, profile.Environment);
+                config.Platform = Client.Platform.ANDROID;
+                break;
+            default:
+                config.Store = new NullStore();
+                config.Platform = Client.Platform.WEB;
+                break;
+        }
         config.LocalAssetsOnly = true;
         config.LocalAssetDirectory = Application.streamingAssetsPath;
         config.AssetCacheDirectory = Path.Combine(Application.persistentDataPath, "AssetCache");
         config.NativeTextureExtension = string.Empty;
         config.AudioType = AudioType.WAV;
-        config.Platform = Client.Platform.WEB;
 
         Type locatorType = CustomServiceLocator;
         GlobalServiceLocator.Init(locatorType != null

@@ -1,4 +1,4 @@
-// Stand-in for the engine's player executable: `dotnet run --project stubs/Player [--seconds N] [--data DIR]`.
+// Stand-in for the engine's player executable: `dotnet run --project stubs/Player [--seconds N] [--data DIR] [--platform NAME]`.
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -25,9 +25,14 @@ namespace StandInPlayer
 				{
 					data = args[++i];
 				}
+				else if (args[i] == "--platform" && i + 1 < args.Length && Enum.TryParse(args[i + 1], out RuntimePlatform platform))
+				{
+					Application.platform = platform;
+					i++;
+				}
 				else
 				{
-					Console.Error.WriteLine("usage: Player [--seconds N] [--data DIR]");
+					Console.Error.WriteLine("usage: Player [--seconds N] [--data DIR] [--platform NAME]");
 					return 2;
 				}
 			}

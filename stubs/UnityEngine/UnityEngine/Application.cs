@@ -27,7 +27,8 @@ namespace UnityEngine
 
 		public static event LowMemoryCallback lowMemory;
 
-		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+		// A desktop Linux player unless the host sets another (the Player's --platform).
+		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
 		public static bool isPlaying => true;
 		public static bool isMobilePlatform => false;
 		public static string version { get; set; } = "1.0";
