@@ -53,6 +53,7 @@ public class Bootstrap : MonoBehaviour
             ? (IServiceLocator)Activator.CreateInstance(locatorType, profile, config)
             : new StandardServiceLocator(profile, config));
         GlobalServiceLocator.ApplicationService.VersionInfo = new VersionInfo { major = 1, minor = 0, patch = 0, build = 1, tag = "local" };
+        GlobalServiceLocator.ApplicationService.AutoBugReportEnabled = profile.AutoBugReportingEnabled;
         GlobalServiceLocator.UserService.OnLoginCompleted += HandleLoginCompleted;
         GlobalServiceLocator.UserService.OnUILanguageSettingChanged += HandleUILanguageSettingChanged;
     }

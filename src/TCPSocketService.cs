@@ -8,6 +8,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.IO;
 using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
@@ -69,7 +70,7 @@ public class TCPSocketService : ISocketService
         catch (Exception e)
         {
             logger_.LogWarningFormat("Send failed: {0}", e.Message);
-            Lost(client, e.Message);
+            Lost(client, e.Message, e);
         }
     }
 
@@ -142,7 +143,7 @@ public class TCPSocketService : ISocketService
         }
         catch (Exception e)
         {
-            Lost(client, e.Message);
+            Lost(client, e.Message, e);
         }
     }
 
@@ -155,9 +156,11 @@ public class TCPSocketService : ISocketService
     }
 
     /// <summary>
-    /// Drops a connection that broke and raises OnDisconnected once, unless it was closed on purpose.
+    /// Drops a connection that broke and raises OnDisconnected once, unless it was closed on purpose:
+    /// a NetworkError, or an UnexpectedError for a fault that is not the network's (not an I/O or
+    /// socket error, nor the socket closed under the call).
     /// </summary>
-    void Lost(TcpClient client, string description)
+    void Lost(TcpClient client, string description, Exception fault = null)
     {
         lock (lock_)
         {
@@ -168,7 +171,9 @@ public class TCPSocketService : ISocketService
         }
         client.Close();
         logger_.LogFormat("Disconnected: {0}", description);
-        events_.Enqueue(() => RaiseOnDisconnected(DisconnectReason.NetworkError, description));
+        DisconnectReason reason = fault == null || fault is IOException || fault is SocketException || fault is ObjectDisposedException
+            ? DisconnectReason.NetworkError : DisconnectReason.UnexpectedError;
+        events_.Enqueue(() => RaiseOnDisconnected(reason, description));
     }
 
     void Close()
