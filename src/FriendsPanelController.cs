@@ -2,7 +2,9 @@
  * The friends side panel of the home scene, with two views: the notifications (view 0) and the
  * friends list (view 1). ShowView opens the panel on the given view and hides the other one.
  * The views are plain objects, so the controllers that feed them keep running while hidden.
- * A friend chosen in the friends list opens in the chat panel.
+ * A friend chosen in the friends list opens in the chat panel. The server's answer to the user's
+ * own friend request is told here: a refused one in a dialog, an accepted one goes on the recently
+ * invited list, so that the add friend popup knows it is pending.
  */
 using UnityEngine;
 
@@ -19,6 +21,12 @@ public class FriendsPanelController : UIController
     void Start()
     {
         FriendsList.OnItemChosen += (index, friend) => ChatPanel.Friend = friend;
+        GlobalServiceLocator.FriendService.OnAddFriendRequest += HandleOnAddFriendRequest;
+    }
+
+    void OnDestroy()
+    {
+        GlobalServiceLocator.FriendService.OnAddFriendRequest -= HandleOnAddFriendRequest;
     }
 
     public void ShowView(int view)
@@ -34,5 +42,20 @@ public class FriendsPanelController : UIController
         {
             FriendsView.SetActive(view == FRIENDS_VIEW);
         }
+    }
+
+    private void HandleOnAddFriendRequest(bool success)
+    {
+        IFriendService friendService = GlobalServiceLocator.FriendService;
+        if (success)
+        {
+            friendService.AddFriendToRecentlyInvitedList(friendService.GetMostRecentFriendInvitedUserName());
+        }
+        else
+        {
+            PlaySound("Sound/Common/Error");
+            ShowDialog(l10n("GUI_FRIEND_REQUEST_FAILED"), DialogDetails.IconType.ERROR).AutoClose();
+        }
+        friendService.ClearMostRecentFriendInvitedUserName();
     }
 }
