@@ -1,8 +1,9 @@
 /*
  * The notifications view of the friends panel. It shows the oldest pending friend request (the
  * sender's name, Accept and Decline) and answers it through the friend service, which removes it
- * and brings up the next one. It raises OnNotificationsUpdated whenever anything counted as a
- * notification changes: friend requests, party invites, kicks and friend chat messages.
+ * and brings up the next one. Below it, a row from PartyInviteTemplate for each received party
+ * invite. It raises OnNotificationsUpdated whenever anything counted as a notification changes:
+ * friend requests, party invites, kicks and friend chat messages.
  */
 using System;
 using System.Collections;
@@ -16,10 +17,12 @@ public class FriendsNotificationController : UIController
     public TextMeshProUGUI RequestNameText;
     public Button AcceptButton;
     public Button DeclineButton;
+    public PartyInviteListItem PartyInviteTemplate;
 
     public Action OnNotificationsUpdated = () => { };
 
     private bool listening_ = false;
+    private List<PartyInviteListItem> partyInviteItems_ = new List<PartyInviteListItem>();
 
     IEnumerator Start()
     {
@@ -115,6 +118,16 @@ public class FriendsNotificationController : UIController
             DeclineButton.gameObject.SetActive(hasRequest);
         }
 
+        partyInviteItems_.ForEach(item => Destroy(item.gameObject));
+        partyInviteItems_.Clear();
+        foreach (PartyInvite invite in GlobalServiceLocator.FriendService.PartyInvites)
+        {
+            PartyInviteListItem item = Instantiate(PartyInviteTemplate, transform);
+            item.gameObject.SetActive(true);
+            item.SetData(invite);
+            partyInviteItems_.Add(item);
+        }
+
         OnNotificationsUpdated();
     }
 
@@ -130,7 +143,7 @@ public class FriendsNotificationController : UIController
 
     private void HandleOnPartyInviteChanged(PartyInvite invite)
     {
-        OnNotificationsUpdated();
+        Refresh();
     }
 
     private void HandleOnNotificationChanged()
