@@ -1,0 +1,126 @@
+// Jobs mended in the client (issue 17): the loading percentage, the store of the platform, the friend request
+// result and the answer to a party invite, played from the game's start.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using StandInPlayer;
+using StandInServer;
+using UnityEngine;
+using UnityEngine.Internal;
+using Xunit;
+using SM = Server.MessageType;
+
+public class ClientMendJobTests
+{
+	[Fact]
+	public void LoadingShowsARisingPercentageBeforeLogin()
+	{
+		StringWriter output = new StringWriter();
+		PlayerHost player = new PlayerHost(output) { Paced = false };
+		player.Start("Loading", Path.Combine(Path.GetTempPath(), "client-tests", Guid.NewGuid().ToString("N")));
+		List<int> shown = new List<int>();
+		Assert.True(player.WaitUntil(() =>
+		{
+			output.GetStringBuilder().Clear();
+			player.Execute("show");
+			Match percent = Regex.Match(output.ToString(), "LoadingSceneController/Percent: \"(\\d+)%\"");
+			if (percent.Success && (shown.Count == 0 || shown.Last() != int.Parse(percent.Groups[1].Value)))
+			{
+				shown.Add(int.Parse(percent.Groups[1].Value));
+			}
+			return Engine.ActiveScene == "Login";
+		}, 30f));
+		Assert.True(shown.Count > 2, string.Join(",", shown));
+		Assert.Equal(shown.OrderBy(p => p), shown);
+	}
+
+	[Fact]
+	public void RealMoneyBuyOnAndroidIsDeclinedByTheStore()
+	{
+		// As the Player's --platform Android sets it.
+		Application.platform = RuntimePlatform.Android;
+		try
+		{
+			using (JobHarness game = new JobHarness("alice:secret"))
+			{
+				game.LogIn("alice", "secret");
+				Assert.True(game.WaitUntil(() => game.Run("show").Contains("categoryName: \"Characters\""), 10f), "the Home scene did not start");
+				TextWriter console = Console.Out;
+				StringWriter log = new StringWriter();
+				Console.SetOut(log);
+				try
+				{
+					game.Run("call ShopController.HandlePurchaseClicked town_points_500 1");
+				}
+				finally
+				{
+					Console.SetOut(console);
+				}
+				Assert.Contains("Purchase of town_points_500 Failed: PaymentDeclined", log.ToString());
+				game.Run("wait 1");
+				Assert.Contains("HomeSceneController/CurrencyController/TownPointLabel: \"500\"", game.Run("show"));
+				Assert.Equal(500, game.Server.FindAccount("alice").TownPoints);
+			}
+		}
+		finally
+		{
+			Application.platform = RuntimePlatform.LinuxPlayer;
+		}
+	}
+
+	[Fact]
+	public void AFailedFriendRequestSaysSoAndAPendingOneIsNotSentAgain()
+	{
+		using (JobHarness game = new JobHarness("alice:secret", "bob:pw"))
+		{
+			game.LogIn("alice", "secret");
+			game.Run("call HomeScenePopupController.ShowAddFriendDialog");
+			game.Run("call HomeSceneController/PopupController/addFriendPanelPrefab(Clone)/InputField.text nobody_here");
+			game.Run("call AddFriendPopupController.OnClickAdd");
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("MessageText: \"The friend request failed.\""), 10f), game.Output.ToString());
+
+			Account bob = game.Server.FindAccount("bob");
+			game.Run("call HomeSceneController/PopupController/addFriendPanelPrefab(Clone)/InputField.text bob");
+			game.Run("call AddFriendPopupController.OnClickAdd");
+			Assert.True(game.WaitUntil(() => bob.FriendRequestsFrom.Count == 1, 10f));
+			game.Run("wait 0.5");
+			game.Run("call HomeSceneController/PopupController/addFriendPanelPrefab(Clone)/InputField.text bob");
+			game.Run("call AddFriendPopupController.OnClickAdd");
+			Assert.Contains("MessageText: \"A friend request to BOB is waiting.\"", game.Run("show"));
+		}
+	}
+
+	[Fact]
+	public void APartyInviteIsDeclinedOrAcceptedFromTheNotificationsView()
+	{
+		using (JobHarness game = new JobHarness("alice:secret", "bob:pw", "carol:pw"))
+		using (RemoteClient bob = new RemoteClient(game, "bob", "pw"))
+		using (RemoteClient carol = new RemoteClient(game, "carol", "pw"))
+		{
+			game.LogIn("alice", "secret");
+			// Carol's invite first, so that hers is the first row.
+			string rows = null;
+			foreach (RemoteClient host in new[] { carol, bob })
+			{
+				host.Send(new Client.Home.PartyCreateMessage());
+				host.Send(new Client.Friend.PartyInviteMessage("alice"));
+				string name = host == carol ? "carol" : "bob";
+				Assert.True(game.WaitUntil(() => (rows = game.Run("show")).Contains("HostNameText: \"" + name + "\""), 10f), rows);
+			}
+			game.Run("wait 0.2");
+			string row = Regex.Match(rows, "(\\S+/PartyInviteTemplate\\(Clone\\))/HostNameText: \"carol\"").Groups[1].Value;
+
+			game.Run("call " + row + "/DeclineButton.OnPointerClick null");
+			Party declined = game.Server.FindAccount("carol").Party;
+			Assert.True(game.WaitUntil(() => carol.Get<Server.PendingPartyInviteStatusMessage>(SM.PendingPartyInviteStatus).Status == PartyMemberInviteStatus.Denied, 10f));
+			Assert.True(game.WaitUntil(() => !game.Run("show").Contains("HostNameText: \"carol\""), 10f), game.Run("show"));
+
+			game.Run("call " + row + "/AcceptButton.OnPointerClick null");
+			Party party = game.Server.FindAccount("bob").Party;
+			Assert.True(game.WaitUntil(() => party.Members.Count == 2 && GlobalServiceLocator.FriendService.InParty, 10f), game.Run("show"));
+			Assert.Single(declined.Members);
+		}
+	}
+}
