@@ -27,19 +27,33 @@ public class Bootstrap : MonoBehaviour
 
         SharedInfoProfile profile = Resources.Load<SharedInfoProfile>("SharedInfoProfile");
         PlatformConfig config = new PlatformConfig();
-        config.Store = new NullStore();
+        switch (Application.platform)
+        {
+            case RuntimePlatform.IPhonePlayer:
+                config.Store = new AppleStore(this, profile.AppleStoreRedeemURL, profile.Environment);
+                config.Platform = Client.Platform.IOS;
+                break;
+            case RuntimePlatform.Android:
+                config.Store = new GooglePlayStore(this, profile.GooglePlayStoreRedeemURL, profile.Environment);
+                config.Platform = Client.Platform.ANDROID;
+                break;
+            default:
+                config.Store = new NullStore();
+                config.Platform = Client.Platform.WEB;
+                break;
+        }
         config.LocalAssetsOnly = true;
         config.LocalAssetDirectory = Application.streamingAssetsPath;
         config.AssetCacheDirectory = Path.Combine(Application.persistentDataPath, "AssetCache");
         config.NativeTextureExtension = string.Empty;
         config.AudioType = AudioType.WAV;
-        config.Platform = Client.Platform.WEB;
 
         Type locatorType = CustomServiceLocator;
         GlobalServiceLocator.Init(locatorType != null
             ? (IServiceLocator)Activator.CreateInstance(locatorType, profile, config)
             : new StandardServiceLocator(profile, config));
         GlobalServiceLocator.ApplicationService.VersionInfo = new VersionInfo { major = 1, minor = 0, patch = 0, build = 1, tag = "local" };
+        GlobalServiceLocator.ApplicationService.AutoBugReportEnabled = profile.AutoBugReportingEnabled;
         GlobalServiceLocator.UserService.OnLoginCompleted += HandleLoginCompleted;
         GlobalServiceLocator.UserService.OnUILanguageSettingChanged += HandleUILanguageSettingChanged;
     }
