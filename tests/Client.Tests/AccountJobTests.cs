@@ -33,7 +33,7 @@ public class AccountJobTests
 	}
 
 	// Opens the purchase popup of the shop's item of that name (the filter leaves it first), and presses the price button.
-	private static void Buy(JobHarness game, string category, string item, string currency)
+	internal static void Buy(JobHarness game, string category, string item, string currency)
 	{
 		OpenShop(game, category);
 		game.Run("call ShopController/FilterTextInput.text \"" + item + "\"");

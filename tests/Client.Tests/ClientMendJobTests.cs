@@ -45,14 +45,13 @@ public class ClientMendJobTests
 		{
 			using (JobHarness game = new JobHarness("alice:secret"))
 			{
-				game.LogIn("alice", "secret");
-				Assert.True(game.WaitUntil(() => game.Run("show").Contains("categoryName: \"Characters\""), 10f), "the Home scene did not start");
+				AccountJobTests.EnterHome(game);
 				TextWriter console = Console.Out;
 				StringWriter log = new StringWriter();
 				Console.SetOut(log);
 				try
 				{
-					game.Run("call ShopController.HandlePurchaseClicked town_points_500 1");
+					AccountJobTests.Buy(game, "Town Points", "Town Points", "USD");
 				}
 				finally
 				{
