@@ -12,10 +12,13 @@ namespace StandInServer
 		public int MeritPoints = 1000;
 		public int Flags;
 		public bool NameChangeOwned;
+		public bool NameChangeRequired;
+		public string FacebookId;
 
 		// Setting values in the order of UserSettings.Type (bools as 0/1, volumes in percent).
 		public int[] Settings = { 1, 0, 0, 0, 0, 0, 80, 50, 1, 1, 0 };
-		public string Selections = "0,0,0,0,0,0,-1,-1,-1,";
+		// Empty scroll slots are the client's "none", -2.
+		public string Selections = "0,0,0,0,0,0,-2,-2,-2,";
 
 		// Item type number -> item id -> quantity.
 		public readonly Dictionary<int, Dictionary<int, int>> Items = new Dictionary<int, Dictionary<int, int>>();
@@ -24,8 +27,16 @@ namespace StandInServer
 		public readonly List<int> FriendRequestsFrom = new List<int>();
 
 		public int GamesPlayed, GamesWon, GamesLost, GamesDrawn, GamesDisconnected;
+		// Finished games of the Casual (Classic lobby) modes, which ranked play asks for.
+		public int PracticeGames;
+		// Ranked mode id -> wins, losses, draws.
+		public readonly Dictionary<int, int[]> RankedResults = new Dictionary<int, int[]>();
+		// When the first-win bonus was last won; null = never.
+		public System.DateTime? LastBonusWin;
 		public int CauldronProgress;
+		public int CauldronType = 1;
 		public bool CauldronCompleted;
+		public System.DateTime CauldronCooldownUntil;
 
 		// Where the account is now.
 		public Session Session;

@@ -29,6 +29,7 @@ namespace StandInServer
 		public int Potion;
 		public int DuelChoice;
 		public int GoalTarget = -1;
+		public int ShareAchievement = -1;
 	}
 
 	public class Game
@@ -51,6 +52,7 @@ namespace StandInServer
 		int winner_;
 		DateTime startedAt_ = DateTime.UtcNow;
 		public bool IsOver { get; private set; }
+		public int ComputerPlayers { get { return players_.Count(p => p.IsBot); } }
 
 		public Game(GameServer server, Lobby lobby)
 		{
@@ -118,6 +120,7 @@ namespace StandInServer
 				// On the end screen the winners are offered to share the win (the client's end scene listens by then).
 				shareSent_ = true;
 				foreach (Player w in players_.Where(p => winner_ != 0 && p.Team == winner_)) Send(w, new Out(SM.FacebookShareWin).B(winner_));
+				foreach (Player w in players_.Where(p => p.ShareAchievement >= 0)) Send(w, new Out(SM.FacebookShareAchievement).B1(w.ShareAchievement));
 			}
 		}
 
@@ -581,10 +584,8 @@ namespace StandInServer
 				int result = winner_ == 0 ? 2 : winners.Contains(p) ? 1 : 0;
 				int merit = result == 1 ? 10 : 5;
 				Account a = p.Account;
-				a.GamesPlayed++;
-				if (result == 1) a.GamesWon++; else if (result == 0) a.GamesLost++; else a.GamesDrawn++;
+				Count(a, result);
 				a.MeritPoints += merit;
-				a.CauldronProgress++;
 				List<string> parts = new List<string> { string.Format("{0},0,{1},{2},{3},{4}", Mode.Id, seconds, result, merit, winner_) };
 				foreach (Player o in players_)
 				{
@@ -593,7 +594,46 @@ namespace StandInServer
 				}
 				Send(p, new Out(SM.AfterGameScreenData).Txt(string.Join("*", parts)));
 				Send(p, new Out(SM.UpdateMeritPoints).Txt(a.MeritPoints.ToString()));
+				server_.SendRankedInfo(a);
+				if (result == 1) FirstWin(p);
 			}
+		}
+
+		/// <summary>
+		/// Counts a finished game as the client does: a ranked one in that mode's results, any other in the statistics
+		/// (and a Casual one as a practice game for ranked play).
+		/// </summary>
+		void Count(Account a, int result)
+		{
+			if (Mode.IsRanked)
+			{
+				int[] results;
+				if (!a.RankedResults.TryGetValue(Mode.Id, out results)) a.RankedResults[Mode.Id] = results = new int[3];
+				results[result == 1 ? 0 : result == 0 ? 1 : 2]++;
+				return;
+			}
+			a.GamesPlayed++;
+			if (result == 1) a.GamesWon++; else if (result == 0) a.GamesLost++; else a.GamesDrawn++;
+			if (!Mode.IsCustom) a.PracticeGames++;
+		}
+
+		/// <summary>
+		/// A win takes the day's first-win bonus when it is there (the client then waits 23 hours), and the account's
+		/// first win earns the first-win achievement, whose share is offered on the end screen.
+		/// </summary>
+		void FirstWin(Player p)
+		{
+			Account a = p.Account;
+			if (GameServer.SecondsSinceBonusWin(a) >= 23 * 3600)
+			{
+				a.LastBonusWin = DateTime.UtcNow;
+				Send(p, new Out(SM.LastBonusWinTime).Txt("0"));
+			}
+			int achievement = rules_.FirstWinAchievement;
+			if (achievement < 0 || a.Achievements.Contains(achievement)) return;
+			a.Achievements.Add(achievement);
+			Send(p, new Out(SM.EarnedAchievements).Txt(string.Join(",", a.Achievements)));
+			p.ShareAchievement = achievement;
 		}
 
 		static string Clean(string text) { return (text ?? "").Replace(",", "").Replace("*", ""); }

@@ -181,7 +181,7 @@ namespace StandInServer
 				Log(string.Format("in {0} {1} {2}", session.Who, id, payload.Length));
 				Action<Session, byte[]> handler;
 				if (!handlers_.TryGetValue(id, out handler)) return;
-				if (session.Account == null && id != CM.RequestLoadHomepage && id != CM.RegisterAccount && id != CM.Ping) return;
+				if (session.Account == null && !anonymous_.Contains(id)) return;
 				try { handler(session, payload); }
 				catch (Exception e) { Log(string.Format("error on {0} from {1}: {2}", id, session.Who, e)); }
 			}
@@ -206,11 +206,16 @@ namespace StandInServer
 
 		void On(CM id, Action<Session, byte[]> handler) { handlers_[id] = handler; }
 
+		// What a connection may send before it is logged in.
+		static readonly CM[] anonymous_ = { CM.Ping, CM.RequestLoadHomepage, CM.RegisterAccount, CM.LoginFacebook, CM.RegisterFacebookAccount };
+
 		void Register()
 		{
 			On(CM.Ping, (s, p) => { });
 			On(CM.RegisterAccount, HandleRegisterAccount);
+			On(CM.RegisterFacebookAccount, HandleRegisterFacebookAccount);
 			On(CM.RequestLoadHomepage, HandleRequestLoadHomePage);
+			On(CM.LoginFacebook, HandleLoginFacebook);
 			On(CM.SendAccountSetting, HandleAccountSetting);
 			On(CM.SendCustomizationSettings, (s, p) => s.Account.Selections = In.Text(p));
 			On(CM.InitializeSession, (s, p) => { });
@@ -239,24 +244,53 @@ namespace StandInServer
 			return IsValidName(name) && FindAccount(name) == null;
 		}
 
+		/// <summary>
+		/// The fields of a registration: as many one-byte lengths (each plus one) as given, then those
+		/// strings, then the rest of the payload as one more string. Null when the payload is too short.
+		/// </summary>
+		static string[] Prefixed(byte[] p, int count)
+		{
+			if (p.Length < count) return null;
+			string[] fields = new string[count + 1];
+			int at = count;
+			for (int i = 0; i < count; i++)
+			{
+				int length = Math.Max(0, Math.Min(p[i] - 1, p.Length - at));
+				fields[i] = Encoding.UTF8.GetString(p, at, length);
+				at += length;
+			}
+			fields[count] = Encoding.UTF8.GetString(p, at, p.Length - at);
+			return fields;
+		}
+
+		// RegistrationStatus: Success 0, InvalidUsername 1, InvalidPassword 2, InvalidFacebookId 6, Failed 10.
+		static int RegistrationRefusal(string[] fields, bool ok)
+		{
+			return fields == null ? 10 : !ok ? 1 : fields[1].Length < 1 ? 2 : 0;
+		}
+
 		void HandleRegisterAccount(Session session, byte[] p)
 		{
 			// [len user+1][len pass+1][len email+1][len referrer+1] user pass email referrer ticket
-			int status = 0;
-			if (p.Length < 4)
-			{
-				status = 10;
-			}
-			else
-			{
-				int u = p[0] - 1, w = p[1] - 1;
-				string name = Encoding.UTF8.GetString(p, 4, Math.Min(u, p.Length - 4));
-				string password = Encoding.UTF8.GetString(p, 4 + u, Math.Max(0, Math.Min(w, p.Length - 4 - u)));
-				if (!IsNameFree(name)) status = 1;
-				else if (password.Length < 1) status = 2;
-				else AddAccount(name, password);
-			}
+			string[] fields = Prefixed(p, 4);
+			int status = RegistrationRefusal(fields, fields != null && IsNameFree(fields[0]));
+			if (status == 0) AddAccount(fields[0], fields[1]);
 			session.Send(new Out(SM.RegistrationResult).B1(status));
+		}
+
+		void HandleRegisterFacebookAccount(Session session, byte[] p)
+		{
+			// [len user+1][len pass+1][len email+1][len referrer+1][len facebookId+1] user pass email referrer facebookId token
+			string[] fields = Prefixed(p, 5);
+			int status = RegistrationRefusal(fields, fields != null && IsNameFree(fields[0]));
+			if (status == 0 && (fields[4].Length == 0 || FindFacebookAccount(fields[4]) != null)) status = 6;
+			if (status == 0) AddAccount(fields[0], fields[1]).FacebookId = fields[4];
+			session.Send(new Out(SM.RegistrationResult).B1(status));
+		}
+
+		Account FindFacebookAccount(string facebookId)
+		{
+			return accounts_.Values.FirstOrDefault(a => a.FacebookId == facebookId);
 		}
 
 		void HandleRequestLoadHomePage(Session session, byte[] p)
@@ -276,6 +310,24 @@ namespace StandInServer
 				session.Send(new Out(SM.ConnectionStatus).B1(6));
 				return;
 			}
+			LogIn(session, account);
+		}
+
+		void HandleLoginFacebook(Session session, byte[] p)
+		{
+			// [loginType][flags+1][platform][build decimal] 0x1E facebookId 0x1E token; an unknown id may register on this connection.
+			string[] parts = In.Text(p, Math.Min(3, p.Length)).Split('\u001e');
+			Account account = parts.Length > 1 && parts[1].Length > 0 ? FindFacebookAccount(parts[1]) : null;
+			if (account == null)
+			{
+				session.Send(new Out(SM.LoginResult).B1((int)LoginStatus.InvalidFacebookId));
+				return;
+			}
+			LogIn(session, account);
+		}
+
+		void LogIn(Session session, Account account)
+		{
 			if (account.Session != null && account.Session != session)
 			{
 				Session old = account.Session;
@@ -300,10 +352,7 @@ namespace StandInServer
 			a.Send(new Out(SM.AccountFlags).B1(a.Flags));
 			a.Send(new Out(SM.ServerFlags).B(1).B(1).B(1));
 			a.Send(new Out(SM.ActiveGameModes).Txt(new string(Rules.Modes.Keys.Select(k => (char)k).ToArray())));
-			foreach (ModeInfo mode in Rules.Modes.Values.Where(m => m.IsRanked))
-			{
-				a.Send(new Out(SM.RankedInfo).Txt(mode.Id + ",0,0,0,0,0,0,1,0,5,0,0,0,0,0,0"));
-			}
+			SendRankedInfo(a);
 			SendInventory(a);
 			if (a.Achievements.Count > 0) a.Send(new Out(SM.EarnedAchievements).Txt(Csv(a.Achievements)));
 			SendFriendList(a);
@@ -311,7 +360,32 @@ namespace StandInServer
 			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			a.Send(new Out(SM.ActiveSpecialEvents).Txt(string.Format("1,,{0},{1}", now - 3600, now + 86400)));
 			a.Send(new Out(SM.UserStatistics).Txt(string.Format("{0},{1},{2},{3},{4},0", a.GamesPlayed, a.GamesWon, a.GamesLost, a.GamesDrawn, a.GamesDisconnected)));
-			a.Send(new Out(SM.LastBonusWinTime).Txt("0"));
+			a.Send(new Out(SM.LastBonusWinTime).Txt(SecondsSinceBonusWin(a).ToString()));
+			if (a.NameChangeRequired) a.Send(new Out(SM.NameChangeRequired).Bool(true));
+		}
+
+		/// <summary>
+		/// Seconds since the account's last first-win bonus; the client waits 23 hours from it. An account that never
+		/// won one gets a day, so its bonus reads as available.
+		/// </summary>
+		public static int SecondsSinceBonusWin(Account a)
+		{
+			return a.LastBonusWin == null ? 86400 : (int)Math.Min(86400, (DateTime.UtcNow - a.LastBonusWin.Value).TotalSeconds);
+		}
+
+		/// <summary>
+		/// Each ranked mode's record: mode,practice games,career W/L/D/leaves/high,season 1,not off-season,5 placement
+		/// games,season W/L/D/leaves/high/rating (one season: career and season results are the same).
+		/// </summary>
+		public void SendRankedInfo(Account a)
+		{
+			foreach (ModeInfo mode in Rules.Modes.Values.Where(m => m.IsRanked))
+			{
+				int[] r;
+				if (!a.RankedResults.TryGetValue(mode.Id, out r)) r = new int[3];
+				string results = string.Format("{0},{1},{2},0", r[0], r[1], r[2]);
+				a.Send(new Out(SM.RankedInfo).Txt(string.Format("{0},{1},{2},0,1,0,5,{2},0,0", mode.Id, a.PracticeGames, results)));
+			}
 		}
 
 		/// <summary>The purchased lists; an empty list is not sent (its parser needs one entry at least).</summary>
@@ -384,7 +458,7 @@ namespace StandInServer
 				if (product.ItemType == 24) a.TownPoints += product.CurrencyValue * quantity;
 				else a.Add(product.ItemType, product.ItemId, quantity);
 				if (product.ItemType == 23) a.NameChangeOwned = true;
-				if (product.ItemType == 26) a.CauldronProgress += quantity;
+				if (product.ItemType == 26) AddPotion(a, product, quantity);
 				result += string.Format(",{0},{1},1", product.ItemType, product.ItemId);
 			}
 			a.Send(new Out(SM.ProductPurchaseResult).Txt(result));
@@ -397,21 +471,50 @@ namespace StandInServer
 		}
 
 		const int CauldronTarget = 3;
+		// A cauldron's day, in seconds of the timing profile (TimeScale applies): the wait after a potion or a prize.
+		const int CauldronDay = 60;
+		const string CauldronAward = "24,0,100";
+
+		/// <summary>
+		/// A potion advances the progress (up to the target) and starts the day's wait; a potion bought with Town Points
+		/// also gives the brew its type (the potion's id).
+		/// </summary>
+		void AddPotion(Account a, ShopProduct potion, int quantity)
+		{
+			a.CauldronProgress = Math.Min(CauldronTarget, a.CauldronProgress + quantity);
+			if (!potion.PaysWithMerit) a.CauldronType = potion.ItemId;
+			a.CauldronCooldownUntil = DateTime.UtcNow + Seconds(CauldronDay);
+		}
+
+		/// <summary>Whole seconds left of the cauldron's wait (the client counts them down; 0 = over).</summary>
+		int CauldronCooldown(Account a)
+		{
+			return (int)Math.Max(0, Math.Floor((a.CauldronCooldownUntil - DateTime.UtcNow).TotalSeconds));
+		}
 
 		void SendCauldronStatus(Account a)
 		{
-			// type,progress,target,completed,cooldown * potions * awards (type,id,qty triples)
+			// A completed cauldron whose wait is over starts again.
+			if (a.CauldronCompleted && CauldronCooldown(a) == 0)
+			{
+				a.CauldronCompleted = false;
+				a.CauldronProgress = 0;
+				a.CauldronType = 1;
+			}
+			// type,progress,target,completed,cooldown * potions * awards (type,id,qty triples, while completed)
 			string potions = Csv(Rules.Products.Values.Where(x => x.ItemType == 26).Select(x => x.ItemId).Distinct());
-			a.Send(new Out(SM.CauldronStatus).Txt(string.Format("1,{0},{1},{2},0*{3}*{4}", Math.Min(a.CauldronProgress, CauldronTarget), CauldronTarget,
-				a.CauldronProgress >= CauldronTarget ? 1 : 0, potions, a.CauldronProgress >= CauldronTarget ? "24,0,100" : "")));
+			a.Send(new Out(SM.CauldronStatus).Txt(string.Format("{0},{1},{2},{3},{4}*{5}*{6}", a.CauldronType, a.CauldronProgress, CauldronTarget,
+				a.CauldronCompleted ? 1 : 0, CauldronCooldown(a), potions, a.CauldronCompleted ? CauldronAward : "")));
 		}
 
+		/// <summary>Collecting a full cauldron grants its prize (100 Town Points) and starts the wait for the next one.</summary>
 		void HandleCauldronComplete(Session session, byte[] p)
 		{
 			Account a = session.Account;
-			if (a.CauldronProgress >= CauldronTarget)
+			if (a.CauldronProgress >= CauldronTarget && !a.CauldronCompleted)
 			{
-				a.CauldronProgress = 0;
+				a.CauldronCompleted = true;
+				a.CauldronCooldownUntil = DateTime.UtcNow + Seconds(CauldronDay);
 				a.TownPoints += 100;
 				a.Send(new Out(SM.UpdateTownPoints).Txt(a.TownPoints.ToString()));
 			}
@@ -423,7 +526,7 @@ namespace StandInServer
 			Account a = session.Account;
 			string name = In.Text(p).Trim();
 			int result;
-			if (!a.NameChangeOwned && !a.Owns(23, 0)) result = 3;
+			if (!a.NameChangeOwned && !a.NameChangeRequired && !a.Owns(23, 0)) result = 3;
 			else if (!IsNameFree(name)) result = 2;
 			else
 			{
@@ -432,8 +535,12 @@ namespace StandInServer
 				accounts_.Remove(old);
 				a.Name = name;
 				accounts_[name] = a;
-				a.NameChangeOwned = false;
-				a.ItemsOf(23).Remove(0);
+				if (a.NameChangeRequired) a.NameChangeRequired = false;
+				else
+				{
+					a.NameChangeOwned = false;
+					a.ItemsOf(23).Remove(0);
+				}
 				foreach (int friendId in a.Friends)
 				{
 					Account friend = FindAccount(friendId);
@@ -444,25 +551,49 @@ namespace StandInServer
 			a.Send(new Out(SM.NameChangeResult).B(result));
 		}
 
+		int nextPromotionInstance_ = 1;
+
+		/// <summary>
+		/// [command raw][arguments]. AccountInfo reads an account; ToggleUserPaid toggles the sender's Coven (2), web
+		/// premium (4) or mobile premium (8) flag; RequestPromotion presents a promotion of Promotions.xml by id;
+		/// ForceNameChange makes an account (the sender without a name) change its name. The others are refused.
+		/// </summary>
 		void HandleSystemCommand(Session session, byte[] p)
 		{
-			// [command raw][arguments]; AccountInfo (12) reads an account, the others are refused.
 			Account a = session.Account;
-			int command = p.Length > 0 ? p[0] : 0;
+			Client.Global.SystemCommands command = (Client.Global.SystemCommands)(p.Length > 0 ? p[0] : 0);
 			string args = In.Text(p, 1).Trim();
-			if (command == (int)Client.Global.SystemCommands.AccountInfo)
+			Account target = args.Length > 0 ? FindAccount(args) : a;
+			switch (command)
 			{
-				Account target = args.Length > 0 ? FindAccount(args) : a;
-				if (target == null)
-				{
-					a.Send(new Out(SM.SystemMessage).Txt("No account named " + args + "."));
-					return;
-				}
-				a.Send(new Out(SM.ModeratorMessage).Txt(string.Format("{0}*{1}*0*Account info*1*{2}*{3}*0*0*0*0*{4}",
-					command, target.Name, target.Id, target.TownPoints, target.IsOnline ? 1 : 0)));
+			case Client.Global.SystemCommands.AccountInfo:
+				if (target == null) break;
+				// Moderator message 10 is the one the client formats as account information.
+				a.Send(new Out(SM.ModeratorMessage).Txt(string.Format("10*{0}*0*Account info*1*{1}*{2}*0*0*0*0*{3}",
+					target.Name, target.Id, target.TownPoints, target.IsOnline ? 1 : 0)));
+				return;
+			case Client.Global.SystemCommands.ToggleUserPaid:
+				int flag = In.Int(args);
+				if (flag != 2 && flag != 4 && flag != 8) break;
+				a.Flags ^= flag;
+				a.Send(new Out(SM.AccountFlags).B1(a.Flags));
+				return;
+			case Client.Global.SystemCommands.RequestPromotion:
+				int promotion = In.Int(args, -1);
+				if (!Rules.Promotions.Contains(promotion)) break;
+				// id,instance,product (the promotion's id),discount,seconds
+				a.Send(new Out(SM.PresentPromotion).Txt(string.Format("{0},{1},{0},0.25,86400", promotion, nextPromotionInstance_++)));
+				return;
+			case Client.Global.SystemCommands.ForceNameChange:
+				if (target == null) break;
+				target.NameChangeRequired = true;
+				target.Send(new Out(SM.NameChangeRequired).Bool(true));
+				return;
+			default:
+				a.Send(new Out(SM.SystemMessage).Txt("This server grants no such system command."));
 				return;
 			}
-			a.Send(new Out(SM.SystemMessage).Txt("This server grants no system commands."));
+			a.Send(new Out(SM.SystemMessage).Txt("No such account or value: " + args + "."));
 		}
 	}
 }

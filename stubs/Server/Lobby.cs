@@ -1,4 +1,4 @@
-// Stands in for the game server: lobbies of a mode (computer players fill them), custom roles, and the ranked queue.
+// Stands in for the game server: lobbies of a mode (computer players fill them), custom roles, host repicks, and the ranked queue.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,6 +25,12 @@ namespace StandInServer
 		public readonly List<int> CustomRoles = new List<int>();
 		public Account Host;
 		public DateTime? StartAt;
+		// While a lobby that starts by itself fills: when its next computer player takes a seat.
+		public DateTime? NextComputerAt;
+		public readonly HashSet<Account> RepickVotes = new HashSet<Account>();
+
+		// A computer player takes a seat this often (seconds of the timing profile) in a lobby that starts by itself.
+		const double ComputerJoinSeconds = 1;
 
 		public Lobby(GameServer server, ModeInfo mode)
 		{
@@ -74,16 +80,23 @@ namespace StandInServer
 			{
 				foreach (int role in CustomRoles) account.Send(new Out(SM.HostClickedAdd).B1(role));
 			}
-			Server.SendPlayerCounts();
-			if (!Mode.IsCustom) FillAndCountDown();
+			if (!Mode.IsCustom)
+			{
+				// Computer players join one by one, then the countdown starts: the client has its Lobby scene by then.
+				if (StartAt == null && NextComputerAt == null) NextComputerAt = DateTime.UtcNow + Server.Seconds(ComputerJoinSeconds);
+			}
 			else if (Seats.Count >= Mode.MaximumPlayers) FillAndCountDown();
 			else Fill(Mode.MinimumPlayers);
+			Server.SendPlayerCounts();
 		}
+
+		int Wanted { get { return Math.Min(Mode.MaximumPlayers, Math.Max(Mode.MinimumPlayers, CustomRoles.Count)); } }
 
 		/// <summary>Adds computer players up to the mode's minimum (or the custom list's size) and starts the countdown.</summary>
 		public void FillAndCountDown()
 		{
-			Fill(Math.Min(Mode.MaximumPlayers, Math.Max(Mode.MinimumPlayers, CustomRoles.Count)));
+			Fill(Wanted);
+			NextComputerAt = null;
 			if (StartAt == null)
 			{
 				StartAt = DateTime.UtcNow + Server.Seconds(Server.Rules.Timing(Mode, "lobby_start", 10));
@@ -94,13 +107,15 @@ namespace StandInServer
 		/// <summary>Computer players take seats up to that many (a custom lobby gets its minimum at once, for the host's start).</summary>
 		void Fill(int wanted)
 		{
-			while (Seats.Count < wanted)
-			{
-				Seat bot = new Seat { Position = FreePosition() };
-				bot.Name = "Computer" + (bot.Position + 1);
-				Seats.Add(bot);
-				Broadcast(Joined(bot, false, false));
-			}
+			while (Seats.Count < wanted) AddComputer();
+		}
+
+		void AddComputer()
+		{
+			Seat bot = new Seat { Position = FreePosition() };
+			bot.Name = "Computer" + (bot.Position + 1);
+			Seats.Add(bot);
+			Broadcast(Joined(bot, false, false));
 		}
 
 		public void Leave(Account account)
@@ -108,6 +123,7 @@ namespace StandInServer
 			Seat seat = Seats.FirstOrDefault(s => s.Account == account);
 			if (seat == null) return;
 			Seats.Remove(seat);
+			RepickVotes.Remove(account);
 			account.Lobby = null;
 			for (int i = 0; i < Seats.Count; i++) Seats[i].Position = i;
 			Broadcast(new Out(SM.UserLeftGame).B1(seat.Position));
@@ -120,7 +136,45 @@ namespace StandInServer
 
 		public void Tick(DateTime now)
 		{
+			if (NextComputerAt != null && now >= NextComputerAt.Value)
+			{
+				if (Seats.Count < Wanted)
+				{
+					AddComputer();
+					NextComputerAt = now + Server.Seconds(ComputerJoinSeconds);
+				}
+				else
+				{
+					FillAndCountDown();
+					Server.SendPlayerCounts();
+				}
+			}
 			if (StartAt != null && now >= StartAt.Value) Server.StartGame(this);
+		}
+
+		/// <summary>
+		/// A vote to pick a new host: while votes are missing (half the lobby's people, rounded up) everyone is told how
+		/// many; then another person, picked at random, becomes the host.
+		/// </summary>
+		public void VoteRepick(Account voter)
+		{
+			if (Host == null || !Humans.Contains(voter)) return;
+			RepickVotes.Add(voter);
+			int needed = (Humans.Count() + 1) / 2 - RepickVotes.Count;
+			if (needed > 0)
+			{
+				Broadcast(new Out(SM.VotedRepickHost).B1(needed));
+				return;
+			}
+			RepickVotes.Clear();
+			List<Seat> others = Seats.Where(s => !s.IsBot && s.Account != Host).ToList();
+			if (others.Count == 0) return;
+			Seat chosen = others[Server.Next(others.Count)];
+			Account old = Host;
+			Host = chosen.Account;
+			Broadcast(new Out(SM.AssignNewHost).B1(chosen.Position));
+			old.Send(new Out(SM.NoLongerHost));
+			Host.Send(new Out(SM.SetHost));
 		}
 	}
 
@@ -129,6 +183,13 @@ namespace StandInServer
 		readonly List<Lobby> lobbies_ = new List<Lobby>();
 		readonly Dictionary<Account, DateTime> rankedQueue_ = new Dictionary<Account, DateTime>();
 		readonly Dictionary<Account, int> rankedModes_ = new Dictionary<Account, int>();
+		// Accounts shown the accept popup, until when they may answer; accounts timed out of ranked play, until when.
+		readonly Dictionary<Account, DateTime> rankedPopups_ = new Dictionary<Account, DateTime>();
+		readonly Dictionary<Account, DateTime> rankedTimeouts_ = new Dictionary<Account, DateTime>();
+
+		// Seconds of the timing profile (TimeScale applies): to answer the accept popup, and out of ranked play after not accepting.
+		const int RankedAnswerSeconds = 30;
+		const int RankedTimeoutSeconds = 300;
 
 		void RegisterLobby()
 		{
@@ -142,12 +203,12 @@ namespace StandInServer
 				Lobby lobby = s.Account.Lobby;
 				if (lobby != null && (lobby.Host == s.Account || lobby.Host == null)) lobby.FillAndCountDown();
 			});
-			On(CM.Repick, (s, p) => { });
+			On(CM.Repick, (s, p) => { if (s.Account.Lobby != null) s.Account.Lobby.VoteRepick(s.Account); });
 			On(CM.RequestRankedGame, HandleRequestRankedGame);
 			On(CM.RankedQueueAccept, (s, p) =>
 			{
 				int mode;
-				if (rankedModes_.TryGetValue(s.Account, out mode))
+				if (rankedPopups_.Remove(s.Account) && rankedModes_.TryGetValue(s.Account, out mode))
 				{
 					rankedModes_.Remove(s.Account);
 					JoinLobby(s.Account, mode, null);
@@ -156,9 +217,10 @@ namespace StandInServer
 			On(CM.RankedQueueLeave, (s, p) => LeaveRankedQueue(s.Account, true));
 		}
 
+		/// <summary>Players are the people logged in and the computer players seated in lobbies and games.</summary>
 		public void SendPlayerCounts()
 		{
-			int players = sessions_.Count(s => s.Account != null);
+			int players = sessions_.Count(s => s.Account != null) + lobbies_.Sum(l => l.Seats.Count(s => s.IsBot)) + games_.Sum(g => g.ComputerPlayers);
 			Out counts = new Out(SM.HowManyPlayersAndGames).Txt(players + "*" + games_.Count);
 			foreach (Lobby lobby in lobbies_) lobby.Broadcast(counts);
 		}
@@ -227,12 +289,19 @@ namespace StandInServer
 			int index = In.B1(p, 0);
 			if (lobby == null || lobby.Host != session.Account || index < 0 || index >= lobby.CustomRoles.Count) return;
 			lobby.CustomRoles.RemoveAt(index);
-			lobby.Broadcast(new Out(SM.HostClickedRemove).B1(index));
+			// The host removes the role on its side as it clicks; the others are told.
+			lobby.Broadcast(new Out(SM.HostClickedRemove).B1(index), session.Account);
 		}
 
 		void HandleRequestRankedGame(Session session, byte[] p)
 		{
 			Account a = session.Account;
+			DateTime until;
+			if (rankedTimeouts_.TryGetValue(a, out until) && DateTime.UtcNow < until)
+			{
+				SendRankedTimeout(a, until);
+				return;
+			}
 			rankedModes_[a] = In.B1(p, 0) + 1;
 			rankedQueue_[a] = DateTime.UtcNow + Seconds(3);
 			a.Send(new Out(SM.StartRankedQueue).B1(0).Txt("3"));
@@ -244,14 +313,31 @@ namespace StandInServer
 			{
 				if (now < entry.Value) continue;
 				rankedQueue_.Remove(entry.Key);
+				rankedPopups_[entry.Key] = now + Seconds(RankedAnswerSeconds);
 				entry.Key.Send(new Out(SM.AcceptRankedPopup));
+			}
+			foreach (KeyValuePair<Account, DateTime> entry in rankedPopups_.ToList())
+			{
+				if (now >= entry.Value) LeaveRankedQueue(entry.Key, true);
 			}
 		}
 
+		/// <summary>Leaves the queue; one who leaves (or lets pass) the accept popup is timed out of ranked play.</summary>
 		void LeaveRankedQueue(Account account, bool answer)
 		{
-			bool queued = rankedQueue_.Remove(account) | rankedModes_.Remove(account);
+			bool popup = rankedPopups_.Remove(account);
+			bool queued = rankedQueue_.Remove(account) | rankedModes_.Remove(account) | popup;
 			if (answer && queued) account.Send(new Out(SM.LeaveRankedQueue));
+			if (answer && popup)
+			{
+				rankedTimeouts_[account] = DateTime.UtcNow + Seconds(RankedTimeoutSeconds);
+				SendRankedTimeout(account, rankedTimeouts_[account]);
+			}
+		}
+
+		void SendRankedTimeout(Account account, DateTime until)
+		{
+			account.Send(new Out(SM.RankedTimeoutDuration).Txt(((int)Math.Ceiling((until - DateTime.UtcNow).TotalSeconds)).ToString()));
 		}
 	}
 }

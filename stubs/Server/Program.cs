@@ -1,4 +1,4 @@
-// Stands in for the game server: the command line (port, --fast, --scale N, --user name:password, --data DIR, --key FILE).
+// Stands in for the game server: the command line (port, --fast, --scale N, --user name:password[:games], --data DIR, --key FILE).
 using System;
 using System.Globalization;
 using System.Threading;
@@ -25,7 +25,7 @@ namespace StandInServer
 				default:
 					if (!int.TryParse(args[i], out port))
 					{
-						Console.Error.WriteLine("usage: Server [port] [--fast | --scale N] [--user name:password]... [--data XMLDIR] [--key ServerKey.xml]");
+						Console.Error.WriteLine("usage: Server [port] [--fast | --scale N] [--user name:password[:games]]... [--data XMLDIR] [--key ServerKey.xml]");
 						return 2;
 					}
 					break;
@@ -34,8 +34,11 @@ namespace StandInServer
 			GameServer server = new GameServer(data, key) { TimeScale = scale };
 			foreach (string user in users)
 			{
-				int colon = user.IndexOf(':');
-				if (colon > 0) server.AddAccount(user.Substring(0, colon), user.Substring(colon + 1));
+				// name:password, then optionally the number of Casual games the account has already finished.
+				string[] parts = user.Split(':');
+				if (parts.Length < 2 || parts[0].Length == 0) continue;
+				Account account = server.AddAccount(parts[0], parts[1]);
+				if (parts.Length > 2) account.GamesPlayed = account.PracticeGames = In.Int(parts[2]);
 			}
 			server.Start(port);
 			ManualResetEvent stop = new ManualResetEvent(false);

@@ -1,4 +1,4 @@
-// Stands in for the game server: the roles, modes, timings and shop prices it reads from the client's own XML data.
+// Stands in for the game server: the roles, modes, timings, shop prices, promotions and achievements it reads from the client's own XML data.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -53,6 +53,9 @@ namespace StandInServer
 		public readonly Dictionary<string, int> WinningGroups = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
 		public readonly Dictionary<string, ShopProduct> Products = new Dictionary<string, ShopProduct>();
 		public readonly Dictionary<int, List<int>> FreeItems = new Dictionary<int, List<int>>();
+		public readonly HashSet<int> Promotions = new HashSet<int>();
+		/// <summary>The achievement a first win earns (Achievements.xml's AchievementFirstWin); -1 if none.</summary>
+		public int FirstWinAchievement = -1;
 
 		// Shop.xml section -> the item type number ProductItem uses.
 		static readonly Dictionary<string, int> sectionTypes_ = new Dictionary<string, int>
@@ -68,6 +71,14 @@ namespace StandInServer
 			rules.LoadGameRules(XDocument.Load(Path.Combine(xmlDirectory, "GameRules.xml")).Root);
 			string shop = Path.Combine(xmlDirectory, "Shop.xml");
 			if (File.Exists(shop)) rules.LoadShop(XDocument.Load(shop).Root);
+			string promotions = Path.Combine(xmlDirectory, "Promotions.xml");
+			if (File.Exists(promotions)) rules.Promotions.UnionWith(XDocument.Load(promotions).Root.Elements("Promotion").Select(e => Int(e.Element("id"), -1)));
+			string achievements = Path.Combine(xmlDirectory, "Achievements.xml");
+			if (File.Exists(achievements))
+			{
+				XElement firstWin = XDocument.Load(achievements).Root.Elements("Achievement").FirstOrDefault(e => ((string)e.Element("icon") ?? "").Trim() == "AchievementFirstWin");
+				if (firstWin != null) rules.FirstWinAchievement = Int(firstWin.Element("id"), -1);
+			}
 			return rules;
 		}
 
