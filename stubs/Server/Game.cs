@@ -30,6 +30,19 @@ namespace StandInServer
 		public int DuelChoice;
 		public int GoalTarget = -1;
 		public int ShareAchievement = -1;
+		public int HypnotistChoice = -1;
+		public string ForgedWill = "";
+		// A body the Necromancer has used: it is not raised again.
+		public bool Rotten;
+	}
+
+	/// <summary>A report of a player, kept for the game.</summary>
+	public class Report
+	{
+		public Account From;
+		public int Position;
+		public int Reason;
+		public string Description;
 	}
 
 	public class Game
@@ -51,6 +64,7 @@ namespace StandInServer
 		int onTrial_ = -1;
 		int winner_;
 		DateTime startedAt_ = DateTime.UtcNow;
+		public readonly List<Report> Reports = new List<Report>();
 		public bool IsOver { get; private set; }
 		public int ComputerPlayers { get { return players_.Count(p => p.IsBot); } }
 
@@ -154,7 +168,7 @@ namespace StandInServer
 				Wait(Timing("first_day", 15));
 				break;
 			case Phase.NightTransition:
-				foreach (Player p in players_) { p.Vote = -1; p.Judgement = 0; p.Target1 = p.Target2 = -1; p.Potion = 0; p.DuelChoice = 0; }
+				foreach (Player p in players_) { p.Vote = -1; p.Judgement = 0; p.Target1 = p.Target2 = -1; p.Potion = 0; p.DuelChoice = 0; p.HypnotistChoice = -1; }
 				onTrial_ = -1;
 				Broadcast(new Out(SM.StartNightTransition));
 				Wait(Timing("night_transition", 3));
@@ -308,10 +322,13 @@ namespace StandInServer
 			}
 			Out roleList = new Out(SM.RoleList);
 			foreach (int role in roleList_) roleList.B1(role);
+			// Every seat holds 10 lots of each role of the list: a role's odds are its share of the list.
+			Out lots = new Out(SM.RoleLotsInfo).Txt(string.Join("*", roleList_.Distinct().Select(r => string.Format("{0},{1},{2}", r, 10 * roleList_.Count(x => x == r), 10 * roleList_.Count))));
 			foreach (Player p in Humans.ToList())
 			{
 				int count;
 				if (abilities_.TryGetValue(p.Role.Name, out count)) Send(p, new Out(SM.HowManyAbilitiesLeft).B1(count));
+				Send(p, lots);
 				Out role = new Out(SM.RoleAndPosition).B1(p.Role.Id).B1(p.Position);
 				if (p.GoalTarget >= 0) role.B1(p.GoalTarget);
 				Send(p, role);
@@ -384,54 +401,108 @@ namespace StandInServer
 			}
 		}
 
+		/// <summary>
+		/// The night's actions: transporters swap their two targets for everyone else's actions (both are told), a Coven
+		/// Leader turns the player it controls onto its second target, a Necromancer acts with a body's role on its second
+		/// target; then heals, attacks and checks land. A forger's will replaces its target's when its side kills it.
+		/// </summary>
 		void ResolveNight()
 		{
-			HashSet<int> healed = new HashSet<int>();
+			foreach (Player t in Living.Where(p => p.Role.Name == "Transporter").ToList()) Transport(t);
+			List<Tuple<Player, RoleInfo, Player>> actions = new List<Tuple<Player, RoleInfo, Player>>();
 			foreach (Player p in Living)
 			{
-				if ((IsHealer(p.Role) || p.Potion == 1) && At(p.Target1) != null) healed.Add(p.Target1);
+				Player second = At(p.Target2);
+				if (p.Role.Name == "Coven Leader" && At(p.Target1) != null && At(p.Target1).Alive && At(p.Target1) != p && second != null)
+				{
+					Player controlled = At(p.Target1);
+					controlled.Target1 = second.Position;
+					Send(controlled, new Out(SM.StringTableMessage).B1(12));
+					Send(p, new Out(SM.SystemMessage).Txt(string.Format("{0} is a {1}.", controlled.GameName, controlled.Role.Name)));
+				}
+				if (p.Role.Name == "Necromancer" && At(p.Target1) != null && !At(p.Target1).Alive && !At(p.Target1).Rotten && second != null)
+				{
+					Player body = At(p.Target1);
+					body.Rotten = true;
+					Send(p, new Out(SM.GhoulRotted).B1(body.Position));
+					actions.Add(Tuple.Create(p, body.Role, second));
+				}
 			}
-			List<Tuple<Player, Player>> attacks = new List<Tuple<Player, Player>>();
 			foreach (Player p in Living)
 			{
-				Player target = At(p.Target1);
-				if (p.Role.Name == "Pirate")
-				{
-					Player duelled = At(p.DayTarget);
-					if (duelled == null || !duelled.Alive || duelled == p) continue;
-					int attack = p.DuelChoice > 0 ? p.DuelChoice : 1 + server_.Next(3);
-					int defense = duelled.DuelChoice > 0 ? duelled.DuelChoice : 1 + server_.Next(3);
-					Out outcome = new Out(SM.PirateDuelOutcome).B(attack).B(defense);
-					Send(p, outcome);
-					Send(duelled, outcome);
-					if (attack != defense) attacks.Add(Tuple.Create(p, duelled));
-					continue;
-				}
+				if (p.Role.Name != "Necromancer" && p.Role.Name != "Coven Leader" && p.Role.Name != "Pirate") actions.Add(Tuple.Create(p, p.Role, At(p.Target1)));
+			}
+			HashSet<int> healed = new HashSet<int>();
+			foreach (Tuple<Player, RoleInfo, Player> action in actions)
+			{
+				if ((IsHealer(action.Item2) || action.Item1.Potion == 1) && action.Item3 != null) healed.Add(action.Item3.Position);
+			}
+			List<Tuple<Player, RoleInfo, Player>> attacks = new List<Tuple<Player, RoleInfo, Player>>();
+			foreach (Player p in Living.Where(p => p.Role.Name == "Pirate"))
+			{
+				Player duelled = At(p.DayTarget);
+				if (duelled == null || !duelled.Alive || duelled == p) continue;
+				int attack = p.DuelChoice > 0 ? p.DuelChoice : 1 + server_.Next(3);
+				int defense = duelled.DuelChoice > 0 ? duelled.DuelChoice : 1 + server_.Next(3);
+				Out outcome = new Out(SM.PirateDuelOutcome).B(attack).B(defense);
+				Send(p, outcome);
+				Send(duelled, outcome);
+				if (attack != defense) attacks.Add(Tuple.Create(p, p.Role, duelled));
+			}
+			foreach (Tuple<Player, RoleInfo, Player> action in actions)
+			{
+				Player p = action.Item1, target = action.Item3;
+				RoleInfo role = action.Item2;
 				if (target == null || !target.Alive) continue;
-				if ((p.Role.Attack > 0 && p.Role.Name != "Potion Master") || p.Potion == 2)
+				if ((role.Attack > 0 && role.Name != "Potion Master") || p.Potion == 2)
 				{
-					if (target != p) attacks.Add(Tuple.Create(p, target));
+					if (target != p) attacks.Add(Tuple.Create(p, role, target));
 				}
-				else if (IsInvestigator(p.Role) || p.Potion == 3)
+				else if (IsInvestigator(role) || p.Potion == 3)
 				{
 					Send(p, new Out(SM.SystemMessage).Txt(string.Format("{0} is a {1}.", target.GameName, target.Role.Name)));
 				}
 			}
-			foreach (Tuple<Player, Player> attack in attacks)
+			foreach (Tuple<Player, RoleInfo, Player> attack in attacks)
 			{
-				Player victim = attack.Item2;
+				Player victim = attack.Item3;
 				if (healed.Contains(victim.Position))
 				{
 					Send(victim, new Out(SM.SystemMessage).Txt("You were attacked but someone nursed you back to health!"));
 					continue;
 				}
-				victim.Killers.Add(attack.Item1.Role.Id);
+				victim.Killers.Add(attack.Item2.Id);
 				victim.DeathNote = attack.Item1.DeathNote;
+			}
+			foreach (Player forger in Living.Where(p => p.Role.Name == "Forger" && p.ForgedWill.Length > 0))
+			{
+				Player victim = At(forger.Target1);
+				if (victim != null && victim.Killers.Count > 0 && attacks.Any(a => a.Item3 == victim && a.Item1.Team == forger.Team)) victim.LastWill = forger.ForgedWill;
+			}
+			foreach (Player p in Living.Where(p => p.Role.Name == "Hypnotist" && p.HypnotistChoice >= 0).ToList())
+			{
+				Player target = At(p.Target1);
+				if (target != null && target.Alive && target.Killers.Count == 0) Send(target, new Out(SM.StringTableMessage).B1(p.HypnotistChoice));
 			}
 			foreach (Player p in Living.ToList())
 			{
 				if (p.Killers.Count > 0) Kill(p, 0);
 			}
+		}
+
+		/// <summary>Actions on either of the transporter's two targets land on the other; both are told (string 4, moved).</summary>
+		void Transport(Player transporter)
+		{
+			Player a = At(transporter.Target1), b = At(transporter.Target2);
+			if (a == null || b == null || a == b || !a.Alive || !b.Alive) return;
+			Func<int, int> swap = position => position == a.Position ? b.Position : position == b.Position ? a.Position : position;
+			foreach (Player p in players_.Where(p => p != transporter))
+			{
+				p.Target1 = swap(p.Target1);
+				p.Target2 = swap(p.Target2);
+			}
+			Send(a, new Out(SM.StringTableMessage).B1(4));
+			Send(b, new Out(SM.StringTableMessage).B1(4));
 		}
 
 		void Kill(Player p, int killer)
@@ -697,6 +768,18 @@ namespace StandInServer
 			case CM.PirateDuelSelection:
 				p.DuelChoice = In.B1(payload);
 				break;
+			case CM.HypnotistChoice:
+				if (phase_ == Phase.Night && p.Alive) p.HypnotistChoice = In.B1(payload);
+				break;
+			case CM.SendForgedWill:
+				p.ForgedWill = In.Text(payload);
+				break;
+			case CM.SendReport:
+				Reports.Add(new Report { From = account, Position = In.B1(payload), Reason = In.B1(payload, 1), Description = In.Text(payload, 2) });
+				break;
+			case CM.TauntTarget:
+				Taunt(p, At(In.B1(payload)), In.B1(payload, 2));
+				break;
 			case CM.PrivateMessage:
 				Player to = At(In.B1(payload));
 				string text = In.Text(payload, 1);
@@ -706,6 +789,15 @@ namespace StandInServer
 				foreach (Player o in Humans.Where(o => o != p && o != to).ToList()) Send(o, new Out(SM.NotifyPrivateMessage).B1(p.Position).B1(to.Position));
 				break;
 			}
+		}
+
+		/// <summary>A taunt the sender owns plays on its target for everyone, and is used up.</summary>
+		void Taunt(Player p, Player target, int tauntId)
+		{
+			if (target == null || !p.Account.Owns(25, tauntId)) return;
+			p.Account.Add(25, tauntId, -1);
+			Broadcast(new Out(SM.TauntActivated).B1(tauntId).B1(target.Position));
+			Send(p, new Out(SM.TauntConsumed).Txt(tauntId.ToString()));
 		}
 
 		/// <summary>Chat: by day to everyone alive (the dead talk among the dead); at night within Mafia, Coven or Vampires.</summary>
@@ -732,6 +824,7 @@ namespace StandInServer
 		{
 			CM.RequestName, CM.NightTarget, CM.NightTargetSecond, CM.DayTarget, CM.VoteTarget, CM.VoteGuilty, CM.VoteInnocent,
 			CM.SendLastWill, CM.SendDeathNote, CM.SendJailorDeathNote, CM.PotionChosen, CM.PirateDuelSelection, CM.PrivateMessage,
+			CM.HypnotistChoice, CM.SendForgedWill, CM.SendReport, CM.TauntTarget,
 		};
 
 		void RegisterGame()
@@ -741,10 +834,6 @@ namespace StandInServer
 				CM message = id;
 				On(message, (s, p) => { if (s.Account.Game != null) s.Account.Game.Handle(s.Account, message, p); });
 			}
-			On(CM.SendForgedWill, (s, p) => { });
-			On(CM.SendReport, (s, p) => { });
-			On(CM.HypnotistChoice, (s, p) => { });
-			On(CM.TauntTarget, (s, p) => { });
 			On(CM.LeaveGame, (s, p) =>
 			{
 				if (s.Account.Game != null) s.Account.Game.Leave(s.Account, false);
