@@ -20,6 +20,17 @@ public class AccountJobTests
 		game.Run("wait 0.2");
 	}
 
+	// Fills the registration form past its terms, as a person types it, and submits it.
+	internal static void Register(JobHarness game, string name, string password, string confirm, string email)
+	{
+		game.Run("call RegistrationController.HandleClickTOSAgree");
+		game.Run("call " + Registration + "RegisterUsername.text " + name);
+		game.Run("call " + Registration + "RegisterPassword.text " + password);
+		game.Run("call " + Registration + "PasswordConfirm.text " + confirm);
+		game.Run("call " + Registration + "Email.text " + email);
+		game.Run("call RegistrationController.HandleClickSubmitRegistration");
+	}
+
 	// The shop's redeem page, as its prefab would place it: a code field, and the scene's dialog.
 	private static void AddRedeemPage()
 	{
@@ -70,12 +81,7 @@ public class AccountJobTests
 	{
 		using (JobHarness game = new JobHarness())
 		{
-			game.Run("call RegistrationController.HandleClickTOSAgree");
-			game.Run("call " + Registration + "RegisterUsername.text bobby");
-			game.Run("call " + Registration + "RegisterPassword.text hunter22");
-			game.Run("call " + Registration + "PasswordConfirm.text hunter22");
-			game.Run("call " + Registration + "Email.text bobby@example.org");
-			game.Run("call RegistrationController.HandleClickSubmitRegistration");
+			Register(game, "bobby", "hunter22", "hunter22", "bobby@example.org");
 			Assert.True(game.WaitUntil(() => game.Server.FindAccount("bobby") != null, 10f), "the server made no account");
 			game.LogIn("bobby", "hunter22");
 			Assert.Equal("bobby", GlobalServiceLocator.UserService.UserInfo.Username);
@@ -303,12 +309,7 @@ public class AccountJobTests
 	{
 		using (JobHarness game = new JobHarness())
 		{
-			game.Run("call RegistrationController.HandleClickTOSAgree");
-			game.Run("call " + Registration + "RegisterUsername.text bobby");
-			game.Run("call " + Registration + "RegisterPassword.text hunter22");
-			game.Run("call " + Registration + "PasswordConfirm.text hunter23");
-			game.Run("call " + Registration + "Email.text bobby@example.org");
-			game.Run("call RegistrationController.HandleClickSubmitRegistration");
+			Register(game, "bobby", "hunter22", "hunter23", "bobby@example.org");
 			Assert.Contains("MessageText: \"The passwords do not match.\"", game.Run("show"));
 			game.Run("wait 0.5");
 			Assert.Null(game.Server.FindAccount("bobby"));
@@ -320,12 +321,7 @@ public class AccountJobTests
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
-			game.Run("call RegistrationController.HandleClickTOSAgree");
-			game.Run("call " + Registration + "RegisterUsername.text alice");
-			game.Run("call " + Registration + "RegisterPassword.text hunter22");
-			game.Run("call " + Registration + "PasswordConfirm.text hunter22");
-			game.Run("call " + Registration + "Email.text alice@example.org");
-			game.Run("call RegistrationController.HandleClickSubmitRegistration");
+			Register(game, "alice", "hunter22", "hunter22", "alice@example.org");
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("MessageText: \"That account name is not allowed or taken.\""), 10f), game.Run("show"));
 			Assert.Equal("secret", game.Server.FindAccount("alice").Password);
 			// The form can be sent again.

@@ -1,4 +1,5 @@
 // Jobs of the special roles (pirate duel, forger, night results, report), played from the game's start against the stand-in server.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -16,7 +17,7 @@ public class RoleJobTests
 	}
 
 	// The role's extra ability menu, as the scene's inspector names it in the menu table (the role's AuxAbilityMenu name).
-	private static T GiveAuxMenu<T>(string name) where T : AuxAbilityMenuController
+	internal static T GiveAuxMenu<T>(string name) where T : AuxAbilityMenuController
 	{
 		GameSceneUIController ui = Object.FindObjectOfType<GameSceneUIController>();
 		GameObject menu = new GameObject(name + "MenuPrefab");
@@ -29,7 +30,7 @@ public class RoleJobTests
 
 	// The ability buttons of the target rows get their labels and are shown, as the rows' prefab holds them: a row
 	// finds the labels of its buttons when a target is chosen, and the stand-in engine finds none on a hidden button.
-	private static void LabelTargetRows()
+	internal static void LabelTargetRows()
 	{
 		foreach (ActionPanelController panel in Object.FindObjectsOfType<ActionPanelController>())
 		{
@@ -82,17 +83,20 @@ public class RoleJobTests
 			GameJobTests.Press(GameJobTests.PanelOf(target.Position).HandleClickReportAction);
 			Assert.True(game.WaitUntil(() => Object.FindObjectOfType<ReportPlayerController>() != null, 5f), "no report form");
 			game.WaitUntil(() => false, 0.2f);
-			game.Run("call ReportPlayerController/DetailsInput.text \"spams the chat\"");
+			Object.FindObjectOfType<ReportPlayerController>().DetailsInput.text = "spams the chat";
 			Object.FindObjectOfType<ReportPlayerController>().SubmitButton.onClick.Invoke();
 			Assert.True(GlobalServiceLocator.GameService.IsPlayerAlreadyReported(target.Position));
+			// The server keeps the report for the game.
+			Assert.True(game.WaitUntil(() => game.Server.FindAccount("alice").Game.Reports.Any(r => r.Position == target.Position && r.Description == "spams the chat"), 5f));
 			GameJobTests.Press(GameJobTests.PanelOf(target.Position).HandleClickReportAction);
 			Assert.Contains("You already reported " + target.Name + ".", game.Run("show"));
 		}
 	}
 
-	// The forger picks a player at night; the will written in the forger's menu is kept as the forged will.
+	// The forger picks a player at night; the will written in the forger's menu is kept as the forged will, and
+	// when the forger's side kills that player that night, the forged will is the one found.
 	[Fact]
-	public void ForgerKeepsTheForgedWill()
+	public void ForgerKeepsTheForgedWillAndItIsFoundAtTheKill()
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
@@ -104,9 +108,20 @@ public class RoleJobTests
 			LabelTargetRows();
 			GameJobTests.Press(GameJobTests.PanelOf(GameJobTests.Other().Position).HandleToggleAbilityAction);
 			ForgerAbilityController menu = Object.FindObjectOfType<ForgerAbilityController>();
+			Player target = State.Me.AbilityTargets.Single();
 			menu.ForgedWillInput.text = "I was the Sheriff.";
 			game.Run("call ForgerAbilityController.HandleClose");
 			Assert.Equal("I was the Sheriff.", State.ForgedWill);
+			// The target is on the Town's side, and another forger of the Mafia attacks it tonight.
+			lock (game.Server.Sync)
+			{
+				List<StandInServer.Player> players = RoleMenuJobTests.Players(game);
+				players[target.Position].Team = 1;
+				StandInServer.Player mafioso = players.First(p => p.IsBot && p.Position != target.Position);
+				mafioso.Role = game.Server.Rules.Roles.Values.First(r => r.Name == "Mafioso");
+				mafioso.Target1 = target.Position;
+			}
+			Assert.True(game.WaitUntil(() => !target.IsAlive && target.LastWill == "I was the Sheriff.", 60f), "will: " + target.LastWill);
 		}
 	}
 

@@ -1,0 +1,384 @@
+// Jobs that wait on the stand-in server's replies (Facebook accounts, ranked play, lobby hosts, system commands,
+// cauldron, achievements), played from the game's start against it; a second account is a RemoteClient.
+using System.Collections.Generic;
+using System.Linq;
+using StandInServer;
+using UnityEngine;
+using UnityEngine.Internal;
+using Xunit;
+
+public class ServerJobTests
+{
+	private static T Find<T>() where T : Component
+	{
+		return Engine.AllSceneObjects(false).Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null && c.gameObject.activeInHierarchy);
+	}
+
+	// Logs in and waits until the Home scene's controllers have started (the shop lists its categories).
+	private static void EnterHome(JobHarness game)
+	{
+		game.LogIn("alice", "secret");
+		Assert.True(game.WaitUntil(() => game.Run("show").Contains("categoryName: \"Characters\""), 10f), "the Home scene did not start");
+		game.Run("wait 0.2");
+	}
+
+	// Opens the mode list and picks the first mode of the game type at that index of the list (0 Casual, 1 Custom, 2 Ranked).
+	private static void PickMode(JobHarness game, int type)
+	{
+		game.Run("call HomeSceneController.PlayHandler");
+		game.Run("call GameModeSelectViewController.SetActive true");
+		game.WaitUntil(() => false, 0.2f);
+		game.Run("call GameTypeListController.SelectItem " + type);
+		game.WaitUntil(() => false, 0.1f);
+		game.Run("call GameModeListItem.HandleClick");
+	}
+
+	// Types a line into the Home screen's party chat, as its input field hands it on.
+	private static void Say(string text)
+	{
+		Find<PartyChatListener>().HandleOnChatInput(text);
+	}
+
+	// ---- Jobs ----
+
+	// An unknown Facebook user is asked to register; the account made is linked to the Facebook id and logs in.
+	[Fact]
+	public void FacebookLoginRegistersAnUnknownUserThenLogsIn()
+	{
+		using (JobHarness game = new JobHarness())
+		try
+		{
+			// The scene's start shows the patch notes once it has its services.
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("Title: \"Patch notes\""), 10f), game.Run("show"));
+			game.Run("call LoginSceneController.HandleClickFacebookLogin");
+			// The server does not know the Facebook id: the registration form opens with it.
+			RegistrationController form = Find<RegistrationController>();
+			Assert.True(game.WaitUntil(() => !string.IsNullOrEmpty(form.FacebookId), 10f), game.Run("show"));
+			AccountJobTests.Register(game, "fbuser", "hunter22", "hunter22", "fb@example.org");
+			Assert.True(game.WaitForScene("Home"), game.Run("show"));
+			Assert.Equal("fbuser", GlobalServiceLocator.UserService.UserInfo.Username);
+			Assert.Equal(Facebook.Unity.AccessToken.CurrentAccessToken.UserId, game.Server.FindAccount("fbuser").FacebookId);
+		}
+		finally
+		{
+			// The stand-in's sign-in is process-wide: the next test's game must start signed out.
+			Facebook.Unity.FB.LogOut();
+		}
+	}
+
+	// With the games ranked play asks for, Play queues; leaving the accept popup times the user out of ranked play.
+	[Fact]
+	public void LeavingTheRankedPopupShowsTheTimeout()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			Account alice = game.Server.FindAccount("alice");
+			alice.GamesPlayed = alice.PracticeGames = 60;
+			EnterHome(game);
+			PickMode(game, 2);
+			Assert.True(Find<GameModeSelectViewController>().ButtonPlaySolo.interactable, game.Run("show"));
+			game.Run("call GameModeSelectViewController.HandleClickPlay");
+			Assert.True(game.WaitUntil(() => Find<AcceptRankedPopupController>() != null, 20f), "no accept popup");
+			game.Run("call AcceptRankedPopupController.HandleClickLeave");
+			Assert.True(game.WaitUntil(() => Find<RankedTimeoutPopupController>() != null, 10f), game.Run("show"));
+			Assert.False(GlobalServiceLocator.LobbyService.IsInRankedQueue);
+			// The timeout is 300 seconds of the timing profile, 15 at the harness's pace.
+			float left = Find<RankedTimeoutPopupController>().TimerDisplay.Seconds;
+			Assert.True(left > 10 && left <= 15, "seconds left: " + left);
+		}
+	}
+
+	// The host votes to pick a new host: with two people in the lobby one vote is enough, and the other one is the host.
+	[Fact]
+	public void RepickVoteHandsTheLobbyToAnotherHost()
+	{
+		using (JobHarness game = new JobHarness("alice:secret", "bob:pw"))
+		using (RemoteClient bob = new RemoteClient(game, "bob", "pw"))
+		{
+			GameJobTests.Play(game, "Custom", "Lobby");
+			bob.Send(new Client.Home.JoinGameMessage(2));
+			Assert.True(game.WaitUntil(() => GlobalServiceLocator.LobbyService.CurrentLobby.Users.Any(u => u.Username == "bob"), 10f));
+			GameJobTests.GiveChatLines(Find<LobbySceneController>().ChatBox);
+			// The client lets a repick through ten seconds after the lobby opened.
+			game.Run("wait 10");
+			Find<LobbySceneController>().ChatBox.HandleOnSubmit("/repick");
+			Assert.True(game.WaitUntil(() => GameJobTests.ChatLines().Contains("You are no longer the host."), 10f), string.Join("\n", GameJobTests.ChatLines()));
+			Assert.False(GlobalServiceLocator.LobbyService.CurrentLobby.IAmHost);
+			Assert.True(GlobalServiceLocator.LobbyService.CurrentLobby.Users.Single(u => u.Username == "bob").IsHost);
+			Assert.True(game.WaitUntil(() => bob.Has(Server.MessageType.SetHost), 10f));
+		}
+	}
+
+	// The host's removal of a role is not sent back to the host, who removed it already: one click removes one role.
+	[Fact]
+	public void RemovingARoleRemovesOnlyThatRole()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			GameJobTests.Play(game, "Custom", "Lobby");
+			game.WaitUntil(() => false, 0.1f);
+			GameJobTests.AddRole(game, "Town", "Sheriff");
+			GameJobTests.AddRole(game, "Town", "Doctor");
+			Find<LobbySceneController>().HandleOnRoleListItemIndexSelected(0, GlobalServiceLocator.GameRulesService.GetGameRules().Roles[1]);
+			game.WaitUntil(() => false, 0.5f);
+			Assert.Equal(new[] { "Doctor" }, GameJobTests.HostRoles());
+			Assert.Equal(new[] { 2 }, game.Server.FindAccount("alice").Lobby.CustomRoles);
+		}
+	}
+
+	// A Casual lobby fills with computer players after the user is in it, then counts down where the user sees it.
+	[Fact]
+	public void CasualLobbyFillsThenCountsDownInTheLobby()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			game.Server.TimeScale = 5;
+			GameJobTests.Play(game, "Casual", "Lobby");
+			Assert.True(GlobalServiceLocator.LobbyService.CurrentLobby.Users.Count < 7, "the lobby was full before its scene");
+			LobbySceneController lobby = Find<LobbySceneController>();
+			Assert.True(game.WaitUntil(() => lobby.Timer.Seconds > 0, 10f), game.Run("show"));
+			Assert.Equal(7, GlobalServiceLocator.LobbyService.CurrentLobby.Users.Count);
+		}
+	}
+
+	// A new account has no scroll equipped, so the scroll popup lets it equip one; its first-win bonus is available.
+	[Fact]
+	public void NewAccountEquipsAScrollAndHasItsFirstWinBonus()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			game.Server.FindAccount("alice").Add(16, 0, 1);
+			EnterHome(game);
+			PickMode(game, 0);
+			Assert.Contains("LabelFirstWinOfTheDay: \"First win bonus available\"", game.Run("show"));
+			game.Run("call CustomizationViewController.OnClickScrollsEditButton");
+			CustomizationScrollPopupController popup = null;
+			Assert.True(game.WaitUntil(() => (popup = Find<CustomizationScrollPopupController>()) != null, 5f), game.Run("show"));
+			game.WaitUntil(() => false, 0.2f);
+			// The owned scroll's cell in the popup's inventory grid.
+			popup.inventoryItemLayoutGroup.GetComponentInChildren<CustomizationSelectionListItem>().toggle.isOn = true;
+			Assert.Equal("Equip Sheriff scroll?", popup.instructionText.text);
+		}
+	}
+
+	// A moderator's toggle of Coven is applied and sent: the Coven modes are then played, not offered for sale.
+	[Fact]
+	public void CovenToggleLetsTheUserPlayCovenModes()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			EnterHome(game);
+			Say("/system toggleusercoven");
+			Assert.True(game.WaitUntil(() => GlobalServiceLocator.UserService.AccountFlags.OwnsCoven, 10f));
+			Assert.True(game.Server.FindAccount("alice").OwnsCoven);
+			PickMode(game, 0);
+			game.Run("call GameModeSelectViewController.HandleClickToggleBrand");
+			game.WaitUntil(() => false, 0.2f);
+			game.Run("call GameTypeListController.SelectItem 0");
+			game.WaitUntil(() => false, 0.1f);
+			game.Run("call GameModeListItem.HandleClick");
+			GameModeSelectViewController modes = Find<GameModeSelectViewController>();
+			Assert.Equal("Coven Classic", modes.SelectedMode.Label);
+			Assert.True(modes.ButtonPlaySolo.gameObject.activeSelf && modes.ButtonPlaySolo.interactable, game.Run("show"));
+		}
+	}
+
+	// A requested promotion of the promotions list is presented in its popup.
+	[Fact]
+	public void RequestedPromotionIsPresented()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			EnterHome(game);
+			Say("/system requestpromotion 1");
+			Assert.True(game.WaitUntil(() => Find<PromotionPopup>() != null, 10f), game.Run("show"));
+		}
+	}
+
+	// A forced name change asks the user for a new name, which the user may then take without owning a name change.
+	[Fact]
+	public void ForcedNameChangeRenamesTheAccount()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			EnterHome(game);
+			Say("/system forcenamechange alice");
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("You must choose a new account name."), 10f), game.Run("show"));
+			game.Run("call DialogController.HandleClickButton1");
+			game.Run("call HomeSceneController/nameChangePopup(Clone)/nameInputField.text carol");
+			game.Run("call HomeSceneController/nameChangePopup(Clone).OnValueChanged carol");
+			game.Run("call HomeSceneController/nameChangePopup(Clone).OnActionButtonClick");
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("MessageText: \"Your name is now carol.\""), 5f), game.Run("show"));
+			Assert.NotNull(game.Server.FindAccount("carol"));
+		}
+	}
+
+	// In a game, a moderator's account information is shown in the chat (moderator message 10).
+	[Fact]
+	public void AccountInfoIsShownInTheGameChat()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			game.Server.TimeScale = 5;
+			GameJobTests.PlayClassicGame(game);
+			GameJobTests.GiveChatLines(Find<ModeratorChatListener>().GetComponent<ChatController>());
+			Assert.True(game.WaitUntil(() => GameJobTests.State.CurrentPhase == GameState.Phase.FirstDay, 30f), "phase " + GameJobTests.State.CurrentPhase);
+			Find<GameSceneChatListener>().chatBox.HandleOnSubmit("/system accountinfo alice");
+			int id = game.Server.FindAccount("alice").Id;
+			Assert.True(game.WaitUntil(() => GameJobTests.ChatLines().Any(l => l.Contains("alice") && l.Contains("account " + id)), 10f), string.Join("\n", GameJobTests.ChatLines()));
+		}
+	}
+
+	// The cauldron of the Home screen, once its state machine runs in that state.
+	private static CauldronViewController CauldronIn<T>(JobHarness game) where T : BaseCauldronState
+	{
+		CauldronViewController cauldron = Find<CauldronViewController>();
+		Assert.True(game.WaitUntil(() => cauldron.cauldronFSM != null && cauldron.cauldronFSM.GetState() is T, 20f),
+			typeof(T).Name + " wanted: " + (cauldron.cauldronFSM == null ? "no state" : cauldron.cauldronFSM.GetState().ToString()));
+		return cauldron;
+	}
+
+	// The cauldron view is left and opened again: it starts from the server's status.
+	private static void ReopenCauldron(JobHarness game)
+	{
+		CauldronViewController cauldron = Find<CauldronViewController>();
+		cauldron.SetActive(false);
+		game.Player.Step();
+		cauldron.SetActive(true);
+	}
+
+	// The potion that fills the cauldron leads to its prize: the user collects it, sees the award and gets its points.
+	[Fact]
+	public void FullCauldronIsCollectedForItsPrize()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			Account alice = game.Server.FindAccount("alice");
+			alice.CauldronProgress = 2;
+			alice.CauldronType = 2;
+			EnterHome(game);
+			((BaseCauldronState)CauldronIn<DailyFreePotionState>(game).cauldronFSM.GetState()).onPurchasePotionClick("12600200,2,0");
+			Assert.True(game.WaitUntil(() => GlobalServiceLocator.CauldronService.CurrentCauldron.Progress == 3, 10f));
+			// The potion's animations end in the collect state; the stand-in plays none, so the user comes back to it.
+			ReopenCauldron(game);
+			((BaseCauldronState)CauldronIn<CollectState>(game).cauldronFSM.GetState()).onCollectClick(string.Empty);
+			CauldronIn<AwardState>(game);
+			Assert.Equal(600, GlobalServiceLocator.UserService.UserInfo.CurrencyTotal[CurrencyType.TownPoints]);
+			Assert.True(GlobalServiceLocator.CauldronService.CooldownTimeRemaining > 0);
+		}
+	}
+
+	// A won Casual game counts as a practice game and earns the first-win achievement, whose share is offered.
+	[Fact]
+	public void FirstWinEarnsTheAchievementAndOffersItsShare()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		try
+		{
+			Facebook.Unity.FB.LogInWithReadPermissions(new[] { "public_profile" }, null);
+			EnterHome(game);
+			PickMode(game, 0);
+			game.Run("call GameModeSelectViewController.HandleClickPlay");
+			Assert.True(game.WaitForScene("Game", 60f), game.Run("show"));
+			// Everyone on alice's side: the server's game ends at its first check with her side winning.
+			lock (game.Server.Sync)
+			{
+				RoleMenuJobTests.Players(game).ForEach(p => p.Team = 1);
+			}
+			Assert.True(game.WaitForScene("EndGame", 120f), game.Run("show"));
+			// The share popup is a prefab in the editor: an inactive template.
+			FacebookShareController share = Find<FacebookShareController>();
+			ShareAchievementPopupController template = UnityEngine.Object.Instantiate(share.shareAchievementPopup);
+			template.gameObject.SetActive(false);
+			UnityEngine.Object.Destroy(share.shareAchievementPopup.gameObject);
+			share.shareAchievementPopup = template;
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("AchievementTitleText: \"First win\""), 30f), game.Run("show"));
+			Assert.Contains(1, GlobalServiceLocator.UserService.EarnedAchievements);
+			Assert.Equal(1, GlobalServiceLocator.UserService.RankedInfoMap[3].PracticeGamesPlayed);
+		}
+		finally
+		{
+			Facebook.Unity.FB.LogOut();
+		}
+	}
+
+	// ---- Rules and error paths the jobs rest on ----
+
+	// A popup left unanswered times out as a leave does; while timed out, Play is answered with the time left.
+	[Fact]
+	public void UnansweredRankedPopupTimesOutAndQueueingWaits()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			EnterHome(game);
+			PickMode(game, 2);
+			game.Run("call GameModeSelectViewController.HandleClickPlay");
+			Assert.True(game.WaitUntil(() => Find<AcceptRankedPopupController>() != null, 20f), "no accept popup");
+			Assert.True(game.WaitUntil(() => Find<RankedTimeoutPopupController>() != null, 10f), game.Run("show"));
+			game.Run("call RankedTimeoutPopupController.Close");
+			game.WaitUntil(() => false, 0.2f);
+			game.Run("call GameModeSelectViewController.HandleClickPlay");
+			Assert.True(game.WaitUntil(() => Find<RankedTimeoutPopupController>() != null, 10f), game.Run("show"));
+			Assert.False(GlobalServiceLocator.LobbyService.IsInRankedQueue);
+		}
+	}
+
+	// Votes are counted: with three people two are needed, and the lobby is told how many are missing.
+	[Fact]
+	public void RepickWaitsForHalfTheLobby()
+	{
+		using (JobHarness game = new JobHarness("alice:secret", "bob:pw", "carol:pw"))
+		using (RemoteClient bob = new RemoteClient(game, "bob", "pw"))
+		using (RemoteClient carol = new RemoteClient(game, "carol", "pw"))
+		{
+			GameJobTests.Play(game, "Custom", "Lobby");
+			bob.Send(new Client.Home.JoinGameMessage(2));
+			carol.Send(new Client.Home.JoinGameMessage(2));
+			Assert.True(game.WaitUntil(() => GlobalServiceLocator.LobbyService.CurrentLobby.Users.Count(u => u.Username == "bob" || u.Username == "carol") == 2, 10f));
+			GameJobTests.GiveChatLines(Find<LobbySceneController>().ChatBox);
+			bob.Send(new Client.Lobby.RepickMessage());
+			Assert.True(game.WaitUntil(() => GameJobTests.ChatLines().Any(l => l.Contains("vote is needed")), 10f), string.Join("\n", GameJobTests.ChatLines()));
+			Assert.True(GlobalServiceLocator.LobbyService.CurrentLobby.IAmHost);
+			carol.Send(new Client.Lobby.RepickMessage());
+			Assert.True(game.WaitUntil(() => !GlobalServiceLocator.LobbyService.CurrentLobby.IAmHost, 10f));
+			Assert.NotEqual(game.Server.FindAccount("alice"), game.Server.FindAccount("alice").Lobby.Host);
+		}
+	}
+
+	// A potion below the target asks the user to come back; once the wait is over, the next free potion is offered.
+	[Fact]
+	public void CauldronAsksToComeBackUntilItsWaitIsOver()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			game.Server.FindAccount("alice").CauldronType = 2;
+			EnterHome(game);
+			((BaseCauldronState)CauldronIn<DailyFreePotionState>(game).cauldronFSM.GetState()).onPurchasePotionClick("12600200,2,0");
+			Assert.True(game.WaitUntil(() => GlobalServiceLocator.CauldronService.CurrentCauldron.Progress == 1, 10f));
+			ReopenCauldron(game);
+			CauldronIn<BackSoSoonSpecializedState>(game);
+			Assert.True(GlobalServiceLocator.CauldronService.CooldownTimeRemaining > 0);
+			// The wait is 60 seconds of the timing profile, 3 at the harness's pace.
+			CauldronIn<DailyFreePotionState>(game);
+			Assert.Equal(1, GlobalServiceLocator.CauldronService.CurrentCauldron.Progress);
+		}
+	}
+
+	// Only the commands the stand-in knows are carried out: another is refused with a message and changes nothing.
+	[Fact]
+	public void UnknownSystemCommandsAreRefused()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			EnterHome(game);
+			List<string> messages = new List<string>();
+			GlobalServiceLocator.ChatService.OnSystemMessageReceived += messages.Add;
+			Say("/system grantmerit alice 500");
+			Say("/system toggleusercoven");
+			Assert.True(game.WaitUntil(() => GlobalServiceLocator.UserService.AccountFlags.OwnsCoven, 10f));
+			Assert.Single(messages);
+			Assert.Equal(1000, game.Server.FindAccount("alice").MeritPoints);
+			GlobalServiceLocator.ChatService.OnSystemMessageReceived -= messages.Add;
+		}
+	}
+}
