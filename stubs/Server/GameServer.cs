@@ -580,9 +580,10 @@ namespace StandInServer
 				return;
 			case Client.Global.SystemCommands.RequestPromotion:
 				int promotion = In.Int(args, -1);
-				if (!Rules.Promotions.Contains(promotion)) break;
-				// id,instance,product (the promotion's id),discount,seconds
-				a.Send(new Out(SM.PresentPromotion).Txt(string.Format("{0},{1},{0},0.25,86400", promotion, nextPromotionInstance_++)));
+				string product;
+				if (!Rules.Promotions.TryGetValue(promotion, out product)) break;
+				// id,instance,store product,discount,seconds
+				a.Send(new Out(SM.PresentPromotion).Txt(string.Format("{0},{1},{2},0.25,86400", promotion, nextPromotionInstance_++, product)));
 				return;
 			case Client.Global.SystemCommands.ForceNameChange:
 				if (target == null) break;

@@ -53,7 +53,8 @@ namespace StandInServer
 		public readonly Dictionary<string, int> WinningGroups = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
 		public readonly Dictionary<string, ShopProduct> Products = new Dictionary<string, ShopProduct>();
 		public readonly Dictionary<int, List<int>> FreeItems = new Dictionary<int, List<int>>();
-		public readonly HashSet<int> Promotions = new HashSet<int>();
+		/// <summary>Promotions.xml's ids, each with the store product of Shop.xml's promotion list at the same place ("" if none).</summary>
+		public readonly Dictionary<int, string> Promotions = new Dictionary<int, string>();
 		/// <summary>The achievement a first win earns (Achievements.xml's AchievementFirstWin); -1 if none.</summary>
 		public int FirstWinAchievement = -1;
 
@@ -72,7 +73,12 @@ namespace StandInServer
 			string shop = Path.Combine(xmlDirectory, "Shop.xml");
 			if (File.Exists(shop)) rules.LoadShop(XDocument.Load(shop).Root);
 			string promotions = Path.Combine(xmlDirectory, "Promotions.xml");
-			if (File.Exists(promotions)) rules.Promotions.UnionWith(XDocument.Load(promotions).Root.Elements("Promotion").Select(e => Int(e.Element("id"), -1)));
+			if (File.Exists(promotions))
+			{
+				List<string> products = File.Exists(shop) ? XDocument.Load(shop).Root.Elements("Promotions").Elements("Promotion").Select(e => e.Value.Trim()).ToList() : new List<string>();
+				int i = 0;
+				foreach (XElement e in XDocument.Load(promotions).Root.Elements("Promotion")) rules.Promotions[Int(e.Element("id"), -1)] = i < products.Count ? products[i++] : "";
+			}
 			string achievements = Path.Combine(xmlDirectory, "Achievements.xml");
 			if (File.Exists(achievements))
 			{
