@@ -14,29 +14,24 @@ public class ServerJobTests
 		return Engine.AllSceneObjects(false).Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null && c.gameObject.activeInHierarchy);
 	}
 
-	// Logs in and waits until the Home scene's controllers have started (the shop lists its categories).
-	private static void EnterHome(JobHarness game)
-	{
-		game.LogIn("alice", "secret");
-		Assert.True(game.WaitUntil(() => game.Run("show").Contains("categoryName: \"Characters\""), 10f), "the Home scene did not start");
-		game.Run("wait 0.2");
-	}
-
 	// Opens the mode list and picks the first mode of the game type at that index of the list (0 Casual, 1 Custom, 2 Ranked).
 	private static void PickMode(JobHarness game, int type)
 	{
 		game.Run("call HomeSceneController.PlayHandler");
-		game.Run("call GameModeSelectViewController.SetActive true");
 		game.WaitUntil(() => false, 0.2f);
 		game.Run("call GameTypeListController.SelectItem " + type);
 		game.WaitUntil(() => false, 0.1f);
 		game.Run("call GameModeListItem.HandleClick");
 	}
 
-	// Types a line into the Home screen's party chat, as its input field hands it on.
-	private static void Say(string text)
+	// Types a line into the Home screen's party chat (a party is made first), as its input field hands it on.
+	private static void Say(JobHarness game, string text)
 	{
-		Find<PartyChatListener>().HandleOnChatInput(text);
+		if (!GlobalServiceLocator.FriendService.InParty)
+		{
+			SocialJobTests.CreateParty(game);
+		}
+		game.Run("call PartyViewController/partyChatListener.HandleOnSubmit \"" + text + "\"");
 	}
 
 	// ---- Jobs ----
@@ -74,7 +69,7 @@ public class ServerJobTests
 		{
 			Account alice = game.Server.FindAccount("alice");
 			alice.GamesPlayed = alice.PracticeGames = 60;
-			EnterHome(game);
+			AccountJobTests.EnterHome(game);
 			PickMode(game, 2);
 			Assert.True(Find<GameModeSelectViewController>().ButtonPlaySolo.interactable, game.Run("show"));
 			game.Run("call GameModeSelectViewController.HandleClickPlay");
@@ -148,9 +143,10 @@ public class ServerJobTests
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
 			game.Server.FindAccount("alice").Add(16, 0, 1);
-			EnterHome(game);
+			AccountJobTests.EnterHome(game);
 			PickMode(game, 0);
 			Assert.Contains("LabelFirstWinOfTheDay: \"First win bonus available\"", game.Run("show"));
+			game.Run("call HomeSceneController.CustomizationHandler");
 			game.Run("call CustomizationViewController.OnClickScrollsEditButton");
 			CustomizationScrollPopupController popup = null;
 			Assert.True(game.WaitUntil(() => (popup = Find<CustomizationScrollPopupController>()) != null, 5f), game.Run("show"));
@@ -167,8 +163,9 @@ public class ServerJobTests
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
-			EnterHome(game);
-			Say("/system toggleusercoven");
+			AccountJobTests.EnterHome(game);
+			// The debug panel's Coven toggle sends the moderator's command.
+			game.Run("call DebugPanelController.HandleToggleCoven");
 			Assert.True(game.WaitUntil(() => GlobalServiceLocator.UserService.AccountFlags.OwnsCoven, 10f));
 			Assert.True(game.Server.FindAccount("alice").OwnsCoven);
 			PickMode(game, 0);
@@ -189,8 +186,8 @@ public class ServerJobTests
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
-			EnterHome(game);
-			Say("/system requestpromotion 1");
+			AccountJobTests.EnterHome(game);
+			Say(game, "/system requestpromotion 1");
 			Assert.True(game.WaitUntil(() => Find<PromotionPopup>() != null, 10f), game.Run("show"));
 		}
 	}
@@ -201,8 +198,8 @@ public class ServerJobTests
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
-			EnterHome(game);
-			Say("/system forcenamechange alice");
+			AccountJobTests.EnterHome(game);
+			Say(game, "/system forcenamechange alice");
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("You must choose a new account name."), 10f), game.Run("show"));
 			game.Run("call DialogController.HandleClickButton1");
 			game.Run("call HomeSceneController/nameChangePopup(Clone)/nameInputField.text carol");
@@ -241,10 +238,17 @@ public class ServerJobTests
 	// The cauldron view is left and opened again: it starts from the server's status.
 	private static void ReopenCauldron(JobHarness game)
 	{
-		CauldronViewController cauldron = Find<CauldronViewController>();
-		cauldron.SetActive(false);
+		game.Run("call HomeSceneController.BackHandler");
 		game.Player.Step();
-		cauldron.SetActive(true);
+		game.Run("call HomeSceneController.CauldronHandler");
+	}
+
+	// Clicks the cauldron's balloon, whose action the state's tiles give it.
+	private static void ClickBalloon(JobHarness game)
+	{
+		XmlImageController balloon = null;
+		Assert.True(game.WaitUntil(() => (balloon = Object.FindObjectsOfType<XmlImageController>().FirstOrDefault(c => c.ImageAsset.name == "Balloon")) != null, 10f), "no balloon to click");
+		balloon.OnPointerClick(null);
 	}
 
 	// The potion that fills the cauldron leads to its prize: the user collects it, sees the award and gets its points.
@@ -256,12 +260,15 @@ public class ServerJobTests
 			Account alice = game.Server.FindAccount("alice");
 			alice.CauldronProgress = 2;
 			alice.CauldronType = 2;
-			EnterHome(game);
-			((BaseCauldronState)CauldronIn<DailyFreePotionState>(game).cauldronFSM.GetState()).onPurchasePotionClick("12600200,2,0");
+			AccountJobTests.EnterHome(game);
+			game.Run("call HomeSceneController.CauldronHandler");
+			CauldronIn<DailyFreePotionState>(game);
+			ClickBalloon(game);
 			Assert.True(game.WaitUntil(() => GlobalServiceLocator.CauldronService.CurrentCauldron.Progress == 3, 10f));
 			// The potion's animations end in the collect state; the stand-in plays none, so the user comes back to it.
 			ReopenCauldron(game);
-			((BaseCauldronState)CauldronIn<CollectState>(game).cauldronFSM.GetState()).onCollectClick(string.Empty);
+			CauldronIn<CollectState>(game);
+			ClickBalloon(game);
 			CauldronIn<AwardState>(game);
 			Assert.Equal(600, GlobalServiceLocator.UserService.UserInfo.CurrencyTotal[CurrencyType.TownPoints]);
 			Assert.True(GlobalServiceLocator.CauldronService.CooldownTimeRemaining > 0);
@@ -276,7 +283,7 @@ public class ServerJobTests
 		try
 		{
 			Facebook.Unity.FB.LogInWithReadPermissions(new[] { "public_profile" }, null);
-			EnterHome(game);
+			AccountJobTests.EnterHome(game);
 			PickMode(game, 0);
 			game.Run("call GameModeSelectViewController.HandleClickPlay");
 			Assert.True(game.WaitForScene("Game", 60f), game.Run("show"));
@@ -310,13 +317,14 @@ public class ServerJobTests
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
-			EnterHome(game);
+			AccountJobTests.EnterHome(game);
 			PickMode(game, 2);
 			game.Run("call GameModeSelectViewController.HandleClickPlay");
 			Assert.True(game.WaitUntil(() => Find<AcceptRankedPopupController>() != null, 20f), "no accept popup");
 			Assert.True(game.WaitUntil(() => Find<RankedTimeoutPopupController>() != null, 10f), game.Run("show"));
 			game.Run("call RankedTimeoutPopupController.Close");
 			game.WaitUntil(() => false, 0.2f);
+			PickMode(game, 2);
 			game.Run("call GameModeSelectViewController.HandleClickPlay");
 			Assert.True(game.WaitUntil(() => Find<RankedTimeoutPopupController>() != null, 10f), game.Run("show"));
 			Assert.False(GlobalServiceLocator.LobbyService.IsInRankedQueue);
@@ -352,8 +360,10 @@ public class ServerJobTests
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
 			game.Server.FindAccount("alice").CauldronType = 2;
-			EnterHome(game);
-			((BaseCauldronState)CauldronIn<DailyFreePotionState>(game).cauldronFSM.GetState()).onPurchasePotionClick("12600200,2,0");
+			AccountJobTests.EnterHome(game);
+			game.Run("call HomeSceneController.CauldronHandler");
+			CauldronIn<DailyFreePotionState>(game);
+			ClickBalloon(game);
 			Assert.True(game.WaitUntil(() => GlobalServiceLocator.CauldronService.CurrentCauldron.Progress == 1, 10f));
 			ReopenCauldron(game);
 			CauldronIn<BackSoSoonSpecializedState>(game);
@@ -370,11 +380,11 @@ public class ServerJobTests
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
-			EnterHome(game);
+			AccountJobTests.EnterHome(game);
 			List<string> messages = new List<string>();
 			GlobalServiceLocator.ChatService.OnSystemMessageReceived += messages.Add;
-			Say("/system grantmerit alice 500");
-			Say("/system toggleusercoven");
+			Say(game, "/system grantmerit alice 500");
+			Say(game, "/system toggleusercoven");
 			Assert.True(game.WaitUntil(() => GlobalServiceLocator.UserService.AccountFlags.OwnsCoven, 10f));
 			Assert.Single(messages);
 			Assert.Equal(1000, game.Server.FindAccount("alice").MeritPoints);

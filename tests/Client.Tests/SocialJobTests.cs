@@ -89,6 +89,8 @@ public class SocialJobTests
 			game.Run("call FriendChatPanelController.HandleOnSubmit hello");
 			Assert.True(game.WaitUntil(() => bob.Has(SM.FriendMessage), 10f));
 			Assert.Equal("hello", bob.Get<Server.FriendMessage>(SM.FriendMessage).Message);
+			bob.Send(new Client.Global.FriendMessage("alice", "hi"));
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("Text: \"<b>bob:</b>hi\""), 10f), game.Run("show"));
 
 			game.Run("call FriendChatPanelController.HandleClickFriendActionsButton");
 			game.Run("call DialogController.HandleClickButton1");
@@ -108,7 +110,7 @@ public class SocialJobTests
 		Assert.True(game.WaitUntil(() => GlobalServiceLocator.FriendService.InParty, 10f));
 	}
 
-	private static void CreateParty(JobHarness game)
+	internal static void CreateParty(JobHarness game)
 	{
 		Assert.True(game.WaitUntil(() => game.Run("show").Contains("PlayButtonLabel: \"Play\""), 10f), "the Home scene did not start");
 		game.Run("call HomeSceneController.PlayHandler");

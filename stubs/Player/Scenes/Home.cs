@@ -31,6 +31,8 @@ namespace StandInPlayer
 			"CustomizationViewController.customizationSelectionPopupPrefab.gridContainer.sizeDelta = (1600, 800)",
 			"CustomizationViewController.customizationSelectionPopupPrefab.gridRendererPrefab.scrollButtonSprites = [new, new, new, new]",
 			"CustomizationViewController.customizationSelectionPopupPrefab.gridRendererPrefab.otherButtonSprites = [new, new, new, new]",
+			"CustomizationViewController.customizationScrollPopupPrefab.gridRendererPrefab.scrollButtonSprites = [new, new, new, new]",
+			"CustomizationViewController.customizationScrollPopupPrefab.gridRendererPrefab.otherButtonSprites = [new, new, new, new]",
 
 			// Chat boxes: the party chat's line and styles; the friend chat's lines.
 			"PartyViewController.partyChatListener.ChatController.ListItemRenderers = [prefab ChatLine]",

@@ -1154,6 +1154,11 @@ namespace UnityEngine.Internal
 				}
 				if (f.GetValue(component) is Object current && !Object.IsNull(current))
 				{
+					// What it holds was reached from deeper before: it is filled again from here.
+					if (current is Component held)
+					{
+						FillFields(held, depth + 1);
+					}
 					continue;
 				}
 				Object value = MakeBlank(component, f.Name, f.FieldType, depth);
