@@ -259,12 +259,20 @@ namespace StandInPlayer
 			return null;
 		}
 
-		// An object path as `show` prints it: the first of its components that has a public member of that name.
+		// An object path as `show` prints it (`path#n`: the n-th active object of a path that several share, in the
+		// order `show` prints them): the first of its components that has a public member of that name.
 		private static Component FindByPath(string path, string memberName)
 		{
+			int hash = path.LastIndexOf('#');
+			if (hash < 0 || !int.TryParse(path.Substring(hash + 1), NumberStyles.Integer, CultureInfo.InvariantCulture, out int n))
+			{
+				n = 1;
+				hash = path.Length;
+			}
+			path = path.Substring(0, hash);
 			foreach (GameObject go in Engine.AllSceneObjects(false))
 			{
-				if (Engine.PathOf(go) != path)
+				if (Engine.PathOf(go) != path || --n > 0)
 				{
 					continue;
 				}
