@@ -164,8 +164,8 @@ public abstract class ActionPanelController : UIController
             }
         }
 
-        AbilityButton.GetComponentInChildren<TextMeshProUGUI>().SetText(l10n(targetLocKey));
-        CancelAbilityButton.GetComponentInChildren<TextMeshProUGUI>().SetText(l10n("GUI_CANCEL"));
+        AbilityButton.GetComponentInChildren<TextMeshProUGUI>(true).SetText(l10n(targetLocKey));
+        CancelAbilityButton.GetComponentInChildren<TextMeshProUGUI>(true).SetText(l10n("GUI_CANCEL"));
 
         // handle client-side target code
         string targetKey = "target1";
