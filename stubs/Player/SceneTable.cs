@@ -91,7 +91,6 @@ namespace StandInPlayer
 			"EndGameSkinsController",
 			"EndGameLwfRendererController",
 			"FacebookShareController",
-			"ShareWinPopupController",
 		};
 
 		// What the scene's objects carry beside a component of the first type (or of a type derived from it):
@@ -128,6 +127,9 @@ namespace StandInPlayer
 			Engine.RegisterScene("EndGame", EndGame);
 			Engine.RegisterSceneValues("Login", LoginValues);
 			Engine.RegisterSceneValues("Home", HomeValues);
+			Engine.RegisterSceneValues("Lobby", LobbyValues);
+			Engine.RegisterSceneValues("Game", GameValues);
+			Engine.RegisterSceneValues("EndGame", EndGameValues);
 
 			foreach (string[] pair in Companions)
 			{

@@ -1,0 +1,62 @@
+// Stand-in for the Game scene file's inspector values (see SceneValues in the engine stand-in).
+namespace StandInPlayer
+{
+	public static partial class SceneTable
+	{
+		public static readonly string[] GameValues =
+		{
+			// Every role's target rows hold the default action panel: its buttons (each with its label) call the panel's
+			// handlers. The role list's row is a text.
+			"GameSceneUIController.RoleActionPanelConfig = new {ActionPanelPrefabs: [], ActionPanelDefaultPrefab: prefab ActionPanel <BasicActionPanelController> {" +
+				"AbilityButton.onClick += @.HandleToggleAbilityAction, CancelAbilityButton.onClick += @.HandleToggleCancelAbilityAction, " +
+				"VoteButton.onClick += @.HandleToggleVoteAction, CancelVoteButton.onClick += @.HandleToggleCancelVoteAction, " +
+				"TauntButton.onClick += @.HandleClickTauntAction, LastWillButton.onClick += @.HandleClickLastWillAction, " +
+				"DeathNoteButton.onClick += @.HandleClickDeathNoteAction, WhisperButton.onClick += @.HandleClickWhisperAction, " +
+				"ReportButton.onClick += @.HandleClickReportAction}}",
+			"GameSceneUIController.RoleListItemPrefab = prefab <TextMeshProUGUI>",
+
+			// The target menu's tabs, one on at a time, each filtering the rows.
+			"GameSceneUIController.TargetMenuFilters.ToggleGroup = new",
+			"GameSceneUIController.TargetMenuFilters.AllToggle.group = @GameSceneUIController/TargetMenuFilters",
+			"GameSceneUIController.TargetMenuFilters.GraveyardToggle.group = @GameSceneUIController/TargetMenuFilters",
+			"GameSceneUIController.TargetMenuFilters.FactionToggle.group = @GameSceneUIController/TargetMenuFilters",
+			"GameSceneUIController.TargetMenuFilters.TargetToggle.group = @GameSceneUIController/TargetMenuFilters",
+			"GameSceneUIController.TargetMenuFilters.AllToggle.onValueChanged += @TargetMenuListController.FilterByAlive",
+			"GameSceneUIController.TargetMenuFilters.GraveyardToggle.onValueChanged += @TargetMenuListController.FilterByDead",
+			"GameSceneUIController.TargetMenuFilters.FactionToggle.onValueChanged += @TargetMenuListController.FilterByFaction",
+			"GameSceneUIController.TargetMenuFilters.TargetToggle.onValueChanged += @TargetMenuListController.FilterTargetable",
+
+			// The chat box and the chat log: their line and the styles that the game's lines name ("" is the default).
+			"GameSceneUIController.ChatboxController.ListItemRenderers = [prefab ChatLine]",
+			"GameSceneUIController.ChatboxController.ChatStyles = {\"\": new, notice: new, dead_chat: new, whisper_from: new, system: new, moderator: new}",
+			"ModeratorChatListener.ModeratorChatStyle = moderator",
+			"GameSceneChatListener.chatLog.ListItemRenderers = [prefab ChatLine]",
+			"GameSceneChatListener.chatLog.ChatStyles = {\"\": new, notice: new, dead_chat: new, whisper_from: new}",
+
+			// The death panel, hidden until a death, with an icon per killer.
+			"GameSceneUIController.WhoDiedAndHowPanel.RoleIcons = [new, new, new]",
+			"GameSceneUIController.WhoDiedAndHowPanel.active = false",
+
+			// A death note for each note type.
+			"GameSceneUIController.DeathNotePrefabs = {Default: prefab DeathNote <DeathNoteController>, Jailor: prefab JailorDeathNote <JailorDeathNoteController> {ReasonToggles: [new, new, new]}}",
+
+			// The roles' extra menus, by the name that the game rules give them; a menu that its controller shows by
+			// activating it is inactive until then.
+			"GameSceneUIController.AuxAbilityMenus = {" +
+				"Transporter: prefab TransporterMenu <TransporterAbilityMenuController> {active: false}, " +
+				"Forger: prefab ForgerMenu <ForgerAbilityController, Animator>, " +
+				"Hypnotist: prefab HypnotistMenu <HypnotistAuxAbilityMenuController> {active: false, Choices: [1, 3, 4, 9]}, " +
+				"CovenLeader: prefab CovenLeaderMenu <CovenLeaderAbilityMenuController, Drawer> {active: false}, " +
+				"PotionMaster: prefab PotionMasterMenu <PotionMasterAbilityMenuController> {active: false}, " +
+				"Necromancer: prefab NecromancerMenu <NecromancerAbilityMenuController, Drawer> {active: false}}",
+
+			// The taunt menu slides on its own drawer; the characters' name plate sorts in a group.
+			"GameSceneUIController.TauntMenu = new <TauntMenuController, Drawer> {Drawer: @.}",
+			"GameSceneWorldController.CharacterNameLabel.SortingGroup = new",
+
+			// The pirate's duel menus: three weapons (attack) or defences, each shown plain or chosen, with its result.
+			"GameSceneUIController.PirateAttackPrefab = prefab {Options: [new, new, new], SelectedOptions: [new, new, new], Results: [new, new, new], ActiveResults: [new, new, new]}",
+			"GameSceneUIController.PirateDefensePrefab = prefab {Options: [new, new, new], SelectedOptions: [new, new, new], Results: [new, new, new], ActiveResults: [new, new, new]}",
+		};
+	}
+}
