@@ -1,9 +1,9 @@
 // Jobs of the mode list, the lobby, the game and the end screen, played from the game's start against the stand-in server.
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using TMPro;
+using System.Text.RegularExpressions;
 using UnityEngine;
+using UnityEngine.Internal;
 using Xunit;
 
 public class GameJobTests
@@ -44,32 +44,32 @@ public class GameJobTests
 		}
 	}
 
-	// A chat box of a scene gets its line template, as the scene's inspector gives it one.
-	internal static void GiveChatLines(ChatController chat)
-	{
-		GameObject line = new GameObject("ChatLineTemplate");
-		line.SetActive(false);
-		chat.ListItemRenderers = new BasicChatListItem[] { line.AddComponent<BasicChatListItem>() };
-	}
-
-	// The text of every chat line shown.
+	// The text of every chat line shown, as it reads on the screen (without its style's rich-text tags).
 	internal static List<string> ChatLines()
 	{
-		return UnityEngine.Object.FindObjectsOfType<BasicChatListItem>().Where(i => i.gameObject.activeInHierarchy).Select(i => i.TextField.text).ToList();
+		return UnityEngine.Object.FindObjectsOfType<BasicChatListItem>().Where(i => i.gameObject.activeInHierarchy).Select(i => Regex.Replace(i.TextField.text, "<[^>]*>", "")).ToList();
 	}
 
+	// Presses the button of that path on the row that shows what the test looks for: rows share their buttons'
+	// path (as `show` prints it), and `#n` picks one among those shown, in the order `show` prints them.
+	internal static void Click(JobHarness game, string path, System.Func<GameObject, bool> row)
+	{
+		List<GameObject> shown = Engine.AllSceneObjects(false).Where(go => Engine.PathOf(go) == path).ToList();
+		int n = shown.FindIndex(go => row(go)) + 1;
+		Assert.True(n > 0, "no such row for " + path + ":\n" + game.Run("show"));
+		Assert.Equal("", game.Run("call " + path + "#" + n + ".OnPointerClick null"));
+	}
 
 	// The host adds a role from the catalog: opens its category (the category's button), then presses the role.
 	internal static void AddRole(JobHarness game, string category, string roleName)
 	{
-		CatalogEntryListItem entry = UnityEngine.Object.FindObjectsOfType<CatalogEntryListItem>().First(e => e.Data.Label == category);
-		if (!entry.Selected)
+		string entries = "LobbySceneController/CatalogList/ItemContainer/ItemTemplate(Clone)/";
+		if (!UnityEngine.Object.FindObjectsOfType<CatalogEntryListItem>().First(e => e.Data.Label == category).Selected)
 		{
-			entry.Button.onClick.Invoke();
+			Click(game, entries + "Button", go => go.GetComponentInParent<CatalogEntryListItem>().Data.Label == category);
 			game.WaitUntil(() => false, 0.1f);
 		}
-		RoleListItem role = UnityEngine.Object.FindObjectsOfType<RoleListItem>().First(r => r.Data.Name == roleName && r.GetComponentInParent<CatalogEntryListItem>() == entry);
-		role.button.onClick.Invoke();
+		Click(game, entries + "RoleContainer/RoleListItemPrefab(Clone)/button", go => go.GetComponentInParent<RoleListItem>().Data.Name == roleName);
 	}
 
 	// The roles the host's list shows.
@@ -93,33 +93,12 @@ public class GameJobTests
 			AddRole(game, role.Split('/')[0], role.Split('/')[1]);
 		}
 		Assert.True(game.WaitUntil(() => GlobalServiceLocator.LobbyService.CurrentLobby.Users.Count == 7, 10f), "users " + GlobalServiceLocator.LobbyService.CurrentLobby.Users.Count);
-		// The start button fades through its canvas group, as the scene gives it one.
-		UnityEngine.Object.FindObjectOfType<LobbySceneController>().StartGameButton.gameObject.AddComponent<CanvasGroup>();
 		game.Run("call LobbySceneController.HandleClickStartGame");
-	}
-
-	// Gives the Game scene what its inspector would: the action panel configuration asset (one default panel
-	// for every role), the role list's row template and the chat lines.
-	internal static void FillGameScene()
-	{
-		GameSceneUIController ui = UnityEngine.Object.FindObjectOfType<GameSceneUIController>();
-		GameObject panel = new GameObject("ActionPanelPrefab");
-		panel.SetActive(false);
-		RoleActionPanelConfig config = ScriptableObject.CreateInstance<RoleActionPanelConfig>();
-		config.ActionPanelDefaultPrefab = panel.AddComponent<BasicActionPanelController>();
-		config.ActionPanelPrefabs = new List<RoleActionPanelConfig.ActionPanelItem>();
-		ui.RoleActionPanelConfig = config;
-		GameObject row = new GameObject("RoleListItemPrefab");
-		row.SetActive(false);
-		row.AddComponent<TextMeshProUGUI>();
-		ui.RoleListItemPrefab = row;
-		GiveChatLines(ui.ChatboxController);
 	}
 
 	internal static void PlayClassicGame(JobHarness game)
 	{
 		Play(game, "Casual", "Game");
-		FillGameScene();
 	}
 
 	// Hosts the custom game above and waits for its first voting, everyone alive.
@@ -127,23 +106,14 @@ public class GameJobTests
 	{
 		HostCustomGame(game);
 		Assert.True(game.WaitForScene("Game"), "the custom game did not start");
-		FillGameScene();
 		Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Voting, 60f), "phase " + State.CurrentPhase);
 	}
 
-	// A press on a button of a target row: as the engine's event system does, an exception of the handler is
-	// logged, not thrown at the presser. (The row's refresh after the press fails on the stand-in: its hidden
-	// ability button's label is not found on a hidden object.)
-	internal static void Press(Action handler)
+	// Presses a button of the target row that shows that player ("VoteButton", "AbilityButton"...).
+	internal static void Press(JobHarness game, Player player, string button)
 	{
-		try
-		{
-			handler();
-		}
-		catch (Exception e)
-		{
-			Debug.LogException(e);
-		}
+		Click(game, "GameSceneUIController/TargetMenuController/ItemContainer/TargetListItemPrefab(Clone)/ActionPanelContainer/ActionPanel(Clone)/" + button,
+			go => go.GetComponentInParent<TargetMenuItemController>().Data.Player == player);
 	}
 
 	// The first living player other than me.
@@ -153,12 +123,6 @@ public class GameJobTests
 	}
 
 	internal static GameState State { get { return GlobalServiceLocator.GameService.ActiveGameState; } }
-
-	// The action panel of the target row of that position in the target menu.
-	internal static ActionPanelController PanelOf(int position)
-	{
-		return UnityEngine.Object.FindObjectsOfType<TargetMenuItemController>().First(i => i.Data.Player.Position == position).ActionPanel;
-	}
 
 	[Fact]
 	public void PickingAModeShowsItsDescription()
@@ -191,7 +155,6 @@ public class GameJobTests
 		{
 			game.Server.TimeScale = 1;
 			Play(game, "Casual", "Lobby");
-			GiveChatLines(UnityEngine.Object.FindObjectOfType<LobbySceneController>().ChatBox);
 			game.Run("call ChatController.HandleOnSubmit \"hello town\"");
 			Assert.True(game.WaitUntil(() => ChatLines().Any(l => l.Contains("alice") && l.Contains("hello town")), 10f), string.Join("\n", ChatLines()));
 		}
@@ -259,26 +222,13 @@ public class GameJobTests
 	}
 
 	[Fact]
-	public void AbilityTargetsThePlayerChosen()
-	{
-		using (JobHarness game = new JobHarness("alice:secret"))
-		{
-			PlayCustomGameToVoting(game);
-			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Night, 30f), "phase " + State.CurrentPhase);
-			Player target = Other();
-			Press(PanelOf(target.Position).HandleToggleAbilityAction);
-			Assert.Same(target, State.Me.AbilityTargets.Single());
-		}
-	}
-
-	[Fact]
 	public void VotesPutThePlayerOnTrialAndGuiltyLynchesThem()
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
 			PlayCustomGameToVoting(game);
 			Player accused = Other();
-			Press(PanelOf(accused.Position).HandleToggleVoteAction);
+			Press(game, accused, "VoteButton");
 			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Defense, 20f), "phase " + State.CurrentPhase);
 			Assert.Same(accused, State.PlayerOnTrial);
 			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Judgement, 20f), "phase " + State.CurrentPhase);
@@ -300,16 +250,33 @@ public class GameJobTests
 		}
 	}
 
+	// A death by night shows the death panel, then the will that the dead wrote by day. Bob, a remote player,
+	// kills alice: eight Serial Killers, so no computer player has a foe.
 	[Fact]
-	public void LastWillWrittenIsKept()
+	public void NightDeathShowsTheDeathPanelAndTheWill()
 	{
-		using (JobHarness game = new JobHarness("alice:secret"))
+		using (JobHarness game = new JobHarness("alice:secret", "bob:pw"))
+		using (RemoteClient bob = new RemoteClient(game, "bob", "pw"))
 		{
-			PlayCustomGameToVoting(game);
+			game.Server.TimeScale = 5;
+			Play(game, "Custom", "Lobby");
+			bob.Send(new Client.Home.JoinGameMessage(2));
+			Assert.True(game.WaitUntil(() => GlobalServiceLocator.LobbyService.CurrentLobby.Users.Count == 8, 10f), "bob did not join");
+			for (int i = 0; i < 8; i++)
+			{
+				AddRole(game, "Neutral", "Serial Killer");
+			}
+			game.Run("call LobbySceneController.HandleClickStartGame");
+			Assert.True(game.WaitForScene("Game"), "the custom game did not start");
+			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.FirstDay, 30f), "phase " + State.CurrentPhase);
 			game.Run("call GameSceneUIController.HandleClickLastWill");
-			game.Run("call GameSceneUIController/MyLastWill/LastWillInput.text \"Sheriff, checked 3\"");
+			game.Run("call GameSceneUIController/MyLastWill/LastWillInput.text \"Bob did it\"");
 			game.Run("call GameSceneUIController/MyLastWill.Close");
-			Assert.Equal("Sheriff, checked 3", State.Me.LastWill);
+			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Night, 30f), "phase " + State.CurrentPhase);
+			bob.Send(new Client.Game.NightTargetMessage(State.Me.Position));
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("GameSceneUIController/WhoDiedAndHowPanel/NameLabel: "), 30f), "no death panel: " + game.Output);
+			Assert.Contains(State.Me.Name + "</color> died last night.", game.Output.ToString());
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("GameSceneUIController/WhoDiedLastWill/LastWillInput [input] \"Bob did it\""), 30f), "no will: " + game.Output);
 		}
 	}
 
@@ -351,13 +318,9 @@ public class GameJobTests
 			game.Server.TimeScale = 5;
 			HostCustomGame(game, Enumerable.Repeat("Neutral/Serial Killer", 7).ToArray());
 			Assert.True(game.WaitForScene("Game"), "the custom game did not start");
-			FillGameScene();
-			GameObject note = new GameObject("DeathNotePrefab");
-			note.SetActive(false);
-			UnityEngine.Object.FindObjectOfType<GameSceneUIController>().DeathNotePrefabs[DeathNoteType.Default] = note.AddComponent<DeathNoteController>();
 			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.FirstDay, 30f), "phase " + State.CurrentPhase);
 			game.Run("call GameSceneUIController.HandleClickDeathNote");
-			game.Run("call GameSceneUIController/DeathNotePrefab(Clone)/DeathNoteInput.text \"Rest in peace\"");
+			game.Run("call GameSceneUIController/DeathNote(Clone)/DeathNoteInput.text \"Rest in peace\"");
 			game.Run("call DeathNoteController.Close");
 			Assert.Equal("Rest in peace", State.Me.MurderNote);
 		}
@@ -371,7 +334,6 @@ public class GameJobTests
 		{
 			Play(game, "Custom", "Lobby");
 			game.WaitUntil(() => false, 0.1f);
-			UnityEngine.Object.FindObjectOfType<LobbySceneController>().StartGameButton.gameObject.AddComponent<CanvasGroup>();
 			AddRole(game, "Town", "Jailor");
 			game.Run("call LobbySceneController.HandleClickStartGame");
 			Assert.Contains("The role list must have one role per player.", game.Run("show"));
@@ -412,7 +374,7 @@ public class GameJobTests
 		{
 			PlayCustomGameToVoting(game);
 			Player accused = Other();
-			Press(PanelOf(accused.Position).HandleToggleVoteAction);
+			Press(game, accused, "VoteButton");
 			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Judgement, 20f), "phase " + State.CurrentPhase);
 			game.Run("call GameSceneUIController.HandleInnocentSelected");
 			Assert.True(game.WaitUntil(() => ChatLines().Any(l => l.StartsWith("The town decided to spare " + accused.Name + " by a vote of 6 to 0")), 20f), string.Join("\n", ChatLines()));

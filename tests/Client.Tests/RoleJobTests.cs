@@ -1,5 +1,7 @@
-// Jobs of the special roles (pirate duel, forger, night results, report), played from the game's start against the stand-in server.
+// Jobs of the special roles (pirate duel, the roles' extra menus, night results, report), played from the game's start against the stand-in server.
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -7,41 +9,49 @@ public class RoleJobTests
 {
 	private static GameState State { get { return GlobalServiceLocator.GameService.ActiveGameState; } }
 
-	// Hosts a custom game of seven of that role ("Category/Role") and waits for its Game scene, filled as the scene would.
+	// Hosts a custom game of seven of that role ("Category/Role") and waits for its Game scene.
 	private static void PlayAs(JobHarness game, string role)
 	{
 		GameJobTests.HostCustomGame(game, Enumerable.Repeat(role, 7).ToArray());
 		Assert.True(game.WaitForScene("Game"), "the custom game did not start");
-		GameJobTests.FillGameScene();
 	}
 
-	// The role's extra ability menu, as the scene's inspector names it in the menu table (the role's AuxAbilityMenu name).
-	private static T GiveAuxMenu<T>(string name) where T : AuxAbilityMenuController
+	// Hosts the default custom game and, while names are picked, has the server deal alice that role (one that the
+	// classic catalog lacks, or that a role list holds once).
+	private static void PlayDealt(JobHarness game, string role)
 	{
-		GameSceneUIController ui = Object.FindObjectOfType<GameSceneUIController>();
-		GameObject menu = new GameObject(name + "MenuPrefab");
-		menu.SetActive(false);
-		T controller = menu.AddComponent<T>();
-		ui.AuxAbilityMenus = ui.AuxAbilityMenus ?? new AuxAbilityMenuDictionary();
-		ui.AuxAbilityMenus[name] = controller;
-		return controller;
-	}
-
-	// The ability buttons of the target rows get their labels and are shown, as the rows' prefab holds them: a row
-	// finds the labels of its buttons when a target is chosen, and the stand-in engine finds none on a hidden button.
-	private static void LabelTargetRows()
-	{
-		foreach (ActionPanelController panel in Object.FindObjectsOfType<ActionPanelController>())
+		GameJobTests.HostCustomGame(game);
+		Assert.True(game.WaitForScene("Game"), "the custom game did not start");
+		lock (game.Server.Sync)
 		{
-			foreach (UnityEngine.UI.Button button in new[] { panel.AbilityButton, panel.CancelAbilityButton })
-			{
-				if (button.GetComponentInChildren<TMPro.TextMeshProUGUI>(true) == null)
-				{
-					new GameObject("Label").AddComponent<TMPro.TextMeshProUGUI>().transform.SetParent(button.transform, false);
-				}
-				button.gameObject.SetActive(true);
-			}
+			StandInServer.Game played = game.Server.FindAccount("alice").Game;
+			List<StandInServer.Player> players = (List<StandInServer.Player>)typeof(StandInServer.Game).GetField("players_", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(played);
+			StandInServer.Player alice = players.First(p => p.Account != null && p.Account.Name == "alice");
+			alice.Role = game.Server.Rules.Roles.Values.First(r => r.Name == role);
+			alice.Team = game.Server.Rules.Team(alice.Role);
 		}
+	}
+
+	// Counts the messages of that kind that the server receives from now on.
+	private static System.Func<int> Received(JobHarness game, string message)
+	{
+		int count = 0;
+		game.Server.Logger = line => { if (line.StartsWith("in alice " + message)) Interlocked.Increment(ref count); };
+		return () => count;
+	}
+
+	// At night alice picks a player on the target list, and the role's menu opens with these rows.
+	private static void OpenMenu(JobHarness game, string rows)
+	{
+		Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Night, 60f), "phase " + State.CurrentPhase);
+		GameJobTests.Press(game, GameJobTests.Other(), "AbilityButton");
+		Assert.True(game.WaitUntil(() => game.Run("show").Contains(rows), 5f), "no menu rows: " + game.Output);
+		game.WaitUntil(() => false, 0.1f);
+	}
+
+	private static string Text(GameObject row)
+	{
+		return row.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text;
 	}
 
 	// The pirate picks a player by day; at night the attack menu opens, and the weapon chosen is told in the chat.
@@ -54,17 +64,10 @@ public class RoleJobTests
 			PlayAs(game, "Neutral/Pirate");
 			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.FirstDay, 30f), "phase " + State.CurrentPhase);
 			Player target = GameJobTests.Other();
-			LabelTargetRows();
-			GameJobTests.Press(GameJobTests.PanelOf(target.Position).HandleToggleAbilityAction);
+			GameJobTests.Press(game, target, "AbilityButton");
 			Assert.True(game.WaitUntil(() => Object.FindObjectOfType<PirateMenuController>() != null, 60f), "no duel menu");
-			// The menu's three weapons, as its prefab holds them.
-			PirateMenuController menu = Object.FindObjectOfType<PirateMenuController>();
-			menu.Options = new[] { new GameObject("Rapier"), new GameObject("Scimitar"), new GameObject("Pistol") };
-			menu.SelectedOptions = new[] { new GameObject(), new GameObject(), new GameObject() };
-			menu.Results = new[] { new GameObject(), new GameObject(), new GameObject() };
-			menu.ActiveResults = new[] { new GameObject(), new GameObject(), new GameObject() };
-			game.Run("call PirateMenuController.HandleSelection 2");
-			game.Run("call PirateMenuController.HandleConfirm");
+			Assert.Equal("", game.Run("call PirateMenuController.HandleSelection 2"));
+			Assert.Equal("", game.Run("call PirateMenuController.HandleConfirm"));
 			Assert.Contains(GameJobTests.ChatLines(), l => l.StartsWith("You will duel ") && l.Contains(target.Name) && l.EndsWith(" with the scimitar."));
 			Assert.True(game.WaitUntil(() => GameJobTests.ChatLines().Any(l => l.Contains("the duel")), 60f), string.Join("\n", GameJobTests.ChatLines()));
 		}
@@ -79,13 +82,13 @@ public class RoleJobTests
 			PlayAs(game, "Town/Sheriff");
 			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.FirstDay, 30f), "phase " + State.CurrentPhase);
 			Player target = GameJobTests.Other();
-			GameJobTests.Press(GameJobTests.PanelOf(target.Position).HandleClickReportAction);
+			GameJobTests.Press(game, target, "ReportButton");
 			Assert.True(game.WaitUntil(() => Object.FindObjectOfType<ReportPlayerController>() != null, 5f), "no report form");
 			game.WaitUntil(() => false, 0.2f);
 			game.Run("call ReportPlayerController/DetailsInput.text \"spams the chat\"");
 			Object.FindObjectOfType<ReportPlayerController>().SubmitButton.onClick.Invoke();
 			Assert.True(GlobalServiceLocator.GameService.IsPlayerAlreadyReported(target.Position));
-			GameJobTests.Press(GameJobTests.PanelOf(target.Position).HandleClickReportAction);
+			GameJobTests.Press(game, target, "ReportButton");
 			Assert.Contains("You already reported " + target.Name + ".", game.Run("show"));
 		}
 	}
@@ -98,15 +101,75 @@ public class RoleJobTests
 		{
 			game.Server.TimeScale = 5;
 			PlayAs(game, "Mafia/Forger");
-			// The menu plays its show and hide through its animator.
-			GiveAuxMenu<ForgerAbilityController>("Forger").gameObject.AddComponent<Animator>();
 			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Night, 60f), "phase " + State.CurrentPhase);
-			LabelTargetRows();
-			GameJobTests.Press(GameJobTests.PanelOf(GameJobTests.Other().Position).HandleToggleAbilityAction);
-			ForgerAbilityController menu = Object.FindObjectOfType<ForgerAbilityController>();
-			menu.ForgedWillInput.text = "I was the Sheriff.";
+			GameJobTests.Press(game, GameJobTests.Other(), "AbilityButton");
+			game.Run("call GameSceneUIController/ForgerMenu(Clone)/ForgedWillInput.text \"I was the Sheriff.\"");
 			game.Run("call ForgerAbilityController.HandleClose");
 			Assert.Equal("I was the Sheriff.", State.ForgedWill);
+		}
+	}
+
+	// The transporter's menu lists the players to swap with the first; the one pressed is sent as the second target.
+	[Fact]
+	public void TransporterSendsTheSecondPlayerPressed()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			PlayAs(game, "Town/Transporter");
+			System.Func<int> sent = Received(game, "NightTargetSecond");
+			string rows = "GameSceneUIController/TransporterMenu(Clone)/PlayerButtonContainer/PlayerButtonPrefab(Clone)";
+			OpenMenu(game, rows);
+			GameJobTests.Click(game, rows, go => Text(go) != GameJobTests.Other().Name);
+			game.Run("call TransporterAbilityMenuController.HandleConfirmClicked");
+			Assert.True(game.WaitUntil(() => sent() == 1, 5f));
+		}
+	}
+
+	// The hypnotist's menu lists the messages to plant; the one pressed is sent.
+	[Fact]
+	public void HypnotistSendsTheMessagePressed()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			PlayAs(game, "Mafia/Hypnotist");
+			System.Func<int> sent = Received(game, "HypnotistChoice");
+			string rows = "GameSceneUIController/HypnotistMenu(Clone)/ChoiceContainer/ItemContainer/ItemTemplate(Clone)/ActivationButton";
+			OpenMenu(game, rows);
+			GameJobTests.Click(game, rows, go => go.GetComponentInParent<HypnotistChoiceListItem>().ChoiceDescriptionLabel.text == "You were moved to another place.");
+			game.Run("call HypnotistAuxAbilityMenuController.HandleOkay");
+			Assert.True(game.WaitUntil(() => sent() == 1, 5f));
+		}
+	}
+
+	// The coven leader's menu (a drawer) lists the players to control the first into; the one pressed is sent.
+	[Fact]
+	public void CovenLeaderSendsTheSecondPlayerPressed()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			PlayDealt(game, "Coven Leader");
+			System.Func<int> sent = Received(game, "NightTargetSecond");
+			string rows = "GameSceneUIController/CovenLeaderMenu(Clone)/ListController/ItemContainer/ItemTemplate(Clone)/button";
+			OpenMenu(game, rows);
+			GameJobTests.Click(game, rows, go => true);
+			game.Run("call CovenLeaderAbilityMenuController.HandleConfirm");
+			Assert.True(game.WaitUntil(() => sent() == 1, 5f));
+		}
+	}
+
+	// The potion master's menu offers its potions; the one pressed is sent.
+	[Fact]
+	public void PotionMasterSendsThePotionPicked()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			PlayDealt(game, "Potion Master");
+			System.Func<int> sent = Received(game, "PotionChosen");
+			OpenMenu(game, "GameSceneUIController/PotionMasterMenu(Clone)/AttackCounterLabel: \"3/3\"");
+			game.Run("call PotionMasterAbilityMenuController.HandlePotionSelected 2");
+			game.Run("call PotionMasterAbilityMenuController.HandleClickConfirm");
+			Assert.True(game.WaitUntil(() => sent() == 1, 5f));
+			Assert.Contains(GameJobTests.ChatLines(), l => l.Contains(GameJobTests.Other().Name));
 		}
 	}
 
@@ -119,11 +182,9 @@ public class RoleJobTests
 			// Six Sheriffs and a Consigliere: the game goes on after the night.
 			GameJobTests.HostCustomGame(game);
 			Assert.True(game.WaitForScene("Game"), "the custom game did not start");
-			GameJobTests.FillGameScene();
 			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Night, 60f), "phase " + State.CurrentPhase);
 			Player target = GameJobTests.Other();
-			LabelTargetRows();
-			GameJobTests.Press(GameJobTests.PanelOf(target.Position).HandleToggleAbilityAction);
+			GameJobTests.Press(game, target, "AbilityButton");
 			Assert.True(game.WaitUntil(() => GameJobTests.ChatLines().Any(l => l.Contains(target.Name) && (l.EndsWith(" is a Sheriff.") || l.EndsWith(" is a Consigliere."))), 60f), string.Join("\n", GameJobTests.ChatLines()));
 		}
 	}

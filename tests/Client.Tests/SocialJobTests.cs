@@ -257,27 +257,16 @@ public class SocialJobTests
 				players.ForEach(p => p.Team = 1);
 			}
 			Assert.True(game.WaitForScene("EndGame", 120f), game.Run("show"));
-			// The share popups are prefabs in the editor: inactive templates, with the winner icons set on them.
-			FacebookShareController share = Find<FacebookShareController>();
-			ShareWinPopupController winTemplate = UnityEngine.Object.Instantiate(share.shareWinPopup);
-			ShareAchievementPopupController achievementTemplate = UnityEngine.Object.Instantiate(share.shareAchievementPopup);
-			winTemplate.gameObject.SetActive(false);
-			achievementTemplate.gameObject.SetActive(false);
-			winTemplate.WinnerIcons = Enumerable.Range(0, 10).Select(i => new Sprite()).ToArray();
-			UnityEngine.Object.Destroy(share.shareWinPopup.gameObject);
-			UnityEngine.Object.Destroy(share.shareAchievementPopup.gameObject);
-			share.shareWinPopup = winTemplate;
-			share.shareAchievementPopup = achievementTemplate;
-
 			string popup = null;
 			Assert.True(game.WaitUntil(() => (popup = Engine.AllSceneObjects(false).Where(go => go.GetComponent<ShareWinPopupController>() != null)
 				.Select(Engine.PathOf).FirstOrDefault(path => path.EndsWith("(Clone)"))) != null, 30f), game.Run("show"));
 			game.WaitUntil(() => false, 0.5f);
-			bool notified = false;
-			game.Server.Logger = line => notified |= line.Contains("FBWinShare");
+			int shares = 0;
+			game.Server.Logger = line => { if (line.Contains("FBWinShare")) Interlocked.Increment(ref shares); };
 			game.Run("call " + popup + ".OnClickShareButton");
-			Assert.True(game.WaitUntil(() => notified, 10f));
 			Assert.True(game.WaitUntil(() => !Engine.AllSceneObjects(false).Any(go => go.GetComponent<ShareWinPopupController>() != null && Engine.PathOf(go) == popup), 10f));
+			game.WaitUntil(() => false, 1f);
+			Assert.Equal(1, shares);
 		}
 		finally
 		{
