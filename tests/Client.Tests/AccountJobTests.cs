@@ -299,6 +299,25 @@ public class AccountJobTests
 			AchievementsContentItem firstWin = null;
 			Assert.True(game.WaitUntil(() => (firstWin = System.Array.Find(Object.FindObjectsOfType<AchievementsContentItem>(), i => i.titleText.text == "First win")) != null, 5f), game.Run("show"));
 			Assert.False(firstWin.unearnedOverlay.gameObject.activeSelf);
+			// A genre opens the list of its roles.
+			game.Run("call AchievementsViewController/categoryPanel/ItemContainer/genreListItemTemplate(Clone)/genreButton.OnPointerClick null");
+			Assert.Contains("genreListItemTemplate(Clone)/ItemContainer/roleButtonTemplate(Clone)/roleName: \"General\"", game.Run("show"));
+		}
+	}
+
+	[Fact]
+	public void TheRankedProfileShowsTheServersNumbers()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			Account alice = game.Server.FindAccount("alice");
+			alice.GamesPlayed = 12;
+			alice.PracticeGames = 3;
+			EnterHome(game);
+			game.Run("call BurgerMenu/RankedProfileButton.OnPointerClick null");
+			string shown = game.Run("show");
+			Assert.Contains("RankedProfileController/gamesUntilRankedNumLabel: \"12/50\"", shown);
+			Assert.Contains("RankedProfileController/practiceGamesNumLabel: \"3/10\"", shown);
 		}
 	}
 
