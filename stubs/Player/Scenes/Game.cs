@@ -50,8 +50,8 @@ namespace StandInPlayer
 				"PotionMaster: prefab PotionMasterMenu <PotionMasterAbilityMenuController> {active: false}, " +
 				"Necromancer: prefab NecromancerMenu <NecromancerAbilityMenuController, Drawer> {active: false}}",
 
-			// The taunt menu slides on its own drawer; the characters' name plate sorts in a group.
-			"GameSceneUIController.TauntMenu = new <TauntMenuController, Drawer> {Drawer: @.}",
+			// The taunt menu slides on its own drawer and lists the taunts owned; the characters' name plate sorts in a group.
+			"GameSceneUIController.TauntMenu = new <TauntMenuController, Drawer> {Drawer: @., TauntList: new TauntList}",
 			"GameSceneWorldController.CharacterNameLabel.SortingGroup = new",
 
 			// The pirate's duel menus: three weapons (attack) or defences, each shown plain or chosen, with its result.
