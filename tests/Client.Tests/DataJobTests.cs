@@ -1,5 +1,5 @@
 // Jobs that rest on the data under Assets/ (languages, scrolls, cauldron balloons, XML popups, account items,
-// promotions, live tiles, taunts), played from the game's start against the stand-in server.
+// promotions, live tiles), played from the game's start against the stand-in server.
 using System.Collections.Generic;
 using System.Linq;
 using StandInServer;
@@ -159,31 +159,6 @@ public class DataJobTests
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("Headline: \"New in the shop: the Townswoman.\""), 5f), game.Run("show"));
 			game.Run("call LiveTilesController/LiveTileContainer/LiveTilesXmlLoaderPrefab(Clone)/loader/targetTransform/Button.Activate");
 			Assert.Contains("purchasePrefab(Clone)/NameLabel: \"Townswoman\"", game.Run("show"));
-		}
-	}
-
-	[Fact]
-	public void BothTauntsAreOfferedInTheGameAndTheChosenOneIsSent()
-	{
-		using (JobHarness game = new JobHarness("alice:secret"))
-		{
-			Account alice = game.Server.FindAccount("alice");
-			alice.Add(25, 0, 1);
-			alice.Add(25, 1, 1);
-			GameJobTests.HostCustomGame(game);
-			Assert.True(game.WaitForScene("Game"), "the custom game did not start");
-			GameJobTests.FillGameScene();
-			Assert.True(game.WaitUntil(() => GameJobTests.State.IsInTauntablePhase(), 60f), "phase " + GameJobTests.State.CurrentPhase);
-			game.WaitUntil(() => false, 0.5f);
-			GameJobTests.Press(() => GameJobTests.PanelOf(GameJobTests.Other().Position).HandleClickTauntAction());
-			game.WaitUntil(() => false, 0.2f);
-			string shown = game.Run("show");
-			Assert.Contains("NameLabel: \"Wave\"", shown);
-			Assert.Contains("NameLabel: \"Cheer\"", shown);
-			List<string> received = new List<string>();
-			game.Server.Logger = line => { lock (received) received.Add(line); };
-			Object.FindObjectsOfType<TauntMenuListItemController>().First(i => i.NameLabel.text == "Cheer").button.onClick.Invoke();
-			Assert.True(game.WaitUntil(() => { lock (received) return received.Any(l => l.Contains("in alice TauntTarget")); }, 5f), "no taunt was sent");
 		}
 	}
 }

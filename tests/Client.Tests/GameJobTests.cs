@@ -51,11 +51,15 @@ public class GameJobTests
 	}
 
 	// Presses the button of that path on the row that shows what the test looks for: rows share their buttons'
-	// path (as `show` prints it), and `#n` picks one among those shown, in the order `show` prints them.
+	// path (as `show` prints it), and `#n` picks one among those shown, in the order `show` prints them. A row that
+	// a refresh brings (a new phase's buttons) is waited for, and pressed once it has been drawn (a frame on, when
+	// its start has run).
 	internal static void Click(JobHarness game, string path, System.Func<GameObject, bool> row)
 	{
-		List<GameObject> shown = Engine.AllSceneObjects(false).Where(go => Engine.PathOf(go) == path).ToList();
-		int n = shown.FindIndex(go => row(go)) + 1;
+		System.Func<int> find = () => Engine.AllSceneObjects(false).Where(go => Engine.PathOf(go) == path).ToList().FindIndex(go => row(go)) + 1;
+		game.WaitUntil(() => find() > 0, 5f);
+		game.Player.Step();
+		int n = find();
 		Assert.True(n > 0, "no such row for " + path + ":\n" + game.Run("show"));
 		Assert.Equal("", game.Run("call " + path + "#" + n + ".OnPointerClick null"));
 	}

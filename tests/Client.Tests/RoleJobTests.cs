@@ -4,32 +4,90 @@ using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using SM = Server.MessageType;
 
 public class RoleJobTests
 {
 	private static GameState State { get { return GlobalServiceLocator.GameService.ActiveGameState; } }
 
-	// Hosts a custom game of seven of that role ("Category/Role") and waits for its Game scene.
+	// Hosts a custom game of seven of that role ("Category/Role") and waits for its Game scene. The game runs at a
+	// pace that leaves a phase long enough to press through a menu.
 	private static void PlayAs(JobHarness game, string role)
 	{
+		game.Server.TimeScale = 5;
 		GameJobTests.HostCustomGame(game, Enumerable.Repeat(role, 7).ToArray());
 		Assert.True(game.WaitForScene("Game"), "the custom game did not start");
 	}
 
-	// Hosts the default custom game and, while names are picked, has the server deal alice that role (one that the
-	// classic catalog lacks, or that a role list holds once).
-	private static void PlayDealt(JobHarness game, string role)
+	// The server's players of alice's game (the stand-in keeps them to itself); lock the server's Sync to change them.
+	internal static List<StandInServer.Player> Players(JobHarness game)
 	{
-		GameJobTests.HostCustomGame(game);
-		Assert.True(game.WaitForScene("Game"), "the custom game did not start");
+		StandInServer.Game played = game.Server.FindAccount("alice").Game;
+		return (List<StandInServer.Player>)typeof(StandInServer.Game).GetField("players_", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(played);
+	}
+
+	// The seat of that account in the server's game.
+	private static int Seat(JobHarness game, string account)
+	{
 		lock (game.Server.Sync)
 		{
-			StandInServer.Game played = game.Server.FindAccount("alice").Game;
-			List<StandInServer.Player> players = (List<StandInServer.Player>)typeof(StandInServer.Game).GetField("players_", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(played);
-			StandInServer.Player alice = players.First(p => p.Account != null && p.Account.Name == "alice");
-			alice.Role = game.Server.Rules.Roles.Values.First(r => r.Name == role);
-			alice.Team = game.Server.Rules.Team(alice.Role);
+			return Players(game).First(x => x.Account != null && x.Account.Name == account).Position;
 		}
+	}
+
+	// Has the server deal the player of that account the role of that name (one that the classic catalog lacks,
+	// or that a role list holds once), and its side.
+	private static void Deal(JobHarness game, string account, string role)
+	{
+		lock (game.Server.Sync)
+		{
+			StandInServer.Player p = Players(game)[Seat(game, account)];
+			p.Role = game.Server.Rules.Roles.Values.First(r => r.Name == role);
+			p.Team = game.Server.Rules.Team(p.Role);
+		}
+	}
+
+	// Hosts the default custom game and, while names are picked, deals alice that role (at the pace above).
+	private static void PlayDealt(JobHarness game, string role)
+	{
+		game.Server.TimeScale = 5;
+		GameJobTests.HostCustomGame(game);
+		Assert.True(game.WaitForScene("Game"), "the custom game did not start");
+		Deal(game, "alice", role);
+	}
+
+	// Hosts a custom game of alice, bob (a remote client) and six computer players: seven Sheriffs and a Consigliere;
+	// alice is dealt that role.
+	private static void PlayWith(JobHarness game, RemoteClient bob, string role)
+	{
+		game.Server.TimeScale = 5;
+		GameJobTests.Play(game, "Custom", "Lobby");
+		bob.Send(new Client.Home.JoinGameMessage(2));
+		Assert.True(game.WaitUntil(() => GlobalServiceLocator.LobbyService.CurrentLobby.Users.Count == 8, 10f), "bob did not join");
+		for (int i = 0; i < 7; i++)
+		{
+			GameJobTests.AddRole(game, "Town", "Sheriff");
+		}
+		GameJobTests.AddRole(game, "Mafia", "Consigliere");
+		game.Run("call LobbySceneController.HandleClickStartGame");
+		Assert.True(game.WaitForScene("Game"), "the custom game did not start");
+		Deal(game, "alice", role);
+		Deal(game, "bob", "Sheriff");
+	}
+
+	// The role the server dealt that player.
+	private static string DealtRole(JobHarness game, Player player)
+	{
+		lock (game.Server.Sync)
+		{
+			return Players(game)[player.Position].Role.Name;
+		}
+	}
+
+	// Whether the chat shows, within that time, a line that ends so.
+	private static bool Told(JobHarness game, string end, float seconds = 30f)
+	{
+		return game.WaitUntil(() => GameJobTests.ChatLines().Any(l => l.EndsWith(end)), seconds);
 	}
 
 	// Counts the messages of that kind that the server receives from now on.
@@ -40,13 +98,20 @@ public class RoleJobTests
 		return () => count;
 	}
 
-	// At night alice picks a player on the target list, and the role's menu opens with these rows.
-	private static void OpenMenu(JobHarness game, string rows)
+	// Alice picks that player on the target list (by night), and the role's menu opens with these rows.
+	private static void OpenMenu(JobHarness game, Player player, string rows)
 	{
-		Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Night, 60f), "phase " + State.CurrentPhase);
-		GameJobTests.Press(game, GameJobTests.Other(), "AbilityButton");
+		GameJobTests.Press(game, player, "AbilityButton");
 		Assert.True(game.WaitUntil(() => game.Run("show").Contains(rows), 5f), "no menu rows: " + game.Output);
 		game.WaitUntil(() => false, 0.1f);
+	}
+
+	// Picks the first target on the target list, then the second in the two-target menu of that name (a drawer).
+	private static void PickSecondTarget(JobHarness game, string menu, Player first, Player second)
+	{
+		string rows = "GameSceneUIController/" + menu + "(Clone)/ListController/ItemContainer/ItemTemplate(Clone)/button";
+		OpenMenu(game, first, rows);
+		GameJobTests.Click(game, rows, go => go.GetComponentInParent<SecondaryTargetListItem>().Data == second);
 	}
 
 	private static string Text(GameObject row)
@@ -60,7 +125,6 @@ public class RoleJobTests
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
-			game.Server.TimeScale = 5;
 			PlayAs(game, "Neutral/Pirate");
 			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.FirstDay, 30f), "phase " + State.CurrentPhase);
 			Player target = GameJobTests.Other();
@@ -85,8 +149,8 @@ public class RoleJobTests
 			GameJobTests.Press(game, target, "ReportButton");
 			Assert.True(game.WaitUntil(() => Object.FindObjectOfType<ReportPlayerController>() != null, 5f), "no report form");
 			game.WaitUntil(() => false, 0.2f);
-			Object.FindObjectOfType<ReportPlayerController>().DetailsInput.text = "spams the chat";
-			Object.FindObjectOfType<ReportPlayerController>().SubmitButton.onClick.Invoke();
+			game.Run("call GameSceneUIController/ReportPlayerPrefab(Clone)/DetailsInput.text \"spams the chat\"");
+			game.Run("call GameSceneUIController/ReportPlayerPrefab(Clone)/SubmitButton.OnPointerClick null");
 			Assert.True(GlobalServiceLocator.GameService.IsPlayerAlreadyReported(target.Position));
 			// The server keeps the report for the game.
 			Assert.True(game.WaitUntil(() => game.Server.FindAccount("alice").Game.Reports.Any(r => r.Position == target.Position && r.Description == "spams the chat"), 5f));
@@ -102,7 +166,6 @@ public class RoleJobTests
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
-			game.Server.TimeScale = 5;
 			PlayAs(game, "Mafia/Forger");
 			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Night, 60f), "phase " + State.CurrentPhase);
 			GameJobTests.Press(game, GameJobTests.Other(), "AbilityButton");
@@ -113,7 +176,7 @@ public class RoleJobTests
 			// The target is on the Town's side, and another forger of the Mafia attacks it tonight.
 			lock (game.Server.Sync)
 			{
-				List<StandInServer.Player> players = RoleMenuJobTests.Players(game);
+				List<StandInServer.Player> players = Players(game);
 				players[target.Position].Team = 1;
 				StandInServer.Player mafioso = players.First(p => p.IsBot && p.Position != target.Position);
 				mafioso.Role = game.Server.Rules.Roles.Values.First(r => r.Name == "Mafioso");
@@ -123,51 +186,133 @@ public class RoleJobTests
 		}
 	}
 
-	// The transporter's menu lists the players to swap with the first; the one pressed is sent as the second target.
+	// The transporter picks itself, then in its menu the player to swap with: the attack meant for that player lands
+	// on the transporter, and both are told they were moved.
 	[Fact]
-	public void TransporterSendsTheSecondPlayerPressed()
+	public void TransporterSwapsItsTargetsForTheNight()
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
-			PlayAs(game, "Town/Transporter");
-			System.Func<int> sent = Received(game, "NightTargetSecond");
+			PlayDealt(game, "Transporter");
+			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Night, 60f), "phase " + State.CurrentPhase);
+			Player other = GameJobTests.Other();
+			// A Serial Killer goes after the other player tonight.
+			lock (game.Server.Sync)
+			{
+				StandInServer.Player killer = Players(game).First(p => p.IsBot && p.Position != other.Position && p.Role.Name == "Sheriff");
+				killer.Role = game.Server.Rules.Roles.Values.First(r => r.Name == "Serial Killer");
+				killer.Target1 = other.Position;
+			}
 			string rows = "GameSceneUIController/TransporterMenu(Clone)/PlayerButtonContainer/PlayerButtonPrefab(Clone)";
-			OpenMenu(game, rows);
-			GameJobTests.Click(game, rows, go => Text(go) != GameJobTests.Other().Name);
+			OpenMenu(game, State.Me, rows);
+			GameJobTests.Click(game, rows, go => Text(go) == other.Name);
 			game.Run("call TransporterAbilityMenuController.HandleConfirmClicked");
-			Assert.True(game.WaitUntil(() => sent() == 1, 5f));
+			Assert.True(Told(game, "You were moved to another place."), string.Join("\n", GameJobTests.ChatLines()));
+			Assert.True(game.WaitUntil(() => !State.Me.IsAlive, 30f), "the transporter lives");
+			Assert.True(other.IsAlive);
 		}
 	}
 
-	// The hypnotist's menu lists the messages to plant; the one pressed is sent.
+	// The hypnotist picks a player and, in its menu, a message; the next morning that player is told the message.
 	[Fact]
-	public void HypnotistSendsTheMessagePressed()
+	public void HypnotistsMessageIsToldToTheTarget()
 	{
-		using (JobHarness game = new JobHarness("alice:secret"))
+		using (JobHarness game = new JobHarness("alice:secret", "bob:pw"))
+		using (RemoteClient bob = new RemoteClient(game, "bob", "pw"))
 		{
-			PlayAs(game, "Mafia/Hypnotist");
-			System.Func<int> sent = Received(game, "HypnotistChoice");
+			PlayWith(game, bob, "Hypnotist");
+			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Night, 60f), "phase " + State.CurrentPhase);
 			string rows = "GameSceneUIController/HypnotistMenu(Clone)/ChoiceContainer/ItemContainer/ItemTemplate(Clone)/ActivationButton";
-			OpenMenu(game, rows);
+			OpenMenu(game, State.Players[Seat(game, "bob")], rows);
 			GameJobTests.Click(game, rows, go => go.GetComponentInParent<HypnotistChoiceListItem>().ChoiceDescriptionLabel.text == "You were moved to another place.");
 			game.Run("call HypnotistAuxAbilityMenuController.HandleOkay");
-			Assert.True(game.WaitUntil(() => sent() == 1, 5f));
+			Assert.True(game.WaitUntil(() => bob.Has(SM.StringTableMessage), 30f), "bob was told nothing");
+			Assert.Equal(4, bob.Get<Server.StringTableMessage>(SM.StringTableMessage).StringTableId);
 		}
 	}
 
-	// The coven leader's menu (a drawer) lists the players to control the first into; the one pressed is sent.
+	// The coven leader picks a player to control and, in its menu (a drawer), the player to turn it onto; the
+	// controlled player's ability lands there, and the coven leader learns that player's role.
 	[Fact]
-	public void CovenLeaderSendsTheSecondPlayerPressed()
+	public void CovenLeaderControlsAPlayer()
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
 			PlayDealt(game, "Coven Leader");
-			System.Func<int> sent = Received(game, "NightTargetSecond");
-			string rows = "GameSceneUIController/CovenLeaderMenu(Clone)/ListController/ItemContainer/ItemTemplate(Clone)/button";
-			OpenMenu(game, rows);
-			GameJobTests.Click(game, rows, go => true);
+			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Night, 60f), "phase " + State.CurrentPhase);
+			Player controlled = GameJobTests.Other();
+			Player second = State.Players.First(p => p != State.Me && p != controlled && p.IsAlive);
+			PickSecondTarget(game, "CovenLeaderMenu", controlled, second);
 			game.Run("call CovenLeaderAbilityMenuController.HandleConfirm");
-			Assert.True(game.WaitUntil(() => sent() == 1, 5f));
+			Assert.True(Told(game, controlled.Name + " is a " + DealtRole(game, controlled) + "."), string.Join("\n", GameJobTests.ChatLines()));
+			lock (game.Server.Sync)
+			{
+				Assert.Equal(second.Position, Players(game)[controlled.Position].Target1);
+			}
+		}
+	}
+
+	// The necromancer picks a body and, in its menu, the player it acts on: a Sheriff's body checks that player for
+	// it, and the body is used up.
+	[Fact]
+	public void NecromancerUsesABodyOnItsSecondTarget()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			PlayDealt(game, "Necromancer");
+			// A Sheriff is lynched on the second day: the next night has a body.
+			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Voting, 60f), "phase " + State.CurrentPhase);
+			Player body = State.Players.First(p => p != State.Me && p.IsAlive && DealtRole(game, p) == "Sheriff");
+			GameJobTests.Press(game, body, "VoteButton");
+			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Judgement, 20f), "phase " + State.CurrentPhase);
+			game.Run("call GameSceneUIController.HandleGuiltySelected");
+			Assert.True(game.WaitUntil(() => !body.IsAlive && State.CurrentPhase == GameState.Phase.Night, 60f), "phase " + State.CurrentPhase);
+			Player second = GameJobTests.Other();
+			PickSecondTarget(game, "NecromancerMenu", body, second);
+			game.Run("call NecromancerAbilityMenuController.HandleConfirm");
+			Assert.True(Told(game, second.Name + " is a " + DealtRole(game, second) + "."), string.Join("\n", GameJobTests.ChatLines()));
+			Assert.True(body.Tags.IsSet(PlayerTag.Rotten));
+		}
+	}
+
+	// The role reveal lists each role's lots: six Sheriffs and a Consigliere on seven seats.
+	[Fact]
+	public void RoleRevealShowsTheLotsOfEachRole()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			GameJobTests.HostCustomGame(game);
+			Assert.True(game.WaitForScene("Game"), "the custom game did not start");
+			string rows = "GameSceneUIController/RoleRevealPanel/RoleLotEntryContainer/RoleLotEntryPrefab(Clone)/";
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains(rows + "RoleNameLabel: \"Consigliere\""), 20f), "no lots: " + game.Output);
+			string shown = game.Output.ToString();
+			Assert.Contains(rows + "RoleNameLabel: \"Sheriff\"\n" + rows + "OddsLabel: \"86%\"\n" + rows + "LotsLabel: \"60 / 70\"", shown);
+			Assert.Contains(rows + "RoleNameLabel: \"Consigliere\"\n" + rows + "OddsLabel: \"14%\"\n" + rows + "LotsLabel: \"10 / 70\"", shown);
+		}
+	}
+
+	// The taunt menu offers the taunts the user owns; the one pressed plays on the player chosen, and is used up.
+	[Fact]
+	public void TauntPlaysOnThePlayerAndIsUsedUp()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			StandInServer.Account alice = game.Server.FindAccount("alice");
+			alice.Add(25, 0, 1);
+			alice.Add(25, 1, 1);
+			game.Server.TimeScale = 5;
+			GameJobTests.HostCustomGame(game);
+			Assert.True(game.WaitForScene("Game"), "the custom game did not start");
+			// Taunts are for the day's discussion.
+			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Discussion, 60f), "phase " + State.CurrentPhase);
+			GameJobTests.Press(game, GameJobTests.Other(), "TauntButton");
+			string rows = "GameSceneUIController/TauntMenu/TauntList/ItemContainer/ItemTemplate(Clone)";
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains(rows + "/NameLabel: \"Wave\"") && game.Output.ToString().Contains(rows + "/NameLabel: \"Cheer\""), 5f), "no taunts: " + game.Output);
+			GameJobTests.Click(game, rows + "/button", go => go.GetComponentInParent<TauntMenuListItemController>().NameLabel.text == "Cheer");
+			Assert.True(game.WaitUntil(() => GlobalServiceLocator.UserService.Inventory.GetOwnedCountOfItem(UserItemType.Taunt, 1) == 0, 10f), "the taunt was not used up");
+			Assert.NotNull(GameObject.Find("Taunts/Cheer"));
+			Assert.False(alice.Owns(25, 1));
+			Assert.True(alice.Owns(25, 0));
 		}
 	}
 
@@ -179,7 +324,8 @@ public class RoleJobTests
 		{
 			PlayDealt(game, "Potion Master");
 			System.Func<int> sent = Received(game, "PotionChosen");
-			OpenMenu(game, "GameSceneUIController/PotionMasterMenu(Clone)/AttackCounterLabel: \"3/3\"");
+			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Night, 60f), "phase " + State.CurrentPhase);
+			OpenMenu(game, GameJobTests.Other(), "GameSceneUIController/PotionMasterMenu(Clone)/AttackCounterLabel: \"3/3\"");
 			game.Run("call PotionMasterAbilityMenuController.HandlePotionSelected 2");
 			game.Run("call PotionMasterAbilityMenuController.HandleClickConfirm");
 			Assert.True(game.WaitUntil(() => sent() == 1, 5f));
@@ -194,6 +340,7 @@ public class RoleJobTests
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
 			// Six Sheriffs and a Consigliere: the game goes on after the night.
+			game.Server.TimeScale = 5;
 			GameJobTests.HostCustomGame(game);
 			Assert.True(game.WaitForScene("Game"), "the custom game did not start");
 			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Night, 60f), "phase " + State.CurrentPhase);

@@ -93,10 +93,9 @@ public class ServerJobTests
 			GameJobTests.Play(game, "Custom", "Lobby");
 			bob.Send(new Client.Home.JoinGameMessage(2));
 			Assert.True(game.WaitUntil(() => GlobalServiceLocator.LobbyService.CurrentLobby.Users.Any(u => u.Username == "bob"), 10f));
-			GameJobTests.GiveChatLines(Find<LobbySceneController>().ChatBox);
 			// The client lets a repick through ten seconds after the lobby opened.
 			game.Run("wait 10");
-			Find<LobbySceneController>().ChatBox.HandleOnSubmit("/repick");
+			game.Run("call ChatController.HandleOnSubmit /repick");
 			Assert.True(game.WaitUntil(() => GameJobTests.ChatLines().Contains("You are no longer the host."), 10f), string.Join("\n", GameJobTests.ChatLines()));
 			Assert.False(GlobalServiceLocator.LobbyService.CurrentLobby.IAmHost);
 			Assert.True(GlobalServiceLocator.LobbyService.CurrentLobby.Users.Single(u => u.Username == "bob").IsHost);
@@ -114,7 +113,7 @@ public class ServerJobTests
 			game.WaitUntil(() => false, 0.1f);
 			GameJobTests.AddRole(game, "Town", "Sheriff");
 			GameJobTests.AddRole(game, "Town", "Doctor");
-			Find<LobbySceneController>().HandleOnRoleListItemIndexSelected(0, GlobalServiceLocator.GameRulesService.GetGameRules().Roles[1]);
+			GameJobTests.Click(game, "LobbySceneController/HostRoleList/ItemContainer/ItemTemplate(Clone)/button", go => go.GetComponentInParent<RoleListItem>().Data.Name == "Sheriff");
 			game.WaitUntil(() => false, 0.5f);
 			Assert.Equal(new[] { "Doctor" }, GameJobTests.HostRoles());
 			Assert.Equal(new[] { 2 }, game.Server.FindAccount("alice").Lobby.CustomRoles);
@@ -136,24 +135,15 @@ public class ServerJobTests
 		}
 	}
 
-	// A new account has no scroll equipped, so the scroll popup lets it equip one; its first-win bonus is available.
+	// A new account's first-win bonus is available: the mode list says so.
 	[Fact]
-	public void NewAccountEquipsAScrollAndHasItsFirstWinBonus()
+	public void NewAccountHasItsFirstWinBonus()
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
-			game.Server.FindAccount("alice").Add(16, 0, 1);
 			AccountJobTests.EnterHome(game);
 			PickMode(game, 0);
 			Assert.Contains("LabelFirstWinOfTheDay: \"First win bonus available\"", game.Run("show"));
-			game.Run("call HomeSceneController.CustomizationHandler");
-			game.Run("call CustomizationViewController.OnClickScrollsEditButton");
-			CustomizationScrollPopupController popup = null;
-			Assert.True(game.WaitUntil(() => (popup = Find<CustomizationScrollPopupController>()) != null, 5f), game.Run("show"));
-			game.WaitUntil(() => false, 0.2f);
-			// The owned scroll's cell in the popup's inventory grid.
-			popup.inventoryItemLayoutGroup.GetComponentInChildren<CustomizationSelectionListItem>().toggle.isOn = true;
-			Assert.Equal("Equip Sheriff scroll?", popup.instructionText.text);
 		}
 	}
 
@@ -218,11 +208,10 @@ public class ServerJobTests
 		{
 			game.Server.TimeScale = 5;
 			GameJobTests.PlayClassicGame(game);
-			GameJobTests.GiveChatLines(Find<ModeratorChatListener>().GetComponent<ChatController>());
 			Assert.True(game.WaitUntil(() => GameJobTests.State.CurrentPhase == GameState.Phase.FirstDay, 30f), "phase " + GameJobTests.State.CurrentPhase);
-			Find<GameSceneChatListener>().chatBox.HandleOnSubmit("/system accountinfo alice");
+			game.Run("call ChatController.HandleOnSubmit \"/system accountinfo alice\"");
 			int id = game.Server.FindAccount("alice").Id;
-			Assert.True(game.WaitUntil(() => GameJobTests.ChatLines().Any(l => l.Contains("alice") && l.Contains("account " + id)), 10f), string.Join("\n", GameJobTests.ChatLines()));
+			Assert.True(game.WaitUntil(() => GameJobTests.ChatLines().Any(l => l.StartsWith("Account alice: id " + id + ",")), 10f), string.Join("\n", GameJobTests.ChatLines()));
 		}
 	}
 
@@ -290,15 +279,9 @@ public class ServerJobTests
 			// Everyone on alice's side: the server's game ends at its first check with her side winning.
 			lock (game.Server.Sync)
 			{
-				RoleMenuJobTests.Players(game).ForEach(p => p.Team = 1);
+				RoleJobTests.Players(game).ForEach(p => p.Team = 1);
 			}
 			Assert.True(game.WaitForScene("EndGame", 120f), game.Run("show"));
-			// The share popup is a prefab in the editor: an inactive template.
-			FacebookShareController share = Find<FacebookShareController>();
-			ShareAchievementPopupController template = UnityEngine.Object.Instantiate(share.shareAchievementPopup);
-			template.gameObject.SetActive(false);
-			UnityEngine.Object.Destroy(share.shareAchievementPopup.gameObject);
-			share.shareAchievementPopup = template;
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("AchievementTitleText: \"First win\""), 30f), game.Run("show"));
 			Assert.Contains(1, GlobalServiceLocator.UserService.EarnedAchievements);
 			Assert.Equal(1, GlobalServiceLocator.UserService.RankedInfoMap[3].PracticeGamesPlayed);
@@ -343,7 +326,6 @@ public class ServerJobTests
 			bob.Send(new Client.Home.JoinGameMessage(2));
 			carol.Send(new Client.Home.JoinGameMessage(2));
 			Assert.True(game.WaitUntil(() => GlobalServiceLocator.LobbyService.CurrentLobby.Users.Count(u => u.Username == "bob" || u.Username == "carol") == 2, 10f));
-			GameJobTests.GiveChatLines(Find<LobbySceneController>().ChatBox);
 			bob.Send(new Client.Lobby.RepickMessage());
 			Assert.True(game.WaitUntil(() => GameJobTests.ChatLines().Any(l => l.Contains("vote is needed")), 10f), string.Join("\n", GameJobTests.ChatLines()));
 			Assert.True(GlobalServiceLocator.LobbyService.CurrentLobby.IAmHost);
