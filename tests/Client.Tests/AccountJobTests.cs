@@ -32,14 +32,16 @@ public class AccountJobTests
 		game.Run("call RegistrationController.HandleClickSubmitRegistration");
 	}
 
-	// Opens the shop on the category of that name, as the shop's category list does.
+	// Opens the shop and presses the category of that name in its list, unless it is the one shown.
 	private static void OpenShop(JobHarness game, string category)
 	{
 		game.Run("call HomeSceneController.ShopHandler");
 		Assert.True(game.WaitUntil(() => game.Run("show").Contains("categoryName: \"" + category + "\""), 5f), game.Run("show"));
 		game.Run("wait 0.1");
-		ShopCategoryListItemController item = System.Array.Find(Object.FindObjectsOfType<ShopCategoryListItemController>(), c => c.categoryName.text == category);
-		item.button.isOn = true;
+		if (!System.Array.Find(Object.FindObjectsOfType<ShopCategoryListItemController>(), c => c.categoryName.text == category).button.isOn)
+		{
+			GameJobTests.Click(game, "ShopController/CategoryList/ItemContainer/ItemTemplate(Clone)/button", go => go.GetComponentInParent<ShopCategoryListItemController>().categoryName.text == category);
+		}
 		game.Run("wait 0.2");
 	}
 

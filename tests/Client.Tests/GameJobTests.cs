@@ -8,25 +8,19 @@ using Xunit;
 
 public class GameJobTests
 {
-	// Logs in as alice and opens the mode list with the Play button. The Home scene's view table, which the
-	// scene fills in the inspector, is filled here as the scene would: the mode view shows the mode controller.
+	// Logs in as alice and, once Home has started, opens the mode list with the Play button.
 	internal static void OpenModeList(JobHarness game)
 	{
-		game.LogIn("alice", "secret");
-		// Home is ready once its start has labelled the Play button.
-		Assert.True(game.WaitUntil(() => game.Run("show").Contains("HomeSceneController/PlayButtonLabel: \"Play\""), 10f), game.Output.ToString());
-		HomeSceneController home = UnityEngine.Object.FindObjectOfType<HomeSceneController>();
-		home.ViewStates[HomeSceneController.View.GameModeSelect] = new HomeSceneController.ViewControllerState { Views = new List<GameObject> { home.GameModeController.gameObject } };
+		AccountJobTests.EnterHome(game);
 		game.Run("call HomeSceneController.PlayHandler");
+		game.Run("wait 0.1");
 	}
 
 	// Clicks the game type of that name in the mode list (its button), then the first mode it shows.
 	internal static void PickMode(JobHarness game, string typeName)
 	{
-		game.WaitUntil(() => false, 0.1f);
-		GameTypeListItem type = UnityEngine.Object.FindObjectsOfType<GameTypeListItem>().First(t => t.Data.Name == typeName);
-		type.button.onClick.Invoke();
-		game.WaitUntil(() => false, 0.1f);
+		Click(game, "HomeSceneController/GameModeController/GameTypeList/ItemContainer/ItemTemplate(Clone)/button", go => go.GetComponentInParent<GameTypeListItem>().Data.Name == typeName);
+		game.Run("wait 0.1");
 		game.Run("call GameModeListItem.HandleClick");
 	}
 
@@ -290,8 +284,15 @@ public class GameJobTests
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
 			PlayCustomGameToVoting(game);
+			// The leave asks first: No keeps the user in the game, Yes leaves.
 			game.Run("call GameSceneUIController.HandleLeaveGame");
-			game.Run("call DialogController.HandleClickButton1");
+			Assert.Contains("Prefab(Clone)/MessageText: \"Leaving now counts as a loss.\"\nPrefab(Clone)/Button1 [button]\nPrefab(Clone)/Button1/Text: \"\"\nPrefab(Clone)/Button1Text: \"Yes\"\nPrefab(Clone)/Button2 [button]\nPrefab(Clone)/Button2/Text: \"\"\nPrefab(Clone)/Button2Text: \"No\"", game.Run("show"));
+			Assert.Equal("", game.Run("call Prefab(Clone)/Button2.OnPointerClick null"));
+			game.Run("wait 0.1");
+			Assert.DoesNotContain("\nPrefab(Clone)/", game.Run("show"));
+			Assert.NotNull(game.Server.FindAccount("alice").Game);
+			game.Run("call GameSceneUIController.HandleLeaveGame");
+			Assert.Equal("", game.Run("call Prefab(Clone)/Button1.OnPointerClick null"));
 			Assert.True(game.WaitForScene("Home", 10f), "leave: " + game.Output);
 			Assert.Null(game.Server.FindAccount("alice").Game);
 		}

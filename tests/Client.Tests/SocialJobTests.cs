@@ -48,9 +48,7 @@ public class SocialJobTests
 		{
 			game.LogIn("alice", "secret");
 			game.Run("call HomeScenePopupController.ShowAddFriendDialog");
-			AddFriendPopupController popup = Find<AddFriendPopupController>();
-			Assert.NotNull(popup);
-			popup.InputField.text = "bob";
+			game.Run("call HomeSceneController/PopupController/addFriendPanelPrefab(Clone)/InputField.text bob");
 			game.Run("call AddFriendPopupController.OnClickAdd");
 			Account alice = game.Server.FindAccount("alice"), bob = game.Server.FindAccount("bob");
 			Assert.True(game.WaitUntil(() => bob.FriendRequestsFrom.Contains(alice.Id), 10f));
@@ -144,9 +142,7 @@ public class SocialJobTests
 			CreateParty(game);
 
 			game.Run("call PartyViewController.OnClickInviteFriends");
-			PartyInvitePopupController popup = Find<PartyInvitePopupController>();
-			Assert.NotNull(popup);
-			popup.UserNameInputField.text = "bob";
+			game.Run("call HomeSceneController/PopupController/PartyInvitePopupPrefab(Clone)/UserNameInputField.text bob");
 			game.Run("call PartyInvitePopupController.HandleButtonInviteUserManualClicked");
 			game.Run("call PartyInvitePopupController.HandleButtonInviteClicked");
 			Assert.True(game.WaitUntil(() => bob.Has(SM.PartyInviteNotification), 10f), game.Run("show"));
@@ -291,13 +287,12 @@ public class SocialJobTests
 			bool sent = false;
 			game.Server.Logger = line => sent |= line.Contains("FriendAdd");
 			game.Run("call HomeScenePopupController.ShowAddFriendDialog");
-			AddFriendPopupController popup = Find<AddFriendPopupController>();
 			foreach (string name in new[] { "Alice", "bob" })
 			{
-				popup.InputField.text = name;
+				game.Run("call HomeSceneController/PopupController/addFriendPanelPrefab(Clone)/InputField.text " + name);
 				game.Run("call AddFriendPopupController.OnClickAdd");
 				Assert.NotNull(Find<DialogController>());
-				UnityEngine.Object.Destroy(Find<DialogController>().gameObject);
+				game.Run("call DialogController.HandleClickButton1");
 				game.WaitUntil(() => false, 0.2f);
 			}
 			Assert.False(sent);
@@ -417,10 +412,11 @@ public class SocialJobTests
 			PartyGameModeSelectPopupController popup = Find<PartyGameModeSelectPopupController>();
 			Assert.NotNull(popup);
 			game.WaitUntil(() => false, 0.2f);
-			popup.GetComponentsInChildren<GameTypeListItem>().First(item => item.Data.Name == "Custom").button.onClick.Invoke();
+			string types = "HomeSceneController/PopupController/partyGameModeSelectPopupPrefab(Clone)/GameTypeList/ItemContainer/ItemTemplate(Clone)/";
+			GameJobTests.Click(game, types + "button", go => go.GetComponentInParent<GameTypeListItem>().Data.Name == "Custom");
 			game.WaitUntil(() => false, 0.2f);
 			GameModeListItem other = popup.GetComponentsInChildren<GameModeListItem>().First(item => item.Data.Id != before);
-			other.button.onClick.Invoke();
+			GameJobTests.Click(game, types + "GameModeContainer/GameModeListItemPrefab(Clone)/button", go => go.GetComponentInParent<GameModeListItem>() == other);
 			game.Run("call PartyGameModeSelectPopupController.HandleButtonOkayClicked");
 			Assert.True(game.WaitUntil(() => GlobalServiceLocator.FriendService.GameMode.Id == other.Data.Id, 10f), game.Run("show"));
 			Assert.Contains("GameModeSelectButton/Text: \"" + other.Data.Label + "\"", game.Run("show"));
