@@ -9,8 +9,9 @@ public class StartTests
     [Fact]
     public void LoadingSceneReachesLoginWithTheRulesLoaded()
     {
+        // On a data folder of its own: what an earlier test kept (a language chosen) is not this start's.
         PlayerHost player = new PlayerHost();
-        player.Start();
+        player.Start("Loading", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "client-tests", System.Guid.NewGuid().ToString("N")));
 
         Assert.True(player.WaitUntil(() => Engine.ActiveScene == "Login", 30f));
         Assert.True(GlobalServiceLocator.ApplicationService.IsServiceInitializationComplete);
