@@ -302,6 +302,7 @@ public class AccountJobTests
 			Assert.True(game.WaitUntil(() => (firstWin = System.Array.Find(Object.FindObjectsOfType<AchievementsContentItem>(), i => i.titleText.text == "First win")) != null, 5f), game.Run("show"));
 			Assert.False(firstWin.unearnedOverlay.gameObject.activeSelf);
 			// A genre opens the list of its roles.
+			game.Run("wait 0.1");
 			game.Run("call AchievementsViewController/categoryPanel/ItemContainer/genreListItemTemplate(Clone)/genreButton.OnPointerClick null");
 			Assert.Contains("genreListItemTemplate(Clone)/ItemContainer/roleButtonTemplate(Clone)/roleName: \"General\"", game.Run("show"));
 		}
