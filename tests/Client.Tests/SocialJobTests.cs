@@ -151,10 +151,10 @@ public class SocialJobTests
 			bob.Send(new Client.Friend.PartyResponseMessage(PartyResponse.Accept, invite.PartyId));
 			Assert.True(game.WaitUntil(() => GlobalServiceLocator.FriendService.PartyMembers.Count == 2, 10f), game.Run("show"));
 
-			game.Run("call PartyChatListener.HandleOnChatInput hello");
+			game.Run("call PartyViewController/partyChatListener.HandleOnSubmit hello");
 			Assert.True(game.WaitUntil(() => bob.Has(SM.PartyChatMessage), 10f));
-			// The chat box's line renderers and styles are scene data; the service keeps the lines it shows.
-			Assert.True(game.WaitUntil(() => GlobalServiceLocator.FriendService.PartyChatMessages.Any(m => m.Message == "hello"), 10f));
+			bob.Send(new Client.Home.PartyMessage("hi alice"));
+			Assert.True(game.WaitUntil(() => GameJobTests.ChatLines().Contains("bob: hi alice"), 10f), game.Run("show"));
 
 			game.Run("call PartyViewController.OnClickStartGame");
 			Assert.True(game.WaitForScene("Lobby", 10f), game.Run("show"));
