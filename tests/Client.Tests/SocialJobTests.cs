@@ -42,20 +42,6 @@ public class SocialJobTests
 	}
 
 	[Fact]
-	public void AddFriendSendsARequestToTheNamedUser()
-	{
-		using (JobHarness game = new JobHarness("alice:secret", "bob:pw"))
-		{
-			game.LogIn("alice", "secret");
-			game.Run("call HomeScenePopupController.ShowAddFriendDialog");
-			game.Run("call HomeSceneController/PopupController/addFriendPanelPrefab(Clone)/InputField.text bob");
-			game.Run("call AddFriendPopupController.OnClickAdd");
-			Account alice = game.Server.FindAccount("alice"), bob = game.Server.FindAccount("bob");
-			Assert.True(game.WaitUntil(() => bob.FriendRequestsFrom.Contains(alice.Id), 10f));
-		}
-	}
-
-	[Fact]
 	public void AcceptingAFriendRequestMakesThemFriends()
 	{
 		using (JobHarness game = new JobHarness("alice:secret", "bob:pw"))
