@@ -1,4 +1,4 @@
-// Stand-in for the engine's player loop: first scene, frames and the typed commands (show, call, wait, quit); tests drive it in-process.
+// Stand-in for the engine's player loop: first scene, frames and the typed commands (show, call, drag, wait, quit); tests drive it in-process.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,6 +9,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.Internal;
 
 namespace StandInPlayer
@@ -141,12 +142,25 @@ namespace StandInPlayer
 						}
 						Wait(seconds);
 						break;
+					case "drag":
+						if (words.Count < 4 || !float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float dx) ||
+							!float.TryParse(words[3], NumberStyles.Float, CultureInfo.InvariantCulture, out float dy))
+						{
+							out_.WriteLine("usage: drag <Type> <dx> <dy>");
+							break;
+						}
+						string dragged = Drag(words[1], new Vector2(dx, dy));
+						if (dragged != null)
+						{
+							out_.WriteLine(dragged);
+						}
+						break;
 					case "quit":
 						Application.Quit();
 						Quit = true;
 						break;
 					default:
-						out_.WriteLine("unknown command: " + words[0] + " (show, call <Type>.<Member> [args], wait <seconds>, quit)");
+						out_.WriteLine("unknown command: " + words[0] + " (show, call <Type>.<Member> [args], drag <Type> <dx> <dy>, wait <seconds>, quit)");
 						break;
 				}
 			}
@@ -256,6 +270,22 @@ namespace StandInPlayer
 			{
 				field.SetValue(component, value);
 			}
+			return null;
+		}
+
+		// A pointer pressed on the object (a component type, or a path as `show` prints it), moved by (dx, dy) and released:
+		// its components' drag handlers get the begin, drag and end events, as the event system sends them.
+		public string Drag(string target, Vector2 move)
+		{
+			GameObject go = FindComponent(target)?.gameObject ?? Engine.AllSceneObjects(false).FirstOrDefault(o => Engine.PathOf(o) == target);
+			if (go == null)
+			{
+				return "no active component or object " + target;
+			}
+			PointerEventData data = new PointerEventData(null) { position = move, delta = move };
+			go.GetComponents<Component>().OfType<IBeginDragHandler>().ToList().ForEach(h => h.OnBeginDrag(data));
+			go.GetComponents<Component>().OfType<IDragHandler>().ToList().ForEach(h => h.OnDrag(data));
+			go.GetComponents<Component>().OfType<IEndDragHandler>().ToList().ForEach(h => h.OnEndDrag(data));
 			return null;
 		}
 

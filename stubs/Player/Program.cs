@@ -1,4 +1,4 @@
-// Stand-in for the engine's player executable: `dotnet run --project stubs/Player [--seconds N] [--data DIR] [--platform NAME]`.
+// Stand-in for the engine's player executable: `dotnet run --project stubs/Player [--scene NAME] [--seconds N] [--data DIR] [--platform NAME]`.
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -9,17 +9,22 @@ namespace StandInPlayer
 {
 	public static class Program
 	{
-		// Loads Loading, then runs frames of 1/30 s of game time paced by the wall clock; typed commands are
+		// Loads the first scene (Loading unless --scene names another), then runs frames of 1/30 s of game time paced by the wall clock; typed commands are
 		// read on a reader thread and run between frames. At the end of input, frames go on until quit or --seconds.
 		public static int Main(string[] args)
 		{
 			float seconds = -1f;
 			string data = null;
+			string scene = "Loading";
 			for (int i = 0; i < args.Length; i++)
 			{
 				if (args[i] == "--seconds" && i + 1 < args.Length)
 				{
 					seconds = float.Parse(args[++i], CultureInfo.InvariantCulture);
+				}
+				else if (args[i] == "--scene" && i + 1 < args.Length)
+				{
+					scene = args[++i];
 				}
 				else if (args[i] == "--data" && i + 1 < args.Length)
 				{
@@ -32,7 +37,7 @@ namespace StandInPlayer
 				}
 				else
 				{
-					Console.Error.WriteLine("usage: Player [--seconds N] [--data DIR] [--platform NAME]");
+					Console.Error.WriteLine("usage: Player [--scene NAME] [--seconds N] [--data DIR] [--platform NAME]");
 					return 2;
 				}
 			}
@@ -50,7 +55,7 @@ namespace StandInPlayer
 			reader.IsBackground = true;
 
 			PlayerHost host = new PlayerHost();
-			host.Start("Loading", data);
+			host.Start(scene, data);
 			reader.Start();
 
 			while (!host.Quit && (seconds < 0f || Time.unscaledTime < seconds))
