@@ -1,8 +1,8 @@
 /*
- * The game's start, on the Loading scene: keeps itself, the navigation and the service glue across
- * scenes, builds the platform settings and the service locator, loads each service's data through
- * the asset service, hands out the game rules, marks the services initialized and polls the network
- * every frame.
+ * The game's start, on the Loading scene: keeps itself, and the navigation and the service glue that
+ * its scene holds, across scenes; builds the platform settings and the service locator, loads each
+ * service's data through the asset service, hands out the game rules, marks the services initialized
+ * and polls the network every frame.
  */
 using System;
 using System.Collections;
@@ -107,7 +107,10 @@ public class Bootstrap : MonoBehaviour
     private void Keep<T>() where T : MonoBehaviour
     {
         T component = FindObjectOfType<T>();
-        DontDestroyOnLoad(component != null ? component.gameObject : gameObject.AddComponent<T>().gameObject);
+        if (component != null)
+        {
+            DontDestroyOnLoad(component.gameObject);
+        }
     }
 
     private IPromise<byte[]> LoadBytes(string filename, Action<byte[]> load)
