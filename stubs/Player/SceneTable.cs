@@ -1,4 +1,5 @@
 // Stand-in for the Unity scene files: each scene's root components, by type name, for the engine stand-in to build.
+using System.Linq;
 using UnityEngine.Internal;
 
 namespace StandInPlayer
@@ -93,6 +94,29 @@ namespace StandInPlayer
 			"FacebookShareController",
 		};
 
+		// The debug tools and the test scenes, each played on its own as the editor plays a scene: its name, then its
+		// root entries after the main camera. A tool that uses the services has the Bootstrap (and no
+		// NavigationController, so it stays in its scene); the message inspector lists what the server sends once a
+		// user has logged in with the server view beside it.
+		public static readonly string[][] DebugScenes =
+		{
+			new[] { "DebugServerView", "Bootstrap", "DebugServerViewController, LoginButton/Button, JoinLobbyButton/Button, PurchaseButton/Button" },
+			new[] { "MessageInspector", "Bootstrap", "MessageInspectorController", "DebugServerViewController, LoginButton/Button, JoinLobbyButton/Button, PurchaseButton/Button" },
+			new[] { "DebugSoundView", "Bootstrap", "DebugSoundViewController, PlayMusicButton/Button, PlayMusicEffectButton/Button, StopMusicButton/Button, WaterWheelButton/Button" },
+			new[] { "TestScene", "Bootstrap", "TestSceneController, AllIdleButton/Button, AllWalkForwardButton/Button, AllWalkBackButton/Button" },
+			new[] { "Test", "Bootstrap", "TestController, PopupButton/Button" },
+			new[] { "TestStitchedBackground", "Bootstrap", "TestStitchedBackground: StitchedBackground, TestStitchedBackground" },
+			new[] { "TestTween", "TestTweenController" },
+			new[] { "StateMachineTest", "StateMachineTestController" },
+			new[] { "InputDemo", "InputDemoController" },
+			new[] { "DraggableTest", "DraggableTest" },
+			new[] { "SlidePanelTest", "SlidePanelTest" },
+			new[] { "TestChat", "TestChat" },
+			new[] { "TestStartDisableScript", "TestStartDisableScript" },
+			new[] { "PVRTCTest", "PVRTCTest" },
+			new[] { "RustyTestScene", "RustyTestSceneController" },
+		};
+
 		// What the scene's objects carry beside a component of the first type (or of a type derived from it):
 		// the components that the scripts look up on their own object with GetComponent. "Name/Type" is a
 		// child object of that name.
@@ -130,6 +154,23 @@ namespace StandInPlayer
 			Engine.RegisterSceneValues("Lobby", LobbyValues);
 			Engine.RegisterSceneValues("Game", GameValues);
 			Engine.RegisterSceneValues("EndGame", EndGameValues);
+			foreach (string[] scene in DebugScenes)
+			{
+				Engine.RegisterScene(scene[0], new[] { "Main Camera: Camera, AudioController" }.Concat(scene.Skip(1)).ToArray());
+			}
+			// The Game scene played by GameSimulator on the debug services.
+			Engine.RegisterScene("GameSimulator", new[] { "Bootstrap" }.Concat(Game).Append("GameSimulator").ToArray());
+			Engine.RegisterSceneValues("DebugServerView", DebugServerViewValues);
+			Engine.RegisterSceneValues("MessageInspector", DebugServerViewValues.Concat(MessageInspectorValues).ToArray());
+			Engine.RegisterSceneValues("DebugSoundView", DebugSoundViewValues);
+			Engine.RegisterSceneValues("GameSimulator", GameValues.Concat(GameSimulatorValues).ToArray());
+			Engine.RegisterSceneValues("TestScene", TestSceneValues);
+			Engine.RegisterSceneValues("Test", TestValues);
+			Engine.RegisterSceneValues("TestTween", TestTweenValues);
+			Engine.RegisterSceneValues("StateMachineTest", StateMachineTestValues);
+			Engine.RegisterSceneValues("InputDemo", InputDemoValues);
+			Engine.RegisterSceneValues("TestChat", TestChatValues);
+			Engine.RegisterSceneValues("TestStitchedBackground", TestStitchedBackgroundValues);
 
 			foreach (string[] pair in Companions)
 			{
