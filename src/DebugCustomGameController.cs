@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using LWF;
 using UnityEngine;
 using UnityEngine.Events;
@@ -38,7 +39,17 @@ public class DebugCustomGameController : MonoBehaviour {
     }
 
     void SetupGame()
-    {    
+    {
+        // The setup's names are the game rules' role names in capitals (SERIALKILLER is "Serial Killer").
+        foreach (CustomGameSetup.Role role in new[] { setup.PlayerRole }.Concat(setup.AdditionalRoles))
+        {
+            Role found = GlobalServiceLocator.GameRulesService.GetGameRules().Roles.Values.FirstOrDefault(r =>
+                string.Equals(new string(r.Name.Where(char.IsLetter).ToArray()), role.ToString().Replace("_", ""), System.StringComparison.OrdinalIgnoreCase));
+            if (found != null)
+            {
+                GlobalServiceLocator.LobbyService.AddRole(found.Id);
+            }
+        }
     }
 		
 	void OnDestroy()
