@@ -34,10 +34,22 @@ public sealed class JobHarness : IDisposable
 		Start(UnityEngine.Application.persistentDataPath);
 	}
 
+	// Starts the game again in that scene instead, as the Player's --scene does, on the same data folder.
+	public void StartIn(string scene)
+	{
+		Player.Start(scene, UnityEngine.Application.persistentDataPath);
+		PointAtServer();
+	}
+
 	private void Start(string dataFolder)
 	{
 		Player.Start("Loading", dataFolder);
 		Assert.True(WaitForScene("Login"), "the game did not reach Login");
+		PointAtServer();
+	}
+
+	private void PointAtServer()
+	{
 		typeof(INetworkService).GetField("port_", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(GlobalServiceLocator.NetworkService, Server.Port);
 	}
 

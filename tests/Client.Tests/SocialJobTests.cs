@@ -219,26 +219,6 @@ public class SocialJobTests
 	}
 
 	[Fact]
-	public void MessageInspectorListsReceivedMessagesAndShowsTheirFields()
-	{
-		using (JobHarness game = new JobHarness("alice:secret"))
-		{
-			GlobalServiceLocator.NetworkService.Profile.NetworkDebugMessages = true;
-			game.LogIn("alice", "secret");
-			// The inspector sits in a debug scene of its own.
-			Engine.RegisterScene("MessageInspector", "MessageInspectorController");
-			UnityEngine.SceneManagement.SceneManager.LoadScene("MessageInspector");
-			string firstItem = null;
-			Assert.True(game.WaitUntil(() => (firstItem = Engine.AllSceneObjects(false).Where(go => go.GetComponent<MessageInspectorListItem>() != null)
-				.Select(Engine.PathOf).FirstOrDefault(path => path.EndsWith("(Clone)"))) != null, 10f), game.Run("show"));
-
-			game.Run("call " + firstItem + ".HandleClicked");
-			Assert.Contains("UserInformation", Find<MessageInspectorController>().MessageDetails.text);
-			Assert.Contains("alice", Find<MessageInspectorController>().MessageDetails.text);
-		}
-	}
-
-	[Fact]
 	public void WinnerSharesTheWinToFacebook()
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
