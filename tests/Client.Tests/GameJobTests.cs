@@ -71,6 +71,18 @@ public class GameJobTests
 	}
 
 	// The roles the host's list shows.
+	// Removes the roles that the lobby's debug setup added for the host, pressing each row's button.
+	internal static void ClearRoles(JobHarness game)
+	{
+		Assert.True(game.WaitUntil(() => HostRoles().Count > 0, 5f), "the lobby's setup added no roles");
+		while (HostRoles().Count > 0)
+		{
+			int count = HostRoles().Count;
+			Click(game, "LobbySceneController/HostRoleList/ItemContainer/ItemTemplate(Clone)/button", go => true);
+			Assert.True(game.WaitUntil(() => HostRoles().Count < count, 5f), "a role was not removed");
+		}
+	}
+
 	internal static List<string> HostRoles()
 	{
 		return UnityEngine.Object.FindObjectOfType<LobbySceneController>().HostRoleList.GetListData().Select(r => r.Name).ToList();
@@ -85,7 +97,7 @@ public class GameJobTests
 			roles = Enumerable.Repeat("Town/Sheriff", 6).Concat(new[] { "Mafia/Consigliere" }).ToArray();
 		}
 		Play(game, "Custom", "Lobby");
-		game.WaitUntil(() => false, 0.1f);
+		ClearRoles(game);
 		foreach (string role in roles)
 		{
 			AddRole(game, role.Split('/')[0], role.Split('/')[1]);
@@ -258,6 +270,7 @@ public class GameJobTests
 		{
 			game.Server.TimeScale = 5;
 			Play(game, "Custom", "Lobby");
+			ClearRoles(game);
 			bob.Send(new Client.Home.JoinGameMessage(2));
 			Assert.True(game.WaitUntil(() => GlobalServiceLocator.LobbyService.CurrentLobby.Users.Count == 8, 10f), "bob did not join");
 			for (int i = 0; i < 8; i++)
@@ -338,7 +351,7 @@ public class GameJobTests
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
 			Play(game, "Custom", "Lobby");
-			game.WaitUntil(() => false, 0.1f);
+			ClearRoles(game);
 			AddRole(game, "Town", "Jailor");
 			game.Run("call LobbySceneController.HandleClickStartGame");
 			Assert.Contains("The role list must have one role per player.", game.Run("show"));

@@ -62,6 +62,7 @@ public class RoleJobTests
 	{
 		game.Server.TimeScale = 5;
 		GameJobTests.Play(game, "Custom", "Lobby");
+		GameJobTests.ClearRoles(game);
 		bob.Send(new Client.Home.JoinGameMessage(2));
 		Assert.True(game.WaitUntil(() => GlobalServiceLocator.LobbyService.CurrentLobby.Users.Count == 8, 10f), "bob did not join");
 		for (int i = 0; i < 7; i++)

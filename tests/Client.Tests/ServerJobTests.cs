@@ -110,7 +110,7 @@ public class ServerJobTests
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
 			GameJobTests.Play(game, "Custom", "Lobby");
-			game.WaitUntil(() => false, 0.1f);
+			GameJobTests.ClearRoles(game);
 			GameJobTests.AddRole(game, "Town", "Sheriff");
 			GameJobTests.AddRole(game, "Town", "Doctor");
 			GameJobTests.Click(game, "LobbySceneController/HostRoleList/ItemContainer/ItemTemplate(Clone)/button", go => go.GetComponentInParent<RoleListItem>().Data.Name == "Sheriff");

@@ -5,6 +5,8 @@ namespace StandInPlayer
 	{
 		public static readonly string[] GameValues =
 		{
+			// The role wheel's slot of the chosen role, with its labels.
+			"GameSceneUIController.RoleRevealPanel.WaterWheelController.SelectedRoleSlot = new",
 			// Every role's target rows hold the default action panel: its buttons (each with its label) call the panel's
 			// handlers. The role list's row is a text.
 			"GameSceneUIController.RoleActionPanelConfig = new {ActionPanelPrefabs: [], ActionPanelDefaultPrefab: prefab ActionPanel <BasicActionPanelController> {" +
