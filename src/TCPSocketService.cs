@@ -2,7 +2,8 @@
  * A TCP connection to the server. A reader thread splits the incoming stream into frames on the 0
  * byte (a partial frame is kept until the rest arrives; empty frames are dropped) and queues them
  * with the connection changes. The queue is drained on the main thread, every frame by a
- * WorkerComponent kept across scenes and on each Poll, so every event is raised there. Send writes
+ * WorkerComponent kept across scenes and on each Poll, so every event is raised there; a fault met
+ * while a received frame is handled drops the connection as an UnexpectedError. Send writes
  * a frame as given: Client.BaseMessage.Serialize already ends it with the 0 byte.
  */
 using System;
@@ -136,13 +137,29 @@ public class TCPSocketService : ISocketService
                     {
                         byte[] data = frame.ToArray();
                         frame.Clear();
-                        events_.Enqueue(() => RaiseOnMessageReceived(data));
+                        events_.Enqueue(() => Receive(client, data));
                     }
                 }
             }
         }
         catch (Exception e)
         {
+            Lost(client, e.Message, e);
+        }
+    }
+
+    /// <summary>
+    /// Raises a received frame; a fault that its handling meets drops the connection it came on.
+    /// </summary>
+    void Receive(TcpClient client, byte[] data)
+    {
+        try
+        {
+            RaiseOnMessageReceived(data);
+        }
+        catch (Exception e)
+        {
+            logger_.LogException(e);
             Lost(client, e.Message, e);
         }
     }

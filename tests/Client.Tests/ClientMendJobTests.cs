@@ -1,5 +1,5 @@
-// Jobs mended in the client (issue 17): the loading percentage, the store of the platform, the friend request
-// result and the answer to a party invite, played from the game's start.
+// Jobs mended in the client (issue 17): the loading percentage, the store of the platform, the automatic bug
+// report, the friend request result and the answer to a party invite, played from the game's start.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -66,6 +66,45 @@ public class ClientMendJobTests
 		finally
 		{
 			Application.platform = RuntimePlatform.LinuxPlayer;
+		}
+	}
+
+	// With the profile's automatic bug reporting on, a fault met while a message is handled (a game's role told to a
+	// player at home) drops the connection as unexpected: the report is sent, and Login says what happened.
+	[Fact]
+	public void AFaultInAReceivedMessageSendsTheAutomaticReport()
+	{
+		string assets = Path.Combine(Path.GetTempPath(), "client-tests", Guid.NewGuid().ToString("N"), "Assets");
+		Directory.CreateDirectory(Path.Combine(assets, "Resources"));
+		Directory.CreateSymbolicLink(Path.Combine(assets, "StreamingAssets"), Application.streamingAssetsPath);
+		File.WriteAllText(Path.Combine(assets, "Resources", "SharedInfoProfile.json"), File.ReadAllText(Path.Combine(Resources.Folder, "SharedInfoProfile.json"))
+			.Replace("\"AutoBugReportingEnabled\": false", "\"AutoBugReportingEnabled\": true"));
+		string dataPath = Application.dataPath;
+		Application.dataPath = assets;
+		try
+		{
+			using (JobHarness game = new JobHarness("alice:secret"))
+			{
+				game.LogIn("alice", "secret");
+				TextWriter console = Console.Out;
+				StringWriter log = new StringWriter();
+				Console.SetOut(log);
+				try
+				{
+					game.Server.FindAccount("alice").Send(new Out(SM.RoleAndPosition).B1(1).B1(3));
+					Assert.True(game.WaitForScene("Login"), log.ToString());
+				}
+				finally
+				{
+					Console.SetOut(console);
+				}
+				Assert.Contains("Bug report not sent (no service): [Auto] User Disconnected - alice", log.ToString());
+				Assert.True(game.WaitUntil(() => game.Run("show").Contains("An unexpected network error happened."), 5f), game.Run("show"));
+			}
+		}
+		finally
+		{
+			Application.dataPath = dataPath;
 		}
 	}
 

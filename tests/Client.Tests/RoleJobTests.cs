@@ -36,13 +36,16 @@ public class RoleJobTests
 	}
 
 	// Has the server deal the player of that account the role of that name (one that the classic catalog lacks,
-	// or that a role list holds once), and its side.
+	// or that a role list holds once), and its side; the role takes the dealt one's place in the game's role list.
 	private static void Deal(JobHarness game, string account, string role)
 	{
 		lock (game.Server.Sync)
 		{
 			StandInServer.Player p = Players(game)[Seat(game, account)];
+			List<int> roles = (List<int>)typeof(StandInServer.Game).GetField("roleList_", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(game.Server.FindAccount("alice").Game);
+			int dealt = roles.IndexOf(p.Role.Id);
 			p.Role = game.Server.Rules.Roles.Values.First(r => r.Name == role);
+			roles[dealt] = p.Role.Id;
 			p.Team = game.Server.Rules.Team(p.Role);
 		}
 	}
