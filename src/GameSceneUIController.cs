@@ -235,8 +235,8 @@ public class GameSceneUIController : UIController {
         ShowDeathNote(evt.Target.DeathNote, true, true, ActiveGameState.Me.CurrentRole.NoteType);
         break;
       case TargetEventType.Taunt:
-        RefreshTauntMenu(evt.Target);
         TauntMenu.Show();
+        RefreshTauntMenu(evt.Target);
         break;
       case TargetEventType.Whisper:
         ChatboxController.SetInput("/whisper " + (evt.Target.Position + 1).ToString() + " ");

@@ -244,6 +244,8 @@ public class GameJobTests
 			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Judgement, 20f), "phase " + State.CurrentPhase);
 			game.Run("call GameSceneUIController.HandleGuiltySelected");
 			Assert.True(game.WaitUntil(() => !accused.IsAlive, 20f), "the accused lives");
+			// The role is revealed on the death panel, then the body goes to the graveyard.
+			Assert.True(game.WaitUntil(() => accused.Tags.IsSet(PlayerTag.Graveyard), 60f), "the lynched player is not in the graveyard");
 		}
 	}
 
@@ -285,8 +287,7 @@ public class GameJobTests
 			game.Run("call GameSceneUIController/MyLastWill.Close");
 			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Night, 30f), "phase " + State.CurrentPhase);
 			bob.Send(new Client.Game.NightTargetMessage(State.Me.Position));
-			Assert.True(game.WaitUntil(() => game.Run("show").Contains("GameSceneUIController/WhoDiedAndHowPanel/NameLabel: "), 30f), "no death panel: " + game.Output);
-			Assert.Contains(State.Me.Name + "</color> died last night.", game.Output.ToString());
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains(State.Me.Name + "</color> died last night."), 30f), "no death panel: " + game.Output);
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("GameSceneUIController/WhoDiedLastWill/LastWillInput [input] \"Bob did it\""), 30f), "no will: " + game.Output);
 		}
 	}

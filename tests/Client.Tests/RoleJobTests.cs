@@ -312,6 +312,7 @@ public class RoleJobTests
 			GameJobTests.Press(game, GameJobTests.Other(), "TauntButton");
 			string rows = "GameSceneUIController/TauntMenu/TauntList/ItemContainer/ItemTemplate(Clone)";
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains(rows + "/NameLabel: \"Wave\"") && game.Output.ToString().Contains(rows + "/NameLabel: \"Cheer\""), 5f), "no taunts: " + game.Output);
+			Assert.True(game.WaitUntil(() => Object.FindObjectsOfType<TauntMenuListItemController>().All(t => t.TauntPreviewImage.GetComponent<UnityEngine.UI.Image>().sprite?.name == "Taunts/" + t.NameLabel.text + "/Preview.png"), 5f), "the previews were not loaded");
 			GameJobTests.Click(game, rows + "/button", go => go.GetComponentInParent<TauntMenuListItemController>().NameLabel.text == "Cheer");
 			Assert.True(game.WaitUntil(() => GlobalServiceLocator.UserService.Inventory.GetOwnedCountOfItem(UserItemType.Taunt, 1) == 0, 10f), "the taunt was not used up");
 			Assert.NotNull(GameObject.Find("Taunts/Cheer"));

@@ -35,9 +35,9 @@ namespace StandInPlayer
 			"GameSceneChatListener.chatLog.ListItemRenderers = [prefab ChatLine]",
 			"GameSceneChatListener.chatLog.ChatStyles = {\"\": new, notice: new, dead_chat: new, whisper_from: new}",
 
-			// The death panel, hidden until a death, with an icon per killer.
+			// The death panel, with an icon per killer; its animator shows it, so that a lynched player's role is revealed
+			// on it without a death notice.
 			"GameSceneUIController.WhoDiedAndHowPanel.RoleIcons = [new, new, new]",
-			"GameSceneUIController.WhoDiedAndHowPanel.active = false",
 
 			// A death note for each note type.
 			"GameSceneUIController.DeathNotePrefabs = {Default: prefab DeathNote <DeathNoteController>, Jailor: prefab JailorDeathNote <JailorDeathNoteController> {ReasonToggles: [new, new, new]}}",
