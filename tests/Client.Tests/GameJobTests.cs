@@ -237,7 +237,8 @@ public class GameJobTests
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
 			PlayCustomGameToVoting(game);
-			Player accused = Other();
+			// A Sheriff, so that the game goes on.
+			Player accused = State.Players.First(p => p != State.Me && RoleJobTests.DealtRole(game, p) == "Sheriff");
 			Press(game, accused, "VoteButton");
 			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Defense, 20f), "phase " + State.CurrentPhase);
 			Assert.Same(accused, State.PlayerOnTrial);

@@ -80,7 +80,7 @@ public class RoleJobTests
 	}
 
 	// The role the server dealt that player.
-	private static string DealtRole(JobHarness game, Player player)
+	internal static string DealtRole(JobHarness game, Player player)
 	{
 		lock (game.Server.Sync)
 		{
@@ -292,6 +292,21 @@ public class RoleJobTests
 			string shown = game.Output.ToString();
 			Assert.Contains(rows + "RoleNameLabel: \"Sheriff\"\n" + rows + "OddsLabel: \"86%\"\n" + rows + "LotsLabel: \"60 / 70\"", shown);
 			Assert.Contains(rows + "RoleNameLabel: \"Consigliere\"\n" + rows + "OddsLabel: \"14%\"\n" + rows + "LotsLabel: \"10 / 70\"", shown);
+		}
+	}
+
+	// The veteran's own button names its ability; pressed at night, it puts the veteran on alert (its own target).
+	[Fact]
+	public void VeteranAlertsFromItsOwnButton()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			PlayAs(game, "Town/Veteran");
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("SingleTargetMenu/AbilityNameLabel: \"Use\""), 30f), game.Output.ToString());
+			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Night, 60f), "phase " + State.CurrentPhase);
+			game.Run("call GameSceneUIController.HandleSingleTargetMenuClicked");
+			int seat = Seat(game, "alice");
+			Assert.True(game.WaitUntil(() => { lock (game.Server.Sync) { return Players(game)[seat].Target1 == seat; } }, 10f), "the veteran is not on alert");
 		}
 	}
 
