@@ -277,7 +277,7 @@ namespace StandInPlayer
 		// its components' drag handlers get the begin, drag and end events, as the event system sends them.
 		public string Drag(string target, Vector2 move)
 		{
-			GameObject go = FindComponent(target)?.gameObject ?? Engine.AllSceneObjects(false).FirstOrDefault(o => Engine.PathOf(o) == target);
+			GameObject go = (FindComponent(target) ?? FindByPath(target, "gameObject"))?.gameObject;
 			if (go == null)
 			{
 				return "no active component or object " + target;

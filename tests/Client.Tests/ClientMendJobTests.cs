@@ -46,18 +46,8 @@ public class ClientMendJobTests
 			using (JobHarness game = new JobHarness("alice:secret"))
 			{
 				AccountJobTests.EnterHome(game);
-				TextWriter console = Console.Out;
-				StringWriter log = new StringWriter();
-				Console.SetOut(log);
-				try
-				{
-					AccountJobTests.Buy(game, "Town Points", "Town Points", "USD");
-				}
-				finally
-				{
-					Console.SetOut(console);
-				}
-				Assert.Contains("Purchase of town_points_500 Failed: PaymentDeclined", log.ToString());
+				string log = JobHarness.Log(() => AccountJobTests.Buy(game, "Town Points", "Town Points", "USD"));
+				Assert.Contains("Purchase of town_points_500 Failed: PaymentDeclined", log);
 				game.Run("wait 1");
 				Assert.Contains("HomeSceneController/CurrencyController/TownPointLabel: \"500\"", game.Run("show"));
 				Assert.Equal(500, game.Server.FindAccount("alice").TownPoints);
@@ -86,19 +76,14 @@ public class ClientMendJobTests
 			using (JobHarness game = new JobHarness("alice:secret"))
 			{
 				game.LogIn("alice", "secret");
-				TextWriter console = Console.Out;
-				StringWriter log = new StringWriter();
-				Console.SetOut(log);
-				try
+				bool atLogin = false;
+				string log = JobHarness.Log(() =>
 				{
 					game.Server.FindAccount("alice").Send(new Out(SM.RoleAndPosition).B1(1).B1(3));
-					Assert.True(game.WaitForScene("Login"), log.ToString());
-				}
-				finally
-				{
-					Console.SetOut(console);
-				}
-				Assert.Contains("Bug report not sent (no service): [Auto] User Disconnected - alice", log.ToString());
+					atLogin = game.WaitForScene("Login");
+				});
+				Assert.True(atLogin, log);
+				Assert.Contains("Bug report not sent (no service): [Auto] User Disconnected - alice", log);
 				Assert.True(game.WaitUntil(() => game.Run("show").Contains("An unexpected network error happened."), 5f), game.Run("show"));
 			}
 		}

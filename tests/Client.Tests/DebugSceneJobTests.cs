@@ -1,6 +1,4 @@
 // Jobs of the debug tools and the test scenes, each started as the Player's --scene starts it, against the stand-in server.
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Internal;
@@ -28,23 +26,6 @@ public class DebugSceneJobTests
 		game.Run("call DebugServerViewController/PasswordInput.text " + password);
 		game.Run("call DebugServerViewController/LoginButton.OnPointerClick null");
 		Assert.True(game.WaitUntil(() => game.Run("show").Contains("DebugServerViewController/UsernameValue: \"" + name + "\""), 10f), game.Run("show"));
-	}
-
-	// What the game logs (Debug.Log) while the action runs.
-	private static string Log(Action action)
-	{
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
-		{
-			action();
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		return log.ToString();
 	}
 
 	[Fact]
@@ -144,11 +125,11 @@ public class DebugSceneJobTests
 		{
 			game.StartIn("InputDemo");
 			game.Run("call InputDemoController/inputField.text \"a message longer than twenty letters\"");
-			Assert.Contains("You submitted: a message longer tha\n", Log(() => game.Run("call InputDemoController/submitButton.OnPointerClick null")));
+			Assert.Contains("You submitted: a message longer tha\n", JobHarness.Log(() => game.Run("call InputDemoController/submitButton.OnPointerClick null")));
 			Assert.Contains("InputDemoController/submitButton [button] (disabled)", game.Run("show"));
 
 			game.StartIn("StateMachineTest");
-			Assert.Contains("Stopping machine.", Log(() =>
+			Assert.Contains("Stopping machine.", JobHarness.Log(() =>
 			{
 				game.Run("call StateMachineTestController/submitButton.OnPointerClick null");
 				game.WaitUntil(() => false, 3f);
@@ -165,7 +146,7 @@ public class DebugSceneJobTests
 			StartWithServices(game, "Test");
 			game.Run("call TestController/PopupButton.OnPointerClick null");
 			Assert.Contains("Prefab(Clone)/Button1Text: \"Yes\"", game.Run("show"));
-			Assert.Contains("Yes", Log(() => game.Run("call Prefab(Clone)/Button1.OnPointerClick null")));
+			Assert.Contains("Yes", JobHarness.Log(() => game.Run("call Prefab(Clone)/Button1.OnPointerClick null")));
 		}
 	}
 
@@ -181,7 +162,7 @@ public class DebugSceneJobTests
 
 			game.StartIn("SlidePanelTest");
 			game.WaitUntil(() => false, 0.1f);
-			Assert.Contains("End Drag: totalDelta (-40.0, 0.0)", Log(() => game.Run("drag SlidePanelTest 40 0")));
+			Assert.Contains("End Drag: totalDelta (-40.0, 0.0)", JobHarness.Log(() => game.Run("drag SlidePanelTest 40 0")));
 			Assert.Equal(40f, Find<SlidePanelTest>().GetComponent<RectTransform>().anchoredPosition.x);
 		}
 	}
@@ -202,7 +183,7 @@ public class DebugSceneJobTests
 			game.Run("call TestSceneController/AllWalkForwardButton.OnPointerClick null");
 			Assert.Contains(Find<TestSceneController>().GetComponentsInChildren<Transform>(), t => t.name == "lwf/characters/Townsman/TopWalking");
 
-			string log = Log(() =>
+			string log = JobHarness.Log(() =>
 			{
 				game.StartIn("TestStartDisableScript");
 				game.WaitUntil(() => false, 0.1f);

@@ -80,6 +80,23 @@ public sealed class JobHarness : IDisposable
 		return Output.ToString();
 	}
 
+	// What the game logs (Debug.Log) while the action runs.
+	public static string Log(Action action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			action();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return log.ToString();
+	}
+
 	// Logs in through the Login scene's fields and button, as a person would, and waits for Home.
 	public void LogIn(string name, string password)
 	{
