@@ -106,6 +106,22 @@ public class GameJobTests
 		game.Run("call LobbySceneController.HandleClickStartGame");
 	}
 
+	// Hosts a Custom lobby that bob (a remote client) joins, of these eight roles ("Category/Role"), starts it and waits
+	// for its Game scene.
+	internal static void HostCustomGameWith(JobHarness game, RemoteClient bob, params string[] roles)
+	{
+		Play(game, "Custom", "Lobby");
+		ClearRoles(game);
+		bob.Send(new Client.Home.JoinGameMessage(2));
+		Assert.True(game.WaitUntil(() => GlobalServiceLocator.LobbyService.CurrentLobby.Users.Count == 8, 10f), "bob did not join");
+		foreach (string role in roles)
+		{
+			AddRole(game, role.Split('/')[0], role.Split('/')[1]);
+		}
+		game.Run("call LobbySceneController.HandleClickStartGame");
+		Assert.True(game.WaitForScene("Game"), "the custom game did not start");
+	}
+
 	internal static void PlayClassicGame(JobHarness game)
 	{
 		Play(game, "Casual", "Game");
@@ -272,16 +288,7 @@ public class GameJobTests
 		using (RemoteClient bob = new RemoteClient(game, "bob", "pw"))
 		{
 			game.Server.TimeScale = 5;
-			Play(game, "Custom", "Lobby");
-			ClearRoles(game);
-			bob.Send(new Client.Home.JoinGameMessage(2));
-			Assert.True(game.WaitUntil(() => GlobalServiceLocator.LobbyService.CurrentLobby.Users.Count == 8, 10f), "bob did not join");
-			for (int i = 0; i < 8; i++)
-			{
-				AddRole(game, "Neutral", "Serial Killer");
-			}
-			game.Run("call LobbySceneController.HandleClickStartGame");
-			Assert.True(game.WaitForScene("Game"), "the custom game did not start");
+			HostCustomGameWith(game, bob, Enumerable.Repeat("Neutral/Serial Killer", 8).ToArray());
 			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.FirstDay, 30f), "phase " + State.CurrentPhase);
 			game.Run("call GameSceneUIController.HandleClickLastWill");
 			game.Run("call GameSceneUIController/MyLastWill/LastWillInput.text \"Bob did it\"");

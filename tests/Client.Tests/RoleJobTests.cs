@@ -19,11 +19,17 @@ public class RoleJobTests
 		Assert.True(game.WaitForScene("Game"), "the custom game did not start");
 	}
 
-	// The server's players of alice's game (the stand-in keeps them to itself); lock the server's Sync to change them.
-	internal static List<StandInServer.Player> Players(JobHarness game)
+	// A private field of alice's game on the server (the stand-in keeps its state to itself).
+	private static T GameField<T>(JobHarness game, string name)
 	{
 		StandInServer.Game played = game.Server.FindAccount("alice").Game;
-		return (List<StandInServer.Player>)typeof(StandInServer.Game).GetField("players_", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(played);
+		return (T)typeof(StandInServer.Game).GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(played);
+	}
+
+	// The server's players of alice's game; lock the server's Sync to change them.
+	internal static List<StandInServer.Player> Players(JobHarness game)
+	{
+		return GameField<List<StandInServer.Player>>(game, "players_");
 	}
 
 	// The seat of that account in the server's game.
@@ -42,7 +48,7 @@ public class RoleJobTests
 		lock (game.Server.Sync)
 		{
 			StandInServer.Player p = Players(game)[Seat(game, account)];
-			List<int> roles = (List<int>)typeof(StandInServer.Game).GetField("roleList_", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(game.Server.FindAccount("alice").Game);
+			List<int> roles = GameField<List<int>>(game, "roleList_");
 			int dealt = roles.IndexOf(p.Role.Id);
 			p.Role = game.Server.Rules.Roles.Values.First(r => r.Name == role);
 			roles[dealt] = p.Role.Id;
@@ -64,17 +70,7 @@ public class RoleJobTests
 	private static void PlayWith(JobHarness game, RemoteClient bob, string role)
 	{
 		game.Server.TimeScale = 5;
-		GameJobTests.Play(game, "Custom", "Lobby");
-		GameJobTests.ClearRoles(game);
-		bob.Send(new Client.Home.JoinGameMessage(2));
-		Assert.True(game.WaitUntil(() => GlobalServiceLocator.LobbyService.CurrentLobby.Users.Count == 8, 10f), "bob did not join");
-		for (int i = 0; i < 7; i++)
-		{
-			GameJobTests.AddRole(game, "Town", "Sheriff");
-		}
-		GameJobTests.AddRole(game, "Mafia", "Consigliere");
-		game.Run("call LobbySceneController.HandleClickStartGame");
-		Assert.True(game.WaitForScene("Game"), "the custom game did not start");
+		GameJobTests.HostCustomGameWith(game, bob, Enumerable.Repeat("Town/Sheriff", 7).Append("Mafia/Consigliere").ToArray());
 		Deal(game, "alice", role);
 		Deal(game, "bob", "Sheriff");
 	}
