@@ -339,6 +339,8 @@ namespace StandInServer
 			account.Session = session;
 			SendHomeData(account);
 			account.Send(new Out(SM.LoadHomePage));
+			// After LoadHomePage: only a logged-in client applies its local settings (a language chosen on Login) over these.
+			account.Send(SettingsMessage(account));
 			NotifyFriends(account);
 		}
 
@@ -347,7 +349,6 @@ namespace StandInServer
 		void SendHomeData(Account a)
 		{
 			a.Send(new Out(SM.UserInformation).Txt(string.Format("{0}*{1}*{2}*{3}", a.Name, a.TownPoints, a.MeritPoints, a.Id)));
-			a.Send(SettingsMessage(a));
 			a.Send(new Out(SM.SelectionSettings).Txt(a.Selections));
 			a.Send(new Out(SM.AccountFlags).B1(a.Flags));
 			a.Send(new Out(SM.ServerFlags).B(1).B(1).B(1));

@@ -33,15 +33,17 @@ public class DataJobTests
 
 
 	[Fact]
-	public void TheSecondLanguageChangesTheLoginTextsAndIsKeptAfterARestart()
+	public void TheSecondLanguageChangesTheLoginTextsAndIsKeptAfterALoginAndARestart()
 	{
-		using (JobHarness game = new JobHarness())
+		using (JobHarness game = new JobHarness("alice:secret"))
 		{
 			ChooseLanguage(game, 1);
 			Assert.Equal("Gib deinen Kontonamen und dein Passwort ein.", EmptyLoginMessage(game));
+			// The server's settings (English) come with the login; the language chosen here stays.
+			game.LogIn("alice", "secret");
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("HomeSceneController/PlayButtonLabel: \"Spielen\""), 10f), game.Run("show"));
 
-			game.Player.Start("Loading", Application.persistentDataPath);
-			Assert.True(game.WaitForScene("Login"), "the game did not restart");
+			game.Restart();
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("WelcomeLabel: \"Willkommen! Lege ein Konto an, um zu spielen."), 10f), game.Run("show"));
 		}
 	}
