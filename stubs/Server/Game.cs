@@ -281,7 +281,8 @@ namespace StandInServer
 		void ChooseName(Player p, string name)
 		{
 			p.GameName = name;
-			Broadcast(new Out(SM.UserChosenName).B1(0).B1(p.Position).Txt(name));
+			// String 16 (GAME_16): "has been chosen."
+			Broadcast(new Out(SM.UserChosenName).B1(16).B1(p.Position).Txt(name));
 		}
 
 		int Selection(Player p, int index)
@@ -784,7 +785,8 @@ namespace StandInServer
 				Player to = At(In.B1(payload));
 				string text = In.Text(payload, 1);
 				if (to == null || !p.Alive || !to.Alive || phase_ == Phase.Night) return;
-				Send(p, new Out(SM.PrivateMessage).B(1).B1(p.Position).B1(to.Position).Txt(text));
+				// Each side's copy names the other side first: the sender's (1) the recipient, the recipient's (2) the sender.
+				Send(p, new Out(SM.PrivateMessage).B(1).B1(to.Position).B1(p.Position).Txt(text));
 				Send(to, new Out(SM.PrivateMessage).B(2).B1(p.Position).B1(to.Position).Txt(text));
 				foreach (Player o in Humans.Where(o => o != p && o != to).ToList()) Send(o, new Out(SM.NotifyPrivateMessage).B1(p.Position).B1(to.Position));
 				break;

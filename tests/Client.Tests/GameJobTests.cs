@@ -209,6 +209,7 @@ public class GameJobTests
 			game.Run("call GameSceneUIController/PickNamesInput.text Rowan");
 			game.Run("call GameSceneUIController.HandleUserSubmittedName");
 			Assert.True(game.WaitUntil(() => State.Me != null && State.Me.Name == "Rowan", 20f), "name: " + State.Me?.Name);
+			Assert.True(game.WaitUntil(() => ChatLines().Contains("Rowan has been chosen."), 5f), string.Join("\n", ChatLines()));
 		}
 	}
 
@@ -269,13 +270,18 @@ public class GameJobTests
 	[Fact]
 	public void GameChatAndWhisperShowTheLines()
 	{
-		using (JobHarness game = new JobHarness("alice:secret"))
+		using (JobHarness game = new JobHarness("alice:secret", "bob:pw"))
+		using (RemoteClient bob = new RemoteClient(game, "bob", "pw"))
 		{
-			PlayCustomGameToVoting(game);
-			Player other = Other();
+			HostCustomGameWith(game, bob, Enumerable.Repeat("Town/Sheriff", 7).Append("Mafia/Consigliere").ToArray());
+			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Voting, 60f), "phase " + State.CurrentPhase);
+			Player other = State.Players[RoleJobTests.Seat(game, "bob")];
 			game.Run("call ChatController.HandleOnSubmit \"good day\"");
 			game.Run("call ChatController.HandleOnSubmit \"/w " + (other.Position + 1) + " psst\"");
-			Assert.True(game.WaitUntil(() => ChatLines().Any(l => l.Contains("good day")) && ChatLines().Any(l => l.Contains("psst")), 10f), string.Join("\n", ChatLines()));
+			bob.Send(new Client.Game.PrivateMessage(State.Me.Position, "hush"));
+			// The sender's line names the recipient, the recipient's the sender.
+			Assert.True(game.WaitUntil(() => ChatLines().Any(l => l.Contains("good day")) && ChatLines().Contains("To " + other.Name + ": psst")
+				&& ChatLines().Contains("From " + other.Name + ": hush"), 10f), string.Join("\n", ChatLines()));
 		}
 	}
 

@@ -33,7 +33,7 @@ public class RoleJobTests
 	}
 
 	// The seat of that account in the server's game.
-	private static int Seat(JobHarness game, string account)
+	internal static int Seat(JobHarness game, string account)
 	{
 		lock (game.Server.Sync)
 		{
