@@ -449,6 +449,8 @@ namespace StandInServer
 			if (!Rules.Products.TryGetValue(productId, out product)) code = 3;
 			else if (product.RealMoney) code = 6;
 			else if (!product.Consumable && product.ItemType != 24 && a.Owns(product.ItemType, product.ItemId)) code = 2;
+			// A potion while the cauldron's wait runs is not available (NotAvailable).
+			else if (product.ItemType == 26 && CauldronCooldown(a) > 0) code = 6;
 			else if ((product.PaysWithMerit ? a.MeritPoints : a.TownPoints) < product.Price * quantity) code = 1;
 			int category = product == null ? 0 : product.ItemType == 24 ? 1 : product.ItemType == 5 ? 2 : 0;
 			string result = string.Format("{0},{1},0,0,{2},{3}", In.Int(productId), quantity, code, category);

@@ -345,8 +345,11 @@ public class ServerJobTests
 			AccountJobTests.EnterHome(game);
 			game.Run("call HomeSceneController.CauldronHandler");
 			CauldronIn<DailyFreePotionState>(game);
+			// A quick double click: the second potion falls in the wait, and is refused.
 			ClickBalloon(game);
-			Assert.True(game.WaitUntil(() => GlobalServiceLocator.CauldronService.CurrentCauldron.Progress == 1, 10f));
+			ClickBalloon(game);
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("This product is not available."), 10f), game.Output.ToString());
+			Assert.Equal(1, GlobalServiceLocator.CauldronService.CurrentCauldron.Progress);
 			ReopenCauldron(game);
 			CauldronIn<BackSoSoonSpecializedState>(game);
 			Assert.True(GlobalServiceLocator.CauldronService.CooldownTimeRemaining > 0);
