@@ -27,6 +27,9 @@ namespace StandInServer
 		public readonly List<int> FriendRequestsFrom = new List<int>();
 
 		public int GamesPlayed, GamesWon, GamesLost, GamesDrawn, GamesDisconnected;
+		// Referrals whose award the account got; the award types (ReferAFriendUpdate) of those still to send.
+		public int FriendsReferred;
+		public readonly List<int> PendingReferrals = new List<int>();
 		// Finished games of the Casual (Classic lobby) modes, which ranked play asks for.
 		public int PracticeGames;
 		// Ranked mode id -> wins, losses, draws.

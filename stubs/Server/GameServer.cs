@@ -222,7 +222,8 @@ namespace StandInServer
 			On(CM.TutorialProgress, (s, p) => { });
 			On(CM.PurchaseProduct, HandlePurchaseProduct);
 			On(CM.RedeemCode, (s, p) => s.Send(new Out(SM.RedeemMessage).B(1)));
-			On(CM.RequestCauldronStatus, (s, p) => SendCauldronStatus(s.Account));
+			// Home asks for the cauldron as it starts, listening by then for the refer-a-friend popup.
+			On(CM.RequestCauldronStatus, (s, p) => { SendCauldronStatus(s.Account); SendReferrals(s.Account); });
 			On(CM.CauldronComplete, HandleCauldronComplete);
 			On(CM.CheckUsername, (s, p) => s.Send(new Out(SM.CheckUsernameResult).Bool(IsNameFree(In.Text(p)))));
 			On(CM.NameChange, HandleNameChange);
@@ -274,8 +275,44 @@ namespace StandInServer
 			// [len user+1][len pass+1][len email+1][len referrer+1] user pass email referrer ticket
 			string[] fields = Prefixed(p, 4);
 			int status = RegistrationRefusal(fields, fields != null && IsNameFree(fields[0]));
+			Account referrer = status == 0 ? FindAccount(fields[3]) : null;
 			if (status == 0) AddAccount(fields[0], fields[1]);
 			session.Send(new Out(SM.RegistrationResult).B1(status));
+			if (referrer != null) Refer(referrer);
+		}
+
+		const int ReferralTownPoints = 100;
+		// The items of refer-a-friend award types 2, 3 and 4 (item type, id), as the client grants them.
+		static readonly int[][] referralItems_ = { new[] { 8, 9 }, new[] { 4, 23 }, new[] { 1, 34 } };
+
+		/// <summary>
+		/// A registration that names an existing referrer earns it an award: the item of Shop.xml's refer-a-friend items
+		/// that needs this many referrals (award type 2 to 4), else Town Points alone (type 1). Sent at once when the
+		/// referrer is online, else when its Home next asks for the cauldron status.
+		/// </summary>
+		void Refer(Account referrer)
+		{
+			int count = referrer.FriendsReferred + referrer.PendingReferrals.Count + 1, award = 1, needed;
+			for (int i = 0; i < referralItems_.Length; i++)
+			{
+				if (Rules.ReferralsNeeded.TryGetValue(Tuple.Create(referralItems_[i][0], referralItems_[i][1]), out needed) && needed == count) award = i + 2;
+			}
+			referrer.PendingReferrals.Add(award);
+			if (referrer.IsOnline) SendReferrals(referrer);
+		}
+
+		/// <summary>Grants the pending awards (each with its Town Points) as the client counts them, and sends each as ReferAFriendUpdate.</summary>
+		void SendReferrals(Account a)
+		{
+			foreach (int award in a.PendingReferrals)
+			{
+				a.FriendsReferred++;
+				a.TownPoints += ReferralTownPoints;
+				if (award > 1 && !a.Owns(referralItems_[award - 2][0], referralItems_[award - 2][1])) a.Add(referralItems_[award - 2][0], referralItems_[award - 2][1], 1);
+				// [award type raw][Town Points decimal]
+				a.Send(new Out(SM.ReferAFriendUpdate).B(award).Txt(ReferralTownPoints.ToString()));
+			}
+			a.PendingReferrals.Clear();
 		}
 
 		void HandleRegisterFacebookAccount(Session session, byte[] p)
@@ -360,7 +397,7 @@ namespace StandInServer
 			SendFriendRequests(a);
 			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			a.Send(new Out(SM.ActiveSpecialEvents).Txt(string.Format("1,,{0},{1}", now - 3600, now + 86400)));
-			a.Send(new Out(SM.UserStatistics).Txt(string.Format("{0},{1},{2},{3},{4},0", a.GamesPlayed, a.GamesWon, a.GamesLost, a.GamesDrawn, a.GamesDisconnected)));
+			a.Send(new Out(SM.UserStatistics).Txt(string.Format("{0},{1},{2},{3},{4},{5}", a.GamesPlayed, a.GamesWon, a.GamesLost, a.GamesDrawn, a.GamesDisconnected, a.FriendsReferred)));
 			a.Send(new Out(SM.LastBonusWinTime).Txt(SecondsSinceBonusWin(a).ToString()));
 			if (a.NameChangeRequired) a.Send(new Out(SM.NameChangeRequired).Bool(true));
 		}

@@ -53,6 +53,8 @@ namespace StandInServer
 		public readonly Dictionary<string, int> WinningGroups = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
 		public readonly Dictionary<string, ShopProduct> Products = new Dictionary<string, ShopProduct>();
 		public readonly Dictionary<int, List<int>> FreeItems = new Dictionary<int, List<int>>();
+		/// <summary>Shop.xml's refer-a-friend items, (item type, id), with the referrals each needs.</summary>
+		public readonly Dictionary<Tuple<int, int>, int> ReferralsNeeded = new Dictionary<Tuple<int, int>, int>();
 		/// <summary>Promotions.xml's ids, each with the store product of Shop.xml's promotion list at the same place ("" if none).</summary>
 		public readonly Dictionary<int, string> Promotions = new Dictionary<int, string>();
 		/// <summary>The achievement a first win earns (Achievements.xml's AchievementFirstWin); -1 if none.</summary>
@@ -180,6 +182,7 @@ namespace StandInServer
 						if (!FreeItems.ContainsKey(itemType)) FreeItems[itemType] = new List<int>();
 						FreeItems[itemType].Add(id);
 					}
+					if (((string)item.Element("IsReferAFriend") ?? "").Trim() == "true") ReferralsNeeded[Tuple.Create(itemType, id)] = Int(item.Element("ReferralsNeeded"));
 					if (freeId.Length > 0) Add(new ShopProduct { ProductId = freeId, ItemType = itemType, ItemId = id, Price = free, PaysWithMerit = true, Consumable = consumable, CurrencyValue = currencyValue });
 					if (paidId.Length > 0) Add(new ShopProduct { ProductId = paidId, ItemType = itemType, ItemId = id, Price = paid, Consumable = consumable, CurrencyValue = currencyValue });
 					if (usd.Length > 0) Add(new ShopProduct { ProductId = usd, ItemType = itemType, ItemId = id, RealMoney = true, Consumable = consumable, CurrencyValue = currencyValue });

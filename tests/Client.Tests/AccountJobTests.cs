@@ -22,13 +22,14 @@ public class AccountJobTests
 	}
 
 	// Fills the registration form past its terms, as a person types it, and submits it.
-	internal static void Register(JobHarness game, string name, string password, string confirm, string email)
+	internal static void Register(JobHarness game, string name, string password, string confirm, string email, string referrer = "\"\"")
 	{
 		game.Run("call RegistrationController.HandleClickTOSAgree");
 		game.Run("call " + Registration + "RegisterUsername.text " + name);
 		game.Run("call " + Registration + "RegisterPassword.text " + password);
 		game.Run("call " + Registration + "PasswordConfirm.text " + confirm);
 		game.Run("call " + Registration + "Email.text " + email);
+		game.Run("call " + Registration + "Referer.text " + referrer);
 		game.Run("call RegistrationController.HandleClickSubmitRegistration");
 	}
 
@@ -384,6 +385,20 @@ public class AccountJobTests
 			Assert.Contains("MessageText: \"Enter your account name and password.\"", game.Run("show"));
 			game.Run("wait 0.5");
 			Assert.False(game.Server.FindAccount("alice").IsOnline);
+		}
+	}
+
+	// A registration that names a referrer earns it an award, which its Home shows at its next login, with the points.
+	[Fact]
+	public void ReferrerSeesItsAwardAtItsNextLogin()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			Register(game, "bobby", "hunter22", "hunter22", "bobby@example.org", "alice");
+			Assert.True(game.WaitUntil(() => game.Server.FindAccount("bobby") != null, 10f), "the server made no account");
+			EnterHome(game);
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("referAFriendPopup(Clone)/TownPointAwardText: \"100\""), 10f), game.Output.ToString());
+			Assert.Contains(Currency + "TownPointLabel: \"600\"", game.Run("show"));
 		}
 	}
 
