@@ -101,11 +101,11 @@ public class ReferAFriendPopupController : UIController
         LoadingTextContainer.SetActive(true);
         Shop.CommonItemData itemData = null;
 
-        if (award == AwardType.FishPet)
+        if (award == AwardType.GrimLobbyIcon)
         {
             itemData = GlobalServiceLocator.ShopService.GetCommonData(Shop.CategoryType.LobbyIcon, 9);
         }
-        else if (award == AwardType.GrimLobbyIcon)
+        else if (award == AwardType.FishPet)
         {
             itemData = GlobalServiceLocator.ShopService.GetCommonData(Shop.CategoryType.Pet, 23);
         }

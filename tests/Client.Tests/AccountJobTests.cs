@@ -398,7 +398,9 @@ public class AccountJobTests
 			Assert.True(game.WaitUntil(() => game.Server.FindAccount("bobby") != null, 10f), "the server made no account");
 			EnterHome(game);
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("referAFriendPopup(Clone)/TownPointAwardText: \"100\""), 10f), game.Output.ToString());
-			Assert.Contains(Currency + "TownPointLabel: \"600\"", game.Run("show"));
+			string home = game.Run("show");
+			Assert.Contains(Currency + "TownPointLabel: \"600\"", home);
+			Assert.Contains("UnlockedText: \"You unlocked 100 Town Points.\"", home);
 		}
 	}
 
