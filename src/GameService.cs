@@ -502,6 +502,7 @@ public class GameService : IGameService
         {
             Player p = ActiveGameState.Players[otherMafiaMessage.Positions[i]];
             p.CurrentRole = ActiveGameRules.Roles[otherMafiaMessage.Roles[i]];
+            ActiveGameState.FactionMembers.Add(p);
         }
     }
 
@@ -1245,6 +1246,7 @@ public class GameService : IGameService
         {
             Player p = ActiveGameState.Players[otherWitchesMessage.Positions[i]];
             p.CurrentRole = ActiveGameRules.Roles[otherWitchesMessage.Roles[i]];
+            ActiveGameState.FactionMembers.Add(p);
         }
     }
 
