@@ -13,12 +13,25 @@ public class AccountJobTests
 	private const string Popup = "ShopController/ShopCanvas/PurchasePrefab(Clone)/";
 	private const string Currency = "HomeSceneController/CurrencyController/";
 
-	// Logs in and waits until the Home scene's controllers have started (the play button has its label).
+	// Logs in (unless logged in already) and waits until the Home scene's controllers have started (the play button has its label).
 	internal static void EnterHome(JobHarness game)
 	{
-		game.LogIn("alice", "secret");
+		if (UnityEngine.Internal.Engine.ActiveScene == "Login")
+		{
+			game.LogIn("alice", "secret");
+		}
 		Assert.True(game.WaitUntil(() => game.Run("show").Contains("HomeSceneController/PlayButtonLabel: \"Play\""), 10f), "the Home scene did not start");
 		game.Run("wait 0.2");
+	}
+
+	// Logs in with the Login screen's Facebook button as alice, whose account is linked to the Facebook stand-in's user.
+	internal static void FacebookLogIn(JobHarness game)
+	{
+		game.Server.FindAccount("alice").FacebookId = "local-" + System.Environment.UserName;
+		// The button is wired once the scene's start has its services (it then shows the patch notes).
+		Assert.True(game.WaitUntil(() => game.Run("show").Contains("Title: \"Patch notes\""), 10f), game.Run("show"));
+		game.Run("call LoginSceneController.HandleClickFacebookLogin");
+		Assert.True(game.WaitForScene("Home"), game.Run("show"));
 	}
 
 	// Fills the registration form past its terms, as a person types it, and submits it.

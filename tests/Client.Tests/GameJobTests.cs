@@ -229,6 +229,8 @@ public class GameJobTests
 			// at a faster pace, so that a game of many days still ends within the wait.
 			game.Server.TimeScale = 60;
 			Assert.True(game.WaitForScene("EndGame", 240f), "no end screen");
+			// A Casual game counts as a practice game for ranked play.
+			Assert.True(game.WaitUntil(() => GlobalServiceLocator.UserService.RankedInfoMap[3].PracticeGamesPlayed == 1, 10f), "not counted");
 			game.Run("call EndGameSceneController.HandleClickLeave");
 			Assert.True(game.WaitForScene("Home", 10f), "leave: " + game.Output);
 		}

@@ -166,23 +166,41 @@ public class RoleJobTests
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
-			PlayAs(game, "Mafia/Forger");
+			PlayDealt(game, "Forger");
 			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Night, 60f), "phase " + State.CurrentPhase);
-			GameJobTests.Press(game, GameJobTests.Other(), "AbilityButton");
-			Player target = State.Me.AbilityTargets.Single();
+			Player target = State.Players.First(p => p != State.Me && DealtRole(game, p) == "Sheriff");
+			GameJobTests.Press(game, target, "AbilityButton");
 			game.Run("call GameSceneUIController/ForgerMenu(Clone)/ForgedWillInput.text \"I was the Sheriff.\"");
 			game.Run("call ForgerAbilityController.HandleClose");
 			Assert.Equal("I was the Sheriff.", State.ForgedWill);
-			// The target is on the Town's side, and another forger of the Mafia attacks it tonight.
+			// Another player of the Mafia attacks the target tonight.
 			lock (game.Server.Sync)
 			{
-				List<StandInServer.Player> players = Players(game);
-				players[target.Position].Team = 1;
-				StandInServer.Player mafioso = players.First(p => p.IsBot && p.Position != target.Position);
+				StandInServer.Player mafioso = Players(game).First(p => p.IsBot && p.Position != target.Position);
 				mafioso.Role = game.Server.Rules.Roles.Values.First(r => r.Name == "Mafioso");
+				mafioso.Team = 2;
 				mafioso.Target1 = target.Position;
 			}
 			Assert.True(game.WaitUntil(() => !target.IsAlive && target.LastWill == "I was the Sheriff.", 60f), "will: " + target.LastWill);
+		}
+	}
+
+	// A faction role's target rows offer its ability on the other sides' rows only: a Hypnotist's fellow Mafia get none.
+	[Fact]
+	public void FactionRoleOffersNoAbilityOnItsOwnSide()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			game.Server.TimeScale = 5;
+			GameJobTests.HostCustomGame(game, Enumerable.Repeat("Mafia/Hypnotist", 5).Concat(Enumerable.Repeat("Town/Sheriff", 2)).ToArray());
+			Assert.True(game.WaitForScene("Game"), "the custom game did not start");
+			Deal(game, "alice", "Hypnotist");
+			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Night, 60f), "phase " + State.CurrentPhase);
+			List<int> foes = State.Players.Where(p => p != State.Me && DealtRole(game, p) == "Sheriff").Select(p => p.Position).ToList();
+			System.Func<List<int>> offered = () => UnityEngine.Internal.Engine.AllSceneObjects(false).Where(go => go.activeInHierarchy && go.name == "AbilityButton")
+				.Select(go => go.GetComponentInParent<TargetMenuItemController>()).Where(row => row != null).Select(row => row.Data.Player.Position).OrderBy(p => p).ToList();
+			Assert.True(game.WaitUntil(() => offered().Count > 0, 10f), game.Run("show"));
+			Assert.Equal(foes, offered());
 		}
 	}
 

@@ -271,20 +271,11 @@ public class ServerJobTests
 		using (JobHarness game = new JobHarness("alice:secret"))
 		try
 		{
-			Facebook.Unity.FB.LogInWithReadPermissions(new[] { "public_profile" }, null);
-			AccountJobTests.EnterHome(game);
-			PickMode(game, 0);
-			game.Run("call GameModeSelectViewController.HandleClickPlay");
-			Assert.True(game.WaitForScene("Game", 60f), game.Run("show"));
-			// Everyone on alice's side: the server's game ends at its first check with her side winning.
-			lock (game.Server.Sync)
-			{
-				RoleJobTests.Players(game).ForEach(p => p.Team = 1);
-			}
+			AccountJobTests.FacebookLogIn(game);
+			GameJobTests.HostCustomGame(game, Enumerable.Repeat("Town/Sheriff", 7).ToArray());
 			Assert.True(game.WaitForScene("EndGame", 120f), game.Run("show"));
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("AchievementTitleText: \"First win\""), 30f), game.Run("show"));
 			Assert.Contains(1, GlobalServiceLocator.UserService.EarnedAchievements);
-			Assert.Equal(1, GlobalServiceLocator.UserService.RankedInfoMap[3].PracticeGamesPlayed);
 		}
 		finally
 		{

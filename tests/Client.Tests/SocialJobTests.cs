@@ -206,22 +206,9 @@ public class SocialJobTests
 		using (JobHarness game = new JobHarness("alice:secret"))
 		try
 		{
-			// The Facebook stand-in signs in its local user, as the Facebook login button would.
-			Facebook.Unity.FB.LogInWithReadPermissions(new[] { "public_profile" }, null);
-			game.LogIn("alice", "secret");
-			game.Run("call HomeSceneController.PlayHandler");
-			game.Run("call GameModeSelectViewController.SetActive true");
-			game.Run("call GameModeListItem.HandleClick");
-			game.Run("call GameModeSelectViewController.HandleClickPlay");
-			Assert.True(game.WaitForScene("Game", 60f), game.Run("show"));
-
-			// Everyone on alice's side: the server's game ends at its first check with her side winning.
-			Game played = game.Server.FindAccount("alice").Game;
-			lock (game.Server.Sync)
-			{
-				List<StandInServer.Player> players = (List<StandInServer.Player>)typeof(Game).GetField("players_", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(played);
-				players.ForEach(p => p.Team = 1);
-			}
+			AccountJobTests.FacebookLogIn(game);
+			// Everyone a Sheriff: the game ends at its first check with the Town's, alice's, win.
+			GameJobTests.HostCustomGame(game, Enumerable.Repeat("Town/Sheriff", 7).ToArray());
 			Assert.True(game.WaitForScene("EndGame", 120f), game.Run("show"));
 			string popup = null;
 			Assert.True(game.WaitUntil(() => (popup = Engine.AllSceneObjects(false).Where(go => go.GetComponent<ShareWinPopupController>() != null)
