@@ -8,7 +8,7 @@ using Xunit;
 
 public class AccountJobTests
 {
-	private const string Registration = "LoginSceneController/registrationController/";
+	internal const string Registration = "LoginSceneController/RegistrationPanel/registrationController/";
 	private const string ShopItems = "ShopController/ShopCategoryContainer/DefaultCategoryController(Clone)/ItemContainer/ItemPrefab(Clone)/";
 	private const string Popup = "ShopController/ShopCanvas/PurchasePrefab(Clone)/";
 	private const string Currency = "HomeSceneController/CurrencyController/";
@@ -21,10 +21,15 @@ public class AccountJobTests
 		game.Run("wait 0.2");
 	}
 
-	// Fills the registration form past its terms, as a person types it, and submits it.
+	// Opens the registration popup with the Register button (unless a Facebook login has opened it), agrees to its
+	// notices, fills the form as a person types it, and submits it.
 	internal static void Register(JobHarness game, string name, string password, string confirm, string email)
 	{
-		game.Run("call RegistrationController.HandleClickTOSAgree");
+		if (Object.FindObjectOfType<RegistrationNoticesController>() == null)
+		{
+			game.Run("call LoginSceneController.HandleClickRegister");
+		}
+		game.Run("call LoginSceneController.HandleOnClickTOSAgree true");
 		game.Run("call " + Registration + "RegisterUsername.text " + name);
 		game.Run("call " + Registration + "RegisterPassword.text " + password);
 		game.Run("call " + Registration + "PasswordConfirm.text " + confirm);

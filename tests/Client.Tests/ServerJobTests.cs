@@ -46,10 +46,11 @@ public class ServerJobTests
 			// The scene's start shows the patch notes once it has its services.
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("Title: \"Patch notes\""), 10f), game.Run("show"));
 			game.Run("call LoginSceneController.HandleClickFacebookLogin");
-			// The server does not know the Facebook id: the registration form opens with it.
-			RegistrationController form = Find<RegistrationController>();
-			Assert.True(game.WaitUntil(() => !string.IsNullOrEmpty(form.FacebookId), 10f), game.Run("show"));
+			// The server does not know the Facebook id: the registration popup opens on its notices, then the form welcomes
+			// the Facebook user.
+			Assert.True(game.WaitUntil(() => Find<RegistrationNoticesController>() != null, 10f), game.Run("show"));
 			AccountJobTests.Register(game, "fbuser", "hunter22", "hunter22", "fb@example.org");
+			Assert.Contains(AccountJobTests.Registration + "WelcomeLabel: \"Welcome! Create an account linked to Facebook.", game.Run("show"));
 			Assert.True(game.WaitForScene("Home"), game.Run("show"));
 			Assert.Equal("fbuser", GlobalServiceLocator.UserService.UserInfo.Username);
 			Assert.Equal(Facebook.Unity.AccessToken.CurrentAccessToken.UserId, game.Server.FindAccount("fbuser").FacebookId);

@@ -192,8 +192,8 @@ public class SocialJobTests
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
-			game.Run("call DebugPanelController.Username alice");
-			game.Run("call DebugPanelController.Password secret");
+			game.Run("call DebugPanelController/UsernameField.text alice");
+			game.Run("call DebugPanelController/PasswordField.text secret");
 			game.Run("call DebugPanelController.HandleClickLoginToLobby");
 			Assert.True(game.WaitForScene("Lobby"), game.Run("show"));
 			Assert.NotNull(game.Server.FindAccount("alice").Lobby);

@@ -78,6 +78,11 @@ namespace StandInPlayer
 			"BurgerMenu/SettingsButton.Button.onClick += @SettingsController.SetActive(true)",
 			"BurgerMenu/SettingsButton.Button.onClick += @SettingsController.InitializeDropdowns",
 			"SettingsController/CloseButton.Button.onClick += @SettingsController.SetActive(false)",
+
+			// The debug panel's fields and mode list.
+			"DebugPanelController.UsernameField.onValueChanged += @DebugPanelController.Username",
+			"DebugPanelController.PasswordField.onValueChanged += @DebugPanelController.Password",
+			"DebugPanelController.GameModeDropdown.onValueChanged += @DebugPanelController.GameMode",
 		};
 	}
 }

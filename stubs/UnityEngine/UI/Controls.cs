@@ -83,12 +83,31 @@ namespace UnityEngine.UI
 
 	public class InputField : Selectable
 	{
-		private string text_ = "";
+		public class OnChangeEvent : UnityEvent<string>
+		{
+		}
 
+		private string text_ = "";
+		private readonly OnChangeEvent onValueChanged_ = new OnChangeEvent();
+
+		public OnChangeEvent onValueChanged
+		{
+			get { return onValueChanged_; }
+		}
+
+		// A change calls onValueChanged.
 		public string text
 		{
 			get { return text_; }
-			set { text_ = value ?? ""; }
+			set
+			{
+				string old = text_;
+				text_ = value ?? "";
+				if (text_ != old)
+				{
+					onValueChanged_.Invoke(text_);
+				}
+			}
 		}
 	}
 
