@@ -126,7 +126,7 @@ public class DataJobTests
 			string shown = game.Run("show");
 			Assert.Contains("CustomizationAccountListItemTemplate(Clone)/nameText: \"Desktop edition\"", shown);
 			// The first item is web premium.
-			game.Run("call CustomizationAccountListItem.OnBuyButtonClicked");
+			game.Run("call CustomizationAccountListController/ItemContainer/CustomizationAccountListItemTemplate(Clone)/buyButton#1.OnPointerClick null");
 			shown = game.Run("show");
 			Assert.Contains("premiumPopupPrefab(Clone)/PremiumBuyButtonText: \"Buy for 4.99\"", shown);
 			Assert.Contains("premiumPopupPrefab(Clone)/ComboPanelHeaderLabel: \"Premium and Coven\"", shown);
@@ -157,8 +157,10 @@ public class DataJobTests
 			game.Run("call LiveTilesController.HandleClickNextPage");
 			game.Run("call LiveTilesController.HandleClickNextPage");
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("Headline: \"New in the shop: the Townswoman.\""), 5f), game.Run("show"));
-			game.Run("call LiveTilesController/LiveTileContainer/LiveTilesXmlLoaderPrefab(Clone)/loader/targetTransform/Button.Activate");
+			Assert.Equal("", game.Run("call LiveTilesController/LiveTileContainer/LiveTilesXmlLoaderPrefab(Clone)/loader/targetTransform/Button.Activate"));
 			Assert.Contains("purchasePrefab(Clone)/NameLabel: \"Townswoman\"", game.Run("show"));
+			Assert.Equal("", game.Run("call LiveTilesController/purchasePrefab(Clone)/MeritPoints.OnPointerClick null"));
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("MeritPointLabel: \"500\""), 5f), game.Run("show"));
 		}
 	}
 }

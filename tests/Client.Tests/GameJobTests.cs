@@ -29,7 +29,7 @@ public class GameJobTests
 	{
 		OpenModeList(game);
 		PickMode(game, typeName);
-		game.Run("call GameModeSelectViewController.HandleClickPlay");
+		Assert.Equal("", game.Run("call HomeSceneController/GameModeController/ButtonPlaySolo.OnPointerClick null"));
 		Assert.True(game.WaitForScene(scene), "Play did not reach " + scene + ": " + game.Output);
 		if (scene == "Lobby")
 		{
@@ -103,7 +103,7 @@ public class GameJobTests
 			AddRole(game, role.Split('/')[0], role.Split('/')[1]);
 		}
 		Assert.True(game.WaitUntil(() => GlobalServiceLocator.LobbyService.CurrentLobby.Users.Count == 7, 10f), "users " + GlobalServiceLocator.LobbyService.CurrentLobby.Users.Count);
-		game.Run("call LobbySceneController.HandleClickStartGame");
+		game.Run("call LobbySceneController/StartGameButton.OnPointerClick null");
 	}
 
 	// Hosts a Custom lobby that bob (a remote client) joins, of these eight roles ("Category/Role"), starts it and waits
@@ -118,7 +118,7 @@ public class GameJobTests
 		{
 			AddRole(game, role.Split('/')[0], role.Split('/')[1]);
 		}
-		game.Run("call LobbySceneController.HandleClickStartGame");
+		game.Run("call LobbySceneController/StartGameButton.OnPointerClick null");
 		Assert.True(game.WaitForScene("Game"), "the custom game did not start");
 	}
 
@@ -362,14 +362,14 @@ public class GameJobTests
 			Play(game, "Custom", "Lobby");
 			ClearRoles(game);
 			AddRole(game, "Town", "Jailor");
-			game.Run("call LobbySceneController.HandleClickStartGame");
+			game.Run("call LobbySceneController/StartGameButton.OnPointerClick null");
 			Assert.Contains("The role list must have one role per player.", game.Run("show"));
 			game.Run("call DialogController.HandleClickButton1");
 			for (int i = 0; i < 6; i++)
 			{
 				AddRole(game, "Town", "Jailor");
 			}
-			game.Run("call LobbySceneController.HandleClickStartGame");
+			game.Run("call LobbySceneController/StartGameButton.OnPointerClick null");
 			Assert.Contains("Only 1 Jailor may be in the role list.", game.Run("show"));
 			game.WaitUntil(() => false, 0.5f);
 			Assert.Equal("Lobby", UnityEngine.Internal.Engine.ActiveScene);

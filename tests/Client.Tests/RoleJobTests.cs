@@ -130,8 +130,9 @@ public class RoleJobTests
 			Player target = GameJobTests.Other();
 			GameJobTests.Press(game, target, "AbilityButton");
 			Assert.True(game.WaitUntil(() => Object.FindObjectOfType<PirateMenuController>() != null, 60f), "no duel menu");
-			Assert.Equal("", game.Run("call PirateMenuController.HandleSelection 2"));
-			Assert.Equal("", game.Run("call PirateMenuController.HandleConfirm"));
+			Assert.Contains("PirateAttackPrefab(Clone)/Scimitar [button]", game.Run("show"));
+			Assert.Equal("", game.Run("call GameSceneUIController/PirateAttackPrefab(Clone)/Scimitar.OnPointerClick null"));
+			Assert.Equal("", game.Run("call GameSceneUIController/PirateAttackPrefab(Clone)/Confirm.OnPointerClick null"));
 			Assert.Contains(GameJobTests.ChatLines(), l => l.StartsWith("You will duel ") && l.Contains(target.Name) && l.EndsWith(" with the scimitar."));
 			Assert.True(game.WaitUntil(() => GameJobTests.ChatLines().Any(l => l.Contains("the duel")), 60f), string.Join("\n", GameJobTests.ChatLines()));
 		}

@@ -56,9 +56,14 @@ namespace StandInPlayer
 			"GameSceneUIController.TauntMenu = new <TauntMenuController, Drawer> {Drawer: @., TauntList: new TauntList}",
 			"GameSceneWorldController.CharacterNameLabel.SortingGroup = new",
 
-			// The pirate's duel menus: three weapons (attack) or defences, each shown plain or chosen, with its result.
-			"GameSceneUIController.PirateAttackPrefab = prefab {Options: [new, new, new], SelectedOptions: [new, new, new], Results: [new, new, new], ActiveResults: [new, new, new]}",
-			"GameSceneUIController.PirateDefensePrefab = prefab {Options: [new, new, new], SelectedOptions: [new, new, new], Results: [new, new, new], ActiveResults: [new, new, new]}",
+			// The pirate's duel menus: three weapons (attack) or defences, each a button that picks it, shown plain or chosen,
+			// with its result; a button confirms the choice.
+			"GameSceneUIController.PirateAttackPrefab = prefab <PirateMenuController, Confirm/Button> {Options: [new Rapier <Button> {onClick += @..HandleSelection(1)}, " +
+				"new Scimitar <Button> {onClick += @..HandleSelection(2)}, new Pistol <Button> {onClick += @..HandleSelection(3)}], " +
+				"SelectedOptions: [new, new, new], Results: [new, new, new], ActiveResults: [new, new, new], Confirm.Button.onClick += @.HandleConfirm}",
+			"GameSceneUIController.PirateDefensePrefab = prefab <PirateMenuController, Confirm/Button> {Options: [new SideStep <Button> {onClick += @..HandleSelection(1)}, " +
+				"new Backpedal <Button> {onClick += @..HandleSelection(2)}, new Chainmail <Button> {onClick += @..HandleSelection(3)}], " +
+				"SelectedOptions: [new, new, new], Results: [new, new, new], ActiveResults: [new, new, new], Confirm.Button.onClick += @.HandleConfirm}",
 		};
 	}
 }

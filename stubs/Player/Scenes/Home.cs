@@ -11,6 +11,7 @@ namespace StandInPlayer
 				"Party: {Views: [@PartyViewController]}, Shop: {Views: [@ShopController]}, Customization: {Views: [@CustomizationViewController]}, " +
 				"Achievements: {Views: [@AchievementsViewController]}, Statistics: {Views: [@StatisticsViewController]}, Cauldron: {Views: [@CauldronViewController]}}",
 			"GameModeSelectViewController.active = false",
+			"GameModeSelectViewController.ButtonPlaySolo.onClick += @GameModeSelectViewController.HandleClickPlay",
 			"PartyViewController.active = false",
 			"ShopController.active = false",
 			"CustomizationViewController.active = false",
@@ -29,6 +30,7 @@ namespace StandInPlayer
 				"new DeathAnimation {type: DeathAnimation, Button.onClick += @CustomizationMenuListController.HandleButtonClick(@.)}]",
 			"CustomizationMenuListController.onSelect += @CustomizationViewController.OnSelectCustomizationType",
 			"CustomizationViewController.customizationSelectionPopupPrefab.gridContainer.sizeDelta = (1600, 800)",
+			"CustomizationViewController.customizationSelectionPopupPrefab.filterTextInput = new {onValueChanged += @..FilterText}",
 			"CustomizationViewController.customizationSelectionPopupPrefab.gridRendererPrefab.scrollButtonSprites = [new, new, new, new]",
 			"CustomizationViewController.customizationSelectionPopupPrefab.gridRendererPrefab.otherButtonSprites = [new, new, new, new]",
 			"CustomizationViewController.customizationScrollPopupPrefab.gridRendererPrefab.scrollButtonSprites = [new, new, new, new]",
@@ -44,9 +46,14 @@ namespace StandInPlayer
 			"HomeSceneController.purchaseResultPopup.Canvas = new",
 			"CustomizationViewController.profilePopupInstance.active = false",
 			"CustomizationMenuListController.selectionPopupInstance.active = false",
+			"CustomizationAccountListController.CustomizationAccountListItemTemplate = prefab {buyButton.onClick += @.OnBuyButtonClicked}",
 
 			// Shop: the purchase popup's buttons, one category per kind of page, the pips' group.
 			"ShopController.PurchasePrefab.PurchaseButtons = {" +
+				"TownPoints: new TownPoints <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(1)}, " +
+				"USD: new USD <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(2)}, " +
+				"MeritPoints: new MeritPoints <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(3)}}",
+			"LiveTilesController.purchasePrefab.PurchaseButtons = {" +
 				"TownPoints: new TownPoints <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(1)}, " +
 				"USD: new USD <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(2)}, " +
 				"MeritPoints: new MeritPoints <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(3)}}",

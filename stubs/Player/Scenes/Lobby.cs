@@ -10,6 +10,7 @@ namespace StandInPlayer
 			"LobbySceneController.ChatBox.ChatStyles = {info: new, user: new, feedback: new, error: new}",
 			// The start button fades through its canvas group.
 			"LobbySceneController.StartGameButton.CanvasGroup = new",
+			"LobbySceneController.StartGameButton.onClick += @LobbySceneController.HandleClickStartGame",
 			// The roles that the debug controller adds to a host's custom lobby.
 			"DebugCustomGameController.setup = new {PlayerRole: SHERIFF, AdditionalRoles: [DOCTOR, SERIALKILLER]}",
 		};
