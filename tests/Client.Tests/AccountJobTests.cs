@@ -1,5 +1,6 @@
 // Jobs of the Login scene and of the Home screen, played from the game's start against the stand-in server.
 using System.Collections.Generic;
+using System.Linq;
 using StandInServer;
 using TMPro;
 using UnityEngine;
@@ -363,15 +364,19 @@ public class AccountJobTests
 		}
 	}
 
-	// Presses a customization menu button twice (the second press opens its choices) and picks the item of that name.
+	// Presses a customization menu button twice (the second press opens its choices), types the item's name into the
+	// filter, which leaves it and the random choice (it has no name), and picks it.
 	private static void Choose(JobHarness game, string type, string item)
 	{
 		string button = "CustomizationViewController/customizationMenuListController/" + type + ".OnPointerClick null";
 		game.Run("call " + button);
 		game.Run("wait 0.5");
 		game.Run("call " + button);
-		string toggle = "CustomizationViewController/customizationSelectionPopupPrefab(Clone)/grid/" + item + "/toggle";
-		Assert.True(game.WaitUntil(() => game.Run("show").Contains(toggle + " [toggle off]"), 5f), game.Run("show"));
+		string popup = "CustomizationViewController/customizationSelectionPopupPrefab(Clone)/";
+		game.Run("call " + popup + "filterTextInput.text \"" + item + "\"");
+		string toggle = popup + "grid/" + item + "/toggle";
+		Assert.True(game.WaitUntil(() => game.Run("show").Contains(toggle + " [toggle off]") &&
+			game.Run("show").Split('\n').Where(l => l.StartsWith(popup + "grid/") && l.Contains("[toggle")).All(l => l.StartsWith(toggle) || l.Contains("/Random ")), 5f), game.Run("show"));
 		game.Run("call \"" + toggle + ".isOn\" true");
 		game.Run("call CustomizationSelectionPopupController.OnClickClose");
 		game.Run("wait 0.2");
