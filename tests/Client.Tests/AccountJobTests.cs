@@ -22,15 +22,21 @@ public class AccountJobTests
 		game.Run("wait 0.2");
 	}
 
-	// Opens the registration popup with the Register button (unless a Facebook login has opened it), agrees to its
-	// notices, fills the form as a person types it, and submits it.
-	internal static void Register(JobHarness game, string name, string password, string confirm, string email)
+	// Opens the registration popup with the Register button (unless a Facebook login has opened it) and agrees to its
+	// notices: the registration form shows.
+	internal static void OpenRegistration(JobHarness game)
 	{
 		if (Object.FindObjectOfType<RegistrationNoticesController>() == null)
 		{
 			game.Run("call LoginSceneController.HandleClickRegister");
 		}
 		game.Run("call LoginSceneController.HandleOnClickTOSAgree true");
+	}
+
+	// Opens the registration form, fills it as a person types it, and submits it.
+	internal static void Register(JobHarness game, string name, string password, string confirm, string email)
+	{
+		OpenRegistration(game);
 		game.Run("call " + Registration + "RegisterUsername.text " + name);
 		game.Run("call " + Registration + "RegisterPassword.text " + password);
 		game.Run("call " + Registration + "PasswordConfirm.text " + confirm);
@@ -84,6 +90,7 @@ public class AccountJobTests
 	{
 		using (JobHarness game = new JobHarness())
 		{
+			OpenRegistration(game);
 			Assert.Contains("WelcomeLabel: \"Welcome! Create an account to play.", game.Run("show"));
 		}
 	}

@@ -42,6 +42,7 @@ public class DataJobTests
 
 			game.Player.Start("Loading", Application.persistentDataPath);
 			Assert.True(game.WaitForScene("Login"), "the game did not restart");
+			AccountJobTests.OpenRegistration(game);
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("WelcomeLabel: \"Willkommen! Lege ein Konto an, um zu spielen."), 10f), game.Run("show"));
 		}
 	}
