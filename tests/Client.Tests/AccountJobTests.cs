@@ -1,5 +1,6 @@
 // Jobs of the Login scene and of the Home screen, played from the game's start against the stand-in server.
 using System.Collections.Generic;
+using System.Linq;
 using StandInServer;
 using TMPro;
 using UnityEngine;
@@ -8,7 +9,7 @@ using Xunit;
 
 public class AccountJobTests
 {
-	private const string Registration = "LoginSceneController/registrationController/";
+	internal const string Registration = "LoginSceneController/RegistrationPanel/registrationController/";
 	private const string ShopItems = "ShopController/ShopCategoryContainer/DefaultCategoryController(Clone)/ItemContainer/ItemPrefab(Clone)/";
 	private const string Popup = "ShopController/ShopCanvas/PurchasePrefab(Clone)/";
 	private const string Currency = "HomeSceneController/CurrencyController/";
@@ -34,10 +35,21 @@ public class AccountJobTests
 		Assert.True(game.WaitForScene("Home"), game.Run("show"));
 	}
 
-	// Fills the registration form past its terms, as a person types it, and submits it.
+	// Opens the registration popup with the Register button (unless a Facebook login has opened it) and agrees to its
+	// notices: the registration form shows.
+	internal static void OpenRegistration(JobHarness game)
+	{
+		if (Object.FindObjectOfType<RegistrationNoticesController>() == null)
+		{
+			game.Run("call LoginSceneController.HandleClickRegister");
+		}
+		game.Run("call LoginSceneController.HandleOnClickTOSAgree true");
+	}
+
+	// Opens the registration form, fills it as a person types it, and submits it.
 	internal static void Register(JobHarness game, string name, string password, string confirm, string email, string referrer = "\"\"")
 	{
-		game.Run("call RegistrationController.HandleClickTOSAgree");
+		OpenRegistration(game);
 		game.Run("call " + Registration + "RegisterUsername.text " + name);
 		game.Run("call " + Registration + "RegisterPassword.text " + password);
 		game.Run("call " + Registration + "PasswordConfirm.text " + confirm);
@@ -92,6 +104,7 @@ public class AccountJobTests
 	{
 		using (JobHarness game = new JobHarness())
 		{
+			OpenRegistration(game);
 			Assert.Contains("WelcomeLabel: \"Welcome! Create an account to play.", game.Run("show"));
 		}
 	}
@@ -372,15 +385,19 @@ public class AccountJobTests
 		}
 	}
 
-	// Presses a customization menu button twice (the second press opens its choices) and picks the item of that name.
+	// Presses a customization menu button twice (the second press opens its choices), types the item's name into the
+	// filter, which leaves it and the random choice (it has no name), and picks it.
 	private static void Choose(JobHarness game, string type, string item)
 	{
 		string button = "CustomizationViewController/customizationMenuListController/" + type + ".OnPointerClick null";
 		game.Run("call " + button);
 		game.Run("wait 0.5");
 		game.Run("call " + button);
-		string toggle = "CustomizationViewController/customizationSelectionPopupPrefab(Clone)/grid/" + item + "/toggle";
-		Assert.True(game.WaitUntil(() => game.Run("show").Contains(toggle + " [toggle off]"), 5f), game.Run("show"));
+		string popup = "CustomizationViewController/customizationSelectionPopupPrefab(Clone)/";
+		game.Run("call " + popup + "filterTextInput.text \"" + item + "\"");
+		string toggle = popup + "grid/" + item + "/toggle";
+		Assert.True(game.WaitUntil(() => game.Run("show").Contains(toggle + " [toggle off]") &&
+			game.Run("show").Split('\n').Where(l => l.StartsWith(popup + "grid/") && l.Contains("[toggle")).All(l => l.StartsWith(toggle) || l.Contains("/Random ")), 5f), game.Run("show"));
 		game.Run("call \"" + toggle + ".isOn\" true");
 		game.Run("call CustomizationSelectionPopupController.OnClickClose");
 		game.Run("wait 0.2");
