@@ -27,8 +27,8 @@ namespace StandInPlayer
 		public static readonly string[] Login =
 		{
 			"Main Camera: Camera, AudioController",
-			"LoginSceneController",
-			"RegistrationNoticesController",
+			"LoginSceneController, RegisterButton/Button",
+			"RegistrationNoticesController, AgreeButton/Button, DisagreeButton/Button",
 			"LanguageSelectionController",
 			"StandardInputValidator",
 			"BackedText",

@@ -41,9 +41,9 @@ public class AccountJobTests
 	{
 		if (Object.FindObjectOfType<RegistrationNoticesController>() == null)
 		{
-			game.Run("call LoginSceneController.HandleClickRegister");
+			Assert.Equal("", game.Run("call LoginSceneController/LoginPanel/RegisterButton.OnPointerClick null"));
 		}
-		game.Run("call LoginSceneController.HandleOnClickTOSAgree true");
+		Assert.Equal("", game.Run("call LoginSceneController/RegistrationPanel/RegistrationNoticesController/AgreeButton.OnPointerClick null"));
 	}
 
 	// Opens the registration form, fills it as a person types it, and submits it.
@@ -55,7 +55,16 @@ public class AccountJobTests
 		game.Run("call " + Registration + "PasswordConfirm.text " + confirm);
 		game.Run("call " + Registration + "Email.text " + email);
 		game.Run("call " + Registration + "Referer.text " + referrer);
-		game.Run("call RegistrationController.HandleClickSubmitRegistration");
+		game.Run("call " + Registration + "SubmitButton.OnPointerClick null");
+	}
+
+	// After a web registration the game tries the Facebook login, whose failure opens the registration popup again;
+	// its notices' Disagree button closes it, back to the login panel.
+	private static void CloseRegistrationAfterIt(JobHarness game)
+	{
+		string disagree = "LoginSceneController/RegistrationPanel/RegistrationNoticesController/DisagreeButton";
+		Assert.True(game.WaitUntil(() => game.Run("show").Contains(disagree + " [button]"), 10f), game.Run("show"));
+		Assert.Equal("", game.Run("call " + disagree + ".OnPointerClick null"));
 	}
 
 	// Opens the shop and presses the category of that name in its list, unless it is the one shown.
@@ -124,8 +133,8 @@ public class AccountJobTests
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
-			game.Run("call LoginSceneController/UsernameField.text alice");
-			game.Run("call LoginSceneController/PasswordField.text wrong");
+			game.Run("call LoginSceneController/LoginPanel/UsernameField.text alice");
+			game.Run("call LoginSceneController/LoginPanel/PasswordField.text wrong");
 			game.Run("call LoginSceneController.HandleClickLogin");
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("MessageText: \"Wrong account name or password.\""), 10f), game.Output.ToString());
 			Assert.Equal("Login", UnityEngine.Internal.Engine.ActiveScene);
@@ -139,6 +148,7 @@ public class AccountJobTests
 		{
 			Register(game, "bobby", "hunter22", "hunter22", "bobby@example.org");
 			Assert.True(game.WaitUntil(() => game.Server.FindAccount("bobby") != null, 10f), "the server made no account");
+			CloseRegistrationAfterIt(game);
 			game.LogIn("bobby", "hunter22");
 			Assert.Equal("bobby", GlobalServiceLocator.UserService.UserInfo.Username);
 		}
@@ -410,7 +420,7 @@ public class AccountJobTests
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
-			game.Run("call LoginSceneController/UsernameField.text alice");
+			game.Run("call LoginSceneController/LoginPanel/UsernameField.text alice");
 			game.Run("call LoginSceneController.HandleClickLogin");
 			Assert.Contains("MessageText: \"Enter your account name and password.\"", game.Run("show"));
 			game.Run("wait 0.5");
@@ -426,6 +436,7 @@ public class AccountJobTests
 		{
 			Register(game, "bobby", "hunter22", "hunter22", "bobby@example.org", "alice");
 			Assert.True(game.WaitUntil(() => game.Server.FindAccount("bobby") != null, 10f), "the server made no account");
+			CloseRegistrationAfterIt(game);
 			EnterHome(game);
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("referAFriendPopup(Clone)/TownPointAwardText: \"100\""), 10f), game.Output.ToString());
 			string home = game.Run("show");
@@ -495,10 +506,10 @@ public class AccountJobTests
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
-			game.Run("call LoginSceneController/RememberMe.isOn true");
+			game.Run("call LoginSceneController/LoginPanel/RememberMe.isOn true");
 			game.LogIn("alice", "secret");
 			game.Restart();
-			Assert.True(game.WaitUntil(() => game.Run("show").Contains("LoginSceneController/UsernameField [input] \"alice\""), 5f), game.Run("show"));
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("LoginSceneController/LoginPanel/UsernameField [input] \"alice\""), 5f), game.Run("show"));
 			game.Run("call LoginSceneController.HandleClickLogin");
 			Assert.True(game.WaitForScene("Home"), game.Run("show"));
 		}

@@ -100,9 +100,9 @@ public sealed class JobHarness : IDisposable
 	// Logs in through the Login scene's fields and button, as a person would, and waits for Home.
 	public void LogIn(string name, string password)
 	{
-		Run("call LoginSceneController/UsernameField.text " + name);
-		Run("call LoginSceneController/PasswordField.text " + password);
-		Run("call LoginSceneController.HandleClickLogin");
+		Run("call LoginSceneController/LoginPanel/UsernameField.text " + name);
+		Run("call LoginSceneController/LoginPanel/PasswordField.text " + password);
+		Run("call LoginSceneController/LoginPanel/LoginButton.OnPointerClick null");
 		Assert.True(WaitForScene("Home"), "login did not reach Home: " + Output);
 	}
 

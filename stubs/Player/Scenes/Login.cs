@@ -7,12 +7,25 @@ namespace StandInPlayer
 		{
 			"LoginSceneController.UsernameField.onValueChanged += @LoginSceneController.Username",
 			"LoginSceneController.PasswordField.onValueChanged += @LoginSceneController.Password",
+			// The login panel, hidden while the registration popup shows: the fields, the login button, Remember me, Facebook.
+			"LoginSceneController.UsernameField.transform.parent = @LoginSceneController/LoginPanel",
+			"LoginSceneController.PasswordField.transform.parent = @LoginSceneController/LoginPanel",
+			"LoginSceneController.LoginButton.transform.parent = @LoginSceneController/LoginPanel",
+			"LoginSceneController.RememberMe.transform.parent = @LoginSceneController/LoginPanel",
+			"LoginSceneController.FacebookLoginButton.transform.parent = @LoginSceneController/LoginPanel",
+			"LoginSceneController/RegisterButton.transform.parent = @LoginSceneController/LoginPanel",
+			"LoginSceneController/LoginPanel/RegisterButton.Button.onClick += @LoginSceneController.HandleClickRegister",
+			"LoginSceneController.LoginButton.onClick += @LoginSceneController.HandleClickLogin",
 			// The registration popup, hidden until shown: the notices form, then the registration form.
 			"LoginSceneController.RegistrationPanel.active = false",
 			"RegistrationNoticesController.transform.parent = @LoginSceneController/RegistrationPanel",
 			"LoginSceneController/registrationController.transform.parent = @LoginSceneController/RegistrationPanel",
 			"LoginSceneController.NoticesForm = @RegistrationNoticesController",
 			"LoginSceneController.RegistrationForm = @LoginSceneController/RegistrationPanel/registrationController",
+			// The notices' buttons go on to the form or close the popup; the form's submit button sends it.
+			"RegistrationNoticesController/AgreeButton.Button.onClick += @LoginSceneController.HandleOnClickTOSAgree(true)",
+			"RegistrationNoticesController/DisagreeButton.Button.onClick += @LoginSceneController.HandleOnClickTOSAgree(false)",
+			"RegistrationController.SubmitButton.onClick += @RegistrationController.HandleClickSubmitRegistration",
 			// The debug panel's fields and mode list.
 			"DebugPanelController.UsernameField.onValueChanged += @DebugPanelController.Username",
 			"DebugPanelController.PasswordField.onValueChanged += @DebugPanelController.Password",
