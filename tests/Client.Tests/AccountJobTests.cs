@@ -321,6 +321,9 @@ public class AccountJobTests
 			string shown = game.Run("show");
 			Assert.Contains("RankedProfileController/gamesUntilRankedNumLabel: \"12/50\"", shown);
 			Assert.Contains("RankedProfileController/practiceGamesNumLabel: \"3/10\"", shown);
+			// Without Coven, the Coven tab shows the panel that offers it.
+			game.Run("call RankedProfileController/Coven.isOn true");
+			Assert.True(Object.FindObjectOfType<RankedProfileController>().noCovenPanel.activeSelf, game.Output.ToString());
 		}
 	}
 
