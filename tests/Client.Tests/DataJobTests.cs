@@ -139,7 +139,7 @@ public class DataJobTests
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
 			AccountJobTests.EnterHome(game);
-			game.Server.FindAccount("alice").Send(new Out(SM.PresentPromotion).Txt("1,7,promotion_starter,0.25,3600"));
+			game.Server.FindAccount("alice").Send(new Out(SM.PresentPromotion).Txt("0,7,promotion_starter,0.25,3600"));
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("Price: \"$3.74 instead of $4.99 (25% off)\""), 10f), game.Run("show"));
 			PromotionPopup popup = Object.FindObjectOfType<PromotionPopup>();
 			Object.FindObjectsOfType<XmlImageController>().First(c => c.ImageAsset.name == "Close").OnPointerClick(null);

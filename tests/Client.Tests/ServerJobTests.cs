@@ -170,15 +170,16 @@ public class ServerJobTests
 		}
 	}
 
-	// A requested promotion of the promotions list is presented in its popup.
+	// A promotion of the promotions list, requested on the debug panel, is presented in its popup.
 	[Fact]
 	public void RequestedPromotionIsPresented()
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
 			AccountJobTests.EnterHome(game);
-			Say(game, "/system requestpromotion 1");
-			Assert.True(game.WaitUntil(() => Find<PromotionPopup>() != null, 10f), game.Run("show"));
+			game.Run("call DebugPanelController/PromoDropdown.value 0");
+			game.Run("call DebugPanelController.HandleClickRequestPromo");
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("promotionPopupPrefab(Clone)/targetTransform/Title: \"Starter bundle\""), 10f), game.Run("show"));
 		}
 	}
 
@@ -284,7 +285,7 @@ public class ServerJobTests
 			Assert.True(game.WaitForScene("EndGame", 120f), game.Run("show"));
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("AchievementTitleText: \"First win\""), 30f), game.Run("show"));
 			Assert.Contains(1, GlobalServiceLocator.UserService.EarnedAchievements);
-			Assert.Equal(1, GlobalServiceLocator.UserService.RankedInfoMap[3].PracticeGamesPlayed);
+			Assert.Equal(1, GlobalServiceLocator.UserService.RankedInfoMap[6].PracticeGamesPlayed);
 		}
 		finally
 		{
