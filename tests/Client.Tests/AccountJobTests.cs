@@ -56,13 +56,16 @@ public class AccountJobTests
 		game.Run("call " + Popup + currency + ".OnPointerClick null");
 	}
 
-	// Opens the name change from the shop's account page (the account owns a name change).
-	private static void OpenNameChange(JobHarness game)
+	// Opens the name change from the shop's account page, types that name and checks it.
+	private static void CheckNewName(JobHarness game, string name)
 	{
 		OpenShop(game, "Account");
 		game.Run("call ShopController/FilterTextInput.text \"Name change\"");
 		game.Run("call ShopController/ShopCategoryContainer/DefaultCategoryController(Clone)/ItemContainer/ItemPrefab(Clone).OnPointerClick null");
 		Assert.True(game.WaitUntil(() => Object.FindObjectOfType<NameChangePopupController>() != null, 5f), game.Run("show"));
+		game.Run("call ShopController/nameChangePrefab(Clone)/nameInputField.text " + name);
+		game.Run("call NameChangePopupController.OnValueChanged " + name);
+		game.Run("call NameChangePopupController.OnCheckNameClick");
 	}
 
 	// Types a code on the shop's redeem page and submits it.
@@ -278,15 +281,27 @@ public class AccountJobTests
 		{
 			game.Server.FindAccount("alice").Add(23, 0, 1);
 			EnterHome(game);
-			OpenNameChange(game);
-			game.Run("call ShopController/nameChangePrefab(Clone)/nameInputField.text carol");
-			game.Run("call NameChangePopupController.OnValueChanged carol");
-			game.Run("call NameChangePopupController.OnCheckNameClick");
+			CheckNewName(game, "carol");
 			Assert.True(game.WaitUntil(() => !game.Run("show").Contains("nameChangePrefab(Clone)/actionButton [button] (disabled)"), 5f), game.Run("show"));
 			game.Run("call NameChangePopupController.OnActionButtonClick");
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("MessageText: \"Your name is now carol.\""), 5f), game.Run("show"));
 			Assert.Equal("carol", GlobalServiceLocator.UserService.UserInfo.Username);
 			Assert.NotNull(game.Server.FindAccount("carol"));
+		}
+	}
+
+	// Without a name change owned, the popup's Buy hands the name change's product to the store.
+	[Fact]
+	public void AVoluntaryNameChangeIsBoughtFromTheStore()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			EnterHome(game);
+			CheckNewName(game, "carol");
+			Assert.True(game.WaitUntil(() => !game.Run("show").Contains("nameChangePrefab(Clone)/actionButton [button] (disabled)"), 5f), game.Run("show"));
+			game.Run("call NameChangePopupController.OnActionButtonClick");
+			Assert.Contains("Prefab(Clone)/TitleText: \"Buy a name change\"", game.Run("show"));
+			Assert.Contains("NullStore - PurchaseProduct name_change x 1", JobHarness.Log(() => game.Run("call DialogController.HandleClickButton1")));
 		}
 	}
 
@@ -322,8 +337,9 @@ public class AccountJobTests
 			Assert.Contains("RankedProfileController/gamesUntilRankedNumLabel: \"12/50\"", shown);
 			Assert.Contains("RankedProfileController/practiceGamesNumLabel: \"3/10\"", shown);
 			// Without Coven, the Coven tab shows the panel that offers it.
+			game.Run("wait 0.1");
 			game.Run("call RankedProfileController/Coven.isOn true");
-			Assert.True(Object.FindObjectOfType<RankedProfileController>().noCovenPanel.activeSelf, game.Output.ToString());
+			Assert.True(Object.FindObjectOfType<RankedProfileController>().noCovenPanel.activeSelf, game.Run("show"));
 		}
 	}
 
@@ -422,10 +438,7 @@ public class AccountJobTests
 		{
 			game.Server.FindAccount("alice").Add(23, 0, 1);
 			EnterHome(game);
-			OpenNameChange(game);
-			game.Run("call ShopController/nameChangePrefab(Clone)/nameInputField.text bob");
-			game.Run("call NameChangePopupController.OnValueChanged bob");
-			game.Run("call NameChangePopupController.OnCheckNameClick");
+			CheckNewName(game, "bob");
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("instructionText: \"This name is taken.\""), 5f), game.Run("show"));
 			Assert.Contains("nameChangePrefab(Clone)/actionButton [button] (disabled)", game.Run("show"));
 		}
