@@ -1,4 +1,5 @@
 // Jobs of the debug tools and the test scenes, each started as the Player's --scene starts it, against the stand-in server.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Internal;
@@ -74,6 +75,15 @@ public class DebugSceneJobTests
 			game.Run("call DebugSoundViewController/StopMusicButton.OnPointerClick null");
 			Assert.Equal("False", game.Run("call AudioController.IsMusicPlaying Sound/Home/HomepageMusic").Trim());
 			Assert.DoesNotContain(Find<AudioController>().GetComponents<AudioSource>(), s => s.isPlaying);
+
+			// The water wheel plays its four clicks in turn: with the music's, five clips are played.
+			game.Run("call DebugSoundViewController/WaterWheelButton.OnPointerClick null");
+			HashSet<AudioClip> clips = new HashSet<AudioClip>();
+			Assert.True(game.WaitUntil(() =>
+			{
+				clips.UnionWith(Find<AudioController>().GetComponents<AudioSource>().Where(s => s.clip != null).Select(s => s.clip));
+				return clips.Count == 5;
+			}, 2f), clips.Count + " clips");
 		}
 	}
 
