@@ -175,7 +175,8 @@ namespace StandInServer
 					int currencyValue = Int(item.Element("PaidCurrencyValue"));
 					string freeId = ((string)item.Element("FreeProductId") ?? "").Trim();
 					string paidId = ((string)item.Element("PaidProductId") ?? "").Trim();
-					if (free == 0 && paid == 0 && usd.Length == 0 && !consumable)
+					bool referAFriend = ((string)item.Element("IsReferAFriend") ?? "").Trim() == "true";
+					if (free == 0 && paid == 0 && usd.Length == 0 && !consumable && !referAFriend)
 					{
 						if (!FreeItems.ContainsKey(itemType)) FreeItems[itemType] = new List<int>();
 						FreeItems[itemType].Add(id);

@@ -45,13 +45,19 @@ public class AccountJobTests
 		game.Run("wait 0.2");
 	}
 
-	// Opens the purchase popup of the shop's item of that name (the filter leaves it first), and presses the price button.
-	internal static void Buy(JobHarness game, string category, string item, string currency)
+	// Presses the shop's item of that name (the filter leaves it first).
+	private static void PressShopItem(JobHarness game, string category, string item)
 	{
 		OpenShop(game, category);
 		game.Run("call ShopController/FilterTextInput.text \"" + item + "\"");
 		Assert.True(game.WaitUntil(() => game.Run("show").Contains(ShopItems + "Name: \"" + item + "\""), 5f), game.Run("show"));
 		game.Run("call ShopController/ShopCategoryContainer/DefaultCategoryController(Clone)/ItemContainer/ItemPrefab(Clone).OnPointerClick null");
+	}
+
+	// Opens the purchase popup of the shop's item of that name, and presses the price button.
+	internal static void Buy(JobHarness game, string category, string item, string currency)
+	{
+		PressShopItem(game, category, item);
 		Assert.Contains(Popup + "NameLabel: \"" + item + "\"", game.Run("show"));
 		game.Run("call " + Popup + currency + ".OnPointerClick null");
 	}
@@ -287,6 +293,18 @@ public class AccountJobTests
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("MessageText: \"Your name is now carol.\""), 5f), game.Run("show"));
 			Assert.Equal("carol", GlobalServiceLocator.UserService.UserInfo.Username);
 			Assert.NotNull(game.Server.FindAccount("carol"));
+		}
+	}
+
+	// A refer-a-friend reward is not sold: pressing it shows how to earn it.
+	[Fact]
+	public void AReferAFriendItemOpensItsPopup()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			EnterHome(game);
+			PressShopItem(game, "Lobby icons", "Grim");
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("xmlAssetPopupPrefab(Clone)/Body: \"Bring friends to the town to earn this reward.\""), 5f), game.Run("show"));
 		}
 	}
 
