@@ -233,34 +233,40 @@ public class ServerJobTests
 		game.Run("call HomeSceneController.CauldronHandler");
 	}
 
-	// Clicks the cauldron's balloon, whose action the state's tiles give it.
-	private static void ClickBalloon(JobHarness game)
+	// Clicks the cauldron's balloon (or another image of that name), whose action the state's tiles give it.
+	private static void ClickBalloon(JobHarness game, string name = "Balloon")
 	{
 		XmlImageController balloon = null;
-		Assert.True(game.WaitUntil(() => (balloon = Object.FindObjectsOfType<XmlImageController>().FirstOrDefault(c => c.ImageAsset.name == "Balloon")) != null, 10f), "no balloon to click");
+		Assert.True(game.WaitUntil(() => (balloon = Object.FindObjectsOfType<XmlImageController>().FirstOrDefault(c => c.ImageAsset.name == name && c.gameObject.activeInHierarchy)) != null, 10f), "no " + name + " to click");
 		balloon.OnPointerClick(null);
 	}
 
-	// The potion that fills the cauldron leads to its prize: the user collects it, sees the award and gets its points.
+	// The third free potion leaves the brew plain; a Town Points potion, bought after the day's wait, specializes
+	// it and leads to its prize: the user collects it, sees the award and gets its points.
 	[Fact]
 	public void FullCauldronIsCollectedForItsPrize()
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
-			Account alice = game.Server.FindAccount("alice");
-			alice.CauldronProgress = 2;
-			alice.CauldronType = 2;
+			game.Server.FindAccount("alice").CauldronProgress = 2;
 			AccountJobTests.EnterHome(game);
 			game.Run("call HomeSceneController.CauldronHandler");
 			CauldronIn<DailyFreePotionState>(game);
 			ClickBalloon(game);
 			Assert.True(game.WaitUntil(() => GlobalServiceLocator.CauldronService.CurrentCauldron.Progress == 3, 10f));
-			// The potion's animations end in the collect state; the stand-in plays none, so the user comes back to it.
+			// The day's wait: 60 seconds at the test server's scale of 20.
+			game.WaitUntil(() => false, 3.5f);
 			ReopenCauldron(game);
+			CauldronIn<ComeBackNonSpecializedState>(game);
+			ReopenCauldron(game);
+			CauldronIn<ComeBackNonSpecializedState>(game);
+			ClickBalloon(game);
+			ClickBalloon(game, "Buy");
+			// The potion's animations end in the collect state.
 			CauldronIn<CollectState>(game);
 			ClickBalloon(game);
 			CauldronIn<AwardState>(game);
-			Assert.Equal(600, GlobalServiceLocator.UserService.UserInfo.CurrencyTotal[CurrencyType.TownPoints]);
+			Assert.Equal(500, GlobalServiceLocator.UserService.UserInfo.CurrencyTotal[CurrencyType.TownPoints]);
 			Assert.True(GlobalServiceLocator.CauldronService.CooldownTimeRemaining > 0);
 		}
 	}
