@@ -268,7 +268,11 @@ public class ComeBackNonSpecializedState : BaseCauldronState
     private void DetachWitchMovieFrameHandler()
     {
         Debug.Log("Removing Witch Movie Frame Handler");
-        m_context.WitchLwf.OnMovieFrame -= OnWitchMovieFrame;
+        // While the view is being left the witch is inactive and not found; it is destroyed with the view.
+        if (m_context.WitchLwf != null)
+        {
+            m_context.WitchLwf.OnMovieFrame -= OnWitchMovieFrame;
+        }
     }
 
     private void DetachPotionPouringMovieFrameHandler()

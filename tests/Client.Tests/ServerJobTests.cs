@@ -258,7 +258,7 @@ public class ServerJobTests
 			game.WaitUntil(() => false, 3.5f);
 			ReopenCauldron(game);
 			CauldronIn<ComeBackNonSpecializedState>(game);
-			ReopenCauldron(game);
+			Assert.DoesNotContain("Exception", JobHarness.Log(() => ReopenCauldron(game)));
 			CauldronIn<ComeBackNonSpecializedState>(game);
 			ClickBalloon(game);
 			ClickBalloon(game, "Buy");
