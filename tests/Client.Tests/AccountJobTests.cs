@@ -80,24 +80,33 @@ public class AccountJobTests
 		game.Run("wait 0.2");
 	}
 
-	// Opens the purchase popup of the shop's item of that name (the filter leaves it first), and presses the price button.
-	internal static void Buy(JobHarness game, string category, string item, string currency)
+	// Presses the shop's item of that name (the filter leaves it first).
+	private static void PressShopItem(JobHarness game, string category, string item)
 	{
 		OpenShop(game, category);
 		game.Run("call ShopController/FilterTextInput.text \"" + item + "\"");
 		Assert.True(game.WaitUntil(() => game.Run("show").Contains(ShopItems + "Name: \"" + item + "\""), 5f), game.Run("show"));
 		game.Run("call ShopController/ShopCategoryContainer/DefaultCategoryController(Clone)/ItemContainer/ItemPrefab(Clone).OnPointerClick null");
+	}
+
+	// Opens the purchase popup of the shop's item of that name, and presses the price button.
+	internal static void Buy(JobHarness game, string category, string item, string currency)
+	{
+		PressShopItem(game, category, item);
 		Assert.Contains(Popup + "NameLabel: \"" + item + "\"", game.Run("show"));
 		game.Run("call " + Popup + currency + ".OnPointerClick null");
 	}
 
-	// Opens the name change from the shop's account page (the account owns a name change).
-	private static void OpenNameChange(JobHarness game)
+	// Opens the name change from the shop's account page, types that name and checks it.
+	private static void CheckNewName(JobHarness game, string name)
 	{
 		OpenShop(game, "Account");
 		game.Run("call ShopController/FilterTextInput.text \"Name change\"");
 		game.Run("call ShopController/ShopCategoryContainer/DefaultCategoryController(Clone)/ItemContainer/ItemPrefab(Clone).OnPointerClick null");
 		Assert.True(game.WaitUntil(() => Object.FindObjectOfType<NameChangePopupController>() != null, 5f), game.Run("show"));
+		game.Run("call ShopController/nameChangePrefab(Clone)/nameInputField.text " + name);
+		game.Run("call NameChangePopupController.OnValueChanged " + name);
+		game.Run("call NameChangePopupController.OnCheckNameClick");
 	}
 
 	// Types a code on the shop's redeem page and submits it.
@@ -315,15 +324,39 @@ public class AccountJobTests
 		{
 			game.Server.FindAccount("alice").Add(23, 0, 1);
 			EnterHome(game);
-			OpenNameChange(game);
-			game.Run("call ShopController/nameChangePrefab(Clone)/nameInputField.text carol");
-			game.Run("call NameChangePopupController.OnValueChanged carol");
-			game.Run("call NameChangePopupController.OnCheckNameClick");
+			CheckNewName(game, "carol");
 			Assert.True(game.WaitUntil(() => !game.Run("show").Contains("nameChangePrefab(Clone)/actionButton [button] (disabled)"), 5f), game.Run("show"));
 			game.Run("call NameChangePopupController.OnActionButtonClick");
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("MessageText: \"Your name is now carol.\""), 5f), game.Run("show"));
 			Assert.Equal("carol", GlobalServiceLocator.UserService.UserInfo.Username);
 			Assert.NotNull(game.Server.FindAccount("carol"));
+		}
+	}
+
+	// A refer-a-friend reward is not sold: pressing it shows how to earn it.
+	[Fact]
+	public void AReferAFriendItemOpensItsPopup()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			EnterHome(game);
+			PressShopItem(game, "Lobby icons", "Grim");
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("xmlAssetPopupPrefab(Clone)/Body: \"Bring friends to the town to earn this reward.\""), 5f), game.Run("show"));
+		}
+	}
+
+	// Without a name change owned, the popup's Buy hands the name change's product to the store.
+	[Fact]
+	public void AVoluntaryNameChangeIsBoughtFromTheStore()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			EnterHome(game);
+			CheckNewName(game, "carol");
+			Assert.True(game.WaitUntil(() => !game.Run("show").Contains("nameChangePrefab(Clone)/actionButton [button] (disabled)"), 5f), game.Run("show"));
+			game.Run("call NameChangePopupController.OnActionButtonClick");
+			Assert.Contains("Prefab(Clone)/TitleText: \"Buy a name change\"", game.Run("show"));
+			Assert.Contains("NullStore - PurchaseProduct name_change x 1", JobHarness.Log(() => game.Run("call DialogController.HandleClickButton1")));
 		}
 	}
 
@@ -358,6 +391,10 @@ public class AccountJobTests
 			string shown = game.Run("show");
 			Assert.Contains("RankedProfileController/gamesUntilRankedNumLabel: \"12/50\"", shown);
 			Assert.Contains("RankedProfileController/practiceGamesNumLabel: \"3/10\"", shown);
+			// Without Coven, the Coven tab shows the panel that offers it.
+			game.Run("wait 0.1");
+			game.Run("call RankedProfileController/Coven.isOn true");
+			Assert.True(Object.FindObjectOfType<RankedProfileController>().noCovenPanel.activeSelf, game.Run("show"));
 		}
 	}
 
@@ -477,10 +514,7 @@ public class AccountJobTests
 		{
 			game.Server.FindAccount("alice").Add(23, 0, 1);
 			EnterHome(game);
-			OpenNameChange(game);
-			game.Run("call ShopController/nameChangePrefab(Clone)/nameInputField.text bob");
-			game.Run("call NameChangePopupController.OnValueChanged bob");
-			game.Run("call NameChangePopupController.OnCheckNameClick");
+			CheckNewName(game, "bob");
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("instructionText: \"This name is taken.\""), 5f), game.Run("show"));
 			Assert.Contains("nameChangePrefab(Clone)/actionButton [button] (disabled)", game.Run("show"));
 		}
