@@ -478,7 +478,7 @@ public class AccountJobTests
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("referAFriendPopup(Clone)/TownPointAwardText: \"100\""), 10f), game.Output.ToString());
 			string home = game.Run("show");
 			Assert.Contains(Currency + "TownPointLabel: \"600\"", home);
-			Assert.Contains("UnlockedText: \"You unlocked 100 Town Points.\"", home);
+			Assert.Contains("UnlockedText: \"You unlocked Grim.\"", home);
 		}
 	}
 
