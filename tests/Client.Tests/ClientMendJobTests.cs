@@ -108,7 +108,8 @@ public class ClientMendJobTests
 			game.Run("call HomeSceneController/PopupController/addFriendPanelPrefab(Clone)/InputField.text bob");
 			game.Run("call AddFriendPopupController.OnClickAdd");
 			Assert.True(game.WaitUntil(() => bob.FriendRequestsFrom.Count == 1, 10f));
-			game.Run("wait 0.5");
+			// The server's answer marks the request as waiting.
+			Assert.True(game.WaitUntil(() => GlobalServiceLocator.FriendService.RecentFriendRequests.Contains("bob"), 10f));
 			game.Run("call HomeSceneController/PopupController/addFriendPanelPrefab(Clone)/InputField.text bob");
 			game.Run("call AddFriendPopupController.OnClickAdd");
 			Assert.Contains("MessageText: \"A friend request to BOB is waiting.\"", game.Run("show"));
