@@ -183,7 +183,7 @@ namespace StandInServer
 						if (!FreeItems.ContainsKey(itemType)) FreeItems[itemType] = new List<int>();
 						FreeItems[itemType].Add(id);
 					}
-					if (((string)item.Element("IsReferAFriend") ?? "").Trim() == "true") ReferralsNeeded[Tuple.Create(itemType, id)] = Int(item.Element("ReferralsNeeded"));
+					if (referAFriend) ReferralsNeeded[Tuple.Create(itemType, id)] = Int(item.Element("ReferralsNeeded"));
 					if (freeId.Length > 0) Add(new ShopProduct { ProductId = freeId, ItemType = itemType, ItemId = id, Price = free, PaysWithMerit = true, Consumable = consumable, CurrencyValue = currencyValue });
 					if (paidId.Length > 0) Add(new ShopProduct { ProductId = paidId, ItemType = itemType, ItemId = id, Price = paid, Consumable = consumable, CurrencyValue = currencyValue });
 					if (usd.Length > 0) Add(new ShopProduct { ProductId = usd, ItemType = itemType, ItemId = id, RealMoney = true, Consumable = consumable, CurrencyValue = currencyValue });

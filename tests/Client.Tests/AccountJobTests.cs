@@ -443,8 +443,12 @@ public class AccountJobTests
 		string popup = "CustomizationViewController/customizationSelectionPopupPrefab(Clone)/";
 		game.Run("call " + popup + "filterTextInput.text \"" + item + "\"");
 		string toggle = popup + "grid/" + item + "/toggle";
-		Assert.True(game.WaitUntil(() => game.Run("show").Contains(toggle + " [toggle off]") &&
-			game.Run("show").Split('\n').Where(l => l.StartsWith(popup + "grid/") && l.Contains("[toggle")).All(l => l.StartsWith(toggle) || l.Contains("/Random ")), 5f), game.Run("show"));
+		Assert.True(game.WaitUntil(() =>
+		{
+			string shown = game.Run("show");
+			return shown.Contains(toggle + " [toggle off]") &&
+				shown.Split('\n').Where(l => l.StartsWith(popup + "grid/") && l.Contains("[toggle")).All(l => l.StartsWith(toggle) || l.Contains("/Random "));
+		}, 5f), game.Run("show"));
 		game.Run("call \"" + toggle + ".isOn\" true");
 		game.Run("call CustomizationSelectionPopupController.OnClickClose");
 		game.Run("wait 0.2");

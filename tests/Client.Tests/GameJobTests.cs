@@ -58,6 +58,15 @@ public class GameJobTests
 		Assert.Equal("", game.Run("call " + path + "#" + n + ".OnPointerClick null"));
 	}
 
+	// The host adds each of these roles ("Category/Role").
+	private static void AddRoles(JobHarness game, string[] roles)
+	{
+		foreach (string role in roles)
+		{
+			AddRole(game, role.Split('/')[0], role.Split('/')[1]);
+		}
+	}
+
 	// The host adds a role from the catalog: opens its category (the category's button), then presses the role.
 	internal static void AddRole(JobHarness game, string category, string roleName)
 	{
@@ -70,7 +79,6 @@ public class GameJobTests
 		Click(game, entries + "RoleContainer/RoleListItemPrefab(Clone)/button", go => go.GetComponentInParent<RoleListItem>().Data.Name == roleName);
 	}
 
-	// The roles the host's list shows.
 	// Removes the roles that the lobby's debug setup added for the host, pressing each row's button.
 	internal static void ClearRoles(JobHarness game)
 	{
@@ -83,6 +91,7 @@ public class GameJobTests
 		}
 	}
 
+	// The roles the host's list shows.
 	internal static List<string> HostRoles()
 	{
 		return UnityEngine.Object.FindObjectOfType<LobbySceneController>().HostRoleList.GetListData().Select(r => r.Name).ToList();
@@ -98,10 +107,7 @@ public class GameJobTests
 		}
 		Play(game, "Custom", "Lobby");
 		ClearRoles(game);
-		foreach (string role in roles)
-		{
-			AddRole(game, role.Split('/')[0], role.Split('/')[1]);
-		}
+		AddRoles(game, roles);
 		Assert.True(game.WaitUntil(() => GlobalServiceLocator.LobbyService.CurrentLobby.Users.Count == 7, 10f), "users " + GlobalServiceLocator.LobbyService.CurrentLobby.Users.Count);
 		game.Run("call LobbySceneController/StartGameButton.OnPointerClick null");
 	}
@@ -114,10 +120,7 @@ public class GameJobTests
 		ClearRoles(game);
 		bob.Send(new Client.Home.JoinGameMessage(2));
 		Assert.True(game.WaitUntil(() => GlobalServiceLocator.LobbyService.CurrentLobby.Users.Count == 8, 10f), "bob did not join");
-		foreach (string role in roles)
-		{
-			AddRole(game, role.Split('/')[0], role.Split('/')[1]);
-		}
+		AddRoles(game, roles);
 		game.Run("call LobbySceneController/StartGameButton.OnPointerClick null");
 		Assert.True(game.WaitForScene("Game"), "the custom game did not start");
 	}

@@ -3,6 +3,12 @@ namespace StandInPlayer
 {
 	public static partial class SceneTable
 	{
+		// The price buttons of the purchase popup prefab that the shop and the live tiles both use.
+		private const string PurchaseButtons = "{" +
+			"TownPoints: new TownPoints <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(1)}, " +
+			"USD: new USD <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(2)}, " +
+			"MeritPoints: new MeritPoints <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(3)}}";
+
 		public static readonly string[] HomeValues =
 		{
 			// The views that HomeSceneController.ShowView shows and hides; all but the starting one start hidden.
@@ -49,14 +55,8 @@ namespace StandInPlayer
 			"CustomizationAccountListController.CustomizationAccountListItemTemplate = prefab {buyButton.onClick += @.OnBuyButtonClicked}",
 
 			// Shop: the purchase popup's buttons, one category per kind of page, the pips' group.
-			"ShopController.PurchasePrefab.PurchaseButtons = {" +
-				"TownPoints: new TownPoints <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(1)}, " +
-				"USD: new USD <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(2)}, " +
-				"MeritPoints: new MeritPoints <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(3)}}",
-			"LiveTilesController.purchasePrefab.PurchaseButtons = {" +
-				"TownPoints: new TownPoints <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(1)}, " +
-				"USD: new USD <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(2)}, " +
-				"MeritPoints: new MeritPoints <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(3)}}",
+			"ShopController.PurchasePrefab.PurchaseButtons = " + PurchaseButtons,
+			"LiveTilesController.purchasePrefab.PurchaseButtons = " + PurchaseButtons,
 			"ShopController.FilterTextInput.onValueChanged += @ShopController.FilterText",
 			"ShopController.HideOwnedToggle.onValueChanged += @ShopController.HandleToggleFilterTypeHideOwned",
 			"ShopController.CategoryControllers = {RedeemCode: prefab RedeemCodeCategoryController <ShopRedeemCodeCategoryController>}",
