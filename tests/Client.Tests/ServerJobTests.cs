@@ -242,8 +242,8 @@ public class ServerJobTests
 		balloon.OnPointerClick(null);
 	}
 
-	// The third free potion leaves the brew plain; a Town Points potion, bought after the day's wait, specializes
-	// it and leads to its prize: the user collects it, sees the award and gets its points.
+	// The third free potion pours and leaves the brew plain; a Town Points potion, bought after the day's wait,
+	// specializes it and leads to its prize: the user collects it, sees the prize's panel and gets its points.
 	[Fact]
 	public void FullCauldronIsCollectedForItsPrize()
 	{
@@ -251,22 +251,33 @@ public class ServerJobTests
 		{
 			game.Server.FindAccount("alice").CauldronProgress = 2;
 			AccountJobTests.EnterHome(game);
-			game.Run("call HomeSceneController.CauldronHandler");
-			CauldronIn<DailyFreePotionState>(game);
-			ClickBalloon(game);
-			Assert.True(game.WaitUntil(() => GlobalServiceLocator.CauldronService.CurrentCauldron.Progress == 3, 10f));
-			// The day's wait: 60 seconds at the test server's scale of 20.
-			game.WaitUntil(() => false, 3.5f);
-			ReopenCauldron(game);
-			CauldronIn<ComeBackNonSpecializedState>(game);
-			Assert.DoesNotContain("Exception", JobHarness.Log(() => ReopenCauldron(game)));
-			CauldronIn<ComeBackNonSpecializedState>(game);
-			ClickBalloon(game);
-			ClickBalloon(game, "Buy");
-			// The potion's animations end in the collect state.
-			CauldronIn<CollectState>(game);
-			ClickBalloon(game);
-			CauldronIn<AwardState>(game);
+			string shown = null;
+			string log = JobHarness.Log(() =>
+			{
+				game.Run("call HomeSceneController.CauldronHandler");
+				CauldronIn<DailyFreePotionState>(game);
+				ClickBalloon(game);
+				Assert.True(game.WaitUntil(() => GlobalServiceLocator.CauldronService.CurrentCauldron.Progress == 3, 10f));
+				// The day's wait: 60 seconds at the test server's scale of 20.
+				game.WaitUntil(() => false, 3.5f);
+				ReopenCauldron(game);
+				CauldronIn<ComeBackNonSpecializedState>(game);
+				ReopenCauldron(game);
+				CauldronIn<ComeBackNonSpecializedState>(game);
+				ClickBalloon(game);
+				ClickBalloon(game, "Buy");
+				// The potion's animations end in the collect state.
+				CauldronIn<CollectState>(game);
+				ClickBalloon(game);
+				CauldronIn<AwardState>(game);
+				game.WaitUntil(() => (shown = game.Run("show")).Contains("Your prize"), 30f);
+			});
+			Assert.DoesNotContain("Exception", log);
+			Assert.DoesNotContain("Object reference not set", log);
+			Assert.Contains("Potion Pouring instance name", log);
+			Assert.Contains("awardPanelPrefab(Clone)/TitleLabel: \"Your prize\"", shown);
+			Assert.Contains("awardPanelPrefab(Clone)/TypeLabel: \"Town Points\"", shown);
+			Assert.Contains("awardPanelPrefab(Clone)/QuantityLabel: \"100\"", shown);
 			Assert.Equal(500, GlobalServiceLocator.UserService.UserInfo.CurrencyTotal[CurrencyType.TownPoints]);
 			Assert.True(GlobalServiceLocator.CauldronService.CooldownTimeRemaining > 0);
 		}
