@@ -84,7 +84,7 @@ namespace StandInPlayer
 		{
 			"Main Camera: Camera, AudioController",
 			"EndGameSceneController",
-			"EndGameDetailsPanelController",
+			"EndGameDetailsPanelController, PlayersListToggle/Toggle",
 			"EndGameStatsPanelController",
 			"EndGamePartyMembersListController",
 			"EndGameQuickPingController",

@@ -104,9 +104,9 @@ public class AccountJobTests
 		game.Run("call ShopController/FilterTextInput.text \"Name change\"");
 		game.Run("call ShopController/ShopCategoryContainer/DefaultCategoryController(Clone)/ItemContainer/ItemPrefab(Clone).OnPointerClick null");
 		Assert.True(game.WaitUntil(() => Object.FindObjectOfType<NameChangePopupController>() != null, 5f), game.Run("show"));
+		Assert.Contains("nameChangePrefab(Clone)/checkNameButton [button] (disabled)", game.Run("show"));
 		game.Run("call ShopController/nameChangePrefab(Clone)/nameInputField.text " + name);
-		game.Run("call NameChangePopupController.OnValueChanged " + name);
-		game.Run("call NameChangePopupController.OnCheckNameClick");
+		game.Run("call ShopController/nameChangePrefab(Clone)/checkNameButton.OnPointerClick null");
 	}
 
 	// Types a code on the shop's redeem page and submits it.
@@ -227,13 +227,13 @@ public class AccountJobTests
 		{
 			EnterHome(game);
 			Assert.Contains("Headline: \"Welcome to the town.\"", game.Run("show"));
-			game.Run("call LiveTilesController.HandleClickNextPage");
+			game.Run("call LiveTilesController/PipRight.OnPointerClick null");
 			game.Player.Step();
 			string shown = game.Run("show");
 			Assert.Contains("Headline: \"The Coven roles are waiting for you.\"", shown);
 			Assert.DoesNotContain("Welcome to the town.", shown);
 			// Back to the first page, whose pip is the one on.
-			game.Run("call LiveTilesController.HandleClickPreviousPage");
+			game.Run("call LiveTilesController/PipLeft.OnPointerClick null");
 			game.Player.Step();
 			shown = game.Run("show");
 			Assert.Contains("Headline: \"Welcome to the town.\"", shown);
@@ -326,7 +326,7 @@ public class AccountJobTests
 			EnterHome(game);
 			CheckNewName(game, "carol");
 			Assert.True(game.WaitUntil(() => !game.Run("show").Contains("nameChangePrefab(Clone)/actionButton [button] (disabled)"), 5f), game.Run("show"));
-			game.Run("call NameChangePopupController.OnActionButtonClick");
+			game.Run("call ShopController/nameChangePrefab(Clone)/actionButton.OnPointerClick null");
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("MessageText: \"Your name is now carol.\""), 5f), game.Run("show"));
 			Assert.Equal("carol", GlobalServiceLocator.UserService.UserInfo.Username);
 			Assert.NotNull(game.Server.FindAccount("carol"));
@@ -354,7 +354,7 @@ public class AccountJobTests
 			EnterHome(game);
 			CheckNewName(game, "carol");
 			Assert.True(game.WaitUntil(() => !game.Run("show").Contains("nameChangePrefab(Clone)/actionButton [button] (disabled)"), 5f), game.Run("show"));
-			game.Run("call NameChangePopupController.OnActionButtonClick");
+			game.Run("call ShopController/nameChangePrefab(Clone)/actionButton.OnPointerClick null");
 			Assert.Contains("Prefab(Clone)/TitleText: \"Buy a name change\"", game.Run("show"));
 			Assert.Contains("NullStore - PurchaseProduct name_change x 1", JobHarness.Log(() => game.Run("call DialogController.HandleClickButton1")));
 		}

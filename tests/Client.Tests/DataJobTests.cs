@@ -17,7 +17,6 @@ public class DataJobTests
 		// The list is filled once the services are up.
 		Assert.True(game.WaitUntil(() => Object.FindObjectOfType<LanguageSelectionController>().dropdown.options.Count == 2, 5f), "the language list is not filled");
 		game.Run("call LanguageSelectionController/dropdown.value " + position);
-		game.Run("call LanguageSelectionController.OnLanguageChanged");
 		// The string table loads from the disk meanwhile.
 		game.WaitUntil(() => false, 0.5f);
 	}
@@ -76,13 +75,13 @@ public class DataJobTests
 			}
 			AccountJobTests.EnterHome(game);
 			game.Run("call HomeSceneController.CustomizationHandler");
-			game.Run("call CustomizationViewController.OnClickScrollsEditButton");
+			game.Run("call CustomizationViewController/scrollsEditButton.OnPointerClick null");
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("inventoryItemLayoutGroup/Jailor scroll/nameText"), 5f), game.Run("show"));
 			foreach (string scroll in new[] { "Sheriff", "Doctor", "Investigator" })
 			{
 				game.Run("call \"" + ScrollPopup + "inventoryItemLayoutGroup/" + scroll + " scroll/toggle.isOn\" true");
 				Assert.Contains(ScrollPopup + "instructionText: \"Equip " + scroll + " scroll?\"", game.Run("show"));
-				game.Run("call CustomizationScrollPopupController.OnActionButtonClick");
+				game.Run("call " + ScrollPopup + "actionButton.OnPointerClick null");
 			}
 			game.Run("call \"" + ScrollPopup + "inventoryItemLayoutGroup/Jailor scroll/toggle.isOn\" true");
 			Assert.Contains(ScrollPopup + "instructionText: \"You cannot equip more scrolls.\"", game.Run("show"));
@@ -120,19 +119,42 @@ public class DataJobTests
 		}
 	}
 
+	// The premium popup shows its prices; Close closes it, and Buy hands premium to the store, whose billing (on
+	// Android) declines it.
 	[Fact]
 	public void TheAccountListOpensThePremiumPopupWithItsPrices()
 	{
-		using (JobHarness game = new JobHarness("alice:secret"))
+		// As the Player's --platform Android sets it.
+		Application.platform = RuntimePlatform.Android;
+		try
 		{
-			AccountJobTests.EnterHome(game);
-			string shown = game.Run("show");
-			Assert.Contains("CustomizationAccountListItemTemplate(Clone)/nameText: \"Desktop edition\"", shown);
-			// The first item is web premium.
-			game.Run("call CustomizationAccountListController/ItemContainer/CustomizationAccountListItemTemplate(Clone)/buyButton#1.OnPointerClick null");
-			shown = game.Run("show");
-			Assert.Contains("premiumPopupPrefab(Clone)/PremiumBuyButtonText: \"Buy for 4.99\"", shown);
-			Assert.Contains("premiumPopupPrefab(Clone)/ComboPanelHeaderLabel: \"Premium and Coven\"", shown);
+			using (JobHarness game = new JobHarness("alice:secret"))
+			{
+				AccountJobTests.EnterHome(game);
+				string shown = game.Run("show");
+				Assert.Contains("CustomizationAccountListItemTemplate(Clone)/nameText: \"Desktop edition\"", shown);
+				// The first item is premium.
+				const string BuyPremium = "call CustomizationAccountListController/ItemContainer/CustomizationAccountListItemTemplate(Clone)/buyButton#1.OnPointerClick null";
+				game.Run(BuyPremium);
+				shown = game.Run("show");
+				Assert.Contains("premiumPopupPrefab(Clone)/PremiumBuyButtonText: \"Buy for 4.99\"", shown);
+				Assert.Contains("premiumPopupPrefab(Clone)/ComboPanelHeaderLabel: \"Premium and Coven\"", shown);
+				game.Run("call CustomizationAccountListController/premiumPopupPrefab(Clone)/CloseButton.OnPointerClick null");
+				game.Run("wait 0.1");
+				Assert.DoesNotContain("premiumPopupPrefab(Clone)", game.Run("show"));
+				game.Run(BuyPremium);
+				string log = JobHarness.Log(() =>
+				{
+					game.Run("call CustomizationAccountListController/premiumPopupPrefab(Clone)/PremiumBuyButton.OnPointerClick null");
+					game.Run("wait 1");
+				});
+				Assert.Matches("Purchase of \\S+ Failed: PaymentDeclined", log);
+				Assert.DoesNotContain("premiumPopupPrefab(Clone)", game.Run("show"));
+			}
+		}
+		finally
+		{
+			Application.platform = RuntimePlatform.LinuxPlayer;
 		}
 	}
 
@@ -157,8 +179,8 @@ public class DataJobTests
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
 			AccountJobTests.EnterHome(game);
-			game.Run("call LiveTilesController.HandleClickNextPage");
-			game.Run("call LiveTilesController.HandleClickNextPage");
+			game.Run("call LiveTilesController/PipRight.OnPointerClick null");
+			game.Run("call LiveTilesController/PipRight.OnPointerClick null");
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("Headline: \"New in the shop: the Townswoman.\""), 5f), game.Run("show"));
 			Assert.Equal("", game.Run("call LiveTilesController/LiveTileContainer/LiveTilesXmlLoaderPrefab(Clone)/loader/targetTransform/Button.Activate"));
 			Assert.Contains("purchasePrefab(Clone)/NameLabel: \"Townswoman\"", game.Run("show"));

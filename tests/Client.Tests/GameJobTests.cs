@@ -318,13 +318,13 @@ public class GameJobTests
 		{
 			PlayCustomGameToVoting(game);
 			// The leave asks first: No keeps the user in the game, Yes leaves.
-			game.Run("call GameSceneUIController.HandleLeaveGame");
+			game.Run("call GameSceneUIController/LeaveGameButton.OnPointerClick null");
 			Assert.Contains("Prefab(Clone)/MessageText: \"Leaving now counts as a loss.\"\nPrefab(Clone)/Button1 [button]\nPrefab(Clone)/Button1/Text: \"\"\nPrefab(Clone)/Button1Text: \"Yes\"\nPrefab(Clone)/Button2 [button]\nPrefab(Clone)/Button2/Text: \"\"\nPrefab(Clone)/Button2Text: \"No\"", game.Run("show"));
 			Assert.Equal("", game.Run("call Prefab(Clone)/Button2.OnPointerClick null"));
 			game.Run("wait 0.1");
 			Assert.DoesNotContain("\nPrefab(Clone)/", game.Run("show"));
 			Assert.NotNull(game.Server.FindAccount("alice").Game);
-			game.Run("call GameSceneUIController.HandleLeaveGame");
+			game.Run("call GameSceneUIController/LeaveGameButton.OnPointerClick null");
 			Assert.Equal("", game.Run("call Prefab(Clone)/Button1.OnPointerClick null"));
 			Assert.True(game.WaitForScene("Home", 10f), "leave: " + game.Output);
 			Assert.Null(game.Server.FindAccount("alice").Game);

@@ -262,7 +262,7 @@ public class RoleJobTests
 			Player controlled = GameJobTests.Other();
 			Player second = State.Players.First(p => p != State.Me && p != controlled && p.IsAlive);
 			PickSecondTarget(game, "CovenLeaderMenu", controlled, second);
-			game.Run("call CovenLeaderAbilityMenuController.HandleConfirm");
+			game.Run("call GameSceneUIController/CovenLeaderMenu(Clone)/ConfirmButton.OnPointerClick null");
 			Assert.True(Told(game, controlled.Name + " is a " + DealtRole(game, controlled) + "."), string.Join("\n", GameJobTests.ChatLines()));
 			lock (game.Server.Sync)
 			{
@@ -288,7 +288,7 @@ public class RoleJobTests
 			Assert.True(game.WaitUntil(() => !body.IsAlive && State.CurrentPhase == GameState.Phase.Night, 60f), "phase " + State.CurrentPhase);
 			Player second = GameJobTests.Other();
 			PickSecondTarget(game, "NecromancerMenu", body, second);
-			game.Run("call NecromancerAbilityMenuController.HandleConfirm");
+			game.Run("call GameSceneUIController/NecromancerMenu(Clone)/ConfirmButton.OnPointerClick null");
 			Assert.True(Told(game, second.Name + " is a " + DealtRole(game, second) + "."), string.Join("\n", GameJobTests.ChatLines()));
 			Assert.True(body.Tags.IsSet(PlayerTag.Rotten));
 		}
@@ -361,8 +361,8 @@ public class RoleJobTests
 			System.Func<int> sent = Received(game, "PotionChosen");
 			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Night, 60f), "phase " + State.CurrentPhase);
 			OpenMenu(game, GameJobTests.Other(), "GameSceneUIController/PotionMasterMenu(Clone)/AttackCounterLabel: \"3/3\"");
-			game.Run("call PotionMasterAbilityMenuController.HandlePotionSelected 2");
-			game.Run("call PotionMasterAbilityMenuController.HandleClickConfirm");
+			game.Run("call GameSceneUIController/PotionMasterMenu(Clone)/AttackButton.OnPointerClick null");
+			game.Run("call GameSceneUIController/PotionMasterMenu(Clone)/ConfirmButton.OnPointerClick null");
 			Assert.True(game.WaitUntil(() => sent() == 1, 5f));
 			Assert.Contains(GameJobTests.ChatLines(), l => l.Contains(GameJobTests.Other().Name));
 		}

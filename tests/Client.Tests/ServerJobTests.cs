@@ -195,8 +195,9 @@ public class ServerJobTests
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("You must choose a new account name."), 10f), game.Run("show"));
 			game.Run("call DialogController.HandleClickButton1");
 			game.Run("call HomeSceneController/nameChangePopup(Clone)/nameInputField.text carol");
-			game.Run("call HomeSceneController/nameChangePopup(Clone).OnValueChanged carol");
-			game.Run("call HomeSceneController/nameChangePopup(Clone).OnActionButtonClick");
+			game.Run("call HomeSceneController/nameChangePopup(Clone)/checkNameButton.OnPointerClick null");
+			Assert.True(game.WaitUntil(() => !game.Run("show").Contains("nameChangePopup(Clone)/actionButton [button] (disabled)"), 5f), game.Run("show"));
+			game.Run("call HomeSceneController/nameChangePopup(Clone)/actionButton.OnPointerClick null");
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains("MessageText: \"Your name is now carol.\""), 5f), game.Run("show"));
 			Assert.NotNull(game.Server.FindAccount("carol"));
 		}

@@ -127,10 +127,11 @@ public class SocialJobTests
 			game.LogIn("alice", "secret");
 			CreateParty(game);
 
-			game.Run("call PartyViewController.OnClickInviteFriends");
-			game.Run("call HomeSceneController/PopupController/PartyInvitePopupPrefab(Clone)/UserNameInputField.text bob");
-			game.Run("call PartyInvitePopupController.HandleButtonInviteUserManualClicked");
-			game.Run("call PartyInvitePopupController.HandleButtonInviteClicked");
+			game.Run("call PartyViewController/InviteButton.OnPointerClick null");
+			const string InvitePopup = "HomeSceneController/PopupController/PartyInvitePopupPrefab(Clone)/";
+			game.Run("call " + InvitePopup + "UserNameInputField.text bob");
+			game.Run("call " + InvitePopup + "ButtonAddUserManual.OnPointerClick null");
+			game.Run("call " + InvitePopup + "ButtonInvite.OnPointerClick null");
 			Assert.True(game.WaitUntil(() => bob.Has(SM.PartyInviteNotification), 10f), game.Run("show"));
 
 			PartyInvite invite = bob.Get<Server.PartyInviteNotificationMessage>(SM.PartyInviteNotification).PartyInvite;
@@ -142,7 +143,7 @@ public class SocialJobTests
 			bob.Send(new Client.Home.PartyMessage("hi alice"));
 			Assert.True(game.WaitUntil(() => GameJobTests.ChatLines().Contains("bob: hi alice"), 10f), game.Run("show"));
 
-			game.Run("call PartyViewController.OnClickStartGame");
+			game.Run("call PartyViewController/StartButton.OnPointerClick null");
 			Assert.True(game.WaitForScene("Lobby", 10f), game.Run("show"));
 			Assert.NotNull(game.Server.FindAccount("bob").Lobby);
 		}
@@ -216,7 +217,7 @@ public class SocialJobTests
 			game.WaitUntil(() => false, 0.5f);
 			int shares = 0;
 			game.Server.Logger = line => { if (line.Contains("FBWinShare")) Interlocked.Increment(ref shares); };
-			game.Run("call " + popup + ".OnClickShareButton");
+			game.Run("call " + popup + "/ShareButton.OnPointerClick null");
 			Assert.True(game.WaitUntil(() => !Engine.AllSceneObjects(false).Any(go => go.GetComponent<ShareWinPopupController>() != null && Engine.PathOf(go) == popup), 10f));
 			game.WaitUntil(() => false, 1f);
 			Assert.Equal(1, shares);
@@ -361,7 +362,7 @@ public class SocialJobTests
 			game.LogIn("alice", "secret");
 			CreateParty(game);
 			int before = GlobalServiceLocator.FriendService.GameMode.Id;
-			Assert.Equal("", game.Run("call PartyViewController.OnClickGameMode"));
+			game.Run("call PartyViewController/GameModeSelectButton.OnPointerClick null");
 			PartyGameModeSelectPopupController popup = Find<PartyGameModeSelectPopupController>();
 			Assert.NotNull(popup);
 			game.WaitUntil(() => false, 0.2f);
@@ -370,7 +371,7 @@ public class SocialJobTests
 			game.WaitUntil(() => false, 0.2f);
 			GameModeListItem other = popup.GetComponentsInChildren<GameModeListItem>().First(item => item.Data.Id != before);
 			GameJobTests.Click(game, types + "GameModeContainer/GameModeListItemPrefab(Clone)/button", go => go.GetComponentInParent<GameModeListItem>() == other);
-			game.Run("call PartyGameModeSelectPopupController.HandleButtonOkayClicked");
+			game.Run("call HomeSceneController/PopupController/partyGameModeSelectPopupPrefab(Clone)/ButtonOK.OnPointerClick null");
 			Assert.True(game.WaitUntil(() => GlobalServiceLocator.FriendService.GameMode.Id == other.Data.Id, 10f), game.Run("show"));
 			Assert.Contains("GameModeSelectButton/Text: \"" + other.Data.Label + "\"", game.Run("show"));
 		}

@@ -16,6 +16,12 @@ namespace StandInPlayer
 				"DeathNoteButton.onClick += @.HandleClickDeathNoteAction, WhisperButton.onClick += @.HandleClickWhisperAction, " +
 				"ReportButton.onClick += @.HandleClickReportAction}}",
 			"GameSceneUIController.RoleListItemPrefab = prefab <TextMeshProUGUI>",
+			"GameSceneUIController.LeaveGameButton.onClick += @GameSceneUIController.HandleLeaveGame",
+
+			// A last will's button sends it to the chat.
+			"GameSceneUIController.WhoDiedLastWill.SendToChatButton.onClick += @GameSceneUIController/WhoDiedLastWill.HandleClickSendToChat",
+			"GameSceneUIController.MyLastWill.SendToChatButton.onClick += @GameSceneUIController/MyLastWill.HandleClickSendToChat",
+			"GameSceneUIController.OtherLastWill.SendToChatButton.onClick += @GameSceneUIController/OtherLastWill.HandleClickSendToChat",
 
 			// The target menu's tabs, one on at a time, each filtering the rows.
 			"GameSceneUIController.TargetMenuFilters.ToggleGroup = new",
@@ -43,14 +49,15 @@ namespace StandInPlayer
 			"GameSceneUIController.DeathNotePrefabs = {Default: prefab DeathNote <DeathNoteController>, Jailor: prefab JailorDeathNote <JailorDeathNoteController> {ReasonToggles: [new, new, new]}}",
 
 			// The roles' extra menus, by the name that the game rules give them; a menu that its controller shows by
-			// activating it is inactive until then.
+			// activating it is inactive until then. Their buttons pick a potion or confirm the second target.
 			"GameSceneUIController.AuxAbilityMenus = {" +
 				"Transporter: prefab TransporterMenu <TransporterAbilityMenuController> {active: false}, " +
 				"Forger: prefab ForgerMenu <ForgerAbilityController, Animator>, " +
 				"Hypnotist: prefab HypnotistMenu <HypnotistAuxAbilityMenuController> {active: false, Choices: [1, 3, 4, 9]}, " +
-				"CovenLeader: prefab CovenLeaderMenu <CovenLeaderAbilityMenuController, Drawer> {active: false}, " +
-				"PotionMaster: prefab PotionMasterMenu <PotionMasterAbilityMenuController> {active: false}, " +
-				"Necromancer: prefab NecromancerMenu <NecromancerAbilityMenuController, Drawer> {active: false}}",
+				"CovenLeader: prefab CovenLeaderMenu <CovenLeaderAbilityMenuController, Drawer> {active: false, ConfirmButton.onClick += @.HandleConfirm}, " +
+				"PotionMaster: prefab PotionMasterMenu <PotionMasterAbilityMenuController> {active: false, HealButton.onClick += @.HandlePotionSelected(1), " +
+					"AttackButton.onClick += @.HandlePotionSelected(2), InvestigateButton.onClick += @.HandlePotionSelected(3), ConfirmButton.onClick += @.HandleClickConfirm}, " +
+				"Necromancer: prefab NecromancerMenu <NecromancerAbilityMenuController, Drawer> {active: false, ConfirmButton.onClick += @.HandleConfirm}}",
 
 			// The taunt menu slides on its own drawer and lists the taunts owned; the characters' name plate sorts in a group.
 			"GameSceneUIController.TauntMenu = new <TauntMenuController, Drawer> {Drawer: @., TauntList: new TauntList}",

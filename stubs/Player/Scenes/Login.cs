@@ -22,10 +22,14 @@ namespace StandInPlayer
 			"LoginSceneController/registrationController.transform.parent = @LoginSceneController/RegistrationPanel",
 			"LoginSceneController.NoticesForm = @RegistrationNoticesController",
 			"LoginSceneController.RegistrationForm = @LoginSceneController/RegistrationPanel/registrationController",
-			// The notices' buttons go on to the form or close the popup; the form's submit button sends it.
+			// The notices' buttons go on to the form or close the popup; the form's submit button sends it, its reset button
+			// clears it.
 			"RegistrationNoticesController/AgreeButton.Button.onClick += @LoginSceneController.HandleOnClickTOSAgree(true)",
 			"RegistrationNoticesController/DisagreeButton.Button.onClick += @LoginSceneController.HandleOnClickTOSAgree(false)",
 			"RegistrationController.SubmitButton.onClick += @RegistrationController.HandleClickSubmitRegistration",
+			"RegistrationController.ResetButton.onClick += @RegistrationController.HandleClickResetRegistration",
+			// The language list sets the chosen language.
+			"LanguageSelectionController.dropdown.onValueChanged += @LanguageSelectionController.OnLanguageChanged",
 			// The debug panel's fields and mode list.
 			"DebugPanelController.UsernameField.onValueChanged += @DebugPanelController.Username",
 			"DebugPanelController.PasswordField.onValueChanged += @DebugPanelController.Password",
