@@ -303,7 +303,7 @@ public class GameJobTests
 			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.FirstDay, 30f), "phase " + State.CurrentPhase);
 			game.Run("call GameSceneUIController.HandleClickLastWill");
 			game.Run("call GameSceneUIController/MyLastWill/LastWillInput.text \"Bob did it\"");
-			game.Run("call GameSceneUIController/MyLastWill.Close");
+			game.Run("call GameSceneUIController/MyLastWill/CloseButton.OnPointerClick null");
 			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.Night, 30f), "phase " + State.CurrentPhase);
 			bob.Send(new Client.Game.NightTargetMessage(State.Me.Position));
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains(State.Me.Name + "</color> died last night."), 30f), "no death panel: " + game.Output);

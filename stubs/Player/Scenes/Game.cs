@@ -18,7 +18,10 @@ namespace StandInPlayer
 			"GameSceneUIController.RoleListItemPrefab = prefab <TextMeshProUGUI>",
 			"GameSceneUIController.LeaveGameButton.onClick += @GameSceneUIController.HandleLeaveGame",
 
-			// A last will's button sends it to the chat.
+			// A last will's buttons close it or send it to the chat.
+			"GameSceneUIController.WhoDiedLastWill.CloseButton.onClick += @GameSceneUIController/WhoDiedLastWill.Close",
+			"GameSceneUIController.MyLastWill.CloseButton.onClick += @GameSceneUIController/MyLastWill.Close",
+			"GameSceneUIController.OtherLastWill.CloseButton.onClick += @GameSceneUIController/OtherLastWill.Close",
 			"GameSceneUIController.WhoDiedLastWill.SendToChatButton.onClick += @GameSceneUIController/WhoDiedLastWill.HandleClickSendToChat",
 			"GameSceneUIController.MyLastWill.SendToChatButton.onClick += @GameSceneUIController/MyLastWill.HandleClickSendToChat",
 			"GameSceneUIController.OtherLastWill.SendToChatButton.onClick += @GameSceneUIController/OtherLastWill.HandleClickSendToChat",
