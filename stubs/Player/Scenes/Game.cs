@@ -3,6 +3,8 @@ namespace StandInPlayer
 {
 	public static partial class SceneTable
 	{
+		private const string LastWill = "new {CloseButton.onClick += @.Close, SendToChatButton.onClick += @.HandleClickSendToChat}";
+
 		public static readonly string[] GameValues =
 		{
 			// The role wheel's slot of the chosen role, with its labels.
@@ -18,13 +20,10 @@ namespace StandInPlayer
 			"GameSceneUIController.RoleListItemPrefab = prefab <TextMeshProUGUI>",
 			"GameSceneUIController.LeaveGameButton.onClick += @GameSceneUIController.HandleLeaveGame",
 
-			// A last will's buttons close it or send it to the chat.
-			"GameSceneUIController.WhoDiedLastWill.CloseButton.onClick += @GameSceneUIController/WhoDiedLastWill.Close",
-			"GameSceneUIController.MyLastWill.CloseButton.onClick += @GameSceneUIController/MyLastWill.Close",
-			"GameSceneUIController.OtherLastWill.CloseButton.onClick += @GameSceneUIController/OtherLastWill.Close",
-			"GameSceneUIController.WhoDiedLastWill.SendToChatButton.onClick += @GameSceneUIController/WhoDiedLastWill.HandleClickSendToChat",
-			"GameSceneUIController.MyLastWill.SendToChatButton.onClick += @GameSceneUIController/MyLastWill.HandleClickSendToChat",
-			"GameSceneUIController.OtherLastWill.SendToChatButton.onClick += @GameSceneUIController/OtherLastWill.HandleClickSendToChat",
+			// The three last wills, whose buttons close the will or send it to the chat.
+			"GameSceneUIController.WhoDiedLastWill = " + LastWill,
+			"GameSceneUIController.MyLastWill = " + LastWill,
+			"GameSceneUIController.OtherLastWill = " + LastWill,
 
 			// The target menu's tabs, one on at a time, each filtering the rows.
 			"GameSceneUIController.TargetMenuFilters.ToggleGroup = new",

@@ -3,11 +3,13 @@ namespace StandInPlayer
 {
 	public static partial class SceneTable
 	{
-		// The price buttons of the purchase popup prefab that the shop and the live tiles both use.
-		private const string PurchaseButtons = "{" +
+		// The purchase popup prefab that the shop and the live tiles both use: its price buttons, its quantity field, and the
+		// premium popup that it opens.
+		private const string PurchasePopup = "prefab {PurchaseButtons: {" +
 			"TownPoints: new TownPoints <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(1)}, " +
 			"USD: new USD <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(2)}, " +
-			"MeritPoints: new MeritPoints <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(3)}}";
+			"MeritPoints: new MeritPoints <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(3)}}, " +
+			"QuantityInput.onValueChanged += @.HandleOnValueChanged, premiumPopupPrefab: " + PremiumPopup + "}";
 
 		// The premium popup prefab that the account rows, the shop, its items and purchase popup, the live tiles, the mode
 		// list and the ranked profile create: its buttons close it or buy through the store.
@@ -84,12 +86,8 @@ namespace StandInPlayer
 			"CustomizationAccountListController.CustomizationAccountListItemTemplate = prefab {buyButton.onClick += @.OnBuyButtonClicked, premiumPopupPrefab: " + PremiumPopup + "}",
 
 			// Shop: the purchase popup's buttons, one category per kind of page, the pips' group.
-			"ShopController.PurchasePrefab.PurchaseButtons = " + PurchaseButtons,
-			"LiveTilesController.purchasePrefab.PurchaseButtons = " + PurchaseButtons,
-			"ShopController.PurchasePrefab.QuantityInput = new {onValueChanged += @..HandleOnValueChanged}",
-			"LiveTilesController.purchasePrefab.QuantityInput = new {onValueChanged += @..HandleOnValueChanged}",
-			"ShopController.PurchasePrefab.premiumPopupPrefab = " + PremiumPopup,
-			"LiveTilesController.purchasePrefab.premiumPopupPrefab = " + PremiumPopup,
+			"ShopController.PurchasePrefab = " + PurchasePopup,
+			"LiveTilesController.purchasePrefab = " + PurchasePopup,
 			"ShopController.premiumPopupPrefab = " + PremiumPopup,
 			"ShopController.DefaultCategoryController.ItemPrefab.premiumPopupPrefab = " + PremiumPopup,
 			"ShopController.nameChangePrefab = " + NameChangePopup,
