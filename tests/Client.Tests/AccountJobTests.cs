@@ -289,6 +289,28 @@ public class AccountJobTests
 			Buy(game, "Characters", "Townswoman", "TownPoints");
 			Assert.True(game.WaitUntil(() => Object.FindObjectOfType<PurchasePaidCurrencyPopupController>() != null, 5f), game.Run("show"));
 			Assert.Equal(10, game.Server.FindAccount("alice").TownPoints);
+			// The offer's first pack opens its own purchase popup, with its price.
+			game.Run("wait 0.3");
+			game.Run("call HomeSceneController/purchaseResultPopup/PurchasePaidCurrencyPrefab(Clone)/ShopCategoryContainer/DefaultCategoryController(Clone)/ItemContainer/ItemPrefab(Clone)#1.OnPointerClick null");
+			string shown = game.Run("show");
+			Assert.Contains("purchaseResultPopup/PurchasePrefab(Clone)/NameLabel: \"Town Points\"", shown);
+			Assert.Contains("purchaseResultPopup/PurchasePrefab(Clone)/USD/PriceLabel: \"4.99\"", shown);
+		}
+	}
+
+	// The Home scene's list of scrolls: a row's Buy opens the purchase popup, whose Merit Points button buys the scroll.
+	[Fact]
+	public void ScrollListBuysAScroll()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			EnterHome(game);
+			string row = "CustomizationProfileShopItemListController/ItemContainer/Sheriff scroll/";
+			game.Run("call \"" + row + "buyButton.OnPointerClick\" null");
+			Assert.Contains("CustomizationProfileShopItemListController/purchasePrefab(Clone)/NameLabel: \"Sheriff scroll\"", game.Run("show"));
+			game.Run("call CustomizationProfileShopItemListController/purchasePrefab(Clone)/MeritPoints.OnPointerClick null");
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains(row + "quantityText: \"1\""), 5f), game.Run("show"));
+			Assert.Equal(900, game.Server.FindAccount("alice").MeritPoints);
 		}
 	}
 

@@ -311,6 +311,32 @@ public class GameJobTests
 		}
 	}
 
+	// On the end screen the winner selects the other user's row: Add friend sends that account a friend request, and
+	// Report opens the report form, whose Submit reaches the server. Eight Sheriffs: the Town, both users, wins.
+	[Fact]
+	public void EndScreenRowAddsTheOtherAsFriendAndReportsThem()
+	{
+		using (JobHarness game = new JobHarness("alice:secret", "bob:pw"))
+		using (RemoteClient bob = new RemoteClient(game, "bob", "pw"))
+		{
+			HostCustomGameWith(game, bob, Enumerable.Repeat("Town/Sheriff", 8).ToArray());
+			Assert.True(game.WaitForScene("EndGame", 120f), game.Run("show"));
+			string row = "EndGamePartyMembersListController/ItemContainer/EndGamePartyMemberListItemTemplate(Clone)";
+			System.Func<GameObject, bool> bobs = go => go.GetComponentInParent<EndGamePartyMemberListItem>().Data.AccountName == "bob";
+			Click(game, row, bobs);
+			Click(game, row + "/AddFriendButton", bobs);
+			game.Run("call AddFriendPopupController.OnClickAdd");
+			Assert.True(game.WaitUntil(() => game.Server.FindAccount("bob").FriendRequestsFrom.Contains(game.Server.FindAccount("alice").Id), 10f), game.Run("show"));
+			Click(game, row, bobs);
+			Click(game, row + "/ReportButton", bobs);
+			Assert.True(game.WaitUntil(() => UnityEngine.Object.FindObjectOfType<ReportPlayerController>() != null, 5f), "no report form");
+			game.WaitUntil(() => false, 0.2f);
+			game.Run("call Bootstrap/ReportPlayerPrefab(Clone)/DetailsInput.text \"rude\"");
+			game.Run("call Bootstrap/ReportPlayerPrefab(Clone)/SubmitButton.OnPointerClick null");
+			Assert.True(game.WaitUntil(() => game.Server.FindAccount("alice").Game?.Reports.Any(r => r.Description == "rude" && r.From.Name == "alice") == true, 5f), game.Output.ToString());
+		}
+	}
+
 	[Fact]
 	public void LeavingTheGameReturnsHome()
 	{
@@ -359,7 +385,7 @@ public class GameJobTests
 			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.FirstDay, 30f), "phase " + State.CurrentPhase);
 			game.Run("call GameSceneUIController.HandleClickDeathNote");
 			game.Run("call GameSceneUIController/DeathNote(Clone)/DeathNoteInput.text \"Rest in peace\"");
-			game.Run("call DeathNoteController.Close");
+			game.Run("call GameSceneUIController/DeathNote(Clone)/CloseButton.OnPointerClick null");
 			Assert.Equal("Rest in peace", State.Me.MurderNote);
 		}
 	}

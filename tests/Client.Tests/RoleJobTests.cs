@@ -172,7 +172,7 @@ public class RoleJobTests
 			Player target = State.Players.First(p => p != State.Me && DealtRole(game, p) == "Sheriff");
 			GameJobTests.Press(game, target, "AbilityButton");
 			game.Run("call GameSceneUIController/ForgerMenu(Clone)/ForgedWillInput.text \"I was the Sheriff.\"");
-			game.Run("call ForgerAbilityController.HandleClose");
+			game.Run("call GameSceneUIController/ForgerMenu(Clone)/CloseButton.OnPointerClick null");
 			Assert.Equal("I was the Sheriff.", State.ForgedWill);
 			// Another player of the Mafia attacks the target tonight.
 			lock (game.Server.Sync)

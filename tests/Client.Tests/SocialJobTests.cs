@@ -25,19 +25,26 @@ public class SocialJobTests
 		return Engine.AllSceneObjects(false).Select(go => go.GetComponent<T>()).FirstOrDefault(c => c != null);
 	}
 
+	// Two friends, one of whom writes: the Friends button's badge and the writer's row count the unread message, the
+	// other row shows none.
 	[Fact]
 	public void FriendsListShowsFriendsAndTheBadgeCountsUnreadMessages()
 	{
-		using (JobHarness game = new JobHarness("alice:secret", "bob:pw"))
+		using (JobHarness game = new JobHarness("alice:secret", "bob:pw", "carol:pw"))
 		using (RemoteClient bob = new RemoteClient(game, "bob", "pw"))
 		{
 			MakeFriends(game, "alice", "bob");
+			MakeFriends(game, "alice", "carol");
 			game.LogIn("alice", "secret");
-			Assert.True(game.WaitUntil(() => game.Run("show").Contains("nameText: \"bob\""), 10f), game.Run("show"));
+			Assert.True(game.WaitUntil(() => game.Run("show").Contains("nameText: \"bob\"") && game.Run("show").Contains("nameText: \"carol\""), 10f), game.Run("show"));
 
 			bob.Send(new Client.Global.FriendMessage("alice", "hi"));
 			FriendsButtonController button = Find<FriendsButtonController>();
 			Assert.True(game.WaitUntil(() => button.notificationBubble.Amount == 1, 10f), game.Run("show"));
+			Assert.True(button.notificationBubble.gameObject.activeSelf);
+			FriendListItem[] rows = UnityEngine.Object.FindObjectsOfType<FriendListItem>();
+			Assert.Equal(1, rows.Single(r => r.Data.UserName == "bob").NotificationCount);
+			Assert.Equal(0, rows.Single(r => r.Data.UserName == "carol").NotificationCount);
 		}
 	}
 

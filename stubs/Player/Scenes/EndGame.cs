@@ -9,8 +9,9 @@ namespace StandInPlayer
 			"FacebookShareController.shareWinPopup = prefab {WinnerIcons: [new, new, new, new, new, new, new, new, new, new, new, new, new, new, new, new], " +
 				"ShareButton.onClick += @.OnClickShareButton}",
 			"FacebookShareController.shareAchievementPopup = prefab {ShareButton.onClick += @.OnClickShareButton}",
-			// A party member's row offers to add a friend.
-			"EndGamePartyMembersListController.EndGamePartyMemberListItemTemplate = prefab {AddFriendButton.onClick += @.HandleClickAddFriend}",
+			// A party member's row is a button that selects it; it then offers to add a friend or to report the player.
+			"EndGamePartyMembersListController.EndGamePartyMemberListItemTemplate = prefab <EndGamePartyMemberListItem, Button> {Button.onClick += @.HandleClickThisButton, " +
+				"AddFriendButton.onClick += @.HandleClickAddFriend, ReportButton.onClick += @.HandleClickReport}",
 			// The details panel's tabs: the results and the players' list, one on at a time.
 			"EndGameDetailsPanelController.ToggleGroup = new",
 			"EndGameDetailsPanelController.resultsToggle.group = @EndGameDetailsPanelController",

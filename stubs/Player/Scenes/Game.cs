@@ -47,14 +47,15 @@ namespace StandInPlayer
 			// on it without a death notice.
 			"GameSceneUIController.WhoDiedAndHowPanel.RoleIcons = [new, new, new]",
 
-			// A death note for each note type.
-			"GameSceneUIController.DeathNotePrefabs = {Default: prefab DeathNote <DeathNoteController>, Jailor: prefab JailorDeathNote <JailorDeathNoteController> {ReasonToggles: [new, new, new]}}",
+			// A death note for each note type; its Close button closes it and sends its text.
+			"GameSceneUIController.DeathNotePrefabs = {Default: prefab DeathNote <DeathNoteController> {CloseButton.onClick += @.Close}, " +
+				"Jailor: prefab JailorDeathNote <JailorDeathNoteController> {ReasonToggles: [new, new, new], CloseButton.onClick += @.Close}}",
 
 			// The roles' extra menus, by the name that the game rules give them; a menu that its controller shows by
-			// activating it is inactive until then. Their buttons pick a potion or confirm the second target.
+			// activating it is inactive until then. Their buttons pick a potion, confirm the second target or close the forged will.
 			"GameSceneUIController.AuxAbilityMenus = {" +
 				"Transporter: prefab TransporterMenu <TransporterAbilityMenuController> {active: false}, " +
-				"Forger: prefab ForgerMenu <ForgerAbilityController, Animator>, " +
+				"Forger: prefab ForgerMenu <ForgerAbilityController, Animator> {CloseButton.onClick += @.HandleClose}, " +
 				"Hypnotist: prefab HypnotistMenu <HypnotistAuxAbilityMenuController> {active: false, Choices: [1, 3, 4, 9]}, " +
 				"CovenLeader: prefab CovenLeaderMenu <CovenLeaderAbilityMenuController, Drawer> {active: false, ConfirmButton.onClick += @.HandleConfirm}, " +
 				"PotionMaster: prefab PotionMasterMenu <PotionMasterAbilityMenuController> {active: false, HealButton.onClick += @.HandlePotionSelected(1), " +

@@ -3,7 +3,7 @@ namespace StandInPlayer
 {
 	public static partial class SceneTable
 	{
-		// The purchase popup prefab that the shop and the live tiles both use: its price buttons, its quantity field, and the
+		// The purchase popup prefab that the shop, the live tiles, the scroll list and the Town Points offer all use: its price buttons, its quantity field, and the
 		// premium popup that it opens.
 		private const string PurchasePopup = "prefab {PurchaseButtons: {" +
 			"TownPoints: new TownPoints <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(1)}, " +
@@ -84,10 +84,12 @@ namespace StandInPlayer
 			"CustomizationViewController.profilePopupInstance.active = false",
 			"CustomizationMenuListController.selectionPopupInstance.active = false",
 			"CustomizationAccountListController.CustomizationAccountListItemTemplate = prefab {buyButton.onClick += @.OnBuyButtonClicked, premiumPopupPrefab: " + PremiumPopup + "}",
+			"CustomizationProfileShopItemListController.CustomizationProfileShopListItemTemplate = prefab {buyButton.onClick += @.HandleOnButtonClick, purchasePrefab: " + PurchasePopup + "}",
 
 			// Shop: the purchase popup's buttons, one category per kind of page, the pips' group.
 			"ShopController.PurchasePrefab = " + PurchasePopup,
 			"LiveTilesController.purchasePrefab = " + PurchasePopup,
+			"HomeSceneController.purchaseResultPopup.PurchasePaidCurrencyPrefab.PurchasePrefab = " + PurchasePopup,
 			"ShopController.premiumPopupPrefab = " + PremiumPopup,
 			"ShopController.DefaultCategoryController.ItemPrefab.premiumPopupPrefab = " + PremiumPopup,
 			"ShopController.nameChangePrefab = " + NameChangePopup,

@@ -1154,10 +1154,13 @@ namespace UnityEngine.Internal
 				}
 				if (f.GetValue(component) is Object current && !Object.IsNull(current))
 				{
-					// What it holds was reached from deeper before: it is filled again from here.
+					// What it holds was reached from deeper before: it is filled again from here (a prefab as a prefab).
 					if (current is Component held)
 					{
+						bool template = held.transform.root.gameObject_.isTemplate_;
+						prefabFill_ += template ? 1 : 0;
 						FillFields(held, depth + 1);
+						prefabFill_ -= template ? 1 : 0;
 					}
 					continue;
 				}
