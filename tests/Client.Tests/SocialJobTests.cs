@@ -36,7 +36,8 @@ public class SocialJobTests
 			MakeFriends(game, "alice", "bob");
 			MakeFriends(game, "alice", "carol");
 			game.LogIn("alice", "secret");
-			Assert.True(game.WaitUntil(() => game.Run("show").Contains("nameText: \"bob\"") && game.Run("show").Contains("nameText: \"carol\""), 10f), game.Run("show"));
+			string shown = "";
+			Assert.True(game.WaitUntil(() => (shown = game.Run("show")).Contains("nameText: \"bob\"") && shown.Contains("nameText: \"carol\""), 10f), shown);
 
 			bob.Send(new Client.Global.FriendMessage("alice", "hi"));
 			FriendsButtonController button = Find<FriendsButtonController>();

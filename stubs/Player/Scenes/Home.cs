@@ -3,8 +3,8 @@ namespace StandInPlayer
 {
 	public static partial class SceneTable
 	{
-		// The purchase popup prefab that the shop, the live tiles, the scroll list and the Town Points offer all use: its price buttons, its quantity field, and the
-		// premium popup that it opens.
+		// The purchase popup prefab that the shop, the live tiles, the scroll list and the Town Points offer all use: its
+		// price buttons, its quantity field, and the premium popup that it opens.
 		private const string PurchasePopup = "prefab {PurchaseButtons: {" +
 			"TownPoints: new TownPoints <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(1)}, " +
 			"USD: new USD <ShopPurchaseButtonController, Button> {Button.onClick += @..HandleClickPurchaseButton(2)}, " +
