@@ -7,6 +7,7 @@ public class AchievementsViewController : HomeViewController
     
     public AchievementsCategoryPanel categoryPanel;
     public AchievementsContentPanel contentPanel;
+    private bool handlersAdded;
 
     IEnumerator Start()
     {
@@ -25,6 +26,11 @@ public class AchievementsViewController : HomeViewController
 	private void PopulateList()
     {
         ShowDefaultAchievements();
+        if (handlersAdded)
+        {
+            return;
+        }
+        handlersAdded = true;
         
         categoryPanel.OnItemChosen += (index, genre) => 
         {
