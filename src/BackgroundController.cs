@@ -133,6 +133,7 @@ public class BackgroundController : UIController
             yield return null;
             timeRemaining -= Time.deltaTime;
         }
+        sprite.color = toColor;
     }
 
     public IEnumerator FadeBackgroundTo(StitchedBackground background, float alpha, float duration)
@@ -152,6 +153,7 @@ public class BackgroundController : UIController
             yield return null;
             timeRemaining -= Time.deltaTime;
         }
+        background.color = toColor;
     }
 
     public void RemoveGallows()
