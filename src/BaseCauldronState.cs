@@ -182,7 +182,7 @@ public class BaseCauldronState : IState
 	
 	public virtual string GetStateName(IState state)
 	{
-		return GetType().Name;
+		return state.GetType().Name;
 	}
 
 	protected CauldronTile GetTile(string id, string filter = "")
