@@ -38,7 +38,7 @@ public class CameraController : MonoBehaviour {
     }
 
     private IEnumerator FocusCameraOnRoutine(Vector3 targetPosition, float duration, float zoom = -1f) {
-        float endingSize = zoom;
+        float endingSize = zoom > 0f ? zoom : camera_.orthographicSize;
         float startingSize = camera_.orthographicSize;
 
         float focusDurationRemaing = duration;
@@ -100,7 +100,7 @@ public class CameraController : MonoBehaviour {
 
     private IEnumerator ZoomRoutine(float duration, float zoom) {
         if (duration > 0f) {
-            float startingSize = Camera.main.orthographicSize;
+            float startingSize = camera_.orthographicSize;
             float endingSize = zoom;
 
             float zoomTime = duration;
