@@ -27,6 +27,7 @@ public class CanvasGroupFader : MonoBehaviour {
         fadeTimeRemaining = duration;
         fadeFrom       = group.alpha;
         fadeTo     = 1.0f;
+        if (duration <= 0.0f) group.alpha = fadeTo;
     }
     
     public void FadeOut(float duration = 1.0f) {
@@ -35,13 +36,14 @@ public class CanvasGroupFader : MonoBehaviour {
         fadeTimeRemaining = duration;
         fadeFrom       = group.alpha;
         fadeTo     = 0.0f;
+        if (duration <= 0.0f) group.alpha = fadeTo;
     }
     
     // Update is called once per frame
     void Update () {
         if (fadeTimeRemaining > 0.0f) {
-            group.alpha = Mathf.Lerp(fadeFrom, fadeTo, ((fadeDuration - fadeTimeRemaining) / fadeDuration));
             fadeTimeRemaining -= Time.deltaTime;
+            group.alpha = Mathf.Lerp(fadeFrom, fadeTo, ((fadeDuration - fadeTimeRemaining) / fadeDuration));
         }
     }
 
