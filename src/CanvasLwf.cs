@@ -45,8 +45,8 @@ public class CanvasLwf : LWFObject {
         
 		float scale = Mathf.Min(scaleX, scaleY);
 
-		movie.x = scaleX * -cx;
-		movie.y = scaleY * -cy;
+		movie.x = scale * -cx;
+		movie.y = scale * -cy;
 		movie.scaleX = scale;
 		movie.scaleY = scale; 
 	}
