@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Wellezo.Core.Serialization;
@@ -399,14 +400,14 @@ public class CauldronViewController : HomeViewController
         Transform parentTransform = go.transform;
         if (tile.X != null && tile.Y != null)
         {
-            parentTransform.position = new Vector3(float.Parse(tile.X), float.Parse(tile.Y));
+            parentTransform.position = new Vector3(float.Parse(tile.X, CultureInfo.InvariantCulture), float.Parse(tile.Y, CultureInfo.InvariantCulture));
         }
         parentTransform.SetParent(context.Background, false);
 
         // scale it relative to background
         RectTransform transform = go.GetComponent<RectTransform>();
-        float scaleX = tile.ScaleX != null ? float.Parse(tile.ScaleX) : 1.0f;
-        float scaleY = tile.ScaleY != null ? float.Parse(tile.ScaleY) : 1.0f;
+        float scaleX = tile.ScaleX != null ? float.Parse(tile.ScaleX, CultureInfo.InvariantCulture) : 1.0f;
+        float scaleY = tile.ScaleY != null ? float.Parse(tile.ScaleY, CultureInfo.InvariantCulture) : 1.0f;
         transform.localScale = new Vector3(scaleX / context.Background.localScale.x, scaleY / context.Background.localScale.y);
 
         // adjust anchors
