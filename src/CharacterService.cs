@@ -183,10 +183,11 @@ public class CharacterService : ICharacterService
 
         int deathAnimX = int.Parse(characterNode["SharedData"][DeathNames[deathAnimation] + "X"].InnerText);
         int deathAnimY = int.Parse(characterNode["SharedData"][DeathNames[deathAnimation] + "Y"].InnerText);
-        characterData.Positions.Add(ActorPositions.Hanging, new Vector3(deathAnimX, deathAnimY, 1));
+        Vector2 deathAnimPosition = WorldVectorFromDesignCoordinates(deathAnimX, deathAnimY);
+        characterData.Positions.Add(ActorPositions.Hanging, new Vector3(deathAnimPosition.x, deathAnimPosition.y, 1));
 
-        float deathAnimScaleX = float.Parse(characterNode["SharedData"][DeathNames[deathAnimation] + "ScaleX"].InnerText);
-        float deathAnimScaleY = float.Parse(characterNode["SharedData"][DeathNames[deathAnimation] + "ScaleY"].InnerText);
+        float deathAnimScaleX = float.Parse(characterNode["SharedData"][DeathNames[deathAnimation] + "ScaleX"].InnerText, System.Globalization.CultureInfo.InvariantCulture);
+        float deathAnimScaleY = float.Parse(characterNode["SharedData"][DeathNames[deathAnimation] + "ScaleY"].InnerText, System.Globalization.CultureInfo.InvariantCulture);
         characterData.Animations[ActorAnimation.Execute] = new ActorAnimationData();
         characterData.Animations[ActorAnimation.Execute].Scale = new Vector2(deathAnimScaleX, deathAnimScaleY);
         characterData.Animations[ActorAnimation.Execute].FileName = character.File + "/" + DeathNames[deathAnimation];
