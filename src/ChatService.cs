@@ -225,6 +225,7 @@ public class ChatService : IChatService
     }
     catch (Exception)
     {
+      return false;
     }
     return true;
   }
@@ -238,6 +239,7 @@ public class ChatService : IChatService
     }
     catch (Exception)
     {
+      return false;
     }
     return true;
   }
