@@ -52,14 +52,14 @@ public class CurrencyPanelController : UIController
         // TP and MP value changed
         if (mpCount != info.CurrencyTotal[CurrencyType.MeritPoints])
         {
+            UpdateCurrencyDisplay(CurrencyType.MeritPoints, info.CurrencyTotal[CurrencyType.MeritPoints]);
             mpCount = info.CurrencyTotal[CurrencyType.MeritPoints];
-            UpdateCurrencyDisplay(CurrencyType.MeritPoints, mpCount);
         }
 
         if (tpCount != info.CurrencyTotal[CurrencyType.TownPoints])
         {
+            UpdateCurrencyDisplay(CurrencyType.TownPoints, info.CurrencyTotal[CurrencyType.TownPoints]);
             tpCount = info.CurrencyTotal[CurrencyType.TownPoints];
-            UpdateCurrencyDisplay(CurrencyType.TownPoints, tpCount);
         }
     }
 
