@@ -18,7 +18,12 @@ public class CustomizationAccountListController : ListController<UserAccountFlag
     /// </summary>
     public IEnumerator Start()
     {
+        bool wasReady = GlobalServiceLocator.IsReady;
         yield return new WaitForServiceInitialization();
+        if (!wasReady && isActiveAndEnabled)
+        {
+            OnEnable();
+        }
     }
 
     /// <summary>
