@@ -82,7 +82,7 @@ public class CustomizationProfileShopItemListController : ListController<Shop.Co
                         {
                             InvalidateListItemData(listItem);
                         }
-                        break;
+                        continue;
                     }
                     else if (item.Type == (int) UserItemType.Taunt && categoryType == Shop.CategoryType.Taunt)
                     {
@@ -91,7 +91,7 @@ public class CustomizationProfileShopItemListController : ListController<Shop.Co
                         {
                             InvalidateListItemData(tauntListItem);
                         }
-                        break;
+                        continue;
                     }
                 }
                 break;
