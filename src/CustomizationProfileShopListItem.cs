@@ -122,9 +122,19 @@ public class CustomizationProfileShopListItem : ListItem<Shop.CommonItemData>
             file = data_.PreviewLWFName + "/" + data_.PreviewLWFAnimation;
 
             LWFContainer.gameObject.SetActive(true);
+            if (LWF != null)
+            {
+                UnityEngine.Object.Destroy(LWF);
+                isLoadStarted = false;
+            }
             LWF = new GameObject("LWF", typeof (RectTransform));
             LWF.GetComponent<RectTransform>().SetParent(LWFContainer, false);
             loader = LWF.AddComponent<LWFLoader>();
+
+            if (isVisible)
+            {
+                OnVisible();
+            }
         }
     }
 
