@@ -181,9 +181,13 @@ public class CustomizationSelectionPopupController : UIController {
 
     if(totalPages > 0) {
       SetPips(totalPages);
+    } else {
+      SetPips(0);
     }
 
     yield return null; // need to wait a frame here to actually get layout properly
+
+    RemoveAllGridItems();
 
     CalculateGridSize();
 
@@ -254,7 +258,7 @@ public class CustomizationSelectionPopupController : UIController {
       Debug.LogFormat("Container Size (width/height) = {0}x{1}", gridWidth, gridHeight);
       if(cellWidth < PreferredWidth) {
         Debug.LogFormat("Cannot fit preferred amount of columns {0} into renderer at preferred width {1}", Columns, PreferredWidth);
-        Columns = Mathf.FloorToInt(gridWidth / PreferredWidth);
+        Columns = Mathf.Max(1, Mathf.FloorToInt(gridWidth / PreferredWidth));
       }
 
       float remainingWidth = gridWidth - (Columns - 1) * grid.spacing.x - grid.padding.left - grid.padding.right;
