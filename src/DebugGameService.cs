@@ -8,9 +8,9 @@ public class DebugGameService : GameService
     public DebugGameService(INetworkService networkService, BMG.IServiceLogger logger) : base(networkService, logger)
     {
         gamePhaseEvents.Add(GameState.Phase.RoleInfo,           new System.Action(RaiseOnRoleInfo));
-        gamePhaseEvents.Add(GameState.Phase.FirstDay,           new System.Action(() => { ActiveGameState.DayNumber++; RaiseOnFirstDay(); }));
+        gamePhaseEvents.Add(GameState.Phase.FirstDay,           new System.Action(RaiseOnFirstDay));
         gamePhaseEvents.Add(GameState.Phase.FirstDayTransition, new System.Action(() => { ActiveGameState.DayNumber++; RaiseOnFirstDayTransition(); }));
-        gamePhaseEvents.Add(GameState.Phase.Day,                new System.Action(() => RaiseOnDay               (++ActiveGameState.DayNumber)));
+        gamePhaseEvents.Add(GameState.Phase.Day,                new System.Action(() => RaiseOnDay               (ActiveGameState.DayNumber)));
         gamePhaseEvents.Add(GameState.Phase.DayTransition,      new System.Action(() => RaiseOnDayTransition     (++ActiveGameState.DayNumber)));
         gamePhaseEvents.Add(GameState.Phase.NightTransition,    new System.Action(() => RaiseOnNightTransition   (++ActiveGameState.NightNumber)));
         gamePhaseEvents.Add(GameState.Phase.Night,              new System.Action(() => RaiseOnNight             (ActiveGameState.NightNumber)));
