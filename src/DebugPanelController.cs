@@ -45,6 +45,10 @@ public class DebugPanelController : MonoBehaviour
     /// equals promoList_.Count.
     /// </summary>
     List<IPromotionService.PromotionInfo> promoList_;
+    /// <summary>
+    /// The scene-loaded handler added by the last HandleClickLoginToLobby call, if any.
+    /// </summary>
+    Action<Scene> loginToLobbyHandler_;
 
     private IEnumerator Start()
     {
@@ -55,7 +59,7 @@ public class DebugPanelController : MonoBehaviour
         Username = PlayerPrefs.GetString("DebugPanel.Username");
         Password = PlayerPrefs.GetString("DebugPanel.Password");
 
-        if (GameMode == 0)
+        if (!PlayerPrefs.HasKey("DebugPanel.GameMode"))
         {
             GameMode = 1;
         }
@@ -115,6 +119,8 @@ public class DebugPanelController : MonoBehaviour
 
         // Subscribes before starting the login so the home-scene load that follows it is not
         // missed.
+        GlobalServiceLocator.ApplicationService.OnSceneLoaded -= loginToLobbyHandler_;
+        loginToLobbyHandler_ = handler;
         GlobalServiceLocator.ApplicationService.OnSceneLoaded += handler;
         // kick off login
         GlobalServiceLocator.UserService.Login(Username, Password, Client.LoginType.Mobile, 1, 9999);
