@@ -159,6 +159,7 @@ public class EndGamePartyMemberListItem : ListItem<EndGamePartyMemberInfo>
             return;
         }
 
+        PreviousRolesPanel.SetActive(true);
         var finalRoleId = Data.FinalRoleId;
         var rolesList = string.Empty;
 
