@@ -314,8 +314,8 @@ public class FacebookService : IFacebookService
         }
         else
         {
-            logger.Log(string.Format("Facebook share feed succeeded. Result: {0}", data));
-            RaiseOnFacebookShareFeedSucceeded(result.RawResult);
+            logger.Log(string.Format("Facebook refresh access token succeeded. Result: {0}", data));
+            RaiseOnFacebookRefreshAccessTokenSucceeded(result.AccessToken.TokenString);
         }
     }
 
