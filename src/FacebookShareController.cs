@@ -59,6 +59,7 @@ public class FacebookShareController : UIController
         if (ShareWinTimer != null)
         {
             ShareWinTimer.ScheduleFor(SECONDS_REMAINING);
+            ShareWinTimer.OnCountdownComplete -= HandleOnShareWinCountdownComplete;
             ShareWinTimer.OnCountdownComplete += HandleOnShareWinCountdownComplete;
         }
     }
@@ -68,6 +69,7 @@ public class FacebookShareController : UIController
         if (ShareAchievementTimer != null)
         {
             ShareAchievementTimer.ScheduleFor(SECONDS_REMAINING);
+            ShareAchievementTimer.OnCountdownComplete -= HandleOnShareAchievementCountdownComplete;
             ShareAchievementTimer.OnCountdownComplete += HandleOnShareAchievementCountdownComplete;
         }
     }
