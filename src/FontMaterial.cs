@@ -319,8 +319,8 @@ public class SdfMobileFontMaterial : FontMaterial
 
     public float[] ClipRect
     {
-        get { return material_.GetFloatArray("_ClipRect"); }
-        set { material_.SetFloatArray("_ClipRect", value); }
+        get { Vector4 v = material_.GetVector("_ClipRect"); return new float[] { v.x, v.y, v.z, v.w }; }
+        set { material_.SetVector("_ClipRect", new Vector4(value[0], value[1], value[2], value[3])); }
     }
 
     /// <summary>

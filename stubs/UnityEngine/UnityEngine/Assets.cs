@@ -149,6 +149,8 @@ namespace UnityEngine
 		public void SetFloatArray(string name, float[] values) => values_[name] = values;
 		public void SetFloatArray(string name, List<float> values) => values_[name] = values.ToArray();
 		public float[] GetFloatArray(string name) => values_.TryGetValue(name, out object v) ? v as float[] : null;
+		public void SetVector(string name, Vector4 value) => values_[name] = value;
+		public Vector4 GetVector(string name) => values_.TryGetValue(name, out object v) && v is Vector4 f ? f : default(Vector4);
 		public void EnableKeyword(string keyword) => keywords_.Add(keyword);
 		public void DisableKeyword(string keyword) => keywords_.Remove(keyword);
 		public bool IsKeywordEnabled(string keyword) => keywords_.Contains(keyword);
