@@ -310,7 +310,7 @@ public class FriendService : IFriendService
         {
             Debug.Log("HandleConfirmFriendRequest Success");
             List<FriendRequest> friendRequests = PendingFriendRequests.FindAll(request => request.AccountId == message.AccountID);
-            friendRequests.ForEach(match => { FriendRequests.Remove(match); });
+            friendRequests.ForEach(match => { PendingFriendRequests.Remove(match); });
             
             if (friendRequests.Count > 0)
             {
