@@ -518,7 +518,7 @@ public class RoleListValidator
       ruleSet.SetValidator("role", this.ValidateRole);
       ruleSet.SetValidator("faction", this.ValidateFaction);
       ruleSet.SetValidator("limit", this.ValidateLimit);
-      result = result && ruleSet.Validate();
+      result = ruleSet.Validate() && result;
     }
 
     return result;
@@ -574,12 +574,12 @@ public class RoleListValidator
       roleName = this.gameRules_.Roles[roleId].Name;
       List<Role> roles = this.roles_.FindAll(r => r.Id == roleId);
       if(max.HasValue) result = (roles.Count <= max.Value);
-      if(min.HasValue) result = (roles.Count >= min.Value);
+      if(min.HasValue) result = (!max.HasValue || result) && (roles.Count >= min.Value);
     } else if ( attribs.ContainsKey("faction") ) {
       int factionId = Int32.Parse(attribs["faction"]);
       List<Role> roles = this.roles_.FindAll(r => r.Faction == factionId);
       if(max.HasValue) result = (roles.Count <= max.Value);
-      if(min.HasValue) result = (roles.Count >= min.Value);
+      if(min.HasValue) result = (!max.HasValue || result) && (roles.Count >= min.Value);
     }
 
     if ( result == false && attribs.ContainsKey("description") ) {
