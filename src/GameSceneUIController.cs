@@ -102,6 +102,7 @@ public class GameSceneUIController : UIController {
   private int trialCount_ = 0;
   private GameObject auxTargetMenu_;
   private bool showingWhoDied_;
+  private HashSet<LastWillController> lastWillListeners_ = new HashSet<LastWillController>();
 
   private IEnumerator Start() {
     yield return new WaitForServiceInitialization();
@@ -232,7 +233,7 @@ public class GameSceneUIController : UIController {
         ShowLastWill(OtherLastWill, evt.Target, true, true, false);
         break;
       case TargetEventType.DeathNote:
-        ShowDeathNote(evt.Target.DeathNote, true, true, ActiveGameState.Me.CurrentRole.NoteType);
+        ShowDeathNote(evt.Target.DeathNote, true, true, evt.Target.DeathNoteType);
         break;
       case TargetEventType.Taunt:
         TauntMenu.Show();
@@ -708,8 +709,9 @@ public class GameSceneUIController : UIController {
 
   private void HandleServerOnCovenGotNecronomicon(int position) {
     DeathNotePanel.gameObject.SetActive(
-      ActiveGameState.Me.Tags.IsSet(PlayerTag.Necronomicon) &&
-      ActiveGameState.Me.CurrentRole.NoteAvailable == Role.MurderNoteAvailability.WithNecronomicon
+      ActiveGameState.Me.CurrentRole.NoteAvailable == Role.MurderNoteAvailability.Always ||
+      (ActiveGameState.Me.Tags.IsSet(PlayerTag.Necronomicon) &&
+      ActiveGameState.Me.CurrentRole.NoteAvailable == Role.MurderNoteAvailability.WithNecronomicon)
     );
     this.TargetMenuController.RefreshList();
     RefreshSingleTargetMenuState();
@@ -717,8 +719,9 @@ public class GameSceneUIController : UIController {
 
   private void HandleServerOnNecronomiconChangedHands(int lostPosition, int gainedPosition) {
     DeathNotePanel.gameObject.SetActive(
-      ActiveGameState.Me.Tags.IsSet(PlayerTag.Necronomicon) &&
-      ActiveGameState.Me.CurrentRole.NoteAvailable == Role.MurderNoteAvailability.WithNecronomicon
+      ActiveGameState.Me.CurrentRole.NoteAvailable == Role.MurderNoteAvailability.Always ||
+      (ActiveGameState.Me.Tags.IsSet(PlayerTag.Necronomicon) &&
+      ActiveGameState.Me.CurrentRole.NoteAvailable == Role.MurderNoteAvailability.WithNecronomicon)
     );
     this.TargetMenuController.RefreshList();
     RefreshSingleTargetMenuState();
@@ -905,7 +908,7 @@ public class GameSceneUIController : UIController {
     willController.PlayerNameLabel.SetText(player.Name);
     willController.gameObject.SetActive(true);
     willController.Show();
-    if(!readOnly) {
+    if(!readOnly && lastWillListeners_.Add(willController)) {
       willController.OnClosed += () => {
         GlobalServiceLocator.GameService.SetLastWill(willController.Text);
       };
