@@ -1057,7 +1057,7 @@ public class GameService : IGameService
             RaiseOnPrivateMessageCommunicated(privateMessage.Position, privateMessage.Position2, privateMessage.Message);
             break;
         default:
-            logger_.LogWarningFormat("[OnServerPrivateMessage] Unknown Source Type", privateMessage.SourceType);
+            logger_.LogWarningFormat("[OnServerPrivateMessage] Unknown Source Type {0}", privateMessage.SourceType);
             break;
         }
     }
