@@ -516,7 +516,7 @@ public class HomeSceneController : UIController
     {
         UnityEngine.Debug.Log("Initializing cauldron in HomeSceneController");
 
-        cauldronActivationTimerController.OnCauldronTimerZero -= CauldronActivationChange;
+        cauldronActivationTimerController.OnCauldronTimerZero -= RequestCauldronOnCooldown;
 
         // start new timer - tied to CooldownTimeRemaining
         CauldronCooldownLabel.Seconds = GlobalServiceLocator.CauldronService.CooldownTimeRemaining;
