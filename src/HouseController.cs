@@ -83,5 +83,7 @@ public class HouseController : UIController
             yield return null;
             timeRemaining -= Time.deltaTime;
         }
+
+        sprite.color = toColor;
     }
 }
