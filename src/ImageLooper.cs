@@ -76,11 +76,15 @@ public class ImageLooper : UIController
         if (SpriteList[currentSpriteIndex] != null)
         {
             // Only non-null entries are shown and waited on; a null entry passes on to the next
-            // one without delay.
+            // one after a single frame.
             ImageDisplay.sprite = SpriteList[currentSpriteIndex];
 
             // Wait the desired amount of time
             yield return new WaitForSeconds(DisplayTimeSeconds);
+        }
+        else
+        {
+            yield return null;
         }
 
         // Continue the cycle
