@@ -17,7 +17,10 @@ public class JailorDeathNoteController : DeathNoteController
         {
             text_ = value;
             int executionReasonIndex = -1;
-            int.TryParse(value, out executionReasonIndex);
+            if (!int.TryParse(value, out executionReasonIndex))
+            {
+                executionReasonIndex = -1;
+            }
             if (executionReasonIndex >= 0 && executionReasonIndex < ReasonToggles.Length)
             {
                 for (int i = 0; i < ReasonToggles.Length; i++)
