@@ -182,6 +182,7 @@ public class LWFActorController : UIController {
       yield return null;
       timeRemaining -= Time.deltaTime;
     }
+    gameObject.transform.localPosition = toPosition;
   }
 
   // first called based on the animation type and where the actor is to be placed in game
@@ -308,5 +309,6 @@ public class LWFActorController : UIController {
       yield return null;
       timeRemaining -= Time.deltaTime;
     }
+    sprite.color = toColor;
   }
 }
