@@ -21,6 +21,15 @@ public class LanguageSelectionController : UIController
     }
 
 
+    private void OnDestroy()
+    {
+        if (GlobalServiceLocator.UserService != null)
+        {
+            GlobalServiceLocator.UserService.OnUILanguageSettingChanged -= HandleOnLanguageSettingChanged;
+        }
+    }
+
+
     public void PopulateDropdown()
     {
         IList<GameLanguageData> data = GlobalServiceLocator.LocalizationService.GetAllGameLanguageData();
