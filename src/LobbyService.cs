@@ -250,8 +250,11 @@ public class LobbyService : ILobbyService
     protected void OnServerHowManyPlayersAndGames(BaseMessage msg)
     {
         HowManyPlayersAndGamesMessage m = (HowManyPlayersAndGamesMessage)msg;
-        currentLobby_.PlayerCount = m.PlayerCount;
-        currentLobby_.GameCount = m.GameCount;
+        if (currentLobby_ != null)
+        {
+            currentLobby_.PlayerCount = m.PlayerCount;
+            currentLobby_.GameCount = m.GameCount;
+        }
 
         // Make the UI change.
         RaiseOnHowManyPlayersAndGames(m.PlayerCount, m.GameCount);
