@@ -330,6 +330,7 @@ public class LoginSceneController : UIController
                 break;
 
             case 6:
+            case 9:
                 var detailsLoadingFlummery = l10n("GUI_FLUMMERY");
                 StatusDialog = ShowDialog(detailsLoadingFlummery, message, DialogDetails.IconType.ERROR, buttonType).AutoClose();
                 break;
