@@ -68,9 +68,9 @@ public class MessageInspectorController : MonoBehaviour
         {
             IList list = (IList)field.GetValue(obj);
             var items = new List<string>();
-            foreach(var item in list)
+            foreach(var item in list ?? new List<object>())
             {
-                items.Add(item.ToString());
+                items.Add(item == null ? "null" : item.ToString());
             }
             string listString;
             if (items.Count > 0)
@@ -86,7 +86,7 @@ public class MessageInspectorController : MonoBehaviour
         else
         {
             object value;
-            if(field.FieldType == typeof(string) || field.GetValue(obj).GetType().IsValueType)
+            if(field.FieldType == typeof(string) || field.GetValue(obj) == null || field.GetValue(obj).GetType().IsValueType)
             {
                 value = field.GetValue(obj);
             }
