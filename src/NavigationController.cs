@@ -117,6 +117,7 @@ public class NavigationController : MonoBehaviour
 
     void OnDestroy ()
     {
+        GlobalServiceLocator.UserService.OnLoginCompleted -= HandleServerOnLoginCompleted;
         GlobalServiceLocator.ApplicationService.OnReturnToHome -= HandleServerOnReturnToHome;
         GlobalServiceLocator.LobbyService.OnLobbyCreated -= HandleServerOnLobbyCreated;
         GlobalServiceLocator.GameService.OnGameStarted -= HandleServerOnGameStarted;
