@@ -71,6 +71,14 @@ public class PartyInvitePopupController : UIController
 		SelectedToAddList.OnItemChosen -= SelectedToAddList_OnItemChosen;
 	}
 
+	void OnDestroy()
+	{
+		if (GlobalServiceLocator.FriendService != null)
+		{
+			GlobalServiceLocator.FriendService.OnKickedFromParty -= Close;
+		}
+	}
+
     private void RebuildLists()
     {
         Debug.Log("PartyInvitePopupController - rebuilding lists");
