@@ -52,9 +52,8 @@ public class PreloadBar : MonoBehaviour
     {
         if(shouldInterpolate)
         {
-            if(current < max)
+            if(current <= max)
             {
-                current++;
                 timeThisStep = 0;
                 startingFillAmount = fillAmount;
                 targetFillAmount = current / max;
