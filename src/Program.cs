@@ -1179,6 +1179,7 @@ public class GameSceneChatListener : UIController
             GlobalServiceLocator.GameService.OnVampiresCanConvert -= HandleOnVampiresCanConvert;
             GlobalServiceLocator.ChatService.OnIgnoreStatusChanged -= HandleOnIgnoreStatusChanged;
             GlobalServiceLocator.ChatService.OnUserWhispered -= HandleOnUserWhispered;
+            GlobalServiceLocator.ChatService.OnInvalidChatCommand -= HandleOnInvalidChatCommand;
         }
     }
 }
