@@ -117,7 +117,7 @@ public class PurchasePaidCurrencyPopupController : UIController
 				if (cellWidth < PreferredWidth)
 				{
 					Debug.LogFormat("Cannot fit preferred amount of columns {0} into renderer at preferred width {1}", currentCategory_.Columns, PreferredWidth);
-					currentCategoryController_.Columns = Mathf.FloorToInt(gridWidth / PreferredWidth);
+					currentCategoryController_.Columns = Mathf.Max(1, Mathf.FloorToInt(gridWidth / PreferredWidth));
 				}
 
 				float gw = (gridWidth - ((currentCategoryController_.Columns - 1) * grid.spacing.x)) - grid.padding.left - grid.padding.right;
@@ -178,6 +178,7 @@ public class PurchasePaidCurrencyPopupController : UIController
 		{
 			Destroy(child.gameObject);
 		}
+		pips_.Clear();
 
 		if (count > 1)
 		{
