@@ -241,7 +241,10 @@ public class PurchaseProductController : UIController
     public void HandleOnValueChanged(string value)
     {
         int enteredQuantity = 1;
-        int.TryParse(value, out enteredQuantity);
+        if (!int.TryParse(value, out enteredQuantity))
+        {
+            enteredQuantity = 1;
+        }
 
         if (enteredQuantity >= 0)
         {
