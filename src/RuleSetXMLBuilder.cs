@@ -67,6 +67,7 @@ public class RuleSetXMLBuilder
         }
 
         rule.Type = GetMatchType(node);
+        rule.Count = GetMatchCount(node);
 
         foreach (XmlNode childNode in node.ChildNodes)
         {
@@ -75,7 +76,6 @@ public class RuleSetXMLBuilder
                 var tagName = childNode.Name.ToLower();
                 if (tagName == MATCH_ANY || tagName == MATCH_ALL || tagName == MATCH_SOME || tagName == MATCH_NONE)
                 {
-                    rule.Count = GetMatchCount(childNode);
                     rule.Rules.Add(GetRule(childNode));
                 }
                 else
