@@ -54,6 +54,7 @@ public class SecondaryTargetController : AuxAbilityMenuController
         secondTarget_ = null;
 
         ListController.Clear();
+        ListController.OnSelectionChanged -= HandlePlayerSelectionChanged;
         ListController.OnSelectionChanged += HandlePlayerSelectionChanged;
         foreach (Player p in ActiveGameState.Players)
         {
