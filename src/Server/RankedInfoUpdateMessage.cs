@@ -18,9 +18,9 @@ namespace Server
 			{
 				var s = BytesToString(data, 1);
                 var parts = s.Split(',');
-                if (parts.Length < 15)
+                if (parts.Length < 16)
                 {
-                    throw new ArgumentException("RankedInfoUpdateMessage message expecting at least 15 parts but received less.");
+                    throw new ArgumentException("RankedInfoUpdateMessage message expecting at least 16 parts but received less.");
                 }
 
                 // Any non-numeric field makes int.Parse throw, and the fields after it are not
