@@ -251,7 +251,7 @@ public class ShopController : HomeViewController
 						this.currentCategory_.Columns,
 						this.PreferredWidth
 					});
-					this.currentCategoryController_.Columns = Mathf.FloorToInt(this.ShopCategoryContainer.rect.width / this.PreferredWidth);
+					this.currentCategoryController_.Columns = Mathf.Max(1, Mathf.FloorToInt(this.ShopCategoryContainer.rect.width / this.PreferredWidth));
 				}
 				float num3 = this.ShopCategoryContainer.rect.width - (float)(this.currentCategoryController_.Columns - 1) * component.spacing.x - component.padding.left - component.padding.right;
 				float num4 = this.ShopCategoryContainer.rect.height - (float)(this.currentCategoryController_.Rows - 1) * component.spacing.y - component.padding.top - component.padding.bottom;
@@ -324,10 +324,10 @@ public class ShopController : HomeViewController
 				UnityEngine.Object.Destroy(transform.gameObject);
 			}
 		}
+		this.pips_.Clear();
 		if (count > 1)
 		{
 			this.PagingContainer.gameObject.SetActive(true);
-			this.pips_.Clear();
 			for (int i = 0; i < count; i++)
 			{
 				Toggle toggle = UnityEngine.Object.Instantiate<Toggle>(this.PipPrefab);
