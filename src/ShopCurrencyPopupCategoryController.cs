@@ -91,7 +91,7 @@ public class ShopCurrencyPopupCategoryController : ShopCategoryController
 		}
 		this.filteredData_.Sort(delegate(CommonItemData a, CommonItemData b)
 		{
-			bool flag = b.PaidCurrencyValue == lowest;
+			bool flag = b.PaidCurrencyValue == lowest && a.PaidCurrencyValue != lowest;
 			int result;
 			if (flag)
 			{
@@ -99,7 +99,7 @@ public class ShopCurrencyPopupCategoryController : ShopCategoryController
 			}
 			else
 			{
-				flag = (a.PaidCurrencyValue == lowest);
+				flag = (a.PaidCurrencyValue == lowest && b.PaidCurrencyValue != lowest);
 				if (flag)
 				{
 					result = -1;
