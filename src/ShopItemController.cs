@@ -249,6 +249,7 @@ public class ShopItemController : UIController
             ItemImage.color = new Color(1f, 1f, 1f, 0f);
 
             images_ = data.Images;
+            currentImageIndex_ = 0;
             ItemImage.gameObject.SetActive(true);
 
             // load only the first image for now, start rotation if there are more
