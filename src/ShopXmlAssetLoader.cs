@@ -40,6 +40,16 @@ public class ShopXmlAssetLoader : UIController
         loader.OnFail.AddListener((XmlAssetLoader.XmlAssetEventData data) =>
         {
             Debug.LogFormat("loaded {0}, failed {1}, total {2}", loader.LoadedCount, loader.FailedCount, loader.TotalCount);
+
+            if ((loader.LoadedCount + loader.FailedCount) == loader.TotalCount)
+            {
+                loader.ShowAllAssets();
+
+                if(applyXmlSizeAndPositioning)
+                {
+                    loader.ScaleAndPositionElements();
+                }
+            }
         });
 
         loader.Load(assetList);
