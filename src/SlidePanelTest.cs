@@ -37,7 +37,7 @@ public class SlidePanelTest : MonoBehaviour
 
         RectTransform t = GetComponent<RectTransform>();
 
-	    t.anchoredPosition = new Vector2(t.anchoredPosition.x - totalDelta.x, t.anchoredPosition.y);
+	    t.anchoredPosition = new Vector2(t.anchoredPosition.x + data.delta.x, t.anchoredPosition.y);
     }
     
     void HandleEndDrag(BaseEventData evtData)
