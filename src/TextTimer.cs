@@ -37,6 +37,8 @@ public class TextTimer : TimedBehavior
 		// Rounds up, so 2.1 seconds left shows as 3, and only the finish call shows 0.
 		int seconds = Mathf.CeilToInt(timeRemaining);
 		string dhms = TimeUtils.ConvertToDHMSwLargestTwoElements(seconds, ShowAbbreviations, SmallAbbreviations);
+		if (text == null)
+			text = GetComponent<TextMeshProUGUI>();
 		// Rewrites the label only when the string changes.
 		if (text.text != dhms)
 		{
