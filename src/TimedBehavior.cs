@@ -32,8 +32,8 @@ public class TimedBehavior : UIController
 		endTime_ = time;
 		TimeSpan durationLeft = endTime_.Subtract(DateTime.Now);
 		// A time already in the past gives a negative value, which Update never counts down since
-		// it needs a positive remainder.
-		timeRemaining_ = (float)durationLeft.TotalSeconds;
+		// it needs a positive remainder, so keep the smallest positive value to finish on the next frame.
+		timeRemaining_ = Mathf.Max((float)durationLeft.TotalSeconds, float.Epsilon);
 		totalTime = timeRemaining_;
 		IsRunning = true;
 	}
