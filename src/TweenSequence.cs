@@ -23,7 +23,7 @@ public class TweenSequence : IEnumerator
         Add(list);
     }
 
-    public object Current { get { return current_; } }
+    public object Current { get { return current_ != null ? current_.Current : null; } }
 
     public bool MoveNext()
     {
@@ -35,6 +35,7 @@ public class TweenSequence : IEnumerator
 
         //Otherwise move next on current tween
         bool tweenDone = sequence_[sequenceIndex_].MoveNext();
+        current_ = tweenDone ? sequence_[sequenceIndex_] : null;
 
         //Check for rollover
         if (!tweenDone)
