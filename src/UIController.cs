@@ -312,6 +312,7 @@ public class UIController : MonoBehaviour
 
     public string l10nStyle(string id, string defaultStyle = "")
     {
+        if (GlobalServiceLocator.LocalizationService == null) return defaultStyle;
         return GlobalServiceLocator.LocalizationService.GetLocalizedStyle(id, defaultStyle);
     }
 }
