@@ -33,7 +33,7 @@ public class UIPanelScaler : MonoBehaviour
     void Update()
     {
         // Notify if the screensize has changed
-        if (Screen.width != screenSize.x || Screen.height != screenSize.y)
+        if (rect != null && targetRect != null && (Screen.width != screenSize.x || Screen.height != screenSize.y))
         {
             screenSize.x = Screen.width;
             screenSize.y = Screen.height;
