@@ -203,7 +203,7 @@ namespace UnityEngine.UI
                     positionY = actualCellCountY - 1 - positionY;
                 }
 
-                float cellWidth = (width - spacing.x * (actualCellCountX - 1)) / actualCellCountX;
+                float cellWidth = (width - padding.horizontal - spacing.x * (actualCellCountX - 1)) / actualCellCountX;
                 SetChildAlongAxis(rectChildren[i], 0, startOffset.x + (cellWidth + spacing.x) * positionX, cellWidth);
                 SetChildAlongAxis(rectChildren[i], 1, startOffset.y + (cellSize.y + spacing.y) * positionY, cellSize.y);
             }
