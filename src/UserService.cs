@@ -35,6 +35,7 @@ public class UserService : IUserService
     private HashSet<UserSettings.Type> changedSettings_ = new HashSet<UserSettings.Type>();
 	private readonly string KEY_PREFIX = UserSettings.USER_SETTING_KEY_PREFIX;
     protected string requestedNewAccountName_ = string.Empty;
+    private Action pendingConnectHandler_;
 
     public UserService(INetworkService networkService, SharedInfoProfile profile, IServiceLogger logger, PlatformConfig platformConfig)
     {
@@ -104,6 +105,8 @@ public class UserService : IUserService
             this.networkService_.SendMessage(new RequestLoadHomePage(username, password, loginType, 1, this.platformConfig_.Platform, buildId));
             this.networkService_.OnConnected -= handler;
         };
+        this.networkService_.OnConnected -= this.pendingConnectHandler_;
+        this.pendingConnectHandler_ = handler;
         this.networkService_.OnConnected += handler;
         this.networkService_.Connect();
     }
@@ -130,6 +133,8 @@ public class UserService : IUserService
             this.networkService_.SendMessage(new LoginFacebookMessage(facebookId, facebookToken, type, this.platformConfig_.Platform, buildId));
             this.networkService_.OnConnected -= handler;
         };
+        this.networkService_.OnConnected -= this.pendingConnectHandler_;
+        this.pendingConnectHandler_ = handler;
         this.networkService_.OnConnected += handler;
         this.networkService_.Connect();
     }
@@ -1484,6 +1489,8 @@ public class UserService : IUserService
             this.networkService_.SendMessage(new RegisterAccountMessage(username, password, email, referer));
             this.networkService_.OnConnected -= handler;
         };
+        this.networkService_.OnConnected -= this.pendingConnectHandler_;
+        this.pendingConnectHandler_ = handler;
         this.networkService_.OnConnected += handler;
         this.networkService_.Connect();
     }
