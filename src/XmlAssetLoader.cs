@@ -124,8 +124,10 @@ public class XmlAssetLoader : UIController
     public void Load(XmlAsset.AssetList assetList)
     {
         assetToObjectMap_.Clear();
+        textToTokenAssetMap_.Clear();
         assetList_ = assetList;
         nLoaded_ = 0;
+        nFailed_ = 0;
         nTotal_ = assetList_.Assets.Count;
         foreach (XmlAsset.Asset asset in assetList_.Assets)
         {
@@ -198,7 +200,7 @@ public class XmlAssetLoader : UIController
 
         // reset the total rect and create a new scale and offset
         totalChildRect = new Rect();
-        Rect referenceRect = referenceTransform.rect;
+        referenceRect = new Rect();
 
         int capacity = assetToObjectMap_.Count;
         List<Rect> childRects = new List<Rect>(capacity);
@@ -226,14 +228,18 @@ public class XmlAssetLoader : UIController
 
         totalChildRect = UnionRects(childRects);
         PositionChildElements();
-        StartCoroutine(PositioningUpdate());
+        if (positioningRoutine_ != null)
+        {
+            StopCoroutine(positioningRoutine_);
+        }
+        positioningRoutine_ = StartCoroutine(PositioningUpdate());
     }
 
     // Static Methods
 
     private static Rect UnionRects(List<Rect> otherRects)
     {
-        Rect bounds = new Rect();
+        Rect bounds = (otherRects.Count > 0) ? otherRects[0] : new Rect();
         foreach (Rect rect in otherRects)
         {
             bounds.xMin = Mathf.Min(bounds.xMin, rect.xMin);
@@ -253,6 +259,7 @@ public class XmlAssetLoader : UIController
     private Rect totalChildRect;
     private Rect referenceRect;
     private float percentFill;
+    private Coroutine positioningRoutine_;
 
     // repositions the child elements only when the reference rect has been changed
     private bool PositionChildElements()
