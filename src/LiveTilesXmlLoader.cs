@@ -19,7 +19,8 @@ public class LiveTilesXmlLoader : UIController
     {
         Debug.LogFormat("Loading Live Tile: {0}", liveTileIndex);
         loader.OnLoad = new XmlAssetLoader.AssetEvent();
-        loader.OnLoad.AddListener (
+        loader.OnFail = new XmlAssetLoader.AssetEvent();
+        UnityEngine.Events.UnityAction<XmlAssetLoader.XmlAssetEventData> showWhenAllDone = (
             data => {
                 if (loader.LoadedCount + loader.FailedCount == loader.TotalCount)
                 {
@@ -28,6 +29,8 @@ public class LiveTilesXmlLoader : UIController
                 }
             }    
         );
+        loader.OnLoad.AddListener(showWhenAllDone);
+        loader.OnFail.AddListener(showWhenAllDone);
 
         LiveTileDefinition def = liveTilesData.liveTileDefinitions.FindLast (
 			(LiveTileDefinition f) => {

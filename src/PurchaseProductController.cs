@@ -162,7 +162,7 @@ public class PurchaseProductController : UIController
             XMLAssetLoader.OnActivate.AddListener(HandleXmlAssetActivation);
 
             XMLAssetLoader.gameObject.SetActive(true);
-            XMLAssetLoader.OnLoad.AddListener((XmlAssetLoader.XmlAssetEventData eventData) =>
+            UnityAction<XmlAssetLoader.XmlAssetEventData> showWhenAllDone = (XmlAssetLoader.XmlAssetEventData eventData) =>
             {
                 if (XMLAssetLoader.LoadedCount + XMLAssetLoader.FailedCount == XMLAssetLoader.TotalCount)
                 {
@@ -183,7 +183,9 @@ public class PurchaseProductController : UIController
                         rt.SetPivot(ExtensionMethods.PivotPresets.TopLeft);
                     }
                 }
-            });
+            };
+            XMLAssetLoader.OnLoad.AddListener(showWhenAllDone);
+            XMLAssetLoader.OnFail.AddListener(showWhenAllDone);
 
             XMLAssetLoader.Load(itemData.XMLAssetList);
         }
