@@ -82,6 +82,8 @@ public class CameraController : MonoBehaviour {
 
                 yield return null;
             }
+            camera_.orthographicSize = endingSize;
+            camera_.transform.position = endingPosition;
         } else {
             camera_.orthographicSize = defaultSize_;
             camera_.transform.position = defaultPosition_;
