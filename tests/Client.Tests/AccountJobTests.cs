@@ -150,6 +150,31 @@ public class AccountJobTests
 		}
 	}
 
+	// A login while the server can't be reached fails; pressing Login again once it can be reached sends one login,
+	// not one more for each failed try.
+	[Fact]
+	public void LogInAgainAfterTheServerWasUnreachableSendsOneLogin()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			System.Reflection.FieldInfo port = typeof(INetworkService).GetField("port_", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+			System.Net.Sockets.TcpListener closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			closed.Start();
+			port.SetValue(GlobalServiceLocator.NetworkService, ((System.Net.IPEndPoint)closed.LocalEndpoint).Port);
+			closed.Stop();
+			game.Run("call LoginSceneController/LoginPanel/UsernameField.text alice");
+			game.Run("call LoginSceneController/LoginPanel/PasswordField.text secret");
+			game.Run("call LoginSceneController/LoginPanel/LoginButton.OnPointerClick null");
+			game.WaitUntil(() => false, 1f);
+			port.SetValue(GlobalServiceLocator.NetworkService, game.Server.Port);
+			int logins = 0;
+			game.Server.Logger = line => { if (line.Contains(" RequestLoadHomepage ")) System.Threading.Interlocked.Increment(ref logins); };
+			game.LogIn("alice", "secret");
+			game.WaitUntil(() => false, 1f);
+			Assert.Equal(1, logins);
+		}
+	}
+
 	[Fact]
 	public void RegisteringCreatesAnAccountThatCanLogIn()
 	{

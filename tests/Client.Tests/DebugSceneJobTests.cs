@@ -102,6 +102,8 @@ public class DebugSceneJobTests
 			string shown = game.Run("show");
 			Assert.Equal(15, shown.Split('\n').Count(line => line.StartsWith("GameSceneUIController/RoleListContainer/RoleListItemPrefab(Clone):")));
 			Assert.Contains("GameSceneUIController/WhoDiedAndHowPanel/NameLabel: \"<color=#000000>Me</color> died last night.\"", shown);
+			// The day after the first night is the second, as the game server's phases count it.
+			Assert.Contains("GameSceneUIController/DayNumberLabel: \"2\"", shown);
 		}
 	}
 

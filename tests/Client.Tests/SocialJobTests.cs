@@ -358,6 +358,10 @@ public class SocialJobTests
 			game.Run("call PartyViewController/partyChatListener.HandleOnSubmit \"/frobnicate now\"");
 			game.WaitUntil(() => false, 0.5f);
 			Assert.Equal("frobnicate", invalid);
+			// A known command whose position is not a number is invalid too.
+			game.Run("call PartyViewController/partyChatListener.HandleOnSubmit \"/ignore abc\"");
+			game.WaitUntil(() => false, 0.5f);
+			Assert.Equal("ignore", invalid);
 			Assert.False(sent);
 		}
 	}
