@@ -168,7 +168,7 @@ public class SocialJobTests
 			bob.Send(new Client.Friend.PartyInviteMessage("alice"));
 			Assert.True(game.WaitUntil(() => GlobalServiceLocator.FriendService.PartyInvites.Count == 1, 10f));
 
-			// Leaving is the job here: the answer goes straight through the friend service (ClientMendJobTests plays the view).
+			// Leaving is the job here: the answer goes straight through the friend service (StartStoreAndSocialJobTests plays the view).
 			GlobalServiceLocator.FriendService.SendPartyInviteResponse(GlobalServiceLocator.FriendService.PartyInvites[0], PartyResponse.Loading);
 			Party party = game.Server.FindAccount("bob").Party;
 			Assert.True(game.WaitUntil(() => party.Members.Count == 2 && GlobalServiceLocator.FriendService.InParty, 10f), game.Run("show"));

@@ -1,5 +1,5 @@
-// Jobs mended in the client (issue 17): the loading percentage, the store of the platform, the automatic bug
-// report, the friend request result and the answer to a party invite, played from the game's start.
+// Jobs of the start, the store and the friends, played from the game's start: the loading percentage, the store of the
+// platform, the automatic bug report, the friend request result and the answer to a party invite.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,7 +12,7 @@ using UnityEngine.Internal;
 using Xunit;
 using SM = Server.MessageType;
 
-public class ClientMendJobTests
+public class StartStoreAndSocialJobTests
 {
 	[Fact]
 	public void LoadingShowsARisingPercentageBeforeLogin()
