@@ -84,12 +84,12 @@ public class UserService : IUserService
         this.networkService_.RegisterCallback(MessageType.LoginResult, this.OnLoginResult);
         this.networkService_.RegisterCallback(MessageType.AfterGameScreenData, this.OnServerAfterGameScreenData);
         this.settings_ = new UserSettings();
-        int num = 1;
+        int uiLanguage = 1;
         if (PlayerPrefs.HasKey(this.KEY_PREFIX + UserSettings.Type.UILanguage))
         {
-            num = PlayerPrefs.GetInt(this.KEY_PREFIX + UserSettings.Type.UILanguage);
+            uiLanguage = PlayerPrefs.GetInt(this.KEY_PREFIX + UserSettings.Type.UILanguage);
         }
-        this.settings_.UILanguage = num;
+        this.settings_.UILanguage = uiLanguage;
     }
 
     public override void SetGameRules(GameRules gameRules)
@@ -424,16 +424,16 @@ public class UserService : IUserService
 
     protected void OnConnectionStatus(BaseMessage msg)
     {
-        ConnectionStatusMessage msg2 = (ConnectionStatusMessage) msg;
-        int status = msg2.Status;
-        int suspensionTime = msg2.SuspensionTime;
+        ConnectionStatusMessage statusMessage = (ConnectionStatusMessage) msg;
+        int status = statusMessage.Status;
+        int suspensionTime = statusMessage.SuspensionTime;
         this.RaiseOnConnectionStatus(status, suspensionTime);
     }
 
     protected void OnRegistrationResult(BaseMessage msg)
     {
-        RegistrationResultMessage msg2 = (RegistrationResultMessage) msg;
-        this.RaiseOnRegistrationStatus(msg2.Status);
+        RegistrationResultMessage resultMessage = (RegistrationResultMessage) msg;
+        this.RaiseOnRegistrationStatus(resultMessage.Status);
     }
 
     protected void OnLoadHomePage(BaseMessage msg)
@@ -528,8 +528,8 @@ public class UserService : IUserService
 
     protected void OnRedeemMessage(BaseMessage msg)
     {
-        bool flag = false;
-        bool flag2 = false;
+        bool inventoryChanged = false;
+        bool redeemSucceeded = false;
         RedeemMessage redeemMessage = (RedeemMessage) msg;
         if (redeemMessage.Result == RedeemResult.Success)
         {
@@ -546,32 +546,32 @@ public class UserService : IUserService
                     case 8:
                     case 9:
                         this.AddUserItemIfNotOwned((UserItemType) itemType, itemId);
-                        flag = true;
-                        flag2 = true;
+                        inventoryChanged = true;
+                        redeemSucceeded = true;
                         break;
                     case 5:
                         if (redeemMessage.AdditionalValues != null)
                         {
-                            int itemId2 = Convert.ToInt32(redeemMessage.AdditionalValues[0]);
-                            int itemId3 = Convert.ToInt32(redeemMessage.AdditionalValues[1]);
-                            int itemId4 = Convert.ToInt32(redeemMessage.AdditionalValues[2]);
-                            int itemId5 = Convert.ToInt32(redeemMessage.AdditionalValues[3]);
-                            this.AddUserItemIfNotOwned(UserItemType.Character, itemId2);
-                            this.AddUserItemIfNotOwned(UserItemType.House, itemId3);
-                            this.AddUserItemIfNotOwned(UserItemType.Background, itemId4);
-                            this.AddUserItemIfNotOwned(UserItemType.Pet, itemId5);
+                            int characterId = Convert.ToInt32(redeemMessage.AdditionalValues[0]);
+                            int houseId = Convert.ToInt32(redeemMessage.AdditionalValues[1]);
+                            int backgroundId = Convert.ToInt32(redeemMessage.AdditionalValues[2]);
+                            int petId = Convert.ToInt32(redeemMessage.AdditionalValues[3]);
+                            this.AddUserItemIfNotOwned(UserItemType.Character, characterId);
+                            this.AddUserItemIfNotOwned(UserItemType.House, houseId);
+                            this.AddUserItemIfNotOwned(UserItemType.Background, backgroundId);
+                            this.AddUserItemIfNotOwned(UserItemType.Pet, petId);
                         }
                         this.AddUserItemIfNotOwned(UserItemType.Pack, itemId);
-                        flag = true;
-                        flag2 = true;
+                        inventoryChanged = true;
+                        redeemSucceeded = true;
                         break;
                     case 6:
                         this.UpdateCurrency(CurrencyType.TownPoints, itemId);
-                        flag2 = true;
+                        redeemSucceeded = true;
                         break;
                     case 7:
                         this.AddAchievementIfNotOwned(itemId);
-                        flag2 = true;
+                        redeemSucceeded = true;
                         break;
                     case 10:
                         this.AddAchievementIfNotOwned(214);
@@ -582,8 +582,8 @@ public class UserService : IUserService
                         this.AddUserItemIfNotOwned(UserItemType.Background, 9);
                         this.AddUserItemIfNotOwned(UserItemType.Pet, 16);
                         this.UpdateCurrency(CurrencyType.TownPoints, 2760);
-                        flag = true;
-                        flag2 = true;
+                        inventoryChanged = true;
+                        redeemSucceeded = true;
                         break;
                     case 11:
                         this.AddAchievementIfNotOwned(214);
@@ -598,8 +598,8 @@ public class UserService : IUserService
                         this.AddUserItemIfNotOwned(UserItemType.Pet, 10);
                         this.AddUserItemIfNotOwned(UserItemType.Pet, 11);
                         this.UpdateCurrency(CurrencyType.TownPoints, 10000);
-                        flag = true;
-                        flag2 = true;
+                        inventoryChanged = true;
+                        redeemSucceeded = true;
                         break;
                     case 12:
                         this.AddAchievementIfNotOwned(214);
@@ -620,8 +620,8 @@ public class UserService : IUserService
                         this.AddUserItemIfNotOwned(UserItemType.Pet, 15);
                         this.AddUserItemIfNotOwned(UserItemType.DeathAnimation, 4);
                         this.UpdateCurrency(CurrencyType.TownPoints, 14400);
-                        flag = true;
-                        flag2 = true;
+                        inventoryChanged = true;
+                        redeemSucceeded = true;
                         break;
                     case 13:
                         this.AddAchievementIfNotOwned(214);
@@ -643,8 +643,8 @@ public class UserService : IUserService
                         this.AddUserItemIfNotOwned(UserItemType.Pet, 15);
                         this.AddUserItemIfNotOwned(UserItemType.DeathAnimation, 4);
                         this.UpdateCurrency(CurrencyType.TownPoints, 99999);
-                        flag = true;
-                        flag2 = true;
+                        inventoryChanged = true;
+                        redeemSucceeded = true;
                         break;
                     case 14:
                         this.AddAchievementIfNotOwned(214);
@@ -668,8 +668,8 @@ public class UserService : IUserService
                         this.AddUserItemIfNotOwned(UserItemType.Pet, 0);
                         this.AddUserItemIfNotOwned(UserItemType.DeathAnimation, 4);
                         this.UpdateCurrency(CurrencyType.TownPoints, 799999);
-                        flag = true;
-                        flag2 = true;
+                        inventoryChanged = true;
+                        redeemSucceeded = true;
                         break;
                     case 15:
                         this.AddAchievementIfNotOwned(214);
@@ -694,13 +694,13 @@ public class UserService : IUserService
                         this.AddUserItemIfNotOwned(UserItemType.Pet, 0);
                         this.AddUserItemIfNotOwned(UserItemType.DeathAnimation, 4);
                         this.UpdateCurrency(CurrencyType.TownPoints, 799999);
-                        flag = true;
-                        flag2 = true;
+                        inventoryChanged = true;
+                        redeemSucceeded = true;
                         break;
                     case 16:
                         this.inventory_.AddItem(UserItemType.Scroll, itemId, 1);
-                        flag = true;
-                        flag2 = true;
+                        inventoryChanged = true;
+                        redeemSucceeded = true;
                         break;
                     case 17:
                         this.AddUserItemIfNotOwned(UserItemType.Character, 33);
@@ -708,16 +708,16 @@ public class UserService : IUserService
                         {
                             this.inventory_.AddItem(UserItemType.Scroll, i, 30);
                         }
-                        flag = true;
-                        flag2 = true;
+                        inventoryChanged = true;
+                        redeemSucceeded = true;
                         break;
                     case 18:
                         this.AddUserItemIfNotOwned(UserItemType.Character, 37);
                         this.AddUserItemIfNotOwned(UserItemType.Character, 38);
                         this.inventory_.AddItem(UserItemType.Scroll, 62, 30);
                         this.inventory_.AddItem(UserItemType.Scroll, 63, 30);
-                        flag = true;
-                        flag2 = true;
+                        inventoryChanged = true;
+                        redeemSucceeded = true;
                         break;
                     case 19:
                         this.AddAchievementIfNotOwned(214);
@@ -729,8 +729,8 @@ public class UserService : IUserService
                         this.AddUserItemIfNotOwned(UserItemType.Pet, 35);
                         this.AddUserItemIfNotOwned(UserItemType.House, 33);
                         this.UpdateCurrency(CurrencyType.TownPoints, 5600);
-                        flag = true;
-                        flag2 = true;
+                        inventoryChanged = true;
+                        redeemSucceeded = true;
                         break;
                     case 20:
                         this.AddAchievementIfNotOwned(214);
@@ -746,8 +746,8 @@ public class UserService : IUserService
                         this.AddUserItemIfNotOwned(UserItemType.Pet, 35);
                         this.AddUserItemIfNotOwned(UserItemType.House, 33);
                         this.UpdateCurrency(CurrencyType.TownPoints, 10000);
-                        flag = true;
-                        flag2 = true;
+                        inventoryChanged = true;
+                        redeemSucceeded = true;
                         break;
                     case 21:
                         this.AddAchievementIfNotOwned(214);
@@ -766,8 +766,8 @@ public class UserService : IUserService
                         this.AddUserItemIfNotOwned(UserItemType.Pet, 0);
                         this.AddUserItemIfNotOwned(UserItemType.House, 33);
                         this.UpdateCurrency(CurrencyType.TownPoints, 799999);
-                        flag = true;
-                        flag2 = true;
+                        inventoryChanged = true;
+                        redeemSucceeded = true;
                         break;
                     case 22:
                         this.AddAchievementIfNotOwned(214);
@@ -787,22 +787,22 @@ public class UserService : IUserService
                         this.AddUserItemIfNotOwned(UserItemType.Pet, 0);
                         this.AddUserItemIfNotOwned(UserItemType.House, 33);
                         this.UpdateCurrency(CurrencyType.TownPoints, 799999);
-                        flag = true;
-                        flag2 = true;
+                        inventoryChanged = true;
+                        redeemSucceeded = true;
                         break;
                     case 23:
                     {
-                        bool flag3 = false;
+                        bool isKnownAccountItem = false;
                         switch (itemId)
                         {
                             case 0:
-                                flag3 = true;
+                                isKnownAccountItem = true;
                                 break;
                             case 1:
                             case 2:
                             case 3:
                             case 5:
-                                flag3 = true;
+                                isKnownAccountItem = true;
                                 this.UpdateUserAccountFlag(itemId, true);
                                 break;
                             default:
@@ -812,14 +812,14 @@ public class UserService : IUserService
                                 });
                                 break;
                         }
-                        if (flag3)
+                        if (isKnownAccountItem)
                         {
                             this.AddUserItemIfNotOwned(UserItemType.AccountItem, itemId);
                             Debug.LogFormat("Granted account item {0}", new object[]
                             {
                                 itemId
                             });
-                            flag2 = true;
+                            redeemSucceeded = true;
                         }
                         break;
                     }
@@ -827,8 +827,8 @@ public class UserService : IUserService
                         this.AddUserItemIfNotOwned(UserItemType.Character, 73);
                         this.AddUserItemIfNotOwned(UserItemType.Pet, 51);
                         this.UpdateCurrency(CurrencyType.TownPoints, 7000);
-                        flag = true;
-                        flag2 = true;
+                        inventoryChanged = true;
+                        redeemSucceeded = true;
                         break;
                     case 26:
                     case 27:
@@ -837,11 +837,11 @@ public class UserService : IUserService
                         this.AddUserItemIfNotOwned(UserItemType.Character, 74);
                         this.AddUserItemIfNotOwned(UserItemType.Pet, 0);
                         this.UpdateCurrency(CurrencyType.TownPoints, 799999);
-                        flag = true;
-                        flag2 = true;
+                        inventoryChanged = true;
+                        redeemSucceeded = true;
                         break;
                 }
-                if (flag2)
+                if (redeemSucceeded)
                 {
                     this.RaiseOnRedeemSucceeded(itemType, itemId, redeemMessage.AdditionalValues);
                 }
@@ -860,7 +860,7 @@ public class UserService : IUserService
         {
             this.RaiseOnRedeemFailed(redeemMessage.Result);
         }
-        if (flag)
+        if (inventoryChanged)
         {
             this.RaiseOnInventoryUpdated();
         }
@@ -952,9 +952,7 @@ public class UserService : IUserService
             {
                 this.UpdateCurrency(CurrencyType.TownPoints, referAFriendUpdateMessage.townpointsAwarded);
             }
-            int num = this.statistics_.FriendsReferred;
-            num++;
-            this.statistics_.FriendsReferred = num;
+            this.statistics_.FriendsReferred++;
         }
         switch (referAFriendUpdateMessage.awardType)
         {
@@ -1047,12 +1045,12 @@ public class UserService : IUserService
             PartyMemberList = afterGameScreenDataMessage.PlayerList
         };
         GameMode gameMode = this.ActiveGameRules.GameModes[endGameData.GameModeId];
-        bool flag = gameMode.LobbyType == LobbyType.Ranked;
+        bool isRanked = gameMode.LobbyType == LobbyType.Ranked;
         if (this.ActiveGameRules.IsDraw(endGameData.WinningGroup, endGameData.GetPlayerInfo(this.userInfo_.Username).FinalRoleId))
         {
             endGameData.GameResult = EndGameResult.Draw;
         }
-        if (!flag)
+        if (!isRanked)
         {
             this.IncrementStatistic(UserStatisticType.GamesPlayed);
             switch (endGameData.GameResult)
@@ -1213,90 +1211,90 @@ public class UserService : IUserService
         {
             if (PlayerPrefs.HasKey(this.KEY_PREFIX + UserSettings.Type.MusicMuted))
             {
-                bool flag = Convert.ToBoolean(PlayerPrefs.GetInt(this.KEY_PREFIX + UserSettings.Type.MusicMuted));
-                if (this.settings_.MusicMuted != flag)
+                bool musicMuted = Convert.ToBoolean(PlayerPrefs.GetInt(this.KEY_PREFIX + UserSettings.Type.MusicMuted));
+                if (this.settings_.MusicMuted != musicMuted)
                 {
-                    this.SetMusicMuted(flag);
+                    this.SetMusicMuted(musicMuted);
                 }
             }
             if (PlayerPrefs.HasKey(this.KEY_PREFIX + UserSettings.Type.SoundEffectsMuted))
             {
-                bool flag2 = Convert.ToBoolean(PlayerPrefs.GetInt(this.KEY_PREFIX + UserSettings.Type.SoundEffectsMuted));
-                if (this.settings_.SoundEffectsMuted != flag2)
+                bool soundEffectsMuted = Convert.ToBoolean(PlayerPrefs.GetInt(this.KEY_PREFIX + UserSettings.Type.SoundEffectsMuted));
+                if (this.settings_.SoundEffectsMuted != soundEffectsMuted)
                 {
-                    this.SetSoundEffectsMuted(flag2);
+                    this.SetSoundEffectsMuted(soundEffectsMuted);
                 }
             }
             if (PlayerPrefs.HasKey(this.KEY_PREFIX + UserSettings.Type.MusicVolume))
             {
-                float @float = PlayerPrefs.GetFloat(this.KEY_PREFIX + UserSettings.Type.MusicVolume);
-                if ((int) (this.settings_.MusicVolume * 100f) != (int) (@float * 100f))
+                float musicVolume = PlayerPrefs.GetFloat(this.KEY_PREFIX + UserSettings.Type.MusicVolume);
+                if ((int) (this.settings_.MusicVolume * 100f) != (int) (musicVolume * 100f))
                 {
-                    this.SetMusicVolume(@float);
+                    this.SetMusicVolume(musicVolume);
                 }
             }
             if (PlayerPrefs.HasKey(this.KEY_PREFIX + UserSettings.Type.SoundEffectsVolume))
             {
-                float float2 = PlayerPrefs.GetFloat(this.KEY_PREFIX + UserSettings.Type.SoundEffectsVolume);
-                if ((int) (this.settings_.SoundEffectsVolume * 100f) != (int) (float2 * 100f))
+                float soundEffectsVolume = PlayerPrefs.GetFloat(this.KEY_PREFIX + UserSettings.Type.SoundEffectsVolume);
+                if ((int) (this.settings_.SoundEffectsVolume * 100f) != (int) (soundEffectsVolume * 100f))
                 {
-                    this.SetSoundEffectsVolume(float2);
+                    this.SetSoundEffectsVolume(soundEffectsVolume);
                 }
             }
             if (PlayerPrefs.HasKey(this.KEY_PREFIX + UserSettings.Type.ChatFilterEnabled))
             {
-                bool flag3 = Convert.ToBoolean(PlayerPrefs.GetInt(this.KEY_PREFIX + UserSettings.Type.ChatFilterEnabled));
-                if (this.settings_.ChatFilterEnabled != flag3)
+                bool chatFilterEnabled = Convert.ToBoolean(PlayerPrefs.GetInt(this.KEY_PREFIX + UserSettings.Type.ChatFilterEnabled));
+                if (this.settings_.ChatFilterEnabled != chatFilterEnabled)
                 {
-                    this.SetChatFilterEnabled(flag3);
+                    this.SetChatFilterEnabled(chatFilterEnabled);
                 }
             }
             if (PlayerPrefs.HasKey(this.KEY_PREFIX + UserSettings.Type.ClassicSkinsOnlyEnabled))
             {
-                bool flag4 = Convert.ToBoolean(PlayerPrefs.GetInt(this.KEY_PREFIX + UserSettings.Type.ClassicSkinsOnlyEnabled));
-                if (this.settings_.ClassicSkinsOnlyEnabled != flag4)
+                bool classicSkinsOnlyEnabled = Convert.ToBoolean(PlayerPrefs.GetInt(this.KEY_PREFIX + UserSettings.Type.ClassicSkinsOnlyEnabled));
+                if (this.settings_.ClassicSkinsOnlyEnabled != classicSkinsOnlyEnabled)
                 {
-                    this.SetClassicSkinsOnlyEnabled(flag4);
+                    this.SetClassicSkinsOnlyEnabled(classicSkinsOnlyEnabled);
                 }
             }
             if (PlayerPrefs.HasKey(this.KEY_PREFIX + UserSettings.Type.HidePetsEnabled))
             {
-                bool flag5 = Convert.ToBoolean(PlayerPrefs.GetInt(this.KEY_PREFIX + UserSettings.Type.HidePetsEnabled));
-                if (this.settings_.HidePetsEnabled != flag5)
+                bool hidePetsEnabled = Convert.ToBoolean(PlayerPrefs.GetInt(this.KEY_PREFIX + UserSettings.Type.HidePetsEnabled));
+                if (this.settings_.HidePetsEnabled != hidePetsEnabled)
                 {
-                    this.SetHidePetsEnabled(flag5);
+                    this.SetHidePetsEnabled(hidePetsEnabled);
                 }
             }
             if (PlayerPrefs.HasKey(this.KEY_PREFIX + UserSettings.Type.HideCustomizationsEnabled))
             {
-                bool flag6 = Convert.ToBoolean(PlayerPrefs.GetInt(this.KEY_PREFIX + UserSettings.Type.HideCustomizationsEnabled));
-                if (this.settings_.HideCustomizationsEnabled != flag6)
+                bool hideCustomizationsEnabled = Convert.ToBoolean(PlayerPrefs.GetInt(this.KEY_PREFIX + UserSettings.Type.HideCustomizationsEnabled));
+                if (this.settings_.HideCustomizationsEnabled != hideCustomizationsEnabled)
                 {
-                    this.SetHideCustomizationsEnabled(flag6);
+                    this.SetHideCustomizationsEnabled(hideCustomizationsEnabled);
                 }
             }
             if (PlayerPrefs.HasKey(this.KEY_PREFIX + UserSettings.Type.TutorialBehavior))
             {
-                int num = PlayerPrefs.GetInt(this.KEY_PREFIX + UserSettings.Type.TutorialBehavior);
-                if (this.settings_.TutorialBehavior != num)
+                int tutorialBehavior = PlayerPrefs.GetInt(this.KEY_PREFIX + UserSettings.Type.TutorialBehavior);
+                if (this.settings_.TutorialBehavior != tutorialBehavior)
                 {
-                    this.SetTutorialBehavior(num);
+                    this.SetTutorialBehavior(tutorialBehavior);
                 }
             }
             if (PlayerPrefs.HasKey(this.KEY_PREFIX + UserSettings.Type.QueueLanguage))
             {
-                int num2 = PlayerPrefs.GetInt(this.KEY_PREFIX + UserSettings.Type.QueueLanguage);
-                if (this.settings_.QueueLanguage != num2)
+                int queueLanguage = PlayerPrefs.GetInt(this.KEY_PREFIX + UserSettings.Type.QueueLanguage);
+                if (this.settings_.QueueLanguage != queueLanguage)
                 {
-                    this.SetQueueLanguage(num2);
+                    this.SetQueueLanguage(queueLanguage);
                 }
             }
             if (PlayerPrefs.HasKey(this.KEY_PREFIX + UserSettings.Type.UILanguage))
             {
-                int num3 = PlayerPrefs.GetInt(this.KEY_PREFIX + UserSettings.Type.UILanguage);
-                if (this.settings_.UILanguage != num3)
+                int uiLanguage = PlayerPrefs.GetInt(this.KEY_PREFIX + UserSettings.Type.UILanguage);
+                if (this.settings_.UILanguage != uiLanguage)
                 {
-                    this.SetUILanguage(num3);
+                    this.SetUILanguage(uiLanguage);
                 }
             }
             this.SaveSettings();
@@ -1324,19 +1322,19 @@ public class UserService : IUserService
         bool result = false;
         if (data != null)
         {
-            int num = 0;
+            int balance = 0;
             if (this.UserInfo.CurrencyTotal.ContainsKey(currencyType))
             {
-                num = this.UserInfo.CurrencyTotal[currencyType];
+                balance = this.UserInfo.CurrencyTotal[currencyType];
             }
             switch (currencyType)
             {
                 case CurrencyType.MeritPoints:
-                    result = (data.FreeCurrency * quantity <= num);
+                    result = (data.FreeCurrency * quantity <= balance);
                     break;
 
                 case CurrencyType.TownPoints:
-                    result = (data.PaidCurrency * quantity <= num);
+                    result = (data.PaidCurrency * quantity <= balance);
                     break;
                 default:
                     Debug.LogWarningFormat("Invalid Currency Type {0}", new object[]
