@@ -232,19 +232,19 @@ public class ShopController : HomeViewController
 	{
 		if (this.currentCategoryController_ != null)
 		{
-			GridLayoutGroup component = this.currentCategoryController_.GetComponent<GridLayoutGroup>();
+			GridLayoutGroup grid = this.currentCategoryController_.GetComponent<GridLayoutGroup>();
 			this.currentCategoryController_.Rows = this.currentCategory_.Rows;
 			this.currentCategoryController_.Columns = this.currentCategory_.Columns;
-			if (component != null)
+			if (grid != null)
 			{
 				this.gridWidth = this.ShopCategoryContainer.rect.width;
-				float num = this.ShopCategoryContainer.rect.width / (float)this.currentCategory_.Columns;
-				float num2 = component.cellSize.y;
+				float cellWidth = this.ShopCategoryContainer.rect.width / (float)this.currentCategory_.Columns;
+				float cellHeight = grid.cellSize.y;
 				UnityEngine.Debug.LogFormat("Container Size = {0}", new object[]
 				{
 					this.ShopCategoryContainer.rect.width
 				});
-				if (num < this.PreferredWidth)
+				if (cellWidth < this.PreferredWidth)
 				{
 					UnityEngine.Debug.LogFormat("Cannot fit preferred amount of columns {0} into renderer at preferred width {1}", new object[]
 					{
@@ -253,27 +253,27 @@ public class ShopController : HomeViewController
 					});
 					this.currentCategoryController_.Columns = Mathf.Max(1, Mathf.FloorToInt(this.ShopCategoryContainer.rect.width / this.PreferredWidth));
 				}
-				float num3 = this.ShopCategoryContainer.rect.width - (float)(this.currentCategoryController_.Columns - 1) * component.spacing.x - component.padding.left - component.padding.right;
-				float num4 = this.ShopCategoryContainer.rect.height - (float)(this.currentCategoryController_.Rows - 1) * component.spacing.y - component.padding.top - component.padding.bottom;
+				float availableWidth = this.ShopCategoryContainer.rect.width - (float)(this.currentCategoryController_.Columns - 1) * grid.spacing.x - grid.padding.left - grid.padding.right;
+				float availableHeight = this.ShopCategoryContainer.rect.height - (float)(this.currentCategoryController_.Rows - 1) * grid.spacing.y - grid.padding.top - grid.padding.bottom;
 				if (this.currentCategoryController_.Rows == 1)
 				{
-					num2 = num4;
+					cellHeight = availableHeight;
 				}
-				num = num3 / (float)this.currentCategoryController_.Columns;
+				cellWidth = availableWidth / (float)this.currentCategoryController_.Columns;
 				UnityEngine.Debug.LogFormat("Recalculated width of {1}", new object[]
 				{
 					this.currentCategoryController_.Columns,
-					num
+					cellWidth
 				});
-				num2 = num4 / (float)this.currentCategoryController_.Rows;
+				cellHeight = availableHeight / (float)this.currentCategoryController_.Rows;
 				UnityEngine.Debug.LogFormat("Recalculated height of {1}", new object[]
 				{
 					this.currentCategoryController_.Rows,
-					num2
+					cellHeight
 				});
-				if (num > 0f && num2 > 0f)
+				if (cellWidth > 0f && cellHeight > 0f)
 				{
-					component.cellSize = new Vector2(num, num2);
+					grid.cellSize = new Vector2(cellWidth, cellHeight);
 				}
 			}
 		}
@@ -432,11 +432,11 @@ public class ShopController : HomeViewController
 
 	public void ShowPremiumPopup()
 	{
-		Canvas componentInParent = base.GetComponentInParent<Canvas>();
-		if (componentInParent != null)
+		Canvas canvas = base.GetComponentInParent<Canvas>();
+		if (canvas != null)
 		{
 			base.PlaySound("Sound/Common/ClickSound");
-			PremiumPopupController premiumPopupController = this.CreatePrefab<PremiumPopupController>(this.premiumPopupPrefab, componentInParent.GetComponent<RectTransform>());
+			PremiumPopupController premiumPopupController = this.CreatePrefab<PremiumPopupController>(this.premiumPopupPrefab, canvas.GetComponent<RectTransform>());
 			premiumPopupController.ShowPopup(false);
 		}
 		else
@@ -447,24 +447,23 @@ public class ShopController : HomeViewController
 
 	public void ShowSteamPopup()
 	{
-		string text = "XMLData/XMLAssetPopups/SteamPromo.xml";
-		Canvas componentInParent = base.GetComponentInParent<Canvas>();
-		if (componentInParent != null)
+		string popupPath = "XMLData/XMLAssetPopups/SteamPromo.xml";
+		Canvas canvas = base.GetComponentInParent<Canvas>();
+		if (canvas != null)
 		{
-			XmlAssetPopup popup = this.CreatePrefab<XmlAssetPopup>(this.xmlAssetPopupPrefab, componentInParent.GetComponent<RectTransform>());
-			popup.ShowPopup(text, null, null);
+			XmlAssetPopup popup = this.CreatePrefab<XmlAssetPopup>(this.xmlAssetPopupPrefab, canvas.GetComponent<RectTransform>());
+			popup.ShowPopup(popupPath, null, null);
 			popup.OnXmlAssetAction += delegate(string action, string info)
 			{
-				string text2 = action;
-				if (text2 != null)
+				if (action != null)
 				{
-					if (text2 == "close")
+					if (action == "close")
 					{
 						base.PlaySound("Sound/Common/ClickSound");
 						UnityEngine.Object.Destroy(popup.gameObject);
 						return;
 					}
-					if (text2 == "navigateToUrl")
+					if (action == "navigateToUrl")
 					{
 						base.PlaySound("Sound/Common/ClickSound");
 						this.NavigateToUrl(info);
@@ -482,10 +481,10 @@ public class ShopController : HomeViewController
 	private void ShowNameChangePopup()
 	{
 		base.PlaySound("Sound/Common/ClickSound");
-		Canvas componentInParent = base.GetComponentInParent<Canvas>();
-		if (componentInParent != null)
+		Canvas canvas = base.GetComponentInParent<Canvas>();
+		if (canvas != null)
 		{
-			NameChangePopupController nameChangePopupController = this.CreatePrefab<NameChangePopupController>(this.nameChangePrefab, componentInParent.GetComponent<RectTransform>());
+			NameChangePopupController nameChangePopupController = this.CreatePrefab<NameChangePopupController>(this.nameChangePrefab, canvas.GetComponent<RectTransform>());
 			if (nameChangePopupController != null)
 			{
 				nameChangePopupController.ShowPopup(false, false);
@@ -499,41 +498,40 @@ public class ShopController : HomeViewController
 
 	public void ShowReferAFriendPopup(CommonItemData data)
 	{
-		string text = string.Empty;
+		string awardName = string.Empty;
 		Shop.CategoryType itemCategoryType = data.ItemCategoryType;
 		int id = data.id;
 		if (itemCategoryType == Shop.CategoryType.Character && id == 34)
 		{
-			text = "Reaper";
+			awardName = "Reaper";
 		}
 		else if (itemCategoryType == Shop.CategoryType.Pet && id == 23)
 		{
-			text = "Fish";
+			awardName = "Fish";
 		}
 		else if (itemCategoryType == Shop.CategoryType.LobbyIcon && id == 9)
 		{
-			text = "Grim";
+			awardName = "Grim";
 		}
-		if (!string.IsNullOrEmpty(text))
+		if (!string.IsNullOrEmpty(awardName))
 		{
-			string text2 = string.Format("XMLData/XMLAssetPopups/ReferAFriend{0}.xml", text);
-			Canvas componentInParent = base.GetComponentInParent<Canvas>();
-			if (componentInParent != null)
+			string popupPath = string.Format("XMLData/XMLAssetPopups/ReferAFriend{0}.xml", awardName);
+			Canvas canvas = base.GetComponentInParent<Canvas>();
+			if (canvas != null)
 			{
-				XmlAssetPopup popup = this.CreatePrefab<XmlAssetPopup>(this.xmlAssetPopupPrefab, componentInParent.GetComponent<RectTransform>());
-				popup.ShowPopup(text2, null, null);
+				XmlAssetPopup popup = this.CreatePrefab<XmlAssetPopup>(this.xmlAssetPopupPrefab, canvas.GetComponent<RectTransform>());
+				popup.ShowPopup(popupPath, null, null);
 				popup.OnXmlAssetAction += delegate(string action, string info)
 				{
-					string text3 = action;
-					if (text3 != null)
+					if (action != null)
 					{
-						if (text3 == "close")
+						if (action == "close")
 						{
 							base.PlaySound("Sound/Common/ClickSound");
 							UnityEngine.Object.Destroy(popup.gameObject);
 							return;
 						}
-						if (text3 == "navigateToUrl")
+						if (action == "navigateToUrl")
 						{
 							base.PlaySound("Sound/Common/ClickSound");
 							this.NavigateToUrl(info);
