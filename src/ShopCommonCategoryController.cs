@@ -51,18 +51,17 @@ public class ShopCommonCategoryController : ShopCategoryController
 
 	public override void LayoutGrid()
 	{
-		int num = this.Columns * this.Rows;
+		int itemsPerPage = this.Columns * this.Rows;
 		this.itemControllers_.Clear();
 		IEnumerator enumerator = this.ItemContainer.transform.GetEnumerator();
 		{
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				RectTransform rectTransform = (RectTransform)obj;
+				RectTransform rectTransform = (RectTransform)enumerator.Current;
 				UnityEngine.Object.Destroy(rectTransform.gameObject);
 			}
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < itemsPerPage; i++)
 		{
 			ShopItemController shopItemController = UnityEngine.Object.Instantiate<ShopItemController>(this.ItemPrefab);
 			shopItemController.GetComponent<RectTransform>().SetParent(this.ItemContainer, false);
@@ -72,7 +71,7 @@ public class ShopCommonCategoryController : ShopCategoryController
 
 	protected override void ApplyFilter()
 	{
-		int num = this.Columns * this.Rows;
+		int itemsPerPage = this.Columns * this.Rows;
 		if (!string.IsNullOrEmpty(this.Filter))
 		{
 			this.filteredData_ = this.data_.FindAll((CommonItemData data) => string.IsNullOrEmpty(data.Name) || data.Name.IndexOf(this.Filter, StringComparison.CurrentCultureIgnoreCase) >= 0);
@@ -93,21 +92,21 @@ public class ShopCommonCategoryController : ShopCategoryController
 		{
 			this.filteredData_.Sort(delegate(CommonItemData a, CommonItemData b)
 			{
-				int num2;
+				int promotionOrder;
 				if (a.PromotionalItemType < b.PromotionalItemType)
 				{
-					num2 = 1;
+					promotionOrder = 1;
 				}
 				else if (a.PromotionalItemType > b.PromotionalItemType)
 				{
-					num2 = -1;
+					promotionOrder = -1;
 				}
 				else
 				{
-					num2 = 0;
+					promotionOrder = 0;
 				}
 				int result;
-				if ((result = num2) == 0)
+				if ((result = promotionOrder) == 0)
 				{
 					result = b.id.CompareTo(a.id);
 				}
@@ -118,7 +117,7 @@ public class ShopCommonCategoryController : ShopCategoryController
 		{
 			this.filteredData_.Sort((CommonItemData a, CommonItemData b) => string.Compare(a.Name, b.Name, true));
 		}
-		this.TotalPages = Mathf.CeilToInt((float)this.filteredData_.Count / (float)num);
+		this.TotalPages = Mathf.CeilToInt((float)this.filteredData_.Count / (float)itemsPerPage);
 	}
 
 	private bool IsOwned(CommonItemData data)
@@ -129,24 +128,24 @@ public class ShopCommonCategoryController : ShopCategoryController
 
 	protected override void LoadPage(int page)
 	{
-		int num = this.Columns * this.Rows;
+		int itemsPerPage = this.Columns * this.Rows;
 		if (page <= this.TotalPages)
 		{
-			int num2 = (page - 1) * num;
-			int num3 = num2 + num;
-			int i = num2;
-			int num4 = 0;
-			while (i < num3)
+			int firstIndex = (page - 1) * itemsPerPage;
+			int endIndex = firstIndex + itemsPerPage;
+			int i = firstIndex;
+			int slot = 0;
+			while (i < endIndex)
 			{
-				this.itemControllers_[num4].GetComponent<Button>().onClick.RemoveAllListeners();
-				if (num4 < this.itemControllers_.Count)
+				this.itemControllers_[slot].GetComponent<Button>().onClick.RemoveAllListeners();
+				if (slot < this.itemControllers_.Count)
 				{
 					if (i <= this.filteredData_.Count - 1)
 					{
-						this.itemControllers_[num4].Show();
+						this.itemControllers_[slot].Show();
 						CommonItemData itemData = this.filteredData_[i];
-						Button component = this.itemControllers_[num4].GetComponent<Button>();
-						component.onClick.AddListener(delegate()
+						Button button = this.itemControllers_[slot].GetComponent<Button>();
+						button.onClick.AddListener(delegate()
 						{
 							Debug.LogFormat("Clicked on {0}", new object[]
 							{
@@ -161,15 +160,15 @@ public class ShopCommonCategoryController : ShopCategoryController
 								this.OnItemSelected.Invoke(this.Category.Type, itemData.id);
 							}
 						});
-						this.itemControllers_[num4].Load(this.filteredData_[i]);
+						this.itemControllers_[slot].Load(this.filteredData_[i]);
 					}
 					else
 					{
-						this.itemControllers_[num4].Hide();
+						this.itemControllers_[slot].Hide();
 					}
 				}
 				i++;
-				num4++;
+				slot++;
 			}
 		}
 		else if (this.TotalPages == 0)

@@ -319,8 +319,7 @@ public class ShopController : HomeViewController
 		{
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				Transform transform = (Transform)obj;
+				Transform transform = (Transform)enumerator.Current;
 				UnityEngine.Object.Destroy(transform.gameObject);
 			}
 		}

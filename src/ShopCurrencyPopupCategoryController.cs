@@ -51,18 +51,17 @@ public class ShopCurrencyPopupCategoryController : ShopCategoryController
 
 	public override void LayoutGrid()
 	{
-		int num = this.Columns * this.Rows;
+		int itemsPerPage = this.Columns * this.Rows;
 		this.itemControllers_.Clear();
 		IEnumerator enumerator = this.ItemContainer.transform.GetEnumerator();
 		{
 			while (enumerator.MoveNext())
 			{
-				object obj = enumerator.Current;
-				RectTransform rectTransform = (RectTransform)obj;
+				RectTransform rectTransform = (RectTransform)enumerator.Current;
 				UnityEngine.Object.Destroy(rectTransform.gameObject);
 			}
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < itemsPerPage; i++)
 		{
 			ShopItemController shopItemController = UnityEngine.Object.Instantiate<ShopItemController>(this.ItemPrefab);
 			shopItemController.GetComponent<RectTransform>().SetParent(this.ItemContainer, false);
@@ -72,7 +71,7 @@ public class ShopCurrencyPopupCategoryController : ShopCategoryController
 
 	protected override void ApplyFilter()
 	{
-		int num = this.Columns * this.Rows;
+		int itemsPerPage = this.Columns * this.Rows;
 		if (this.paidCurrencyNeeded_ > 0)
 		{
 			this.filteredData_ = this.data_.FindAll((CommonItemData data) => data.PaidCurrencyValue > this.paidCurrencyNeeded_);
@@ -81,7 +80,7 @@ public class ShopCurrencyPopupCategoryController : ShopCategoryController
 		{
 			this.filteredData_ = new List<CommonItemData>(this.data_);
 		}
-		int lowest = 2147483647;
+		int lowest = int.MaxValue;
 		foreach (CommonItemData commonItemData in this.filteredData_)
 		{
 			if (commonItemData.PaidCurrencyValue < lowest)
@@ -91,16 +90,16 @@ public class ShopCurrencyPopupCategoryController : ShopCategoryController
 		}
 		this.filteredData_.Sort(delegate(CommonItemData a, CommonItemData b)
 		{
-			bool flag = b.PaidCurrencyValue == lowest && a.PaidCurrencyValue != lowest;
+			bool onlyOneIsLowest = b.PaidCurrencyValue == lowest && a.PaidCurrencyValue != lowest;
 			int result;
-			if (flag)
+			if (onlyOneIsLowest)
 			{
 				result = 1;
 			}
 			else
 			{
-				flag = (a.PaidCurrencyValue == lowest && b.PaidCurrencyValue != lowest);
-				if (flag)
+				onlyOneIsLowest = (a.PaidCurrencyValue == lowest && b.PaidCurrencyValue != lowest);
+				if (onlyOneIsLowest)
 				{
 					result = -1;
 				}
@@ -111,29 +110,29 @@ public class ShopCurrencyPopupCategoryController : ShopCategoryController
 			}
 			return result;
 		});
-		this.TotalPages = Mathf.CeilToInt((float)this.filteredData_.Count / (float)num);
+		this.TotalPages = Mathf.CeilToInt((float)this.filteredData_.Count / (float)itemsPerPage);
 	}
 
 	protected override void LoadPage(int page)
 	{
-		int num = this.Columns * this.Rows;
+		int itemsPerPage = this.Columns * this.Rows;
 		if (page <= this.TotalPages)
 		{
-			int num2 = (page - 1) * num;
-			int num3 = num2 + num;
-			int i = num2;
-			int num4 = 0;
-			while (i < num3)
+			int firstIndex = (page - 1) * itemsPerPage;
+			int endIndex = firstIndex + itemsPerPage;
+			int i = firstIndex;
+			int slot = 0;
+			while (i < endIndex)
 			{
-				this.itemControllers_[num4].GetComponent<Button>().onClick.RemoveAllListeners();
-				if (num4 < this.itemControllers_.Count)
+				this.itemControllers_[slot].GetComponent<Button>().onClick.RemoveAllListeners();
+				if (slot < this.itemControllers_.Count)
 				{
 					if (i <= this.filteredData_.Count - 1)
 					{
-						this.itemControllers_[num4].Show();
+						this.itemControllers_[slot].Show();
 						CommonItemData itemData = this.filteredData_[i];
-						Button component = this.itemControllers_[num4].GetComponent<Button>();
-						component.onClick.AddListener(delegate()
+						Button button = this.itemControllers_[slot].GetComponent<Button>();
+						button.onClick.AddListener(delegate()
 						{
 							Debug.LogFormat("Clicked on {0}", new object[]
 							{
@@ -141,15 +140,15 @@ public class ShopCurrencyPopupCategoryController : ShopCategoryController
 							});
 							this.OnItemSelected.Invoke(this.Category.Type, itemData.id);
 						});
-						this.itemControllers_[num4].Load(this.filteredData_[i]);
+						this.itemControllers_[slot].Load(this.filteredData_[i]);
 					}
 					else
 					{
-						this.itemControllers_[num4].Hide();
+						this.itemControllers_[slot].Hide();
 					}
 				}
 				i++;
-				num4++;
+				slot++;
 			}
 		}
 		else if (this.TotalPages == 0)
