@@ -135,16 +135,16 @@ public class BaseCauldronState : IState
     /// <returns>WarmupState || null </returns>
     protected IState AdvanceToStateOnCooldownExpResponseReceived(bool resetCooldownFlag = false)
     {
-        if (GlobalServiceLocator.CauldronService.CooldownTimeRemaining <= 0f && m_cauldron.DataUpdatedByCooldownExpFlag == 2U)
+        if (GlobalServiceLocator.CauldronService.CooldownTimeRemaining <= 0f && m_cauldron.DataUpdatedByCooldownExpFlag == CauldronConstants.COOLDOWN_RESPONSE_RECEIVED)
         {
-            GlobalServiceLocator.CauldronService.CurrentCauldron.DataUpdatedByCooldownExpFlag = 0U;
+            GlobalServiceLocator.CauldronService.CurrentCauldron.DataUpdatedByCooldownExpFlag = CauldronConstants.COOLDOWN_UNSET;
             m_controller.StopAllCoroutines();
             IState nextState = new WarmupState(m_controller, m_context);
             UnityEngine.Debug.LogFormat("Cauldron Cooldown Expired - advancing to {0}", GetStateName(nextState));
 
             if (resetCooldownFlag)
             {
-                m_cauldron.DataUpdatedByCooldownExpFlag = 0U;
+                m_cauldron.DataUpdatedByCooldownExpFlag = CauldronConstants.COOLDOWN_UNSET;
             }
 
             return nextState;
@@ -542,7 +542,7 @@ public class BaseCauldronState : IState
 
 		m_controller.PlaySound("Sound/Common/ClickSound2");
 
-		if (productId == "12600200")
+		if (productId == CauldronConstants.FREE_POTION_PRODUCT_ID)
 		{
 			// check to see if the user is premium. if they are, pay no ransom!
 			if (!GlobalServiceLocator.UserService.IsPremiumUser())

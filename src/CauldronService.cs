@@ -99,8 +99,8 @@ public class CauldronService : ICauldronService
             UnityEngine.Debug.LogFormat("  > Award Type ({0}) ID ({1}) Quantity ({2})", item.Type, item.Id, item.Quantity);
         }
 
-        if(cauldron_.DataUpdatedByCooldownExpFlag == 1)         // If data send was request WITH CooldownExpFlag = 1
-            cauldron_.DataUpdatedByCooldownExpFlag = 2;         // Update flag to WAIT for something 
+        if(cauldron_.DataUpdatedByCooldownExpFlag == CauldronConstants.COOLDOWN_REQ_SENT)         // If data send was request WITH CooldownExpFlag = 1
+            cauldron_.DataUpdatedByCooldownExpFlag = CauldronConstants.COOLDOWN_RESPONSE_RECEIVED;         // Update flag to WAIT for something 
 
         cooldownTimeRemaining_ = cauldronStatusMessage.CooldownSeconds;
 
@@ -114,7 +114,7 @@ public class CauldronService : ICauldronService
 
     public override void RequestCauldronStatus(bool isCooldownRequest = false)
     {
-        CurrentCauldron.DataUpdatedByCooldownExpFlag = isCooldownRequest ? 1u : 0u;
+        CurrentCauldron.DataUpdatedByCooldownExpFlag = isCooldownRequest ? CauldronConstants.COOLDOWN_REQ_SENT : CauldronConstants.COOLDOWN_UNSET;
         networkService_.SendMessage(new RequestCauldronStatusMessage());
     }
 

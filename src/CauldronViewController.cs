@@ -178,9 +178,9 @@ public class CauldronViewController : HomeViewController
     public void HandleUpdateCauldronData(Cauldron cauldron)
     {
         Debug.Log("HandleUpdateCauldronData: " + cauldron.CauldronType);
-        if (GlobalServiceLocator.CauldronService.CurrentCauldron.DataUpdatedByCooldownExpFlag == 1)
+        if (GlobalServiceLocator.CauldronService.CurrentCauldron.DataUpdatedByCooldownExpFlag == CauldronConstants.COOLDOWN_REQ_SENT)
         {
-            GlobalServiceLocator.CauldronService.CurrentCauldron.DataUpdatedByCooldownExpFlag = 2;
+            GlobalServiceLocator.CauldronService.CurrentCauldron.DataUpdatedByCooldownExpFlag = CauldronConstants.COOLDOWN_RESPONSE_RECEIVED;
         }
     }
     #endregion

@@ -121,9 +121,9 @@ public class DailyFreePotionState : BaseCauldronState
         // A cauldron with no progress is forced to type 1, and Advance later reads this type to
         // choose ComeBackNonSpecializedState.
         if (m_cauldron.Progress == 0 &&
-            m_cauldron.CauldronType != 1)
+            m_cauldron.CauldronType != CauldronXml.CauldronType.Classic)
         {
-            m_cauldron.CauldronType = 1; 
+            m_cauldron.CauldronType = CauldronXml.CauldronType.Classic; 
         }
     }
 
@@ -143,7 +143,7 @@ public class DailyFreePotionState : BaseCauldronState
                 // Type is checked before progress, so a type 1 cauldron goes to
                 // ComeBackNonSpecializedState even at its target. Example: type 2 with Progress 7
                 // of 7 goes to CollectState, and Progress 4 of 7 goes to ComeBackSpecializedState.
-                if (m_cauldron.CauldronType == 1)
+                if (m_cauldron.CauldronType == CauldronXml.CauldronType.Classic)
                 {
                     m_nextState = new ComeBackNonSpecializedState(
                         m_controller, m_context, false);

@@ -567,7 +567,7 @@ public class HomeSceneController : UIController
             }
 
             // play witch cackle sound on new brew
-            if (GlobalServiceLocator.CauldronService.CurrentCauldron.DataUpdatedByCooldownExpFlag == 2u)
+            if (GlobalServiceLocator.CauldronService.CurrentCauldron.DataUpdatedByCooldownExpFlag == CauldronConstants.COOLDOWN_RESPONSE_RECEIVED)
             {
                 UnityEngine.Debug.Log("Playing Witch Cackle sound");
                 PlaySound("Sound/Cauldron/Cackle");

@@ -99,7 +99,7 @@ public class WarmupState : BaseCauldronState
         }
 
         if (GlobalServiceLocator.CauldronService.CurrentCauldron.CauldronType
-            != 1 && cooldownTimeRemaining > 0)
+            != CauldronXml.CauldronType.Classic && cooldownTimeRemaining > 0)
         {
             return new BackSoSoonSpecializedState(m_controller, m_context);
         }
