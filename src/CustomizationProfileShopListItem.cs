@@ -215,6 +215,6 @@ public class CustomizationProfileShopListItem : ListItem<Shop.CommonItemData>
 
     public void HandlePurchaseClicked(string productId, int quantity)
     {
-        GlobalServiceLocator.ShopService.PurchaseStoreProduct(productId, (int)quantity);
+        GlobalServiceLocator.ShopService.PurchaseStoreProduct(productId, quantity);
     }
 }

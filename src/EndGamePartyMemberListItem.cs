@@ -234,7 +234,7 @@ public class EndGamePartyMemberListItem : ListItem<EndGamePartyMemberInfo>
             {
                 // Instantiate our UI element prefab, and make it a child of the Canvas.
                 currentReportDialog_ = Instantiate(ReportPlayerPrefab);
-                currentReportDialog_.GetComponent<RectTransform>().SetParent(((RectTransform)canvas.GetComponent<RectTransform>()).transform, false);
+                currentReportDialog_.GetComponent<RectTransform>().SetParent(canvas.GetComponent<RectTransform>(), false);
 
                 // Handle our Input Field initialization:
                 currentReportDialog_.SetPlayerName(Data.AccountName, Data.Position);

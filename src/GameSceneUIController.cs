@@ -323,7 +323,7 @@ public class GameSceneUIController : UIController {
   public void HandleLeaveGame() {
     PlaySound("Sound/Common/ClickSound");
     if(ActiveGameState.CurrentPhase != GameState.Phase.EndGame) {
-      if(ActiveGameState.Me.CurrentRole.Faction != (int)GameRules.Faction.TOWN && !ActiveGameState.Me.IsAlive) {
+      if(ActiveGameState.Me.CurrentRole.Faction != GameRules.Faction.TOWN && !ActiveGameState.Me.IsAlive) {
         activeDialog_ = ShowDialog(l10n("GUI_LEAVE_EARLY_ALLOWED"), DialogDetails.Preset.YES_NO);
       }
       else {
@@ -1026,7 +1026,7 @@ public class GameSceneUIController : UIController {
 
     GameRules gameRules = GlobalServiceLocator.GameRulesService.GetGameRules();
 
-    if(player.CurrentRole.Faction != (int)GameRules.Faction.UNDECIDED) {
+    if(player.CurrentRole.Faction != GameRules.Faction.UNDECIDED) {
       TargetMenuFilters.SetFactionTabEnabled(true);
       if(gameRules.Factions.ContainsKey(player.CurrentRole.Faction)) {
         string icon = gameRules.Factions[player.CurrentRole.Faction].Icon;

@@ -200,7 +200,7 @@ public class PartyViewController : HomeViewController {
 
     #region Functional
     private GameMode GetDefaultModeForBrand(PermissionLevel brand) {
-        if ((int)brand == 0 || brand == PermissionLevel.Coven) {
+        if (brand == PermissionLevel.Classic || brand == PermissionLevel.Coven) {
             List<GameMode> list = new List<GameMode>(GlobalServiceLocator.GameRulesService.GetGameRules().GameModes.Values);
             int brandAdjusted = (int)brand + 1;
             return list.Find(m => m.DefaultForBrand == brandAdjusted);

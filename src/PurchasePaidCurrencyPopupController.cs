@@ -190,7 +190,7 @@ public class PurchasePaidCurrencyPopupController : UIController
 				pip.GetComponent<RectTransform>().SetParent(PipContainer, false);
 				pip.group = PipContainer.GetComponent<ToggleGroup>();
 
-				int pageNum = ((int)pageIndex) + 1;
+				int pageNum = pageIndex + 1;
 				pip.onValueChanged.AddListener(
 					(bool isOn) =>
 					{

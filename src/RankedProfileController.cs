@@ -232,12 +232,12 @@ public class RankedProfileController : UIController
 
         int practiceGamesPlayed = rankedInfo_ != null ? rankedInfo_.PracticeGamesPlayed : 0;
         int gamesPlayed = GetStatistics().GamesPlayed;
-        const int maxGames = 50;
+        const int maxGames = RankedInformation.RequiredGamesPlayed;
         int gamesSoFar = Math.Min(maxGames, gamesPlayed);
 
         gamesUntilRankedNumLabel.SetText(string.Format("{0}/{1}", gamesSoFar, maxGames));
 
-        const int maxPracticeGames = 10;
+        const int maxPracticeGames = RankedInformation.RequiredPracticeGames;
         practiceGamesNumLabel.SetText(string.Format("{0}/{1}", practiceGamesPlayed, maxPracticeGames));
     }
 

@@ -18,7 +18,7 @@ public class SimpleObjectPool : MonoBehaviour
         }
         else // Otherwise create a new instance
         {
-            spawnedGameObject = (GameObject)Instantiate(prefab);
+            spawnedGameObject = Instantiate(prefab);
             PooledObject pool = spawnedGameObject.AddComponent<PooledObject>();
             pool.pool = this;
         }

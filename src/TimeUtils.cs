@@ -37,9 +37,9 @@ public static class TimeUtils
 	{
 		// Hours are not capped at 24, so 90000 gives 25. For 3725 (1 h 2 m 5 s) the outputs are
 		// "1h, 2m, 5s", "1:2:5" and, with zeros, "01:02:05".
-		int s = seconds % 60;
-		int m = (seconds % 3600) / 60;
-		int h = seconds / 3600;
+		int s = seconds % SECONDS_IN_MINUTE;
+		int m = (seconds % SECONDS_IN_HOUR) / SECONDS_IN_MINUTE;
+		int h = seconds / SECONDS_IN_HOUR;
 
 		string hoursStr = string.Empty;
 		string minutesStr = string.Empty;
@@ -94,7 +94,7 @@ public static class TimeUtils
     public static string ConvertToDHMSwLargestTwoElements(int secondsRemaining, bool showAbbreviations = false, bool smallAbbreviations = true)
     {
         // A negative count makes the Convert.ToUInt32 call below throw an OverflowException.
-        int remInt = (int)secondsRemaining;
+        int remInt = secondsRemaining;
         uint days = 0, hours = 0, minutes = 0, seconds = 0;
 
         // The loops use >, so an exact multiple leaves a whole unit in the next smaller one; the
