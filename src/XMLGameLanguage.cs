@@ -12,8 +12,7 @@ public class XMLGameLanguage : MonoBehaviour
     {
         XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(GameLanguages));
         MemoryStream stream = new MemoryStream(xmlData);
-        GameLanguages gl = serializer.Deserialize(stream) as GameLanguages;
-        return gl;
+        return serializer.Deserialize(stream) as GameLanguages;
     }
 
     [XmlRoot("Entries")]

@@ -9,8 +9,7 @@ public class XMLStringTable
     {
         XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(StringTable));
         MemoryStream stream = new MemoryStream(xmlData);
-        StringTable ss = serializer.Deserialize(stream) as StringTable;
-        return ss;
+        return serializer.Deserialize(stream) as StringTable;
     }
 
     [XmlRoot("StringTable")]

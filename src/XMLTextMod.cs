@@ -12,8 +12,7 @@ public class XMLTextMod
     {
         XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(TextData));
         MemoryStream stream = new MemoryStream(xmlData);
-        TextData ss = serializer.Deserialize(stream) as TextData;
-        return ss;
+        return serializer.Deserialize(stream) as TextData;
     }
 
     [XmlRoot("Entries")]

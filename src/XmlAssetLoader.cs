@@ -636,18 +636,13 @@ public class XmlAssetLoader : UIController
 		if (ta.useGradient)
 		{
 			tmp.enableVertexGradient = true;
-			Color c1 = ta.gradientColorTL;
-			Color c2 = ta.gradientColorTR;
-			Color c3 = ta.gradientColorBL;
-			Color c4 = ta.gradientColorBR;
+			TMP_ColorGradient gradient = ScriptableObject.CreateInstance<TMP_ColorGradient>();
+			gradient.topLeft = ta.gradientColorTL;
+			gradient.topRight = ta.gradientColorTR;
+			gradient.bottomLeft = ta.gradientColorBL;
+			gradient.bottomRight = ta.gradientColorBR;
 
-			TMP_ColorGradient anon = ScriptableObject.CreateInstance<TMP_ColorGradient>();
-			anon.topLeft = c1;
-			anon.topRight = c2;
-			anon.bottomLeft = c3;
-			anon.bottomRight = c4;
-
-			tmp.colorGradientPreset = anon;
+			tmp.colorGradientPreset = gradient;
 		}
 		else
 		{
