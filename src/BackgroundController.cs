@@ -74,16 +74,16 @@ public class BackgroundController : UIController
 
         NightBackground.SetBackgroundActive(true);
         NightGallowsSpriteRenderer.gameObject.SetActive(true);
-        IEnumerator routine1 = FadeBackgroundTo(DayBackground, 0.0f, duration);
-        IEnumerator routine2 = FadeSpriteTo(DayGallowsSpriteRenderer, 0.0f, duration);
-        var next1 = false;
-        var next2 = false;
+        IEnumerator backgroundFade = FadeBackgroundTo(DayBackground, 0.0f, duration);
+        IEnumerator gallowsFade = FadeSpriteTo(DayGallowsSpriteRenderer, 0.0f, duration);
+        var backgroundFading = false;
+        var gallowsFading = false;
         do
         {
-            next1 = routine1.MoveNext();
-            next2 = routine2.MoveNext();
+            backgroundFading = backgroundFade.MoveNext();
+            gallowsFading = gallowsFade.MoveNext();
             yield return true;
-        } while (next1 || next2);
+        } while (backgroundFading || gallowsFading);
         DayBackground.SetBackgroundActive(false);
         DayGallowsSpriteRenderer.gameObject.SetActive(false);
     }
@@ -97,16 +97,16 @@ public class BackgroundController : UIController
     {
         DayBackground.SetBackgroundActive(true);
         DayGallowsSpriteRenderer.gameObject.SetActive(true);
-        IEnumerator routine1 = FadeBackgroundTo(DayBackground, 1.0f, duration);
-        IEnumerator routine2 = FadeSpriteTo(DayGallowsSpriteRenderer, 1.0f, duration);
-        var next1 = false;
-        var next2 = false;
+        IEnumerator backgroundFade = FadeBackgroundTo(DayBackground, 1.0f, duration);
+        IEnumerator gallowsFade = FadeSpriteTo(DayGallowsSpriteRenderer, 1.0f, duration);
+        var backgroundFading = false;
+        var gallowsFading = false;
         do
         {
-            next1 = routine1.MoveNext();
-            next2 = routine2.MoveNext();
+            backgroundFading = backgroundFade.MoveNext();
+            gallowsFading = gallowsFade.MoveNext();
             yield return true;
-        } while (next1 || next2);
+        } while (backgroundFading || gallowsFading);
         NightBackground.SetBackgroundActive(false);
         NightGallowsSpriteRenderer.gameObject.SetActive(false);
     }

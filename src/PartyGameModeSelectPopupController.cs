@@ -231,18 +231,18 @@ public class PartyGameModeSelectPopupController : UIController
                 break;
 
             case PermissionLevel.Classic:
-				bool validToStart1 = false;
+				bool classicValidToStart = false;
 
                 if(IsRankedMode() == true)
                 {
-					validToStart1 = isValid && selectedGameMode_ != null;
+					classicValidToStart = isValid && selectedGameMode_ != null;
                 }
                 else
 				{
-					validToStart1 = selectedGameMode_ != null;
+					classicValidToStart = selectedGameMode_ != null;
                 }
 
-				EnableButton(ButtonOK, ButtonOKText, validToStart1 == true);
+				EnableButton(ButtonOK, ButtonOKText, classicValidToStart == true);
 				EnableButton(ButtonCancel, ButtonCancelText, true);
                 Tinter.UpdateTintColors(brand_, gameObject);
                 break;
