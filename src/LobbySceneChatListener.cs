@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Linq;
 using UnityEngine;
 
 [RequireComponent(typeof(ChatController))]
@@ -51,7 +50,7 @@ public class LobbySceneChatListener : UIController
 
         var lobby = GlobalServiceLocator.LobbyService.CurrentLobby;
 
-        if (lobby != null && lobby.Users.Count() < 7)
+        if (lobby != null && lobby.Users.Count < 7)
         {
             chatController.AddMessage(l10n("GUI_LOBBY_REPICK_MINIMUM_PLAYERS"), "info");
             return;
