@@ -457,6 +457,29 @@ public class AccountJobTests
 		}
 	}
 
+	// The status that comes again during the cauldron's wait (it is opened and left twice) asks for the status once
+	// when the wait ends, not once for each status.
+	[Fact]
+	public void CauldronWaitEndsWithOneStatusRequest()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			game.Server.FindAccount("alice").CauldronCooldownUntil = System.DateTime.UtcNow.AddSeconds(60);
+			EnterHome(game);
+			for (int i = 0; i < 2; i++)
+			{
+				game.Run("call HomeSceneController.CauldronHandler");
+				game.WaitUntil(() => false, 0.3f);
+				game.Run("call HomeSceneController.BackHandler");
+			}
+			int requests = 0;
+			game.Server.Logger = line => { if (line.StartsWith("in alice RequestCauldronStatus ")) System.Threading.Interlocked.Increment(ref requests); };
+			Assert.True(game.WaitUntil(() => requests > 0, 30f), "no status request when the wait ended");
+			game.WaitUntil(() => false, 0.5f);
+			Assert.Equal(1, requests);
+		}
+	}
+
 	[Fact]
 	public void ChoosingACharacterAndAPetIsSentAndKept()
 	{
