@@ -138,6 +138,26 @@ public class RoleJobTests
 		}
 	}
 
+	// The Jailor's note keeps the execution reason picked on it; closed before one is picked, it keeps none.
+	[Fact]
+	public void JailorNoteKeepsThePickedReasonOnly()
+	{
+		using (JobHarness game = new JobHarness("alice:secret"))
+		{
+			PlayDealt(game, "Jailor");
+			Assert.True(game.WaitUntil(() => State.CurrentPhase == GameState.Phase.FirstDay, 60f), "phase " + State.CurrentPhase);
+			string note = "GameSceneUIController/JailorDeathNote(Clone)/";
+			game.Run("call GameSceneUIController.HandleClickDeathNote");
+			Assert.Contains(note + "ReasonToggles0 [toggle off]", game.Run("show"));
+			game.Run("call " + note + "CloseButton.OnPointerClick null");
+			Assert.Equal("", State.Me.MurderNote);
+			game.Run("call GameSceneUIController.HandleClickDeathNote");
+			game.Run("call " + note + "ReasonToggles1.isOn true");
+			game.Run("call " + note + "CloseButton.OnPointerClick null");
+			Assert.Equal("1", State.Me.MurderNote);
+		}
+	}
+
 	// A player reported from the target list is reported once: a second report is refused with a notice.
 	[Fact]
 	public void ReportedPlayerIsNotReportedTwice()
