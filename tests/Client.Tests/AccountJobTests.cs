@@ -333,6 +333,12 @@ public class AccountJobTests
 			string row = "CustomizationProfileShopItemListController/ItemContainer/Sheriff scroll/";
 			game.Run("call \"" + row + "buyButton.OnPointerClick\" null");
 			Assert.Contains("CustomizationProfileShopItemListController/purchasePrefab(Clone)/NameLabel: \"Sheriff scroll\"", game.Run("show"));
+			// A cleared quantity field buys one, at one's price.
+			string quantity = "call CustomizationProfileShopItemListController/purchasePrefab(Clone)/QuantityInput.text ";
+			game.Run(quantity + "3");
+			Assert.Contains("purchasePrefab(Clone)/MeritPoints/PriceLabel: \"300\"", game.Run("show"));
+			game.Run(quantity + "\"\"");
+			Assert.Contains("purchasePrefab(Clone)/MeritPoints/PriceLabel: \"100\"", game.Run("show"));
 			game.Run("call CustomizationProfileShopItemListController/purchasePrefab(Clone)/MeritPoints.OnPointerClick null");
 			Assert.True(game.WaitUntil(() => game.Run("show").Contains(row + "quantityText: \"1\""), 5f), game.Run("show"));
 			Assert.Equal(900, game.Server.FindAccount("alice").MeritPoints);
