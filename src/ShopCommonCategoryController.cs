@@ -53,13 +53,9 @@ public class ShopCommonCategoryController : ShopCategoryController
 	{
 		int itemsPerPage = this.Columns * this.Rows;
 		this.itemControllers_.Clear();
-		IEnumerator enumerator = this.ItemContainer.transform.GetEnumerator();
+		foreach (RectTransform rectTransform in this.ItemContainer.transform)
 		{
-			while (enumerator.MoveNext())
-			{
-				RectTransform rectTransform = (RectTransform)enumerator.Current;
-				UnityEngine.Object.Destroy(rectTransform.gameObject);
-			}
+			UnityEngine.Object.Destroy(rectTransform.gameObject);
 		}
 		for (int i = 0; i < itemsPerPage; i++)
 		{

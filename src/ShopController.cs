@@ -315,13 +315,9 @@ public class ShopController : HomeViewController
 
 	protected void HandleOnPageCountChanged(int count)
 	{
-		IEnumerator enumerator = this.PipContainer.transform.GetEnumerator();
+		foreach (Transform transform in this.PipContainer.transform)
 		{
-			while (enumerator.MoveNext())
-			{
-				Transform transform = (Transform)enumerator.Current;
-				UnityEngine.Object.Destroy(transform.gameObject);
-			}
+			UnityEngine.Object.Destroy(transform.gameObject);
 		}
 		this.pips_.Clear();
 		if (count > 1)

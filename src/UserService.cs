@@ -352,13 +352,9 @@ public class UserService : IUserService
     {
         ActiveGameModesMessage activeGameModesMessage = (ActiveGameModesMessage) msg;
         this.activeGameModes_.Clear();
-        using (List<int>.Enumerator enumerator = activeGameModesMessage.activeModes.GetEnumerator())
+        foreach (int current in activeGameModesMessage.activeModes)
         {
-            while (enumerator.MoveNext())
-            {
-                int current = enumerator.Current;
-                this.activeGameModes_.Add(current);
-            }
+            this.activeGameModes_.Add(current);
         }
         this.RaiseOnActiveGameModesChanged();
     }
@@ -495,32 +491,28 @@ public class UserService : IUserService
     {
         IList<ProductItem> source = result.Items;
         int quantity = result.Quantity;
-        using (IEnumerator<ProductItem> enumerator = source.GetEnumerator())
+        foreach (ProductItem current in source)
         {
-            while (enumerator.MoveNext())
+            switch ((UserItemType) current.Type)
             {
-                ProductItem current = enumerator.Current;
-                switch ((UserItemType) current.Type)
-                {
-                    case UserItemType.Character:
-                    case UserItemType.House:
-                    case UserItemType.Background:
-                    case UserItemType.Pet:
-                    case UserItemType.Pack:
-                    case UserItemType.LobbyIcon:
-                    case UserItemType.DeathAnimation:
-                    case UserItemType.AccountItem:
-                        AddUserItemIfNotOwned((UserItemType) current.Type, current.Id);
-                        break;
+                case UserItemType.Character:
+                case UserItemType.House:
+                case UserItemType.Background:
+                case UserItemType.Pet:
+                case UserItemType.Pack:
+                case UserItemType.LobbyIcon:
+                case UserItemType.DeathAnimation:
+                case UserItemType.AccountItem:
+                    AddUserItemIfNotOwned((UserItemType) current.Type, current.Id);
+                    break;
 
-                    case UserItemType.Scroll:
-                    case UserItemType.Taunt:
-                        this.inventory_.AddItem((UserItemType) current.Type, current.Id, current.Quantity * quantity);
-                        break;
+                case UserItemType.Scroll:
+                case UserItemType.Taunt:
+                    this.inventory_.AddItem((UserItemType) current.Type, current.Id, current.Quantity * quantity);
+                    break;
 
-                    default:
-                        break;
-                }
+                default:
+                    break;
             }
         }
         this.RaiseOnInventoryUpdatedWithPurchaseResult(result);
