@@ -20,15 +20,14 @@ public class LiveTilesXmlLoader : UIController
         Debug.LogFormat("Loading Live Tile: {0}", liveTileIndex);
         loader.OnLoad = new XmlAssetLoader.AssetEvent();
         loader.OnFail = new XmlAssetLoader.AssetEvent();
-        UnityEngine.Events.UnityAction<XmlAssetLoader.XmlAssetEventData> showWhenAllDone = (
+        UnityEngine.Events.UnityAction<XmlAssetLoader.XmlAssetEventData> showWhenAllDone =
             data => {
                 if (loader.LoadedCount + loader.FailedCount == loader.TotalCount)
                 {
                     loader.ShowAllAssets();
                     loader.ScaleAndPositionElements(1);
                 }
-            }    
-        );
+            };
         loader.OnLoad.AddListener(showWhenAllDone);
         loader.OnFail.AddListener(showWhenAllDone);
 

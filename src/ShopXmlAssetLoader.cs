@@ -24,7 +24,7 @@ public class ShopXmlAssetLoader : UIController
         loader.OnLoad = new XmlAssetLoader.AssetEvent();
         loader.OnFail = new XmlAssetLoader.AssetEvent();
 
-        loader.OnLoad.AddListener((XmlAssetLoader.XmlAssetEventData data) =>
+        UnityEngine.Events.UnityAction<XmlAssetLoader.XmlAssetEventData> showWhenAllDone = (XmlAssetLoader.XmlAssetEventData data) =>
         {
             if ((loader.LoadedCount + loader.FailedCount) == loader.TotalCount)
             {
@@ -35,21 +35,14 @@ public class ShopXmlAssetLoader : UIController
                     loader.ScaleAndPositionElements();
                 }
             }
-        });
+        };
+        loader.OnLoad.AddListener(showWhenAllDone);
 
         loader.OnFail.AddListener((XmlAssetLoader.XmlAssetEventData data) =>
         {
             Debug.LogFormat("loaded {0}, failed {1}, total {2}", loader.LoadedCount, loader.FailedCount, loader.TotalCount);
 
-            if ((loader.LoadedCount + loader.FailedCount) == loader.TotalCount)
-            {
-                loader.ShowAllAssets();
-
-                if(applyXmlSizeAndPositioning)
-                {
-                    loader.ScaleAndPositionElements();
-                }
-            }
+            showWhenAllDone(data);
         });
 
         loader.Load(assetList);
