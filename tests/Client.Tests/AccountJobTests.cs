@@ -157,16 +157,15 @@ public class AccountJobTests
 	{
 		using (JobHarness game = new JobHarness("alice:secret"))
 		{
-			System.Reflection.FieldInfo port = typeof(INetworkService).GetField("port_", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
 			System.Net.Sockets.TcpListener closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
 			closed.Start();
-			port.SetValue(GlobalServiceLocator.NetworkService, ((System.Net.IPEndPoint)closed.LocalEndpoint).Port);
+			game.PointAt(((System.Net.IPEndPoint)closed.LocalEndpoint).Port);
 			closed.Stop();
 			game.Run("call LoginSceneController/LoginPanel/UsernameField.text alice");
 			game.Run("call LoginSceneController/LoginPanel/PasswordField.text secret");
 			game.Run("call LoginSceneController/LoginPanel/LoginButton.OnPointerClick null");
 			game.WaitUntil(() => false, 1f);
-			port.SetValue(GlobalServiceLocator.NetworkService, game.Server.Port);
+			game.PointAt(game.Server.Port);
 			int logins = 0;
 			game.Server.Logger = line => { if (line.Contains(" RequestLoadHomepage ")) System.Threading.Interlocked.Increment(ref logins); };
 			game.LogIn("alice", "secret");
@@ -478,11 +477,10 @@ public class AccountJobTests
 				game.WaitUntil(() => false, 0.3f);
 				game.Run("call HomeSceneController.BackHandler");
 			}
-			int requests = 0;
-			game.Server.Logger = line => { if (line.StartsWith("in alice RequestCauldronStatus ")) System.Threading.Interlocked.Increment(ref requests); };
-			Assert.True(game.WaitUntil(() => requests > 0, 30f), "no status request when the wait ended");
+			System.Func<int> requests = RoleJobTests.Received(game, "RequestCauldronStatus ");
+			Assert.True(game.WaitUntil(() => requests() > 0, 30f), "no status request when the wait ended");
 			game.WaitUntil(() => false, 0.5f);
-			Assert.Equal(1, requests);
+			Assert.Equal(1, requests());
 		}
 	}
 

@@ -50,7 +50,13 @@ public sealed class JobHarness : IDisposable
 
 	private void PointAtServer()
 	{
-		typeof(INetworkService).GetField("port_", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(GlobalServiceLocator.NetworkService, Server.Port);
+		PointAt(Server.Port);
+	}
+
+	// Points the game at that port, as a profile naming it would.
+	public void PointAt(int port)
+	{
+		typeof(INetworkService).GetField("port_", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(GlobalServiceLocator.NetworkService, port);
 	}
 
 	// Runs frames (a few ms of wall clock each, so the server's replies arrive) until the scene is loaded.

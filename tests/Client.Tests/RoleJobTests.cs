@@ -91,7 +91,7 @@ public class RoleJobTests
 	}
 
 	// Counts the messages of that kind that the server receives from now on.
-	private static System.Func<int> Received(JobHarness game, string message)
+	internal static System.Func<int> Received(JobHarness game, string message)
 	{
 		int count = 0;
 		game.Server.Logger = line => { if (line.StartsWith("in alice " + message)) Interlocked.Increment(ref count); };
