@@ -100,8 +100,8 @@ public class AwardState : BaseCauldronState {
             // needs to occur.
             if (m_nextState == null) {
                 if (awards.Count > 0) {
-                    m_nextState = new AwardState(m_controller, m_context);
                     m_controller.StartCoroutine(PopOutAwardPrefab());
+                    m_nextState = new AwardState(m_controller, m_context);
                 }
                 else {
                     m_nextState = new ComeBackAllDoneState(m_controller, m_context);
