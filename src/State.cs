@@ -36,7 +36,7 @@ public class State : IState
 
     /// <summary>
     /// The time passed in is whatever the caller supplies; StateMachine gives the elapsed time
-    /// since its Start call.
+    /// since the state was entered.
     /// </summary>
     public IState Advance(double time) {
 		if (onAdvance != null)

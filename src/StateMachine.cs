@@ -8,8 +8,7 @@ using UnityEngine;
 public class StateMachine {
     protected IState currentState;
     /// <summary>
-    /// Set only in Start, so transitions do not reset it: started at 1000 and advanced at 1350, a
-    /// state entered at 1300 still receives 350.
+    /// Set on each state's entry: a state entered at 1300 and advanced at 1350 receives 50.
     /// </summary>
     protected double stateStartTime;
 
@@ -18,7 +17,6 @@ public class StateMachine {
     }
 
     public void Start(IState state) {
-        stateStartTime = TimeUtils.GetEpochElapsedTime();
         EnterState (state);
     }
 
@@ -78,6 +76,7 @@ public class StateMachine {
     /// </summary>
     protected void EnterState(IState state) {
         currentState = state;
+        stateStartTime = TimeUtils.GetEpochElapsedTime();
         currentState.Enter ();
     }
 };

@@ -37,8 +37,7 @@ public class StateMachineTest : MonoBehaviour {
 
         // State1 callbacks
         state1.onEnter = () => { Debug.Log("State1 enter"); };
-        // Elapsed time is measured from machine start, so once it passes 300 this returns state2
-        // on every call and each frame switches states.
+        // Elapsed time is measured from the state's entry, so each state stays for 300 before switching.
         state1.onAdvance = (time) => { 
             if (time > 300) {
                 return state2;

@@ -141,11 +141,13 @@ public class DebugSceneJobTests
 			Assert.Contains("InputDemoController/submitButton [button] (disabled)", game.Run("show"));
 
 			game.StartIn("StateMachineTest");
-			Assert.Contains("Stopping machine.", JobHarness.Log(() =>
+			// Each state stays 300 ms from its own entry, so the machine's seven switches take about two seconds.
+			Assert.DoesNotContain("Stopping machine.", JobHarness.Log(() =>
 			{
 				game.Run("call StateMachineTestController/submitButton.OnPointerClick null");
-				game.WaitUntil(() => false, 3f);
+				game.WaitUntil(() => false, 1f);
 			}));
+			Assert.Contains("Stopping machine.", JobHarness.Log(() => game.WaitUntil(() => false, 2.5f)));
 
 			game.StartIn("TestChat");
 			game.WaitUntil(() => false, 0.1f);
