@@ -43,6 +43,7 @@ public class AssetService : IAssetService
     public override IEnumerator Initialize()
     {
         string remoteInfoHash = null;
+        string remoteInfoText = null;
         string localInfoHash = null;
         string localManifestInfoFile = Path.Combine(platformConfig_.AssetCacheDirectory, MANIFEST_INFO_FILE);
         string localManifestInfoURL = "file://" + platformConfig_.AssetCacheDirectory.TrimEnd('/', '\\') + '/' + MANIFEST_INFO_FILE;
@@ -74,7 +75,7 @@ public class AssetService : IAssetService
         {
             if (!string.IsNullOrEmpty(text))
             {
-                SaveFile(localManifestInfoFile, Encoding.UTF8.GetBytes(text));
+                remoteInfoText = text;
                 ManifestInfo info = JsonUtility.FromJson<ManifestInfo>(text);
                 remoteInfoHash = info.hash;
                 Logger.LogFormat("Remote {0} Loaded from <b>{1}</b>. Hash = <b>{2}</b>.", new object[] { MANIFEST_INFO_FILE, remoteManifestInfoURL, remoteInfoHash });
@@ -87,7 +88,13 @@ public class AssetService : IAssetService
 
         if (string.IsNullOrEmpty(remoteInfoHash) || string.IsNullOrEmpty(localInfoHash) || localInfoHash != remoteInfoHash)
         {
-            yield return DownloadFile(remoteManifestURL, localManifestFile);
+            yield return DownloadFile(remoteManifestURL, localManifestFile, () =>
+            {
+                if (remoteInfoText != null)
+                {
+                    SaveFile(localManifestInfoFile, Encoding.UTF8.GetBytes(remoteInfoText));
+                }
+            });
             Logger.LogFormat("Manifest download required. Downloaded <b>{0}</b>", new object[] { remoteManifestURL });
         }
 
@@ -416,7 +423,7 @@ public class AssetService : IAssetService
 
     protected IEnumerator GetFile<TType>(string filename, Promise<TType> promise, DownloadHandler handler, Func<DownloadHandler, TType> processor)
     {
-        string webUrl = profile_.AssetURL + filename;
+        string webUrl = assetRoot_ + filename;
         string absolutePath = Path.Combine(platformConfig_.AssetCacheDirectory, filename);
         string absoluteURL = "file://" + platformConfig_.AssetCacheDirectory.TrimEnd('/', '\\') + '/' + filename;
 
@@ -499,9 +506,16 @@ public class AssetService : IAssetService
         yield return LoadFile(fileUrl, new DownloadHandlerBuffer(), TextProcessor, callback);
     }
 
-    protected IEnumerator DownloadFile(string remoteURL, string localFilename)
+    protected IEnumerator DownloadFile(string remoteURL, string localFilename, Action onSaved = null)
     {
-        yield return LoadFile(remoteURL, new DownloadHandlerBuffer(), BytesProcessor, data => SaveFile(localFilename, data));
+        yield return LoadFile(remoteURL, new DownloadHandlerBuffer(), BytesProcessor, data =>
+        {
+            SaveFile(localFilename, data);
+            if (onSaved != null)
+            {
+                onSaved();
+            }
+        });
     }
 
     protected void SetCacheData(string filename, string hash)
