@@ -69,7 +69,7 @@ public class XmlAssetLoader : UIController
     private Dictionary<string, TextAlignmentOptions> tmpAlignmentMap_ = new Dictionary<string, TextAlignmentOptions>();
 
 	// Contains Text assets mapped to the GameObjects that they created.
-    private Dictionary<string, XmlTokenReplacementGroup> textToTokenAssetMap_ = new Dictionary<string, XmlTokenReplacementGroup>();
+    private Dictionary<XmlAsset.TextAsset, XmlTokenReplacementGroup> textToTokenAssetMap_ = new Dictionary<XmlAsset.TextAsset, XmlTokenReplacementGroup>();
 
     // map UI positionning presets to tmp UI strings
     private Dictionary<string, ExtensionMethods.AnchorPresets> tmpStretchType_ = new Dictionary<string, ExtensionMethods.AnchorPresets>();
@@ -327,8 +327,8 @@ public class XmlAssetLoader : UIController
 
 	/// <summary>
 	/// Get the tokens from an XmlAsset.TextAsset and update the text token mapping.
-	/// This will seperate out and refer to a single text XmlNode by its full working
-	/// text and store a list of the tokens contained. Some text elements will refer
+	/// This will seperate out and refer to a single text XmlNode by its asset
+	/// and store a list of the tokens contained. Some text elements will refer
 	/// to multiple different assets, some others will refer to single or multiple.
 	/// This just keeps track of them and what GameObjects they were attached to.
 	/// </summary>
@@ -340,18 +340,16 @@ public class XmlAssetLoader : UIController
 		//foreach regex.Match element                        in the pattern's match collection.
 		foreach (Match curlyBracedElement in curlyBracedCollection)
 		{
-			if (!textToTokenAssetMap_.ContainsKey(originalText))
+			if (!textToTokenAssetMap_.ContainsKey(asset))
 			{
-				textToTokenAssetMap_.Add(originalText, new XmlTokenReplacementGroup { workingText = originalText, originalText = originalText, textAsset = asset, tokenList = new List<string>() });
-				XmlTokenReplacementGroup tokenReplacementGroup = textToTokenAssetMap_.GetValue(originalText, null);
+				textToTokenAssetMap_.Add(asset, new XmlTokenReplacementGroup { workingText = originalText, originalText = originalText, textAsset = asset, tokenList = new List<string>() });
+				XmlTokenReplacementGroup tokenReplacementGroup = textToTokenAssetMap_.GetValue(asset, null);
 				tokenReplacementGroup.tokenList.Add(curlyBracedElement.Value);
 			}
 			else
 			{
-				// In practice, we should not come across any exact string duplication either ever (or maybe ever) so this code might be ok
-				// to remove later, leaving the curly braced element inside, simply because it should never be hit there since there should
-				// never be a case where curly braced element contains a token that already exists in our token list.
-				XmlTokenReplacementGroup tokenReplacementGroup = textToTokenAssetMap_.GetValue(originalText, null);
+				// Later tokens of the same text join its group; a token that appears twice in the text is listed once.
+				XmlTokenReplacementGroup tokenReplacementGroup = textToTokenAssetMap_.GetValue(asset, null);
 				if (!tokenReplacementGroup.tokenList.Contains(curlyBracedElement.Value))
 				{
 					tokenReplacementGroup.tokenList.Add(curlyBracedElement.Value);
